@@ -1,0 +1,14 @@
+using System.Data.SqlClient;
+using PMSBL.Entity;
+using PMSDAL;
+
+namespace PMSBL.Manager
+{
+    public class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
+    {
+        public HybrideCriteriaExpressionElementsManager()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Data;
+using PMSDAL;
+using System.Data.SqlClient;
+using System.MyExtensionMethods;
+using PMSBL.Entity;
+
+namespace PMSBL.Manager
+{
+    public class RfpReportManager : BaseParentChildEntity<PMSBL.Entity.RfpReport>
+    {
+        /// <summary>
+        /// This field is kept across calls, so a month with no rows returns whatever the last
+        /// successful call loaded.
+        /// </summary>
+        RfpReport rfpreportobj = new RfpReport();
+        /// <summary>
+        /// Builds the report for one month. Only the first row of the result is mapped.
+        /// </summary>
+        public RfpReport getreport(int Year, int Month)
+        {
+            SqlCommand cmd = new SqlCommand("dbo.spgetbidsforreport");
+
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.AddWithValue("@bidyear", Year);
+            cmd.Parameters.AddWithValue("@bidmonth", Month);
+            SqlHelper helper = new SqlHelper();
+            DataTable dt = new DataTable();
+            dt = helper.GetDataTable(cmd); 
+
+
+            if (dt != null && dt.Rows.Count > 0)
+            {
+                rfpreportobj = ConvertToEntity<RfpReport>(dt.Rows[0]);
+            }
+
+            return rfpreportobj;
+        }
+    }
+}
