@@ -15,6 +15,7 @@ using System.IO;
 using PMSBL.Entity;
 using Amazon.SimpleEmail;
 using Amazon.SimpleEmail.Model;
+using Content = Amazon.SimpleEmail.Model.Content;
 
 namespace PMSBL.Manager
 {

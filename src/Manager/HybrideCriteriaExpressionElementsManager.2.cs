@@ -14,7 +14,7 @@ namespace PMSBL.Manager
     /// the base class and delegates category, internal field, operator and panelist lookups to
     /// their own managers.
     /// </summary>
-    public class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
+    public partial class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
     {
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace PMSBL.Manager
         /// has no case below, are left out of the result. Any exception is logged and rethrown, so
         /// the caller gets either the full list or nothing.
         /// </summary>
-        public List<QueryOutput> HybrideCriteriaExpressionElementsGet(List<KeyValuePair<string, dynamic>> list, int sampleId, int campaignID,int emailCommuniqueId)
+        public List<QueryOutput> HybrideCriteriaExpressionElementsGet(List<KeyValuePair<string, dynamic>> list, int sampleId = 0, int campaignID = 0, int emailCommuniqueId = 0)
         {
             // This is set before Get(list) so that the base lookup at the top of the try runs with
             // it on. It stays set on this instance after the method returns.

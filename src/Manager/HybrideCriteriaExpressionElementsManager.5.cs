@@ -4,7 +4,7 @@ using PMSDAL;
 
 namespace PMSBL.Manager
 {
-    public class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
+    public partial class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
     {
         public HybrideCriteriaExpressionElementsManager()
         {

@@ -8,7 +8,7 @@ using PMSBL.Entity;
 
 namespace PMSBL.Manager
 {
-       public class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
+       public partial class HybrideCriteriaExpressionElementsManager : BaseParentChildEntity<HybrideCriteriaExpressionElements>
        {
              /// <summary>
              /// Writes one row per element of criteriaId to the database in a single procedure call

@@ -12,6 +12,7 @@ namespace PMSBL.Manager
     using PMSDAL;
     using PMSLIB;
     using PMSLIB.Enumerations;
+    using QuestionCategory = PMSLIB.Enumerations.QuestionCategory;
     using System.Configuration;
     #endregion
 

@@ -20,7 +20,7 @@ namespace PMSBL.Manager
         /// groups. A null or empty list gives an empty result. Any exception is logged and rethrown
         /// unchanged.
         /// </summary>
-        public List<ExpressionOutput> BindExpressionTable(List<QueryOutput> outputList, int SampleID, int CampaignIDAdhoc, int emailCommuniqueId)
+        public List<ExpressionOutput> BindExpressionTable(List<QueryOutput> outputList, int SampleID, int CampaignIDAdhoc, int emailCommuniqueId = 0)
         {
 
             DataTable dt = new DataTable();

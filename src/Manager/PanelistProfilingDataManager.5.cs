@@ -12,7 +12,7 @@ namespace PMSBL.Manager
     /// the same question, each with its readable text, its coded text and the matching panelist
     /// ids.
     /// </summary>
-    public class PanelistProfilingDataManager : BaseParentChildEntity<PanelistProfilingData>
+    public partial class PanelistProfilingDataManager : BaseParentChildEntity<PanelistProfilingData>
     {
         /// <summary>
         /// Rows of outputList must be in display order: only consecutive rows with the same

@@ -10,7 +10,7 @@ using System.Transactions;
 
 namespace PMSBL.Manager
 {
-    public partial class PanelistProfilingDataManager : PMSBL.BaseParentChildEntity<PanelistProfilingData>
+    public partial class PanelistProfilingDataManager : BaseParentChildEntity<PanelistProfilingData>
     {
         #region
         /// <summary>

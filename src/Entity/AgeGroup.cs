@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Age group.
+    /// </summary>
+    [Serializable]
+    public class AgeGroup : BaseEntity
+    {
+    }
+}

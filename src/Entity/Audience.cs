@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Audience (niche) of a bid.
+    /// </summary>
+    [Serializable]
+    public class Audience : BaseEntity
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Bid executive who handles bids.
+    /// </summary>
+    [Serializable]
+    public class BidExecutive : BaseEntity
+    {
+    }
+}

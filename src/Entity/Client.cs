@@ -1,0 +1,13 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Client of a market.
+    /// </summary>
+    [Serializable]
+    public class Client : BaseEntity
+    {
+        public int MarketId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Complexity level of a translation or other cost.
+    /// </summary>
+    [Serializable]
+    public class Complexity : BaseEntity
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Group of application modules.
+    /// </summary>
+    [Serializable]
+    public class ModuleGroup : BaseEntity
+    {
+    }
+}

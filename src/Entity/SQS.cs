@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Message read from the SQS pool.
+    /// </summary>
+    [Serializable]
+    public class SQS : BaseEntity
+    {
+    }
+}

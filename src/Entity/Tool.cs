@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Tool used for other costs.
+    /// </summary>
+    [Serializable]
+    public class Tool : BaseEntity
+    {
+    }
+}

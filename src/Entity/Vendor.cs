@@ -1,0 +1,12 @@
+using System;
+
+namespace PMSBL.Entity
+{
+    /// <summary>
+    /// Sample vendor.
+    /// </summary>
+    [Serializable]
+    public class Vendor : BaseEntity
+    {
+    }
+}
