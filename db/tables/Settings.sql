@@ -1,0 +1,11 @@
+CREATE TABLE Settings (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    `Key` VARCHAR(100) NOT NULL,
+    `Value` TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    UNIQUE KEY UX_Settings_Key (`Key`)
+);
