@@ -29,5 +29,15 @@ namespace PMSBL.Tests
             Assert.Throws<ArgumentException>(() => Common.GetAll<int>());
             Assert.Throws<ArgumentException>(() => Common.GetAll<WithZero>());
         }
+
+        [Fact]
+        public void SessionIsExpiredUntilItHoldsSomething()
+        {
+            System.Web.HttpContext.Current = null;
+            var session = TestHttpContext.Start();
+            Assert.True(Common.IsSessionExpired);
+            session["UserId"] = 1;
+            Assert.False(Common.IsSessionExpired);
+        }
     }
 }
