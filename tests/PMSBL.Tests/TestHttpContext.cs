@@ -1,27 +1,29 @@
-using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
 using Xunit;
 
-// HttpContext.Current, which some tests set, and the configuration read through it are shared
-// by the whole test run, so the tests run one at a time.
+// HttpContext.Current, which some tests set, is shared by the whole test run, so the tests run one
+// at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PMSBL.Tests
 {
     /// <summary>
     /// Sets up HttpContext.Current with an empty Session, as a page request of the web application
-    /// has, for the code that reads it. Under Mono the configuration is then read through the web
-    /// configuration system, which needs the application's path to find the test's config.
+    /// has, for the code that reads it. Mono switches the configuration to the web application's
+    /// when the first HttpRequest is made; the test keeps reading its own config file.
     /// </summary>
     static class TestHttpContext
     {
         public static HttpSessionState Start()
         {
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object testConfiguration = configSystem.GetValue(null);
             HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+            configSystem.SetValue(null, testConfiguration);
             SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
                 new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = context;
