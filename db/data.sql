@@ -1,2 +1,13 @@
 -- Starting rows: settings and look-up values the jobs need.
 INSERT INTO ErrorLog (Logger, Message) VALUES ('PMSBL', 'Error log started');
+
+-- projects: survey statuses of a panelist's survey, project statuses, survey topics, portal addresses
+INSERT INTO SurveyStatus (ID, StatusName, IsFinal) VALUES
+    (1, 'Invited', 0), (2, 'Started', 0), (3, 'Completed', 1), (4, 'Terminated', 1), (5, 'Quota Full', 1),
+    (6, 'Quality Fail', 1), (7, 'Panel Duplicate', 1), (8, 'Validation Terminate', 1);
+INSERT INTO ProjectStatus (ID, StatusName) VALUES (1, 'New'), (2, 'Live'), (3, 'Completed'), (4, 'Closed'), (5, 'On Hold');
+INSERT INTO SurveyTopic (ID, TopicName) VALUES (1, 'General'), (2, 'Health'), (3, 'Technology'), (4, 'Travel'), (5, 'Food and Drink');
+INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES
+    ('PortalURL', 'http://127.0.0.1:8080/'),
+    ('InternalSurveyUrl', 'http://127.0.0.1:8080/Survey/ID=<#uniqueid#>.aspx'),
+    ('PushNotificationMessage', 'A new survey is waiting for you');

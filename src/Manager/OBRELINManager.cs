@@ -232,7 +232,7 @@ namespace PMSBL.Manager
             ProjectManager StudyManagerobj = new ProjectManager();
             StudyManagerobj.AppendGetSetAfterProcName = true;
             project.StepID = 1;
-            project.ID = StudyManagerobj.API_Save(project, stpName, new string[] { "CompletesPercentage", "ProjectNameWithID" }).ID;// integer project ID
+            project.ID = StudyManagerobj.API_Save(project, stpName, new string[] { "CompletesPercentage", "ProjectNameWithID", "ProjectSample.ProjectId" }).ID;// integer project ID
             project.StepID = 3;
             project= StudyManagerobj.API_Save(project, stpName, new string[] { "CompletesPercentage", "ProjectNameWithID" });
         }

@@ -46,8 +46,9 @@ namespace PMSBL.Manager
         public int ProjectsAdd(Project prj)
         {
             // These are computed display properties, so they are kept out of the save; otherwise
-            // the save would look for columns that do not exist.
-            ExcludedFieldsForSave = new[] { "CompletesPercentage", "ProjectNameWithID" };
+            // the save would look for columns that do not exist. A sample's own ProjectId is left
+            // out because the base class sends the saved project's ID under that name.
+            ExcludedFieldsForSave = new[] { "CompletesPercentage", "ProjectNameWithID", "ProjectSample.ProjectId" };
 
             // Tells the base class to append its Get/Set suffix to the procedure name it derives
             // for this entity.
