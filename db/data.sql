@@ -11,3 +11,7 @@ INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES
     ('PortalURL', 'http://127.0.0.1:8080/'),
     ('InternalSurveyUrl', 'http://127.0.0.1:8080/Survey/ID=<#uniqueid#>.aspx'),
     ('PushNotificationMessage', 'A new survey is waiting for you');
+-- projects: the partner API's rate card (speciality 0 = general population, 1 = physicians)
+INSERT INTO APIRateCard (Speciality, IRFrom, IRTo, LOIFrom, LOITo, Rate) VALUES
+    (0, 0, 24, 0, 15, 6), (0, 0, 24, 16, 60, 9), (0, 25, 100, 0, 15, 3), (0, 25, 100, 16, 60, 5),
+    (1, 0, 24, 0, 15, 60), (1, 0, 24, 16, 60, 90), (1, 25, 100, 0, 15, 40), (1, 25, 100, 16, 60, 55);

@@ -58,3 +58,31 @@ BEGIN
 END $$
 
 DELIMITER ;
+
+-- projects: the static and dynamic survey URLs of a project.
+DELIMITER $$
+
+-- The project's static survey URL (the client's one link for every panelist).
+DROP PROCEDURE IF EXISTS StaticUrlGet $$
+CREATE PROCEDURE StaticUrlGet(IN ProjectID INT, IN SampleID INT)
+BEGIN
+    SELECT p.ClientSurveyURL FROM Project p
+    WHERE p.ID = IF(IFNULL(ProjectID, 0) = 0, (SELECT s.ProjectId FROM ProjectSample s WHERE s.ID = SampleID), ProjectID);
+END $$
+
+-- mode 'static': the static URL; otherwise the next unused dynamic link of the project, which is
+-- handed out (marked used). Columns: the URL, then 'static' or the client's id of the link.
+DROP PROCEDURE IF EXISTS StaticorDynamicUrlGet $$
+CREATE PROCEDURE StaticorDynamicUrlGet(IN ProjectID INT, IN `mode` VARCHAR(20))
+BEGIN
+    DECLARE lid INT DEFAULT NULL;
+    IF LOWER(IFNULL(`mode`, '')) = 'static' THEN
+        SELECT p.ClientSurveyURL AS Url, 'static' AS LinkId FROM Project p WHERE p.ID = ProjectID;
+    ELSE
+        SELECT l.ID INTO lid FROM ProjectDynamicLink l WHERE l.ProjectId = ProjectID AND l.IsUsed = 0 ORDER BY l.ID LIMIT 1 FOR UPDATE;
+        UPDATE ProjectDynamicLink l SET l.IsUsed = 1 WHERE l.ID = lid;
+        SELECT l.DynamicLink AS Url, IFNULL(l.IDsLinkByClient, '') AS LinkId FROM ProjectDynamicLink l WHERE l.ID = lid;
+    END IF;
+END $$
+
+DELIMITER ;

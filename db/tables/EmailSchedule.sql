@@ -1,0 +1,7 @@
+CREATE TABLE EmailSchedule (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    EmailRowId INT NOT NULL DEFAULT 0,
+    ProjectID INT NOT NULL DEFAULT 0,
+    IsEmailScheduled TINYINT(1) NOT NULL DEFAULT 0,
+    BatchStartTime DATETIME NULL
+);

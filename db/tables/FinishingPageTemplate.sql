@@ -1,0 +1,8 @@
+CREATE TABLE FinishingPageTemplate (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateContent TEXT NULL,
+    TemplateType INT NOT NULL DEFAULT 0,
+    MarketID INT NOT NULL DEFAULT 0,
+    LanguageID INT NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

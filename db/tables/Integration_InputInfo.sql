@@ -1,0 +1,9 @@
+CREATE TABLE Integration_InputInfo (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    InputZipFileName VARCHAR(500) NOT NULL,
+    ExtractFilePath VARCHAR(1000) NULL,
+    IsProceed TINYINT(1) NOT NULL DEFAULT 0,
+    IsDiscarded TINYINT(1) NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedDate DATETIME NULL
+);

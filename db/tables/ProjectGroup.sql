@@ -1,0 +1,4 @@
+CREATE TABLE ProjectGroup (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CreatedDate DATETIME NULL
+);

@@ -1,0 +1,21 @@
+CREATE TABLE ProjectQuotaMonitorDetails (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ProjectId INT NOT NULL,
+    QuotaId INT NOT NULL DEFAULT 0,
+    QuotaType TINYINT(1) NOT NULL DEFAULT 0,
+    SampleId INT NOT NULL DEFAULT 0,
+    AnswerChoiceId VARCHAR(100) NULL,
+    QuestionID VARCHAR(100) NULL,
+    Criteria TEXT NULL,
+    Options TEXT NULL,
+    AchievedCount INT NOT NULL DEFAULT 0,
+    TotalPanelist INT NOT NULL DEFAULT 0,
+    OperatorText VARCHAR(50) NULL,
+    Quota INT NOT NULL DEFAULT 0,
+    QlevelCount INT NOT NULL DEFAULT 0,
+    QuestionCategoryId INT NOT NULL DEFAULT 0,
+    CategoryName VARCHAR(250) NULL,
+    TotalAchievedcount INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    KEY IX_ProjectQuotaMonitorDetails (ProjectId, QuotaId)
+);

@@ -1,0 +1,7 @@
+CREATE TABLE Question (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    QuestionName VARCHAR(500) NULL,
+    QuestionText TEXT NULL,
+    QuestionCategoryId INT NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

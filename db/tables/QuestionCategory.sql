@@ -1,0 +1,5 @@
+CREATE TABLE QuestionCategory (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CategoryName VARCHAR(250) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

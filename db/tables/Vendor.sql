@@ -1,0 +1,7 @@
+CREATE TABLE Vendor (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    VendorName VARCHAR(250) NULL,
+    VendorKey CHAR(36) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    KEY IX_Vendor_Key (VendorKey)
+);
