@@ -805,7 +805,7 @@ BEGIN
     DECLARE ok TINYINT(1);
     DECLARE msg VARCHAR(100);
     CALL StatusUpdateCheck(UniqueID, StatusID, ProjectNID, ok, msg);
-    SELECT ok AS IsValid, msg AS Message, UniqueID AS UniqueID, IFNULL(x.PanelistID, 0) AS PanelistID,
+    SELECT CAST(ok AS SIGNED) AS IsValid, msg AS Message, UniqueID AS UniqueID, IFNULL(x.PanelistID, 0) AS PanelistID,
            IFNULL(x.PanelistSurveyStatus, 0) AS StatusID, IFNULL(x.SampleID, 0) AS SampleID, IFNULL(p.ProjectName, '') AS ProjectName
     FROM (SELECT 1 AS one) o
     LEFT JOIN PanelistSurvey x ON x.UniqueID = UniqueID
@@ -838,7 +838,7 @@ BEGIN
             END IF;
         END IF;
     END IF;
-    SELECT ok AS Result, msg AS Message, UniqueID AS UniqueID, IFNULL(x.PanelistID, 0) AS PanelistID,
+    SELECT CAST(ok AS SIGNED) AS Result, msg AS Message, UniqueID AS UniqueID, IFNULL(x.PanelistID, 0) AS PanelistID,
            IFNULL(x.PanelistSurveyStatus, 0) AS StatusID, IFNULL(x.SampleID, 0) AS SampleID, IFNULL(p.ProjectName, '') AS ProjectName
     FROM (SELECT 1 AS one) o
     LEFT JOIN PanelistSurvey x ON x.UniqueID = UniqueID

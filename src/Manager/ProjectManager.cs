@@ -2244,18 +2244,16 @@ namespace PMSBL.Manager
                 }
                 else
                 {
-                    // Access is granted when UsersAllowAccess contains the user id as a substring,
-                    // so id "1" also matches a list containing "12". A null UsersAllowAccess
-                    // throws here.
-                    lts = lt.Where(m => loggedInUserIDArray.Any(c => m.UsersAllowAccess.Contains(c))).ToList();
+                    // Access is granted when the comma-separated UsersAllowAccess lists the user id.
+                    // A null UsersAllowAccess throws here.
+                    lts = lt.Where(m => loggedInUserIDArray.Any(c => m.UsersAllowAccess.Split(',').Select(u => u.Trim()).Contains(c))).ToList();
 
                     //Here checking if  someone has enabled individual access to user then i will be alowing 
                     // him to view that project in to list
 
                     _notAdminUserslts = lt.Where(m => m.CreatedBy == loggedInUserID.ToIntSafe()).ToList();
-                    // A project that is both shared with the user and created by the user appears
-                    // twice, because AddRange does not remove duplicates.
-                    lts.AddRange(_notAdminUserslts);
+                    // A project both shared with the user and created by the user is listed once.
+                    lts.AddRange(_notAdminUserslts.Except(lts).ToList());
 
                     // Only the non-admin branch is re-sorted by descending ID; the super-admin
                     // branch returns the input list and its order unchanged.

@@ -1,48 +1,369 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
+using System.Threading;
 using PMSBL.Entity;
 using PMSBL.Manager;
+using PMSDAL;
+using PMSLIB;
 using Xunit;
 
 namespace PMSBL.Tests
 {
-    public class ProjectsTests
+    /// <summary>Rows the projects tests make, through the managers.</summary>
+    static class Projects
     {
-        static string Unique(string prefix) { return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 10); }
+        static int nextPanelist = new Random().Next(10000000, 1000000000);
 
-        static ProjectSample NewSample(string name, int size, int needed)
-        {
-            return new ProjectSample { SampleName = name, SampleSize = size, NumberNeeded = needed, MarketId = 3, IsActive = true, CreatedBy = 7 };
-        }
+        internal const string ClientUrl = "http://client.example/survey?rid=<#uniqueid#>";
+        internal const string PortalUrl = "http://portal.example/Survey/ID=<#uniqueid#>.aspx";
 
-        /// <summary>Creates a live project with one sample through ProjectsAdd and returns it loaded back.</summary>
+        internal static string Unique(string prefix) { return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 10); }
+
+        internal static int[] NewPanelists(int count) { return Enumerable.Range(0, count).Select(i => Interlocked.Increment(ref nextPanelist)).ToArray(); }
+
+        /// <summary>A live project (status 2) with its samples, each needing <paramref name="needed"/> completes, loaded back.</summary>
         internal static Project NewProject(string name, int samples = 1, int needed = 2, int groupId = 0, int marketId = 3)
         {
             Project p = new Project { ProjectName = name, MarketId = marketId, StatusID = 2, ProjectGroupID = groupId, UsersAllowAccess = "7", IsActive = true, CreatedBy = 7 };
-            p.ProjectSample = Enumerable.Range(1, samples).Select(i => NewSample(name + "-S" + i, 10, needed)).ToList();
+            p.ProjectSample = Enumerable.Range(1, samples).Select(i => new ProjectSample
+            {
+                SampleName = name + "-S" + i, SampleSize = 10, NumberNeeded = needed, MarketId = (byte)marketId, CompletesPointsSample = 50, IsActive = true, CreatedBy = 7
+            }).ToList();
             int id = new ProjectManager().ProjectsAdd(p);
             Assert.True(id > 0);
             return new ProjectManager().ProjectGetByID(id);
         }
 
+        /// <summary>Draws the panelists into the sample and returns their rows (PanelistID, UniqueID, SurveyUrl, PanelStationUrl).</summary>
+        internal static DataRow[] Draw(ProjectSample sample, params int[] panelists)
+        {
+            Assert.True(new ProjectSampleManager().PanelistSurveyPanelistSave(panelists, sample.ProjectId, sample.ID, 0, ClientUrl, PortalUrl, ""));
+            return new ProjectSampleManager().SampleReminderPanelistGet(sample.ID).Select().Where(r => panelists.Contains(Convert.ToInt32(r["PanelistID"]))).ToArray();
+        }
+
+        /// <summary>A panelist enters the survey through the portal link.</summary>
+        internal static string Enter(DataRow row, string mode = "live")
+        {
+            return new ProjectManager().PanelistSurveySave(new List<string> { row["UniqueID"].ToString(), row["PanelistID"].ToString(), row["SurveyUrl"].ToString(), "", "", mode, row["SurveyUrl"].ToString(), "Firefox 120", "", "false" });
+        }
+
+        internal static List<string> End(string uniqueId, int status, int projectId = 0)
+        {
+            return new ProjectManager().ProjectStatusupdate(new PanelistSurvey { UniqueId = uniqueId, PanelistSurveyStatus = status, ProjectId = projectId });
+        }
+    }
+
+    /// <summary>Rows of other areas' tables (until their managers' procedures are on main) and reads of tables no manager reads.</summary>
+    static class Db
+    {
+        static SqlCommand Command(string sql, object[] args)
+        {
+            SqlCommand cmd = new SqlCommand(sql);
+            for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i] ?? DBNull.Value);
+            return cmd;
+        }
+
+        internal static int Insert(string sql, params object[] args) { return new SqlHelper().ExecuteScalar(Command(sql + "; SELECT LAST_INSERT_ID();", args)).ToIntSafe(); }
+
+        internal static string Scalar(string sql, params object[] args) { return new SqlHelper().ExecuteScalar(Command(sql, args)); }
+    }
+
+    public class ProjectsTests
+    {
         [Fact]
         public void ProjectsAddSavesTheProjectWithItsSamplesAndGetByIDLoadsThem()
         {
-            string name = Unique("Prj");
-            Project loaded = NewProject(name, 2);
+            string name = Projects.Unique("Prj");
+            Project loaded = Projects.NewProject(name, 2);
             Assert.Equal(name, loaded.ProjectName);
             Assert.Equal(2, loaded.StatusID);
             Assert.Equal(2, loaded.ProjectSample.Count);
             Assert.All(loaded.ProjectSample, s => Assert.Equal(loaded.ID, s.ProjectId));
             Assert.Equal(name + "-S1", loaded.ProjectSample[0].SampleName);
 
-            List<Project> all = new ProjectManager().ProjectGetAll();
-            Assert.Contains(all, p => p.ID == loaded.ID && p.ProjectSample.Count == 2);
+            Assert.Contains(new ProjectManager().ProjectGetAll(), p => p.ID == loaded.ID && p.ProjectSample.Count == 2);
             List<Project> filtered = new ProjectManager().ProjectGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ProjectName", name) });
             Assert.Single(filtered);
             Assert.Null(filtered[0].ProjectSample);
+        }
+
+        [Fact]
+        public void ProjectListAndDashboardFindTheProject()
+        {
+            string name = Projects.Unique("List");
+            Project p = Projects.NewProject(name);
+            ProjectManager pm = new ProjectManager();
+
+            Assert.Equal(p.ID, pm.FilterProjects(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("@ProjectName", name) }).Single().ID);
+            DataRow counts = pm.ProjectStatusCountOnProjectList("2", "3").Rows[0];
+            Assert.True(Convert.ToInt32(counts["Live"]) >= 1 && Convert.ToInt32(counts["Total"]) >= Convert.ToInt32(counts["Live"]));
+            Assert.Contains(pm.ProjectIDNameBind(), kv => kv.Key == p.ID.ToString() && kv.Value == name);
+            Assert.Contains(pm.ProjectIDNameOnDashboardGet(7), x => x.ID == p.ID && x.ProjectName == name);
+            List<Project> found = pm.ProjectIDNameOnDashboardGet(name);
+            Assert.Equal(p.ID, found.Single().ID);
+            Assert.Single(pm.FilterProjectNameBasedOnRole(found, "7", 2, "PM"));
+            found[0].UsersAllowAccess = "12, 8";
+            found[0].CreatedBy = 12;
+            Assert.Single(pm.FilterProjectNameBasedOnRole(found, "8", 2, "PM"));
+            Assert.Empty(pm.FilterProjectNameBasedOnRole(found, "1", 2, "PM"));
+            Assert.Single(pm.FilterProjectNameBasedOnRole(found, "1", 1, "SuperAdmin"));
+            Assert.Equal(name, pm.ProjectGetInformation(p.ID.ToString()).Rows[0]["ProjectName"]);
+            Assert.NotEmpty(pm.SurveyTopicBind());
+            Assert.Contains(pm.GetProjectStatus().Select(), r => Convert.ToInt32(r["ProjectID"]) == p.ID && r["StatusName"].ToString() == "Live");
+            Assert.Equal(2, pm.ProjectStatusGet(p.ID));
+        }
+
+        [Fact]
+        public void FieldProgressCountsAndPanelistExport()
+        {
+            Project p = Projects.NewProject(Projects.Unique("Field"), 2, needed: 5);
+            ProjectSample s1 = p.ProjectSample[0], s2 = p.ProjectSample[1];
+            int[] pan = Projects.NewPanelists(4);
+            DataRow[] rows = Projects.Draw(s1, pan[0], pan[1], pan[2]);
+            Projects.Draw(s2, pan[3]);
+            Assert.Equal("2", Projects.Enter(rows[0]));
+            Projects.Enter(rows[1]);
+            Assert.Equal("Updated", Projects.End(rows[1]["UniqueID"].ToString(), 3, p.ID)[1]);
+            Assert.Equal("0", Projects.Enter(NoSuchRow()));
+            Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { Projects.Unique("T"), "0", "", p.ID.ToString(), "", "test", "", "", "", "1" }));
+            int question = Db.Insert("INSERT INTO Question (QuestionName, QuestionText, QuestionCategoryId) VALUES ('Age', 'Your age?', 17)");
+            Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '34')", pan[0], question);
+
+            ProjectManager pm = new ProjectManager();
+            DataRow all = pm.ProjectStatusCountByProjectID(p).Rows[0];
+            Assert.Equal(4, Convert.ToInt32(all["Total"]));
+            Assert.Equal(1, Convert.ToInt32(all["Completed"]));
+            Assert.Equal(1, Convert.ToInt32(all["Started"]));
+            DataSet split = pm.ProjectStatusCount_External_Internal_ByProjectID(p);
+            Assert.Equal(4, Convert.ToInt32(split.Tables[0].Rows[0]["Total"]));
+            Assert.Equal(0, Convert.ToInt32(split.Tables[1].Rows[0]["Total"]));
+            Assert.Equal(3, Convert.ToInt32(pm.ProjectStatusCountBySampleID(s1.ID).Rows[0]["Total"]));
+            Assert.Equal(1, Convert.ToInt32(pm.PanelistSurveyTestingCount(p).Rows[0]["Started"]));
+
+            Assert.Equal(4, pm.PanelistToExcelGet(p).Rows.Count);
+            DataTable withAnswers = pm.PanelistToExcelGet(p.ID, s1.ID, question.ToString());
+            Assert.Equal(3, withAnswers.Rows.Count);
+            Assert.Equal("34", withAnswers.Select("PanelistID = " + pan[0])[0]["Q" + question]);
+            Assert.True(pm.PanelistToExcelGet(p.ID, 0, question.ToString(), 17).Columns.Contains("Q" + question));
+            Assert.Equal(1, pm.PanelistToExcelGet(s2.ID).Rows.Count);
+            Assert.Equal(0, pm.PanelistToExcelGetInExternalSample(s1.ID).Rows.Count);
+
+            DataRow overview = pm.ProjectSampleOverviewGetByProjectID(p.ID).Select("SampleID = " + s1.ID)[0];
+            Assert.Equal(3, Convert.ToInt32(overview["Invited"]));
+            Assert.Equal(1, Convert.ToInt32(overview["Completed"]));
+            Assert.Equal(4, Convert.ToInt32(pm.GetSamplesQuotaByProjectID(p.ID).Select("SampleID = " + s1.ID)[0]["Remaining"]));
+            DataRow quota = pm.GetProjectQuotaByProjectID(p.ID).Rows[0];
+            Assert.Equal(10, Convert.ToInt32(quota["Quota"]));
+            Assert.Equal(1, Convert.ToInt32(quota["Achieved"]));
+            Assert.Equal(2, pm.SampleQuota(p.ID).Rows.Count);
+        }
+
+        static DataRow NoSuchRow()
+        {
+            DataTable t = new DataTable();
+            foreach (string c in new[] { "UniqueID", "PanelistID", "SurveyUrl" }) t.Columns.Add(c);
+            return t.Rows.Add(Projects.Unique("None"), "1", "");
+        }
+
+        [Fact]
+        public void QuotaMonitorSavesAndReadsTheSampleCriteriaQuotas()
+        {
+            Project p = Projects.NewProject(Projects.Unique("Quota"));
+            ProjectSample s = p.ProjectSample[0];
+            int[] pan = Projects.NewPanelists(2);
+            DataRow[] rows = Projects.Draw(s, pan);
+            int question = Db.Insert("INSERT INTO Question (QuestionName, QuestionText, QuestionCategoryId) VALUES ('Gender', 'Your gender?', 17)");
+            int criteria = Db.Insert("INSERT INTO SelectionCriteria (SampleId, ProjectID, CombinedFinalExpression) VALUES (@p0, @p1, '(Q1A$1)')", s.ID, p.ID);
+            Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 1, '=', 'Your gender?', 'Female', 17)", criteria, question);
+            Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 2, '=', 'Your gender?', 'Male', 17)", criteria, question);
+            Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '1'), (@p2, @p1, '2')", pan[0], question, pan[1]);
+            Projects.Enter(rows[0]);
+            Projects.End(rows[0]["UniqueID"].ToString(), 3);
+
+            ProjectManager pm = new ProjectManager();
+            DataTable criteriaRows = pm.GetSampleCriteriaByProjectIDSampleID(p.ID, s.ID);
+            Assert.Equal(2, criteriaRows.Rows.Count);
+            DataRow female = criteriaRows.Select("Options = 'Female'")[0];
+            Assert.Equal(1, Convert.ToInt32(female["AchievedCount"]));
+            Assert.Equal(1, Convert.ToInt32(female["TotalPanelist"]));
+            DataSet nested = pm.GetSampleNestedCriteriaByProjectIDSampleID(p.ID, s.ID);
+            Assert.Single(nested.Tables[0].Rows);
+            Assert.Equal(2, nested.Tables[1].Rows.Count);
+
+            int quotaId = new Random().Next(1000, 1000000);
+            foreach (DataRow r in criteriaRows.Rows) { r["Quota"] = 1; r["QuotaId"] = quotaId; r["ProjectId"] = p.ID; }
+            Assert.True(pm.SaveProjectQuotaMonitorDetails(criteriaRows, p.ID, s.ID, quotaId));
+            DataTable saved = pm.GetProjectQuotaMonitorDetailsProjectIDQuotaID(p.ID, quotaId, false);
+            Assert.Equal(2, saved.Rows.Count);
+            Assert.Equal("Female", saved.Rows[0]["Options"]);
+            Assert.Equal(1, Convert.ToInt32(saved.Rows[0]["Quota"]));
+            Assert.Equal(2, Convert.ToInt32(pm.GetProjectQuotaMonitorCriteriaByProjectIDQuotaID(p.ID, quotaId).Rows[0]["Quota"]));
+            Assert.Equal(0, pm.GetProjectQuotaMonitorStatus(quotaId));
+            pm.DeleteProjectQuotaMonitorByProjectIDQuotaID(p.ID, quotaId);
+            Assert.Equal(0, pm.GetProjectQuotaMonitorDetailsProjectIDQuotaID(p.ID, quotaId, false).Rows.Count);
+        }
+
+        [Fact]
+        public void VendorPortalShowsTheVendorsExternalSamplesByItsKey()
+        {
+            string key = Guid.NewGuid().ToString();
+            int vendor = Db.Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('Vendor', @p0)", key);
+            Project p = Projects.NewProject(Projects.Unique("Vendor"));
+            ProjectSample s = p.ProjectSample[0];
+            Assert.NotEqual("", new ExternalSampleManager().ExternalSampleSave(new ExternalSample { ExternalVendorId = vendor, ProjectId = p.ID, ProjectSampleId = s.ID, SampleName = "ext", IsActive = true }));
+            string respondent = Projects.Unique("R");
+            Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { respondent, "0", "", p.ID.ToString(), s.ID.ToString(), "live", "", "", "", "0" }));
+            Projects.End(respondent, 3);
+
+            ProjectManager pm = new ProjectManager();
+            DataRow row = pm.ProjectSampleOverviewGetByVendorID(key).Rows.Cast<DataRow>().Single();
+            Assert.Equal(p.ID, Convert.ToInt32(row["ProjectID"]));
+            Assert.Equal(1, Convert.ToInt32(row["Completed"]));
+            Assert.Single(pm.ProjectSampleOverviewGetByVendorProjectID(key, p.ID).Rows);
+            Assert.Single(pm.ProjectSampleOverviewGetByVendorProjectStatusID(key, p.ID, 2).Rows);
+            Assert.Empty(pm.ProjectSampleOverviewGetByVendorStatusID(key, 3).Rows);
+            Assert.Equal(respondent, pm.ExportByVendorID(key, p.ID, 3).Rows[0]["UniqueID"]);
+            Assert.Empty(pm.ProjectSampleOverviewGetByVendorID(Guid.NewGuid().ToString()).Rows);
+            Assert.Equal(1, pm.PanelistToExcelGetInExternalSample(s.ID).Rows.Count);
+        }
+
+        [Fact]
+        public void ProjectSetUpLinksRedirectsGroupsCloneAndDeDupe()
+        {
+            ProjectManager pm = new ProjectManager();
+            int group = pm.ProjectGroupIDGet();
+            Assert.True(group > 0 && pm.ProjectGroupIDGet() > group);
+            Project a = Projects.NewProject(Projects.Unique("SetA"), groupId: group, marketId: 4);
+            Project b = Projects.NewProject(Projects.Unique("SetB"), groupId: group, marketId: 4);
+
+            Assert.True(pm.UpdateClientSurveyURL(a.ID, Projects.ClientUrl));
+            Assert.Equal(Projects.ClientUrl, pm.GetProjectLinkbyID(a.ID.ToString()).Rows[0]["ClientSurveyURL"]);
+            string complete = pm.RedirectLink(a.ID).Rows[0]["CompleteLink"].ToString();
+            Assert.Contains("<#uniqueid#>", complete);
+            Assert.Equal(2, pm.RedirectLink(0, group).Rows.Count);
+            Assert.True(pm.RedirectLink().Rows.Count >= 2);
+            Assert.Equal(2, pm.Projectredirectscheck(a.ID));
+            Assert.Equal(4, pm.GetEndpagelinks(a.ID).Rows.Count);
+            Db.Scalar("UPDATE Project SET CompleteLink = 'http://x.example/c' WHERE ID = @p0", a.ID);
+            Assert.Equal(a.ID, Convert.ToInt32(pm.CloneLink(a.ID).Rows[0]["ProjectID"]));
+            Assert.Equal("http://x.example/c", pm.CloneLink(a.ID, b.ID).Rows[0]["CompleteLink"]);
+            Assert.Equal("http://x.example/c", pm.RedirectLink(b.ID).Rows[0]["CompleteLink"]);
+            Assert.Equal(a.ProjectSample[0].SampleName, pm.ReuseSRFDetail(a.ID).Rows[0]["SampleName"]);
+
+            Assert.Equal(b.ID.ToString(), pm.GetDeDupeProject(a.ID));
+            Assert.Equal(new[] { "12", "15" }, pm.DeDupeProjectsGet("12; 15", ";").Select().Select(r => r["Data"].ToString()));
+            Assert.Equal(2, pm.ProjectGroupIDGetALL(group.ToString()).Rows.Count);
+            Assert.True(pm.ProjectGroupIDGetALL().Rows.Count >= 2);
+            Assert.True(pm.CheckSameMarketInGroup(4, group));
+            Assert.False(pm.CheckSameMarketInGroup(5, group));
+
+            Assert.False(pm.CheckIfSampleDrawnForProject(a.ID));
+            Projects.Draw(a.ProjectSample[0], Projects.NewPanelists(1));
+            Assert.True(pm.CheckIfSampleDrawnForProject(a.ID));
+            int email = Db.Insert("INSERT INTO Emails (SampleId, Subject) VALUES (@p0, 'Invite')", a.ProjectSample[0].ID);
+            Db.Insert("INSERT INTO EmailSchedule (EmailRowId, ProjectID, IsEmailScheduled) VALUES (@p0, @p1, 1)", email, a.ID);
+            Assert.Single(pm.IsProjectInEmailSchedule(a.ID).Rows);
+            Assert.Empty(pm.IsProjectInEmailSchedule(b.ID).Rows);
+            Assert.Equal(Projects.ClientUrl, pm.GETSurveyUrl(a.ProjectSample[0].ID).Rows[0]["ClientSurveyURL"]);
+            Assert.Equal(3, pm.API_Ratecardget(30, 10, 0));
+            Assert.Equal(90, pm.API_Ratecardget(10, 20, 1));
+        }
+
+        [Fact]
+        public void SampleCriteriaAndOtherCriteriaOfASample()
+        {
+            Project p = Projects.NewProject(Projects.Unique("Crit"));
+            int sample = p.ProjectSample[0].ID;
+            int criteria = Db.Insert("INSERT INTO SelectionCriteria (SampleId, ProjectID, CombinedFinalExpression) VALUES (@p0, @p1, '(Q3A$1)')", sample, p.ID);
+            Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, 3, 1, '=')", criteria);
+            int other = Db.Insert("INSERT INTO SelectionCriteriaOthers (SampleId, ProjectId, CriteriaType, CombinedFinalExpression) VALUES (@p0, @p1, 2, '(Q3A$1)')", sample, p.ID);
+
+            ProjectManager pm = new ProjectManager();
+            Assert.Equal("(Q3A$1)", pm.FilterCriteriaOfSample(sample).Rows[0]["CombinedFinalExpression"]);
+            Assert.Single(pm.GetFilterCriteriaByType(sample, p.ID, 2, 0).Rows);
+            Assert.True(new ProjectSampleManager().UpdateCriteriaOthers(555, other));
+            Assert.Equal("SampleReminder", pm.GetFilterCriteriaByType(sample, p.ID, 2, 555).Rows[0]["ReminderType"]);
+            Assert.Empty(pm.GetFilterCriteriaByType(sample, p.ID, 2, 556).Rows);
+        }
+
+        [Fact]
+        public void APanelistEntersAndLeavesASurvey()
+        {
+            Project p = Projects.NewProject(Projects.Unique("Enter"), needed: 5);
+            ProjectSample s = p.ProjectSample[0];
+            int[] pan = Projects.NewPanelists(2);
+            DataRow[] rows = Projects.Draw(s, pan);
+            string uid = rows[0]["UniqueID"].ToString(), other = rows[1]["UniqueID"].ToString();
+            ProjectManager pm = new ProjectManager();
+
+            Assert.Equal("2", Projects.Enter(rows[0]));
+            Assert.Equal(s.ID, pm.GetSampleIDByUniqueID(uid));
+            Assert.Equal("Internal", pm.GetPanelistType(uid, p.ID));
+            Assert.Equal(0, pm.PanelistsurveytestingGet(uid, p.ID));
+            Assert.Equal("Started", pm.GetSurveySatus(uid).Rows[0]["StatusName"]);
+            Assert.Equal(1, Convert.ToInt32(pm.GetSurveySatusIsMobile(uid, "Acme", "A1", "Mozilla/5.0", true).Rows[0]["IsMobAppClick"]));
+            Assert.True(Convert.ToBoolean(pm.GetSurveySatusIsMobile(uid, "Acme", "A1", "Mozilla/5.0").Rows[0]["IsMobileBrowser"]));
+            Assert.True(pm.PanelistSurveyPreviouspageurlsave(uid, "http://client.example/p2", true));
+            Assert.True(pm.UpdatePanelistSurveyIPAddress(uid, "198.51.100.7"));
+            Assert.Equal(1, Convert.ToInt32(pm.UserValidtionstatus(uid).Rows[0]["IsValid"]));
+            Projects.Enter(rows[1]);
+            pm.UpdatePanelistSurveyIPAddress(other, "198.51.100.7");
+            Assert.Equal(0, Convert.ToInt32(pm.UserValidtionstatus(other).Rows[0]["IsValid"]));
+            Assert.True(pm.UserValidationterminate(other));
+            Assert.Equal(8, Convert.ToInt32(pm.GetSurveySatus(other).Rows[0]["PanelistSurveyStatus"]));
+            Assert.Equal("Survey already ended", pm.ProjectStatusupdateValidation(other, p.ID, 3)[1]);
+
+            Assert.Equal("1", pm.ProjectStatusupdateValidation(uid, p.ID, 3)[0]);
+            Assert.Equal("Unique id of another project", pm.ProjectStatusupdateValidation(uid, p.ID + 100000, 3)[1]);
+            Assert.Contains(uid, pm.GetCompletesUrl(uid).Rows[0]["CompleteLink"].ToString());
+            List<string> ended = Projects.End(uid, 5, p.ID);
+            Assert.Equal(new[] { "1", "Updated", uid, pan[0].ToString(), "5", s.ID.ToString(), p.ProjectName }, ended);
+            Assert.Equal("5", Projects.Enter(rows[0]));
+
+            DataTable bulk = new DataTable();
+            bulk.Columns.Add("UniqueID", typeof(string));
+            bulk.Columns.Add("StatusID", typeof(int));
+            bulk.Rows.Add(uid, 6);
+            bulk.Rows.Add("no-such-id", 3);
+            DataTable result = pm.PanelistSurveyStatusupdate(bulk);
+            Assert.Equal(1, Convert.ToInt32(result.Select("UniqueID = '" + uid + "'")[0]["Updated"]));
+            Assert.Equal(0, Convert.ToInt32(result.Select("UniqueID = 'no-such-id'")[0]["Updated"]));
+            Assert.Equal("Quality Fail", pm.GetSurveySatus(uid).Rows[0]["StatusName"]);
+
+            int vendor = Db.Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('V', UUID())");
+            new ExternalSampleManager().ExternalSampleSave(new ExternalSample { ExternalVendorId = vendor, ProjectId = p.ID, ProjectSampleId = s.ID, IsActive = true,
+                ExternalVendorCompletesLink = "http://vendor.example/c?id=<#uniqueid#>", ExternalVendorTerminatesLink = "http://vendor.example/t?id=<#uniqueid#>" });
+            Assert.Equal("http://vendor.example/t?id=" + uid, pm.GetUrlForExternalsample(4, uid));
+            Assert.Equal("External", pm.GetPanelistType(uid, 0));
+            Db.Insert("INSERT INTO FinishingPageTemplate (TemplateContent, TemplateType, MarketID) VALUES ('<p>Thanks</p>', 3, 0), ('<p>Thanks, market 3</p>', 3, 3)");
+            Assert.Equal("<p>Thanks, market 3</p>", pm.GetFinishingPageTemplate(uid, 3));
+        }
+
+        [Fact]
+        public void StatusValidationReportsAUniqueIdNoSampleIssued()
+        {
+            Project p = Projects.NewProject(Projects.Unique("Valid"));
+            string stranger = Projects.Unique("Nobody");
+            List<string> values = new ProjectManager().ProjectStatusupdateValidation(new PanelistSurvey { UniqueId = stranger, PanelistSurveyStatus = 3, ProjectId = p.ID });
+            Assert.Equal(new[] { "0", "Unique id not issued", stranger, "0", "0", "0", "" }, values);
+            Assert.Equal(values, new ProjectManager().ProjectStatusupdateValidation(stranger, p.ID, 3));
+            Assert.Equal("0", Projects.End(stranger, 3, p.ID)[0]);
+            Assert.Equal(0, new ProjectManager().GetSurveySatus(stranger).Rows.Count);
+        }
+
+        [Fact]
+        public void PerQuestionCaptureIsWrittenThroughItsOwnConnection()
+        {
+            Project p = Projects.NewProject(Projects.Unique("Capture"));
+            string uid = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(1))[0]["UniqueID"].ToString();
+            PanelistSurvey ps = new PanelistSurvey { UniqueId = uid, PanelistSurveyStatus = 2, ProjectId = p.ID };
+            new ProjectManager().capturepaneliststatusfeaturesdetails(ps, "12", "3,4", "internal");
+            new ProjectManager().capturepaneliststatusfeaturesdetails(ps, "13", "7", "internal");
+            Assert.Equal("2", Db.Scalar("SELECT COUNT(*) FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND ProjectID = @p1", uid, p.ID));
+            Assert.Equal("3,4", Db.Scalar("SELECT Ansid FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND QId = '12'", uid));
         }
     }
 }
