@@ -107,9 +107,11 @@ namespace PMSBL.Manager
                     command.Parameters.Add(new SqlParameter(item.Key, item.Value));
                 }
             }
-            // It is InputOutput, so a value is also sent in; here that value is null.
+            // It is InputOutput, so a value is also sent in; here that value is null. A text
+            // parameter that comes back needs a size, so it is given the largest.
             SqlParameter technicalDetailsOutput = new SqlParameter(outputParam, null);
             technicalDetailsOutput.Direction = ParameterDirection.InputOutput;
+            technicalDetailsOutput.Size = -1;
             command.Parameters.Add(technicalDetailsOutput);
             command.CommandType = System.Data.CommandType.StoredProcedure;
             sqlHelper.ExecuteQuery(command);
