@@ -56,7 +56,7 @@ namespace PMSBL.Tests
             manager.SettingsAdd(new Settings { Key = "SecurityKey", Value = "from the database", IsActive = true });
 
             Assert.Equal("from the database", Common.GetSettingValue(key));
-            Assert.Equal("PMS-test-security-key-24", Common.GetSettingValue("SecurityKey"));
+            Assert.Equal("PMS-local-secret-key-24b", Common.GetSettingValue("SecurityKey"));
             Assert.Equal(string.Empty, Common.GetSettingValue(NewKey("Nowhere")));
         }
 
