@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
+using System.IO;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading;
@@ -364,6 +366,48 @@ namespace PMSBL.Tests
             new ProjectManager().capturepaneliststatusfeaturesdetails(ps, "13", "7", "internal");
             Assert.Equal("2", Db.Scalar("SELECT COUNT(*) FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND ProjectID = @p1", uid, p.ID));
             Assert.Equal("3,4", Db.Scalar("SELECT Ansid FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND QId = '12'", uid));
+        }
+
+        [Fact]
+        public void CompletingTheProjectMailsTheProjectTeam()
+        {
+            string a = Projects.Unique("pm-a").ToLower() + "@pms.local", b = Projects.Unique("pm-b").ToLower() + "@pms.local";
+            int creator = Db.Insert("INSERT INTO Users (Email) VALUES (@p0)", a);
+            int member = Db.Insert("INSERT INTO Users (Email) VALUES (@p0)", b);
+            new EmailTemplateManager().EmailTemplateSave(new EmailTemplate { TemplateName = "Project Completed Successfully", Sender = "pms@pms.local", IsActive = true,
+                Subject = "Project completed", Content = "<p>Dear #ToName#, #ProjectName# (#ProjectID#) has its completes.</p>", TextContent = "The project has its completes." });
+            Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["filepath"], "htmlfile"));
+            foreach (string sub in new[] { "tmp", "new", "cur" }) Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["MailDir"], sub));
+            new SettingsManager().GetSettings();
+
+            Project p = new ProjectManager().ProjectGetByID(new ProjectManager().ProjectsAdd(new Project { ProjectName = Projects.Unique("Done"), StatusID = 2, IsActive = true, CreatedBy = creator,
+                UsersAllowAccess = member + ",0", ProjectSample = new List<ProjectSample> { new ProjectSample { SampleName = "S", NumberNeeded = 2, IsActive = true } } }));
+            ProjectManager pm = new ProjectManager();
+            Assert.Equal(a + "," + b, pm.SMMailIDsGet(p.ID));
+            DataRow[] rows = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(3));
+            foreach (DataRow r in rows) Projects.Enter(r);
+            Projects.End(rows[0]["UniqueID"].ToString(), 3);
+            Projects.End(rows[1]["UniqueID"].ToString(), 4);
+            Assert.Null(MailTo(a, 5));
+            Assert.Equal(2, pm.ProjectStatusGet(p.ID));
+            Assert.Equal(p.ProjectName, Projects.End(rows[2]["UniqueID"].ToString(), 3, p.ID)[6]);
+            Assert.Equal(3, pm.ProjectStatusGet(p.ID));
+            string mail = MailTo(a, 50);
+            Assert.NotNull(mail);
+            Assert.Contains(b, mail);
+            Assert.Contains(p.ProjectName, mail);
+        }
+
+        /// <summary>The raw text of the message that arrived for the address, or null.</summary>
+        static string MailTo(string address, int tries)
+        {
+            string folder = Path.Combine(ConfigurationManager.AppSettings["MailDir"], "new");
+            for (int i = 0; i < tries; i++, System.Threading.Thread.Sleep(100))
+            {
+                string found = Directory.GetFiles(folder).Select(File.ReadAllText).FirstOrDefault(m => m.Contains(address));
+                if (found != null) return found;
+            }
+            return null;
         }
     }
 }
