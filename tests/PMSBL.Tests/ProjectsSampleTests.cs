@@ -102,15 +102,15 @@ namespace PMSBL.Tests
             Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[3] }, p.ID, s2.ID, 1, Projects.ClientUrl, Projects.PortalUrl, ""));
             Assert.Single(sm.SampleReminderPanelistGet(s2.ID).Rows);
 
-            ProjectDynamicLink upload = new ProjectDynamicLink { ProjectDynamicTableType = new[] { "C1", "C2" }.Select(c => new ProjectDynamicLink { ProjectId = p.ID, IDsLinkByClient = c, CreatedBy = 7, CreatedDate = DateTime.Now }).ToList() };
+            string[] clientIds = { Projects.Unique("C1"), Projects.Unique("C2") };
+            ProjectDynamicLink upload = new ProjectDynamicLink { ProjectDynamicTableType = clientIds.Select(c => new ProjectDynamicLink { ProjectId = p.ID, IDsLinkByClient = c, CreatedBy = 7, CreatedDate = DateTime.Now }).ToList() };
             new ProjectDynamicLinkManager().ProjectDynamicLinkLSave(upload);
-            DataTable clientIds = sm.IdsAndLinkbyCientGet(p.ID, 5, s3.ID);
-            string[] given = clientIds.Select().Select(r => r["IDsLinkByClient"].ToString()).ToArray();
-            Assert.Equal(new[] { "C1", "C2" }, given);
+            string[] given = sm.IdsAndLinkbyCientGet(p.ID, 5, s3.ID).Select().Select(r => r["IDsLinkByClient"].ToString()).ToArray();
+            Assert.Equal(clientIds, given);
             Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1] }, p.ID, s3.ID, 0, Projects.ClientUrl, Projects.PortalUrl, "", IsIdsorLink: true, IdsOrLinks: given));
             DataTable s3rows = sm.SampleReminderPanelistGet(s3.ID);
-            Assert.Equal(new[] { "C1", "C2" }, s3rows.Select().Select(r => r["UniqueID"].ToString()));
-            Assert.Equal("http://client.example/survey?rid=C1", s3rows.Rows[0]["SurveyUrl"]);
+            Assert.Equal(clientIds, s3rows.Select().Select(r => r["UniqueID"].ToString()));
+            Assert.Equal("http://client.example/survey?rid=" + clientIds[0], s3rows.Rows[0]["SurveyUrl"]);
             Assert.Equal(0, sm.IdsAndLinkbyCientGet(p.ID, 5, s3.ID).Rows.Count);
 
             DataTable custom = new DataTable();

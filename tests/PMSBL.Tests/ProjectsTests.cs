@@ -294,7 +294,8 @@ namespace PMSBL.Tests
         [Fact]
         public void APanelistEntersAndLeavesASurvey()
         {
-            Project p = Projects.NewProject(Projects.Unique("Enter"), needed: 5);
+            int market = new Random().Next(1000, 1000000);
+            Project p = Projects.NewProject(Projects.Unique("Enter"), needed: 5, marketId: market);
             ProjectSample s = p.ProjectSample[0];
             int[] pan = Projects.NewPanelists(2);
             DataRow[] rows = Projects.Draw(s, pan);
@@ -340,8 +341,8 @@ namespace PMSBL.Tests
                 ExternalVendorCompletesLink = "http://vendor.example/c?id=<#uniqueid#>", ExternalVendorTerminatesLink = "http://vendor.example/t?id=<#uniqueid#>" });
             Assert.Equal("http://vendor.example/t?id=" + uid, pm.GetUrlForExternalsample(4, uid));
             Assert.Equal("External", pm.GetPanelistType(uid, 0));
-            Db.Insert("INSERT INTO FinishingPageTemplate (TemplateContent, TemplateType, MarketID) VALUES ('<p>Thanks</p>', 3, 0), ('<p>Thanks, market 3</p>', 3, 3)");
-            Assert.Equal("<p>Thanks, market 3</p>", pm.GetFinishingPageTemplate(uid, 3));
+            Db.Insert("INSERT INTO FinishingPageTemplate (TemplateContent, TemplateType, MarketID) VALUES ('<p>Thanks</p>', 3, 0), ('<p>Thanks, market</p>', 3, @p0)", market);
+            Assert.Equal("<p>Thanks, market</p>", pm.GetFinishingPageTemplate(uid, 3));
         }
 
         [Fact]
