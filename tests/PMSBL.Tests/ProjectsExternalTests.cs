@@ -119,6 +119,8 @@ namespace PMSBL.Tests
             Assert.True(Convert.ToBoolean(OBRELINManager.GetDataTableFromProcedure("dbo.API_IntegrationInputInfoGet", byZip).Rows[0]["IsProceed"]));
             Assert.Equal(p.ID.ToString(), OBRELINManager.ExecuteScalar("API_GetProjectIdByUniqueId", new List<KeyValuePair<string, string>> { kv("@UniqueId", Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(1))[0]["UniqueID"].ToString()) }));
             Assert.Equal("http://127.0.0.1:8080/Survey/ID=<#uniqueid#>.aspx", OBRELINManager.GetPanelStationUrl());
+            Assert.Equal("42", OBRELINManager.GetValueFromKey(new List<Integration_Configuration> { new Integration_Configuration { KeyName = " ClientId ", KeyValue = "42" } }, "clientid"));
+            Assert.Equal("", OBRELINManager.GetValueFromKey_MarketConfig(new List<Integration_MarketConfiguration> { new Integration_MarketConfiguration { KeyName = "Currency", KeyValue = "GBP" } }, "Locale"));
 
             DataTable feed = new DataTable();
             feed.Columns.Add("PartnerPanelistId", typeof(string));

@@ -130,7 +130,10 @@ namespace PMSBL.Tests
             Projects.Enter(rows[1]);
             Assert.Equal("Updated", Projects.End(rows[1]["UniqueID"].ToString(), 3, p.ID)[1]);
             Assert.Equal("0", Projects.Enter(NoSuchRow()));
-            Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { Projects.Unique("T"), "0", "", p.ID.ToString(), "", "test", "", "", "", "1" }));
+            string tester = Projects.Unique("T");
+            Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { tester, "0", "", p.ID.ToString(), "", "test", "", "", "", "1" }));
+            Assert.Equal(1, new ProjectManager().PanelistsurveytestingGet(tester, p.ID));
+            Assert.Equal("Test", new ProjectManager().GetPanelistType(tester, p.ID));
             int question = Db.Insert("INSERT INTO Question (QuestionName, QuestionText, QuestionCategoryId) VALUES ('Age', 'Your age?', 17)");
             Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '34')", pan[0], question);
 
@@ -204,6 +207,9 @@ namespace PMSBL.Tests
             Assert.Equal(1, Convert.ToInt32(saved.Rows[0]["Quota"]));
             Assert.Equal(2, Convert.ToInt32(pm.GetProjectQuotaMonitorCriteriaByProjectIDQuotaID(p.ID, quotaId).Rows[0]["Quota"]));
             Assert.Equal(0, pm.GetProjectQuotaMonitorStatus(quotaId));
+            criteriaRows.Select("Options = 'Male'")[0]["Quota"] = 0;
+            pm.SaveProjectQuotaMonitorDetails(criteriaRows, p.ID, s.ID, quotaId);
+            Assert.Equal(1, pm.GetProjectQuotaMonitorStatus(quotaId));
             pm.DeleteProjectQuotaMonitorByProjectIDQuotaID(p.ID, quotaId);
             Assert.Equal(0, pm.GetProjectQuotaMonitorDetailsProjectIDQuotaID(p.ID, quotaId, false).Rows.Count);
         }
