@@ -4,7 +4,8 @@ INSERT INTO ErrorLog (Logger, Message) VALUES ('PMSBL', 'Error log started');
 -- projects: survey statuses of a panelist's survey, project statuses, survey topics, portal addresses
 INSERT INTO SurveyStatus (ID, StatusName, IsFinal) VALUES
     (1, 'Invited', 0), (2, 'Started', 0), (3, 'Completed', 1), (4, 'Terminated', 1), (5, 'Quota Full', 1),
-    (6, 'Quality Fail', 1), (7, 'Panel Duplicate', 1), (8, 'Validation Terminate', 1);
+    (6, 'Quality Fail', 1), (7, 'Panel Duplicate', 1), (8, 'Validation Terminate', 1), (9, 'Quality Fail Pending', 1),
+    (10, 'Quality Fail Rejected', 1), (11, 'Prescreener Terminate', 1);
 INSERT INTO ProjectStatus (ID, StatusName) VALUES (1, 'New'), (2, 'Live'), (3, 'Completed'), (4, 'Closed'), (5, 'On Hold');
 INSERT INTO SurveyTopic (ID, TopicName) VALUES (1, 'General'), (2, 'Health'), (3, 'Technology'), (4, 'Travel'), (5, 'Food and Drink');
 INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES

@@ -18,14 +18,16 @@ BEGIN
     ORDER BY p.MarketId, p.ID;
 END $$
 
--- Pending-earnings campaigns, per campaign: its panelists and invites (PanelistCampaign rows) and
--- how many started without completing (SNC, status 2), completed (C, 3) and were terminated (T, 4).
+-- Pending-earnings campaigns, per campaign: its panelists (PanelistCampaign rows), the invites its
+-- send-outs mailed, and how many started without completing (SNC), completed (C) and were terminated
+-- (T), by PanelistCampaign.SurveyStatusId (1 started, 2 completed, 3 terminated).
 DROP PROCEDURE IF EXISTS PEPanelSummary $$
 CREATE PROCEDURE PEPanelSummary()
 BEGIN
     SELECT c.MarketId, IFNULL(m.MarketName, '') AS Market, c.ID AS CampaignId, IFNULL(c.CampaignName, '') AS CampaignName,
-           COUNT(DISTINCT pc.PanelistId) AS PanelistCount, COUNT(pc.ID) AS TotalInvites,
-           IFNULL(SUM(pc.StatusId = 2), 0) AS SNC, IFNULL(SUM(pc.StatusId = 3), 0) AS C, IFNULL(SUM(pc.StatusId = 4), 0) AS T
+           COUNT(DISTINCT pc.PanelistId) AS PanelistCount,
+           (SELECT COUNT(*) FROM SendOutPECampaignPanelist r WHERE r.CampaignID = c.ID) AS TotalInvites,
+           IFNULL(SUM(pc.SurveyStatusId = 1), 0) AS SNC, IFNULL(SUM(pc.SurveyStatusId = 2), 0) AS C, IFNULL(SUM(pc.SurveyStatusId = 3), 0) AS T
     FROM Campaign c
     LEFT JOIN Market m ON m.ID = c.MarketId
     LEFT JOIN PanelistCampaign pc ON pc.CampaignId = c.ID

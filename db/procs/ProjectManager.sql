@@ -2,7 +2,8 @@
 -- project set-up, and a panelist entering and leaving a survey.
 -- Project statuses (ProjectStatus): 1 New, 2 Live, 3 Completed, 4 Closed, 5 On Hold.
 -- Survey statuses (SurveyStatus): 1 Invited, 2 Started, 3 Completed, 4 Terminated, 5 Quota Full,
--- 6 Quality Fail, 7 Panel Duplicate, 8 Validation Terminate (3 and above are final).
+-- 6 Quality Fail, 7 Panel Duplicate, 8 Validation Terminate, 9 Quality Fail Pending, 10 Quality Fail
+-- Rejected, 11 Prescreener Terminate (3 and above are final).
 DELIMITER $$
 
 -- Derived Get of ProjectManager: filters on each parameter given.
@@ -794,7 +795,7 @@ BEGIN
     IF cur IS NULL THEN SET msg = 'Unique id not issued';
     ELSEIF IFNULL(CAST(NULLIF(TRIM(ProjectNID), '') AS INT), 0) NOT IN (0, pid) THEN SET msg = 'Unique id of another project';
     ELSEIF cur >= 3 THEN SET msg = 'Survey already ended';
-    ELSEIF IFNULL(StatusID, 0) NOT BETWEEN 3 AND 8 THEN SET msg = 'Invalid status';
+    ELSEIF NOT EXISTS(SELECT 1 FROM SurveyStatus st WHERE st.ID = StatusID AND st.IsFinal = 1) THEN SET msg = 'Invalid status';
     ELSE SET ok = 1, msg = 'Valid';
     END IF;
 END $$

@@ -414,30 +414,29 @@ BEGIN
     DROP TEMPORARY TABLE tmpReminder;
 END $$
 
--- Campaign send-out reminders. The send-out's panelists are its PanelistCampaign rows (status 3 =
--- completed, 4 = terminated). First the counts, then the reminders sent.
+-- Campaign send-out reminders. The send-out's panelists are its SendOutPECampaignPanelist rows; those
+-- who have not opened the send-out's mail can be reminded. First the counts, then the reminders sent.
 DROP PROCEDURE IF EXISTS SendOutReminderCountGet $$
 CREATE PROCEDURE SendOutReminderCountGet(IN SendOutID INT)
 BEGIN
-    SELECT COUNT(pc.ID) AS Total, IFNULL(SUM(pc.StatusId < 3), 0) AS ReminderEligible, IFNULL(SUM(pc.StatusId = 3), 0) AS Completed,
-           IFNULL(SUM(pc.StatusId = 4), 0) AS `Terminated`
-    FROM PanelistCampaign pc WHERE pc.SendOutPEId = SendOutID;
-    SELECT COUNT(*) AS RemindersSent, IFNULL(SUM(r.PanelistCount), 0) AS PanelistsReminded FROM SendOutReminder r WHERE r.SendOutID = SendOutID;
+    SELECT COUNT(r.ID) AS Total, IFNULL(SUM(r.IsEmailOpened = 0), 0) AS ReminderEligible, IFNULL(SUM(r.IsEmailOpened), 0) AS EmailOpened
+    FROM SendOutPECampaignPanelist r WHERE r.SendOutPECampaignID = SendOutID;
+    SELECT COUNT(*) AS RemindersSent, IFNULL(SUM(m.PanelistCount), 0) AS PanelistsReminded FROM SendOutReminder m WHERE m.SendOutID = SendOutID;
 END $$
 
 DROP PROCEDURE IF EXISTS SendOutReminderGet $$
 CREATE PROCEDURE SendOutReminderGet(IN SendOutID INT)
 BEGIN
-    SELECT r.ID, r.CampaignID, r.SendOutID, r.PanelistCount, r.CreatedDate FROM SendOutReminder r WHERE r.SendOutID = SendOutID ORDER BY r.ID DESC;
+    SELECT m.ID, m.CampaignID, m.SendOutID, m.PanelistCount, m.CreatedDate FROM SendOutReminder m WHERE m.SendOutID = SendOutID ORDER BY m.ID DESC;
 END $$
 
--- The send-out's panelists who have not ended the campaign survey and whom mainqry selects, as ID.
+-- The send-out's panelists who have not opened its mail and whom mainqry selects, as ID.
 DROP PROCEDURE IF EXISTS GetSendOutReminderPanelistForCombinedExpression $$
 CREATE PROCEDURE GetSendOutReminderPanelistForCombinedExpression(IN mainqry LONGTEXT, IN SendOutID INT, IN CampaignID INT)
 BEGIN
-    SET @pmsReminderSql = CONCAT('SELECT DISTINCT pc.PanelistId AS ID FROM PanelistCampaign pc WHERE pc.StatusId < 3',
-        ' AND pc.SendOutPEId = ? AND (? = 0 OR pc.CampaignId = ?)',
-        IF(TRIM(IFNULL(mainqry, '')) = '', '', CONCAT(' AND pc.PanelistId IN (', mainqry, ')')), ' ORDER BY pc.PanelistId');
+    SET @pmsReminderSql = CONCAT('SELECT DISTINCT r.PanelistID AS ID FROM SendOutPECampaignPanelist r WHERE r.IsEmailOpened = 0',
+        ' AND r.SendOutPECampaignID = ? AND (? = 0 OR r.CampaignID = ?)',
+        IF(TRIM(IFNULL(mainqry, '')) = '', '', CONCAT(' AND r.PanelistID IN (', mainqry, ')')), ' ORDER BY r.PanelistID');
     SET @pmsS = IFNULL(SendOutID, 0), @pmsC = IFNULL(CampaignID, 0);
     PREPARE stmt FROM @pmsReminderSql;
     EXECUTE stmt USING @pmsS, @pmsC, @pmsC;

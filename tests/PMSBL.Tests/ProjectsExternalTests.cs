@@ -49,7 +49,8 @@ namespace PMSBL.Tests
             Projects.End(rows[1]["UniqueID"].ToString(), 3);
             int campaign = Db.Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE summary', @p0)", market);
             int[] pan = Projects.NewPanelists(2);
-            Db.Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SendOutPEId, StatusId) VALUES (@p0, @p2, 1, 4), (@p1, @p2, 1, 3), (@p1, @p2, 2, 2)", pan[0], pan[1], campaign);
+            Db.Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SurveyStatusId) VALUES (@p0, @p2, 3), (@p1, @p2, 2), (@p1, @p2, 1)", pan[0], pan[1], campaign);
+            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistID) VALUES (1, @p2, @p0), (1, @p2, @p1), (2, @p2, @p1)", pan[0], pan[1], campaign);
 
             PanelSummaryManager sum = new PanelSummaryManager();
             SurveyPanelSummary s = sum.SurveyPanelSummaryGet().Single(x => x.ProjectId == p.ID);
