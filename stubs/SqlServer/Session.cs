@@ -159,7 +159,8 @@ namespace SqlServerStandIn
         }
 
         static string Show(object v) => v == null ? "NULL" : v is byte[] b ? $"<{b.Length} bytes>" : v is string s ? (s.Length > 60 ? "'" + s.Substring(0, 60) + "...'" : "'" + s + "'") : Enc.ToStr(v);
-        static string Bare(string name) => name.TrimStart('@');
+        // SQL Server compares names without their trailing spaces, so "@GroupId " is @GroupId.
+        static string Bare(string name) => name.TrimStart('@').TrimEnd();
 
         MySqlCommand Command(string text, List<Param> ps)
         {

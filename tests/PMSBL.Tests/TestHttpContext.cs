@@ -1,6 +1,7 @@
 using System.Configuration;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Web;
 using System.Web.SessionState;
 using Xunit;
@@ -9,21 +10,39 @@ using Xunit;
 // at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
 namespace PMSBL.Tests
 {
     /// <summary>
     /// Sets up HttpContext.Current with an empty Session, as a page request of the web application
-    /// has, for the code that reads it. Mono switches the configuration to the web application's
-    /// when the first HttpRequest is made; the test keeps reading its own config file.
+    /// has, for the code that reads it.
     /// </summary>
     static class TestHttpContext
     {
-        public static HttpSessionState Start()
+        /// <summary>
+        /// Mono switches the configuration to the web application's the first time System.Web
+        /// starts (a request made, HttpUtility called). That happens here, once, before any test,
+        /// and the tests keep reading their own config file.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void KeepTestConfiguration()
         {
             FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
             object testConfiguration = configSystem.GetValue(null);
-            HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+            new HttpRequest("", "http://localhost/", "");
             configSystem.SetValue(null, testConfiguration);
+        }
+
+        public static HttpSessionState Start()
+        {
+            HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("test", new SessionStateItemCollection(),
                 new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = context;
