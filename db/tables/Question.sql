@@ -13,7 +13,6 @@ CREATE TABLE Question (
     TextBeforeAnswer TEXT NULL,
     TextAfterAnswer TEXT NULL,
     GridTypeSchema TEXT NULL,
-    MappedQuestionText TEXT NULL,
     IsActive TINYINT(1) NOT NULL DEFAULT 1,
     CreatedBy INT NOT NULL DEFAULT 0,
     CreatedDate DATETIME NULL,

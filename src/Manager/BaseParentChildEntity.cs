@@ -1513,7 +1513,7 @@ namespace PMSBL.Manager
 
                         QuestionCategory = Convert.ToString(dr["QuestionCategory"]),
                         QuestionType = Convert.ToString(dr["QuestionType"]),
-                        QuestionCategoryId = Convert.ToByte(dr["questiontypeid"])
+                        QuestionCategoryId = Convert.ToByte(dr["questioncategoryid"])
                     });
                 }
             }

@@ -131,7 +131,7 @@ namespace PMSBL.Manager
             ExcludedFieldsForSave = new string[] { "CreatedDate", "ModifiedDate", "CreatedBy", "ModifiedBy", "IsActive", "PanelistIdArr" };
 
             var PanelistBucketobj = new PanelistBucket();
-            PanelistBucketobj = Save(Obj);
+            PanelistBucketobj = Save(Obj, ExcludedFieldsForSave);
 
             if (PanelistBucketobj != null)
             {

@@ -1,0 +1,9 @@
+CREATE TABLE BucketGroup (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    BucketGroupName VARCHAR(200) NOT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

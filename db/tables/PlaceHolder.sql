@@ -1,0 +1,13 @@
+CREATE TABLE PlaceHolder (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    HolderName VARCHAR(200) NOT NULL,
+    HolderValue VARCHAR(500) NULL,
+    Description VARCHAR(1000) NULL,
+    HolderType VARCHAR(100) NULL,
+    EventId INT NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);
