@@ -13,3 +13,12 @@ INSERT INTO QuestionCategory (ID, CategoryName, IsExternalSample, CreatedDate) V
     (9, 'Media', 1, NOW()), (10, 'Shopping', 1, NOW()), (11, 'Employment', 1, NOW()), (12, 'Education', 1, NOW()),
     (13, 'Leisure', 1, NOW()), (14, 'Business', 1, NOW()), (15, 'Internal Fields', 0, NOW()), (16, 'Hybrid', 0, NOW()),
     (17, 'Panelist Meta Data', 0, NOW()), (18, 'Internal Conditional', 0, NOW());
+-- questions: the placeholders templates may use (nothing saves them)
+INSERT INTO PlaceHolder (HolderName, HolderValue, Description, HolderType, EventId, CreatedDate) VALUES
+    ('#ToName#', 'FirstName', 'The recipient''s name', 'Email', 0, NOW()),
+    ('#ProjectID#', 'ProjectID', 'The project''s id', 'Email', 0, NOW()),
+    ('#ProjectName#', 'ProjectName', 'The project''s name', 'Email', 0, NOW()),
+    ('#SurveyLink#', 'SurveyUrl', 'The panelist''s survey link', 'Email', 0, NOW()),
+    ('#Points#', 'Points', 'The points offered for a complete', 'Email', 0, NOW());
+-- questions: the default bucket group, which BucketsSave fills (BucketsNewSave makes new groups)
+INSERT INTO BucketGroup (ID, BucketGroupName, CreatedDate) VALUES (1, 'Default buckets', NOW());
