@@ -140,7 +140,7 @@ BEGIN
     CALL QuestionnaireSetsGet(lang);
 END $$
 
--- The poll for a panelist: the first enabled featured question that the panelist has not answered, in
+-- The polls for a panelist: the enabled featured questions that the panelist has not answered, in
 -- the language of LanguageCulture (else the market's default language): the question, then its choices.
 DROP PROCEDURE IF EXISTS spGetPollingQuestionByMarket $$
 CREATE PROCEDURE spGetPollingQuestionByMarket(IN PanelistID INT, IN MarketID INT, IN LanguageCulture VARCHAR(20))
@@ -158,7 +158,7 @@ BEGIN
     WHERE f.QuestionCategory = 'Question' AND f.IsEnabled = 1
       AND NOT EXISTS (SELECT 1 FROM PanelistProfilingData p
                       WHERE p.PanelistId = PanelistID AND p.QuestionId = f.QuestionId AND p.IsActive = 1)
-    ORDER BY f.ID LIMIT 1;
+    ORDER BY f.ID;
     CALL QuestionnaireSetsGet(lang);
 END $$
 
