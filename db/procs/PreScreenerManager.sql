@@ -26,7 +26,8 @@ BEGIN
         END IF;
     ELSE
         UPDATE PreScreener p
-        SET p.PreScreenerName = IFNULL(PreScreenerName, p.PreScreenerName), p.ProjectID = IFNULL(ProjectID, p.ProjectID),
+        SET p.PreScreenerName = IFNULL(PreScreenerName, p.PreScreenerName),
+            p.ProjectID = IF(IFNULL(ProjectID, 0) = 0, p.ProjectID, ProjectID),
             p.IsActive = IFNULL(IsActive, p.IsActive),
             p.PreScreenerTestLink = IFNULL(PreScreenerTestLink, p.PreScreenerTestLink),
             p.PreScreenerLiveLink = IFNULL(PreScreenerLiveLink, p.PreScreenerLiveLink),
@@ -36,14 +37,15 @@ BEGIN
     END IF;
 END $$
 
--- Internal: the prescreener rows (with the questionnaire XML of MarketId, else of its first market).
+-- Internal: the prescreener rows (with the questionnaire XML of MarketId, else of its first market). PreScreener
+-- redeclares IsActive, CreatedBy and ModifiedBy with other types than BaseEntity's, so a column of one of
+-- those names makes the reflection mapper fail on an ambiguous property: the active flag comes as IsEnabled.
 DROP PROCEDURE IF EXISTS PreScreenerRowsGet $$
 CREATE PROCEDURE PreScreenerRowsGet(IN PreScreenerId INT, IN ProjectID INT, IN PreScreenerName VARCHAR(500),
     IN IsActive TINYINT(1), IN MarketId INT)
 BEGIN
-    SELECT p.ID AS PreScreenerID, p.PreScreenerName, p.ProjectID, p.IsCloned, p.ClonedPreScreenerID, p.IsActive,
-        p.PreScreenerTestLink, p.PreScreenerLiveLink, CAST(p.CreatedBy AS CHAR) AS CreatedBy, p.CreatedDate,
-        CAST(p.ModifiedBy AS CHAR) AS ModifiedBy, p.ModifiedDate, CONCAT(p.ID, ' - ', p.PreScreenerName) AS PreScreenerIdName,
+    SELECT p.ID AS PreScreenerID, p.PreScreenerName, p.ProjectID, p.IsCloned, p.ClonedPreScreenerID, p.IsActive AS IsEnabled,
+        p.PreScreenerTestLink, p.PreScreenerLiveLink, p.CreatedDate, p.ModifiedDate, CONCAT(p.ID, ' - ', p.PreScreenerName) AS PreScreenerIdName,
         IFNULL(x.MarketId, 0) AS MarketID, x.PrescreenerXML
     FROM PreScreener p
     LEFT JOIN PreScreenerXML x ON x.ID = (SELECT x2.ID FROM PreScreenerXML x2 WHERE x2.PreScreenerId = p.ID
