@@ -14,6 +14,7 @@ CREATE TABLE ProjectSample (
     IsIdsProvidedByClient TINYINT(1) NOT NULL DEFAULT 0,
     IsLinkTypeDynamic TINYINT(1) NOT NULL DEFAULT 0,
     IsOldSampleInclude TINYINT(1) NOT NULL DEFAULT 0,
+    IsCustomSample TINYINT(1) NOT NULL DEFAULT 0,
     IncludedSamples VARCHAR(1000) NULL,
     PreScreenerId INT NULL,
     IsQuotaNested TINYINT(1) NULL,
