@@ -352,9 +352,9 @@ return Ds;
                                                   new SqlParameter("@IsActive",question.IsActive),
                                                   new SqlParameter("@AnswerChoice",dataTableAnswerChoice){SqlDbType=SqlDbType.Structured},
                                                   new SqlParameter("@IsRandom",question.IsRandom),
-                                                  new SqlParameter("@IsGridType",question.IsGridType),
-                                                  new SqlParameter("@GroupId",question.GroupId),
-                                                  new SqlParameter("@IsHtmlType",question.IsHtmlType),
+                                                  new SqlParameter("@IsGridType ",question.IsGridType),
+                                                  new SqlParameter("@GroupId ",question.GroupId),
+                                                  new SqlParameter("@IsHtmlType ",question.IsHtmlType),
                                                   new SqlParameter("@TextBeforeAnswer",question.TextBeforeAnswer),
                                                   new SqlParameter("@TextAfterAnswer",question.TextAfterAnswer)
                                               };

@@ -61,12 +61,14 @@ namespace PMSBL.Manager
         /// <returns></returns>
         public int SelectionCriteriaOthersSaveWithQuotaMonitor(PMSBL.Entity.SelectionCriteriaOthers ObjSCO, PMSBL.Entity.ProjectQuotaMonitor objPQM)
         {
+            // The parameter name "@CombinedFinalExpression " has a trailing space and is kept as
+            // written. Renaming it must be matched against the procedure's declared parameter.
             SqlParameter[] list = {
                                    new SqlParameter("@ID",ObjSCO.ID),
                                    new SqlParameter("@SampleId",ObjSCO.SampleId),
                                    new SqlParameter("@ProjectID",ObjSCO.ProjectId),
                                    new SqlParameter("@CriteriaType",ObjSCO.CriteriaType),
-                                   new SqlParameter("@CombinedFinalExpression",ObjSCO.CombinedFinalExpression),
+                                   new SqlParameter("@CombinedFinalExpression ",ObjSCO.CombinedFinalExpression),
                                    new SqlParameter("@CreatedBy", ObjSCO.CreatedBy),
                                    new SqlParameter("@CreatedDate",ObjSCO.CreatedDate),
                                    new SqlParameter("@ModifiedBy", ObjSCO.ModifiedBy),
