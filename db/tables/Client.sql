@@ -1,0 +1,10 @@
+CREATE TABLE Client (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ClientName VARCHAR(200) NOT NULL,
+    MarketId INT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);
