@@ -9,5 +9,6 @@ namespace PMSBL.Entity
     public class Client : BaseEntity
     {
         public int MarketId { get; set; }
+        public string ClientName { get; set; }
     }
 }

@@ -9,5 +9,6 @@ namespace PMSBL.Entity
     public class Country : BaseEntity
     {
         public string CountryName { get; set; }
+        public string CountryCode { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace PMSBL.Entity
     [Serializable]
     public class Language : BaseEntity
     {
+        public string LanguageName { get; set; }
+        public string LanguageCulture { get; set; }
     }
 }

@@ -9,6 +9,7 @@ namespace PMSBL.Entity
     public class Market : BaseEntity
     {
         public Country Country { get; set; }
+        public string MarketName { get; set; }
         public string HelpDeskEmailId { get; set; }
         public int IncentiveThreshold { get; set; }
         public decimal ConversionRate { get; set; }

@@ -8,5 +8,7 @@ namespace PMSBL.Entity
     [Serializable]
     public class MarketLanguage : BaseEntity
     {
+        public int MarketId { get; set; }
+        public int LanguageId { get; set; }
     }
 }

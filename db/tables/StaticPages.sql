@@ -1,0 +1,7 @@
+CREATE TABLE StaticPages (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ParentID INT NOT NULL DEFAULT 0,
+    MarketID INT NULL,
+    LanguageId INT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);
