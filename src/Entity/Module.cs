@@ -8,5 +8,7 @@ namespace PMSBL.Entity
     [Serializable]
     public class Module : BaseEntity
     {
+        public string ModuleName { get; set; }
+        public int ModuleGroupId { get; set; }
     }
 }

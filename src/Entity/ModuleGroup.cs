@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class ModuleGroup : BaseEntity
     {
+        public string GroupName { get; set; }
     }
 }

@@ -8,5 +8,9 @@ namespace PMSBL.Entity
     [Serializable]
     public class RolePermission : BaseEntity
     {
+        public int RoleId { get; set; }
+        public int ModuleId { get; set; }
+        public bool CanView { get; set; }
+        public bool CanEdit { get; set; }
     }
 }

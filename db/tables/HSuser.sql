@@ -1,0 +1,13 @@
+CREATE TABLE HSuser (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    FirstName VARCHAR(100) NULL,
+    LastName VARCHAR(100) NULL,
+    Email VARCHAR(200) NOT NULL,
+    Password VARCHAR(200) NULL,
+    RoleID INT NULL,
+    RoleName VARCHAR(100) NULL,
+    GroupId INT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL
+);

@@ -1,0 +1,11 @@
+CREATE TABLE Module (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ModuleName VARCHAR(100) NOT NULL,
+    ModuleGroupId INT NULL,
+    PageUrl VARCHAR(500) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

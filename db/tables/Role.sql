@@ -1,0 +1,13 @@
+CREATE TABLE Role (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    RoleName VARCHAR(100) NOT NULL,
+    Description VARCHAR(500) NULL,
+    Email VARCHAR(200) NULL,
+    LandingPage VARCHAR(500) NULL,
+    TemplateCategory VARCHAR(100) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,13 @@
+CREATE TABLE RolePermission (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    RoleId INT NOT NULL,
+    ModuleId INT NOT NULL,
+    CanView TINYINT(1) NOT NULL DEFAULT 0,
+    CanEdit TINYINT(1) NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    UNIQUE KEY UX_RolePermission (RoleId, ModuleId)
+);
