@@ -29,3 +29,7 @@ INSERT INTO UserGroups (ID, GroupName, IsRFP) VALUES
 INSERT INTO RolesAndResponsibilities (ID, RolesAndResponsibilities) VALUES
     (1, 'Project management'), (2, 'Questionnaire scripting'), (3, 'Sampling and field management'),
     (4, 'Data processing'), (5, 'Translation'), (6, 'Reporting');
+
+-- admin: regions and client categories of the client accounts
+INSERT INTO AccountRegion (ID, AccountRegionName) VALUES (1, 'US'), (2, 'Europe'), (3, 'APAC');
+INSERT INTO ClientCategory (ID, ClientCategoryName) VALUES (1, 'Pharmaceutical'), (2, 'Healthcare'), (3, 'Consumer');

@@ -1,0 +1,5 @@
+CREATE TABLE AccountManager (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    AccountManagerName VARCHAR(200) NOT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

@@ -1,0 +1,5 @@
+CREATE TABLE AccountRegion (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    AccountRegionName VARCHAR(200) NOT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);
