@@ -33,3 +33,42 @@ INSERT INTO RolesAndResponsibilities (ID, RolesAndResponsibilities) VALUES
 -- admin: regions and client categories of the client accounts
 INSERT INTO AccountRegion (ID, AccountRegionName) VALUES (1, 'US'), (2, 'Europe'), (3, 'APAC');
 INSERT INTO ClientCategory (ID, ClientCategoryName) VALUES (1, 'Pharmaceutical'), (2, 'Healthcare'), (3, 'Consumer');
+
+-- admin: look-up lists of bids (age groups, audiences, complexities, currencies, tools, methodologies)
+INSERT INTO AgeGroup (ID, AgeGroupName, MinAge, MaxAge) VALUES
+    (1, '18-24', 18, 24), (2, '25-34', 25, 34), (3, '35-44', 35, 44), (4, '45-54', 45, 54), (5, '55+', 55, NULL);
+INSERT INTO Audience (ID, AudienceName, IsNiche) VALUES
+    (1, 'General population', 0), (2, 'B2B', 0), (3, 'Physicians', 1), (4, 'IT decision makers', 1), (5, 'Patients', 1);
+INSERT INTO Complexity (ID, ComplexityName) VALUES (1, 'Low'), (2, 'Medium'), (3, 'High');
+INSERT INTO Currency (ID, CurrencyName, CurrencyCode) VALUES
+    (1, 'US Dollar', 'USD'), (2, 'Euro', 'EUR'), (3, 'Pound Sterling', 'GBP'), (4, 'Indian Rupee', 'INR');
+INSERT INTO Tool (ID, ToolName) VALUES (1, 'Translation'), (2, 'Coding'), (3, 'Data processing'), (4, 'Charting');
+INSERT INTO Methodology (ID, MethodologyName) VALUES
+    (1, 'Online survey'), (2, 'CATI'), (3, 'Face to face'), (4, 'Qualitative'), (5, 'Mobile survey');
+
+-- admin: comparison operators and the question types (ids as the questions area's QuestionType) that offer them
+INSERT INTO Operator (ID, OperatorName, OperatorText, Description) VALUES
+    (1, 'Equal', '=', 'Is equal to'), (2, 'NotEqual', '!=', 'Is not equal to'),
+    (3, 'GreaterThan', '>', 'Is greater than'), (4, 'LessThan', '<', 'Is less than'),
+    (5, 'GreaterOrEqual', '>=', 'Is greater than or equal to'), (6, 'LessOrEqual', '<=', 'Is less than or equal to'),
+    (7, 'Between', 'Between', 'Lies between two values'), (8, 'Contains', 'Contains', 'Contains the text'),
+    (9, 'IsFilled', 'Is filled', 'Has an answer'), (10, 'IsNotFilled', 'Is not filled', 'Has no answer');
+INSERT INTO QuestionTypeOperator (QuestionTypeID, OperatorID, IsVisible) VALUES
+    (1, 1, 1), (1, 2, 1), (1, 8, 1), (1, 9, 1), (1, 10, 1),
+    (2, 1, 1), (2, 2, 1), (2, 3, 1), (2, 4, 1), (2, 5, 1), (2, 6, 1), (2, 7, 1), (2, 9, 1), (2, 10, 1),
+    (3, 1, 1), (3, 2, 1), (3, 3, 1), (3, 4, 1), (3, 5, 1), (3, 6, 1), (3, 7, 1), (3, 9, 1), (3, 10, 1),
+    (4, 1, 1), (4, 2, 1), (4, 3, 1), (4, 4, 1), (4, 7, 1), (4, 9, 1), (4, 10, 1),
+    (5, 1, 1), (5, 2, 1), (5, 9, 0), (5, 10, 0), (6, 1, 1), (6, 2, 1), (6, 9, 0), (6, 10, 0),
+    (7, 1, 1), (7, 2, 1), (7, 9, 0), (7, 10, 0), (8, 1, 1), (8, 2, 1), (8, 9, 0), (8, 10, 0),
+    (9, 1, 1), (9, 2, 1);
+
+-- admin: internal fields (3 is Age, PMSLIB.Enumerations.InternalField) and their answer choices
+INSERT INTO InternalFields (ID, FieldName, DisplayName, TableName, QuestionTypeId) VALUES
+    (1, 'Gender', 'Gender', 'Panelist', 5), (2, 'DateOfBirth', 'Date of birth', 'Panelist', 4),
+    (3, 'Age', 'Age', 'Panelist', 3), (4, 'City', 'City', 'Panelist', 1),
+    (5, 'DateOfJoining', 'Date of joining', 'Panelist', 4), (6, 'IsMobileNumberVerified', 'Mobile number verified', 'Panelist', 8);
+INSERT INTO InternalFieldAnswerChoice (InternalFieldId, `Text`, `Value`, Sequence) VALUES
+    (1, 'Male', 'Male', 1), (1, 'Female', 'Female', 2), (6, 'Yes', '1', 1), (6, 'No', '0', 2);
+
+-- admin: the SQS queue that the bounce reader polls
+INSERT INTO SQSQueue (ID, QueueName, QueueUrl) VALUES (1, 'pms-ses-bounces', 'https://sqs.example.invalid/000000000000/pms-ses-bounces');

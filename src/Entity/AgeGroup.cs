@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class AgeGroup : BaseEntity
     {
+        public string AgeGroupName { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class Audience : BaseEntity
     {
+        public string AudienceName { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class Complexity : BaseEntity
     {
+        public string ComplexityName { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class Currency : BaseEntity
     {
+        public string CurrencyName { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace PMSBL.Entity
     [Serializable]
     public class SQS : BaseEntity
     {
+        public string QueueName { get; set; }
+        public string QueueUrl { get; set; }
     }
 }

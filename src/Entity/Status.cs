@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class Status : BaseEntity
     {
+        public string StatusName { get; set; }
     }
 }

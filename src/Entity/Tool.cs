@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class Tool : BaseEntity
     {
+        public string ToolName { get; set; }
     }
 }

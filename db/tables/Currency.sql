@@ -1,0 +1,6 @@
+CREATE TABLE Currency (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CurrencyName VARCHAR(100) NOT NULL,
+    CurrencyCode VARCHAR(10) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

@@ -1,0 +1,9 @@
+CREATE TABLE DocumentsLibrary (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    DocumentsLink VARCHAR(1000) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,5 @@
+CREATE TABLE Methodology (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    MethodologyName VARCHAR(200) NOT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);
