@@ -88,7 +88,7 @@ END $$
 DROP PROCEDURE IF EXISTS GetMarketsSocialInfo $$
 CREATE PROCEDURE GetMarketsSocialInfo(IN marketId INT)
 BEGIN
-    SELECT m.ID AS MarketId, m.MarketName, m.FacebookUrl, m.TwitterUrl, m.LinkedInUrl, m.HelpDeskEmailId
+    SELECT m.ID AS MarketId, m.MarketName, m.FBLink, m.TwitterUrl, m.LinkedInUrl, m.HelpDeskEmailId
     FROM Market m WHERE m.ID = marketId;
 END $$
 

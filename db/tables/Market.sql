@@ -10,7 +10,7 @@ CREATE TABLE Market (
     JoiningPoints INT NOT NULL DEFAULT 0,
     IsOfflineIncentivesOn TINYINT(1) NOT NULL DEFAULT 0,
     IdForMobile INT NULL,
-    FacebookUrl VARCHAR(500) NULL,
+    FBLink VARCHAR(500) NULL,
     TwitterUrl VARCHAR(500) NULL,
     LinkedInUrl VARCHAR(500) NULL,
     GoogleAnalyticsCode TEXT NULL,

@@ -141,7 +141,7 @@ namespace PMSBL.Manager
         public List<Market> MarketGet(Boolean MarktStyle)
         {
             this.AppendGetSetAfterProcName = true;
-            return base.Get("@MarktStyle", true); 
+            return base.Get("@MarktStyle", MarktStyle);
         }
 
         public bool MarketDelete(Market market)

@@ -64,6 +64,7 @@ namespace PMSBL.Tests
             Assert.True(manager.MarketDelete(market));
             Assert.DoesNotContain(manager.GetSeedValue(), p => p.Key == id);
             Assert.DoesNotContain(manager.MarketGet(true), m => m.ID == market.ID);
+            Assert.Contains(manager.MarketGet(false), m => m.ID == market.ID);
             Assert.False(manager.MarketSearchByID(market.ID).Single().IsActive);
         }
 
