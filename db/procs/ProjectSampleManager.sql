@@ -240,14 +240,18 @@ BEGIN
     DROP TEMPORARY TABLE tmpDraw;
 END $$
 
--- Records the earlier samples a sample includes and returns their panelists, who are not mailed again.
+-- Records the earlier samples (comma-separated ids) a sample includes. Two callers share it:
+-- ProjectSampleManager (SampleIds, ProjectID, SampleId), which gets back those samples' panelists, who
+-- are not mailed again, and SelectionCriteriaQuotaDistributionManager (ID = the sample, SampleIDs).
 DROP PROCEDURE IF EXISTS IncludeSampleSave $$
-CREATE PROCEDURE IncludeSampleSave(IN SampleIds TEXT, IN ProjectID INT, IN SampleId INT)
+CREATE PROCEDURE IncludeSampleSave(IN ID INT, IN SampleIds TEXT, IN ProjectID INT, IN SampleId INT)
 BEGIN
+    DECLARE target INT DEFAULT IFNULL(SampleId, ID);
     DECLARE ids TEXT DEFAULT REPLACE(IFNULL(SampleIds, ''), ' ', '');
-    UPDATE ProjectSample s SET s.IncludedSamples = ids, s.IsOldSampleInclude = 1 WHERE s.ID = SampleId;
+    UPDATE ProjectSample s SET s.IncludedSamples = NULLIF(ids, ''), s.IsOldSampleInclude = IF(ids = '', 0, 1), s.ModifiedDate = NOW()
+    WHERE s.ID = target;
     SELECT DISTINCT x.PanelistID FROM PanelistSurvey x
-    WHERE FIND_IN_SET(x.SampleID, ids) > 0 AND x.SampleID <> SampleId AND x.IsTest = 0 AND x.PanelistID <> 0
+    WHERE FIND_IN_SET(x.SampleID, ids) > 0 AND x.SampleID <> target AND x.IsTest = 0 AND x.PanelistID <> 0
     ORDER BY x.PanelistID;
 END $$
 

@@ -3,5 +3,12 @@ CREATE TABLE PanelistProfilingData (
     PanelistId INT NOT NULL,
     QuestionId INT NOT NULL,
     Answer TEXT NULL,
-    KEY IX_PanelistProfilingData_Panelist (PanelistId, QuestionId)
+    Comments TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_PanelistProfilingData_Panelist (PanelistId, QuestionId),
+    KEY IX_PanelistProfilingData_Question (QuestionId)
 );

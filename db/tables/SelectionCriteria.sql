@@ -4,5 +4,10 @@ CREATE TABLE SelectionCriteria (
     SendOutPEId INT NOT NULL DEFAULT 0,
     ProjectID INT NOT NULL DEFAULT 0,
     CombinedFinalExpression TEXT NULL,
-    IsActive TINYINT(1) NOT NULL DEFAULT 1
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_SelectionCriteria_Sample (SampleId)
 );
