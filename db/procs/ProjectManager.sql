@@ -883,15 +883,17 @@ BEGIN
     ORDER BY e.ID DESC LIMIT 1;
 END $$
 
--- The finishing page (HTML) of this type for the unique id's project market (or the general one).
+-- The finishing page (HTML) of this type in a language of the unique id's project market (its
+-- default language first).
 DROP PROCEDURE IF EXISTS GetFinishingPageTemplate $$
 CREATE PROCEDURE GetFinishingPageTemplate(IN UniqueID VARCHAR(100), IN TemplateTypeID INT)
 BEGIN
     SELECT f.TemplateContent
     FROM PanelistSurvey x JOIN Project p ON p.ID = x.ProjectID
-    JOIN FinishingPageTemplate f ON f.TemplateType = TemplateTypeID AND f.MarketID IN (p.MarketId, 0) AND f.IsActive = 1
-    WHERE x.UniqueID = UniqueID
-    ORDER BY f.MarketID DESC, f.ID DESC LIMIT 1;
+    JOIN FinishingPageTemplate f ON f.TemplateType = TemplateTypeID AND f.IsActive = 1
+    LEFT JOIN MarketLanguage ml ON ml.MarketId = p.MarketId AND ml.LanguageId = f.LanguageID AND ml.IsActive = 1
+    WHERE x.UniqueID = UniqueID AND (ml.ID IS NOT NULL OR f.MarketID <> 0 AND f.MarketID = p.MarketId)
+    ORDER BY IFNULL(ml.IsDefault, 0) DESC, f.ID DESC LIMIT 1;
 END $$
 
 -- The project's end links with the unique id filled in, to try a survey's ends.

@@ -41,7 +41,9 @@ namespace PMSBL.Tests
         [Fact]
         public void SurveyAndPendingEarningsPanelSummaries()
         {
-            int market = Db.Insert("INSERT INTO Market (MarketName) VALUES (@p0)", Projects.Unique("Mkt"));
+            string marketName = Projects.Unique("Mkt");
+            Assert.True(new MarketManager().SaveMarket(new Market { MarketName = marketName, Country = new Country { ID = 1 }, IsActive = true }));
+            int market = new MarketManager().MarketSearchByName(marketName).Single().ID;
             Project p = Projects.NewProject(Projects.Unique("Sum"), marketId: market);
             DataRow[] rows = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(3));
             Projects.Enter(rows[0]);

@@ -179,7 +179,7 @@ namespace PMSBL.Tests
             Projects.Draw(p.ProjectSample[1], Projects.NewPanelists(1));
             Projects.Enter(rows[2]);
             Projects.End(rows[2]["UniqueID"].ToString(), 3);
-            int question = Db.Insert("INSERT INTO Question (QuestionName) VALUES ('City')");
+            int question = Projects.NewQuestion("City");
             Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, 'Pune')", pan[0], question);
             ProjectSampleManager sm = new ProjectSampleManager();
 

@@ -52,13 +52,34 @@ namespace PMSBL.Tests
             return new ProjectManager().PanelistSurveySave(new List<string> { row["UniqueID"].ToString(), row["PanelistID"].ToString(), row["SurveyUrl"].ToString(), "", "", mode, row["SurveyUrl"].ToString(), "Firefox 120", "", "false" });
         }
 
+        internal static int NewQuestion(string name, byte category = 17)
+        {
+            int id = new QuestionManager().QuestionSave(new Question { QuestionName = Unique(name), QuestionText = name + "?", QuestionTypeId = 8, QuestionCategoryId = category,
+                IsActive = true, AnswerChoice = new List<AnswerChoice>() });
+            Assert.True(id > 0);
+            return id;
+        }
+
+        internal static int NewCriteria(int sampleId, string expression)
+        {
+            SelectionCriteria saved = new SelectionCriteriaManager().SelectionCriteriaSave(new SelectionCriteria { SampleId = sampleId, CombinedFinalExpression = expression });
+            Assert.True(saved.ID > 0);
+            return saved.ID;
+        }
+
+        internal static int NewUser(string email)
+        {
+            Assert.True(new UserManager().SaveUser(new User { FirstName = "PM", LastName = "Team", Email = email, Password = "Secret1", IsActive = true }));
+            return new UserManager().UsersGet(email).Single().ID;
+        }
+
         internal static List<string> End(string uniqueId, int status, int projectId = 0)
         {
             return new ProjectManager().ProjectStatusupdate(new PanelistSurvey { UniqueId = uniqueId, PanelistSurveyStatus = status, ProjectId = projectId });
         }
     }
 
-    /// <summary>Rows of other areas' tables (until their managers' procedures are on main) and reads of tables no manager reads.</summary>
+    /// <summary>Rows of other areas' tables whose managers' procedures are not on main yet, and reads of tables no manager reads.</summary>
     static class Db
     {
         static SqlCommand Command(string sql, object[] args)
@@ -134,7 +155,7 @@ namespace PMSBL.Tests
             Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { tester, "0", "", p.ID.ToString(), "", "test", "", "", "", "1" }));
             Assert.Equal(1, new ProjectManager().PanelistsurveytestingGet(tester, p.ID));
             Assert.Equal("Test", new ProjectManager().GetPanelistType(tester, p.ID));
-            int question = Db.Insert("INSERT INTO Question (QuestionName, QuestionText, QuestionCategoryId) VALUES ('Age', 'Your age?', 17)");
+            int question = Projects.NewQuestion("Age");
             Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '34')", pan[0], question);
 
             ProjectManager pm = new ProjectManager();
@@ -180,8 +201,8 @@ namespace PMSBL.Tests
             ProjectSample s = p.ProjectSample[0];
             int[] pan = Projects.NewPanelists(2);
             DataRow[] rows = Projects.Draw(s, pan);
-            int question = Db.Insert("INSERT INTO Question (QuestionName, QuestionText, QuestionCategoryId) VALUES ('Gender', 'Your gender?', 17)");
-            int criteria = Db.Insert("INSERT INTO SelectionCriteria (SampleId, ProjectID, CombinedFinalExpression) VALUES (@p0, @p1, '(Q1A$1)')", s.ID, p.ID);
+            int question = Projects.NewQuestion("Gender");
+            int criteria = Projects.NewCriteria(s.ID, "(Q1A$1)");
             Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 1, '=', 'Your gender?', 'Female', 17)", criteria, question);
             Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 2, '=', 'Your gender?', 'Male', 17)", criteria, question);
             Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '1'), (@p2, @p1, '2')", pan[0], question, pan[1]);
@@ -255,6 +276,7 @@ namespace PMSBL.Tests
             Assert.True(pm.RedirectLink().Rows.Count >= 2);
             Assert.Equal(2, pm.Projectredirectscheck(a.ID));
             Assert.Equal(4, pm.GetEndpagelinks(a.ID).Rows.Count);
+            // No manager sets a project's end links (they are made from PortalURL): a client's own link stands in.
             Db.Scalar("UPDATE Project SET CompleteLink = 'http://x.example/c' WHERE ID = @p0", a.ID);
             Assert.Equal(a.ID, Convert.ToInt32(pm.CloneLink(a.ID).Rows[0]["ProjectID"]));
             Assert.Equal("http://x.example/c", pm.CloneLink(a.ID, b.ID).Rows[0]["CompleteLink"]);
@@ -285,9 +307,9 @@ namespace PMSBL.Tests
         {
             Project p = Projects.NewProject(Projects.Unique("Crit"));
             int sample = p.ProjectSample[0].ID;
-            int criteria = Db.Insert("INSERT INTO SelectionCriteria (SampleId, ProjectID, CombinedFinalExpression) VALUES (@p0, @p1, '(Q3A$1)')", sample, p.ID);
+            int criteria = Projects.NewCriteria(sample, "(Q3A$1)");
             Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, 3, 1, '=')", criteria);
-            int other = Db.Insert("INSERT INTO SelectionCriteriaOthers (SampleId, ProjectId, CriteriaType, CombinedFinalExpression) VALUES (@p0, @p1, 2, '(Q3A$1)')", sample, p.ID);
+            int other = new SelectionCriteriaOthersManager().SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = p.ID, CriteriaType = 2, CombinedFinalExpression = "(Q3A$1)" }).ID;
 
             ProjectManager pm = new ProjectManager();
             Assert.Equal("(Q3A$1)", pm.FilterCriteriaOfSample(sample).Rows[0]["CombinedFinalExpression"]);
@@ -300,8 +322,7 @@ namespace PMSBL.Tests
         [Fact]
         public void APanelistEntersAndLeavesASurvey()
         {
-            int market = new Random().Next(1000, 1000000);
-            Project p = Projects.NewProject(Projects.Unique("Enter"), needed: 5, marketId: market);
+            Project p = Projects.NewProject(Projects.Unique("Enter"), needed: 5, marketId: 2);
             ProjectSample s = p.ProjectSample[0];
             int[] pan = Projects.NewPanelists(2);
             DataRow[] rows = Projects.Draw(s, pan);
@@ -347,8 +368,13 @@ namespace PMSBL.Tests
                 ExternalVendorCompletesLink = "http://vendor.example/c?id=<#uniqueid#>", ExternalVendorTerminatesLink = "http://vendor.example/t?id=<#uniqueid#>" });
             Assert.Equal("http://vendor.example/t?id=" + uid, pm.GetUrlForExternalsample(4, uid));
             Assert.Equal("External", pm.GetPanelistType(uid, 0));
-            Db.Insert("INSERT INTO FinishingPageTemplate (TemplateContent, TemplateType, MarketID) VALUES ('<p>Thanks</p>', 3, 0), ('<p>Thanks, market</p>', 3, @p0)", market);
-            Assert.Equal("<p>Thanks, market</p>", pm.GetFinishingPageTemplate(uid, 3));
+            int type = new Random().Next(1000, 1000000);
+            FinishingPageTemplateManager pages = new FinishingPageTemplateManager();
+            Assert.True(pages.FinishingPageTemplateSave(new FinishingPageTemplate { TemplateType = type, LanguageID = 4, TemplateContent = "<p>Danke</p>", IsActive = true }));
+            Assert.True(pages.FinishingPageTemplateSave(new FinishingPageTemplate { TemplateType = type, LanguageID = 2, TemplateContent = "<p>Dhanyavaad</p>", IsActive = true }));
+            Assert.Equal("<p>Dhanyavaad</p>", pm.GetFinishingPageTemplate(uid, type));
+            Assert.True(pages.FinishingPageTemplateSave(new FinishingPageTemplate { TemplateType = type, LanguageID = 1, TemplateContent = "<p>Thanks</p>", IsActive = true }));
+            Assert.Equal("<p>Thanks</p>", pm.GetFinishingPageTemplate(uid, type));
         }
 
         [Fact]
@@ -379,8 +405,8 @@ namespace PMSBL.Tests
         public void CompletingTheProjectMailsTheProjectTeam()
         {
             string a = Projects.Unique("pm-a").ToLower() + "@pms.local", b = Projects.Unique("pm-b").ToLower() + "@pms.local";
-            int creator = Db.Insert("INSERT INTO Users (Email) VALUES (@p0)", a);
-            int member = Db.Insert("INSERT INTO Users (Email) VALUES (@p0)", b);
+            int creator = Projects.NewUser(a);
+            int member = Projects.NewUser(b);
             new EmailTemplateManager().EmailTemplateSave(new EmailTemplate { TemplateName = "Project Completed Successfully", Sender = "pms@pms.local", IsActive = true,
                 Subject = "Project completed", Content = "<p>Dear #ToName#, #ProjectName# (#ProjectID#) has its completes.</p>", TextContent = "The project has its completes." });
             Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["filepath"], "htmlfile"));
