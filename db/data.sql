@@ -94,3 +94,15 @@ INSERT INTO InternalFieldAnswerChoice (InternalFieldId, `Text`, `Value`, Sequenc
 
 -- admin: the SQS queue that the bounce reader polls
 INSERT INTO SQSQueue (ID, QueueName, QueueUrl) VALUES (1, 'pms-ses-bounces', 'https://sqs.example.invalid/000000000000/pms-ses-bounces');
+
+-- content: draw frequencies (the interval to the next draw of a series; 1 = once), draw and ticket statuses, the
+-- prizes a draw can offer and the terms and conditions a bid can refer to (nothing saves these)
+INSERT INTO DrawFrequency (ID, DrawFrequency, IntervalDays, IntervalMonths) VALUES
+    (1, 'Once', 0, 0), (2, 'Weekly', 7, 0), (3, 'Monthly', 0, 1), (4, 'Quarterly', 0, 3);
+INSERT INTO DrawStatus (ID, DrawStatusName) VALUES (1, 'Open'), (2, 'Postponed'), (3, 'Drawn');
+INSERT INTO TicketStatus (ID, TicketStatus) VALUES (1, 'Active'), (2, 'Won'), (3, 'Not won'), (4, 'Cancelled');
+INSERT INTO Prize (ID, PrizeName) VALUES
+    (1, 'Shopping voucher 100'), (2, 'Shopping voucher 50'), (3, 'Tablet'), (4, 'Smartphone'), (5, 'Bonus points 500');
+INSERT INTO TermsandConditions (ID, Title, Description, CreatedDate) VALUES
+    (1, 'Standard terms', 'Prices are valid for 30 days from the date of the bid. Invoicing on completion of fieldwork.', NOW()),
+    (2, 'Tracker terms', 'Prices are valid for the agreed waves. Invoicing at the end of each wave.', NOW());

@@ -3,10 +3,14 @@ using System;
 namespace PMSBL.Entity
 {
     /// <summary>
-    /// Static content of the panel site (no members are used by the code yet).
+    /// A named piece of static content of the panel site for a market in one language.
     /// </summary>
     [Serializable]
     public class PSStaticContent : BaseEntity
     {
+        public int MarketId { get; set; }
+        public int LanguageId { get; set; }
+        public string ContentName { get; set; }
+        public string Content { get; set; }
     }
 }

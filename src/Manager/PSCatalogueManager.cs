@@ -70,6 +70,7 @@ namespace PMSBL.Manager
                 keyValues.Add(new KeyValuePair<string, string>("ID", psCatalog.ID.ToString()));
                 SqlHelper sqlHelper = new SqlHelper();
                 var dt_deletePSCatalog = sqlHelper.GetDataTable("dbo.PSCatalogDelete", keyValues);
+                blnResult = true;
             }
             catch (Exception ex)
             {

@@ -469,6 +469,7 @@ namespace PMSBL.Manager
                 param.Add(new KeyValuePair<string, string>("ID", sweepStakes.DrawID.ToString()));
                 SqlHelper sqlHelper = new SqlHelper();
                 sqlHelper.GetDataTable("dbo.DrawDelete", param);
+                status = true;
 
             }
             catch (Exception ex)

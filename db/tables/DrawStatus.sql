@@ -1,0 +1,4 @@
+CREATE TABLE DrawStatus (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    DrawStatusName VARCHAR(50) NOT NULL
+);

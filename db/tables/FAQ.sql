@@ -1,0 +1,14 @@
+CREATE TABLE FAQ (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    FAQCategoryId INT NOT NULL DEFAULT 0,
+    MarketId INT NOT NULL DEFAULT 0,
+    LanguageId INT NOT NULL DEFAULT 0,
+    Question TEXT NULL,
+    Answer TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_FAQ_Category (FAQCategoryId)
+);

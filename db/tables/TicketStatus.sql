@@ -1,0 +1,4 @@
+CREATE TABLE TicketStatus (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    TicketStatus VARCHAR(50) NOT NULL
+);
