@@ -7,6 +7,7 @@ CREATE TABLE PanelistCampaign (
     HistoryId INT NULL,
     IsDOI TINYINT(1) NOT NULL DEFAULT 0,
     DOIDate DATETIME NULL,
+    ActivationMode VARCHAR(20) NULL,
     IsQualityFollowup TINYINT(1) NOT NULL DEFAULT 0,
     IsVerified TINYINT(1) NOT NULL DEFAULT 0,
     VerifiedDate DATETIME NULL,

@@ -8,5 +8,7 @@ namespace PMSBL.Entity
     [Serializable]
     public class PanelistCampaign : BaseEntity
     {
+        public int PanelistId { get; set; }
+        public int? CampaignId { get; set; }
     }
 }

@@ -53,10 +53,7 @@ namespace PMSBL.Manager
             try
             {
                 List<KeyValuePair<string, string>> myKeyValuePairList = new List<KeyValuePair<string, string>>();
-                // This overload names the market parameter differently from the date-range
-                // overload and the offline export, so the spelling must match what the procedure
-                // declares.
-                myKeyValuePairList.Add(new KeyValuePair<string, string>("@MarkeetID", marketId));
+                myKeyValuePairList.Add(new KeyValuePair<string, string>("@MarketID", marketId));
                 myKeyValuePairList.Add(new KeyValuePair<string, string>("@FromMonth", fromMonth));
                 dt = new SqlHelper().GetDataTable("dbo.PanelistIncentivesToExcelGet", myKeyValuePairList);
             }

@@ -1418,9 +1418,6 @@ namespace PMSBL.Manager
             return result;
 
         }
-        /// <summary>
-        /// Only the three input parameters are added to the command.
-        /// </summary>
         public bool SaveMobileforMobileApp(int PanelistId, string MobileNo, bool IsVerified, ref string ErrorMessage)
         {
             bool Flag = false;
@@ -1435,7 +1432,7 @@ namespace PMSBL.Manager
 
                 SqlParameter intErrorMessage = new SqlParameter("@ErrorMessage", SqlDbType.VarChar, 50);
                 intErrorMessage.Direction = ParameterDirection.Output;
-
+                proc.Parameters.Add(intErrorMessage);
 
                 Flag = new SqlHelper().ExecuteQuery(proc);
 

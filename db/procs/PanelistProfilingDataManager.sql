@@ -1,0 +1,469 @@
+-- Procedures of PanelistProfilingDataManager's profile and registration jobs (and the derived child procedures
+-- of PanelistManager's profile answers).
+-- Profile answers arrive as a table-valued parameter of rows (ID, PanelistId, QuestionId, Answer, CreatedBy,
+-- CreatedDate, ModifiedBy, ModifiedDate[, Comments]); dates before 1900 stand for "none" (the code sends
+-- 1753-01-01 for a missing date).
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS PanelistProfilingDataGet $$
+CREATE PROCEDURE PanelistProfilingDataGet(IN ID INT, IN PanelistId INT, IN QuestionId INT, IN IsActive TINYINT(1))
+BEGIN
+    SELECT d.ID, d.PanelistId, d.QuestionId, d.Answer, d.Comments, d.IsActive, d.CreatedBy, d.CreatedDate,
+        d.ModifiedBy, d.ModifiedDate
+    FROM PanelistProfilingData d
+    WHERE (ID IS NULL OR d.ID = ID) AND (PanelistId IS NULL OR d.PanelistId = PanelistId)
+      AND (QuestionId IS NULL OR d.QuestionId = QuestionId) AND (IsActive IS NULL OR d.IsActive = IsActive)
+    ORDER BY d.PanelistId, d.QuestionId, d.ID;
+END $$
+
+-- The same read under the name derived without AppendGetSetAfterProcName (PanelistManager's child list).
+DROP PROCEDURE IF EXISTS GetPanelistProfilingData $$
+CREATE PROCEDURE GetPanelistProfilingData(IN ID INT, IN PanelistId INT, IN QuestionId INT, IN IsActive TINYINT(1))
+BEGIN
+    CALL PanelistProfilingDataGet(ID, PanelistId, QuestionId, IsActive);
+END $$
+
+-- A panelist's active answers with the question and, for a choice, the answer choice's text.
+DROP PROCEDURE IF EXISTS PanelistProfilingGetData $$
+CREATE PROCEDURE PanelistProfilingGetData(IN ID INT, IN PanelistId INT, IN QuestionId INT)
+BEGIN
+    SELECT d.ID, d.PanelistId, d.QuestionId, d.Answer, d.Comments, d.IsActive, d.CreatedBy, d.CreatedDate,
+        d.ModifiedBy, d.ModifiedDate, q.QuestionName, q.QuestionText, COALESCE(ac.AnswerChoiceText, d.Answer) AS AnswerText
+    FROM PanelistProfilingData d
+    LEFT JOIN Question q ON q.ID = d.QuestionId
+    LEFT JOIN AnswerChoice ac ON ac.QuestionId = d.QuestionId AND CAST(ac.ID AS CHAR) = d.Answer
+    WHERE d.IsActive = 1 AND (ID IS NULL OR d.ID = ID) AND (PanelistId IS NULL OR d.PanelistId = PanelistId)
+      AND (QuestionId IS NULL OR d.QuestionId = QuestionId)
+    ORDER BY d.PanelistId, d.QuestionId, d.ID;
+END $$
+
+-- Saves answers given as table rows. pPanelistId, when given, is the panelist of every row. A row with the ID of
+-- an answer updates it; the other rows are new answers, and they replace the panelist's other answers to the
+-- same question (so a multiple choice is saved as a whole).
+DROP PROCEDURE IF EXISTS PanelistAnswersSave $$
+CREATE PROCEDURE PanelistAnswersSave(IN pPanelistId INT, IN pRows LONGTEXT)
+BEGIN
+    DROP TEMPORARY TABLE IF EXISTS tmpAnswers;
+    CREATE TEMPORARY TABLE tmpAnswers AS
+    SELECT t.RowNo, IFNULL(t.ID, 0) AS ID, COALESCE(pPanelistId, t.PanelistId) AS PanelistId, t.QuestionId, t.Answer,
+        t.Comments, IFNULL(t.CreatedBy, 0) AS CreatedBy, IF(YEAR(t.CreatedDate) < 1900, NULL, t.CreatedDate) AS CreatedDate,
+        IFNULL(t.ModifiedBy, 0) AS ModifiedBy, IF(YEAR(t.ModifiedDate) < 1900, NULL, t.ModifiedDate) AS ModifiedDate
+    FROM JSON_TABLE(IFNULL(pRows, '[]'), '$[*]' COLUMNS(RowNo FOR ORDINALITY, ID INT PATH '$[0]', PanelistId INT PATH '$[1]',
+         QuestionId INT PATH '$[2]', Answer TEXT PATH '$[3]', CreatedBy INT PATH '$[4]', CreatedDate DATETIME PATH '$[5]',
+         ModifiedBy INT PATH '$[6]', ModifiedDate DATETIME PATH '$[7]', Comments TEXT PATH '$[8]')) t
+    WHERE IFNULL(COALESCE(pPanelistId, t.PanelistId), 0) <> 0 AND t.QuestionId IS NOT NULL;
+    DROP TEMPORARY TABLE IF EXISTS tmpAnswerKeys;
+    CREATE TEMPORARY TABLE tmpAnswerKeys AS SELECT DISTINCT a.PanelistId, a.QuestionId FROM tmpAnswers a;
+    DROP TEMPORARY TABLE IF EXISTS tmpAnswerIds;
+    CREATE TEMPORARY TABLE tmpAnswerIds AS SELECT a.ID FROM tmpAnswers a WHERE a.ID > 0;
+    DELETE d FROM PanelistProfilingData d JOIN tmpAnswerKeys k ON k.PanelistId = d.PanelistId AND k.QuestionId = d.QuestionId
+    WHERE d.ID NOT IN (SELECT i.ID FROM tmpAnswerIds i);
+    UPDATE PanelistProfilingData d JOIN tmpAnswers a ON a.ID = d.ID AND a.PanelistId = d.PanelistId
+    SET d.QuestionId = a.QuestionId, d.Answer = a.Answer, d.Comments = IFNULL(a.Comments, d.Comments), d.IsActive = 1,
+        d.ModifiedBy = a.ModifiedBy, d.ModifiedDate = IFNULL(a.ModifiedDate, NOW());
+    INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer, Comments, IsActive, CreatedBy, CreatedDate)
+    SELECT a.PanelistId, a.QuestionId, a.Answer, a.Comments, 1, a.CreatedBy, IFNULL(a.CreatedDate, NOW())
+    FROM tmpAnswers a
+    WHERE NOT EXISTS(SELECT 1 FROM PanelistProfilingData d WHERE d.ID = a.ID AND d.PanelistId = a.PanelistId)
+    ORDER BY a.RowNo;
+END $$
+
+-- Two callers share this name: PanelistProfilingDataManager.PanelistProfileSave sends the answers as the table
+-- PanelistProfilingData; PanelistManager's panelist save sends one answer as scalar parameters (derived child
+-- save), which is inserted or updated and returned.
+DROP PROCEDURE IF EXISTS PanelistProfilingDataSave $$
+CREATE PROCEDURE PanelistProfilingDataSave(IN ID INT, IN PanelistId INT, IN QuestionId INT, IN Answer TEXT, IN Comments TEXT,
+    IN IsActive TINYINT(1), IN CreatedBy INT, IN CreatedDate DATETIME, IN ModifiedBy INT, IN ModifiedDate DATETIME,
+    IN PanelistProfilingData LONGTEXT)
+BEGIN
+    DECLARE savedId INT DEFAULT ID;
+    IF PanelistProfilingData IS NOT NULL THEN
+        CALL PanelistAnswersSave(NULL, PanelistProfilingData);
+    ELSE
+        IF IFNULL(ID, 0) = 0 THEN
+            INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer, Comments, IsActive, CreatedBy, CreatedDate)
+            VALUES (PanelistId, QuestionId, Answer, Comments, IFNULL(IsActive, 1), IFNULL(CreatedBy, 0), IFNULL(CreatedDate, NOW()));
+            SET savedId = LAST_INSERT_ID();
+        ELSE
+            UPDATE PanelistProfilingData d
+            SET d.QuestionId = IFNULL(QuestionId, d.QuestionId), d.Answer = Answer, d.Comments = Comments,
+                d.IsActive = IFNULL(IsActive, d.IsActive), d.ModifiedBy = IFNULL(ModifiedBy, 0),
+                d.ModifiedDate = IFNULL(ModifiedDate, NOW())
+            WHERE d.ID = ID;
+        END IF;
+        CALL PanelistProfilingDataGet(savedId, NULL, NULL, NULL);
+    END IF;
+END $$
+
+-- "My profile": the panelist's own details (those given) and their answers.
+DROP PROCEDURE IF EXISTS PanelistMyProfilingDataSave $$
+CREATE PROCEDURE PanelistMyProfilingDataSave(IN PanelistId INT, IN FirstName VARCHAR(100), IN LastName VARCHAR(100),
+    IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30), IN City VARCHAR(100), IN Zip VARCHAR(20), IN ModifiedBy INT,
+    IN PanelistProfilingData LONGTEXT)
+BEGIN
+    DECLARE vBirth DATETIME DEFAULT NULL;
+    CALL PanelistParseDate(DateOfBirth, vBirth);
+    IF IFNULL(PanelistId, 0) <> 0 THEN
+        UPDATE Panelist p
+        SET p.FirstName = IFNULL(FirstName, p.FirstName), p.LastName = IFNULL(LastName, p.LastName),
+            p.Gender = IFNULL(Gender, p.Gender), p.DateOfBirth = IFNULL(vBirth, p.DateOfBirth),
+            p.City = IFNULL(City, p.City), p.Zip = IFNULL(Zip, p.Zip),
+            p.ModifiedBy = IFNULL(ModifiedBy, 0), p.ModifiedDate = NOW()
+        WHERE p.ID = PanelistId;
+    END IF;
+    CALL PanelistAnswersSave(NULLIF(PanelistId, 0), PanelistProfilingData);
+END $$
+
+-- A profile campaign answered by a panelist (campaign link mode 3, the pop-up profiler, the Web API): the answers
+-- are saved, the panelist campaign is found or made from PanelistCampaignId or CampaignId, and the campaign's
+-- points are awarded once all its questions are answered. pResult: 1 saved, 2 saved and points awarded,
+-- 0 no such panelist.
+DROP PROCEDURE IF EXISTS PanelistCampaignAnswersSave $$
+CREATE PROCEDURE PanelistCampaignAnswersSave(IN pPanelistId INT, IN pPanelistCampaignId INT, IN pCampaignId INT,
+    IN pRows LONGTEXT, IN pSource VARCHAR(50), OUT pResult INT)
+BEGIN
+    DECLARE vPanelistId INT DEFAULT NULLIF(pPanelistId, 0);
+    DECLARE vPcId INT DEFAULT NULLIF(pPanelistCampaignId, 0);
+    DECLARE vCampaignId INT DEFAULT NULLIF(pCampaignId, 0);
+    DECLARE vPoints INT DEFAULT 0;
+    DECLARE vAwarded INT DEFAULT 0;
+    SET pResult = 0;
+    IF vPcId IS NOT NULL THEN
+        SELECT pc.PanelistId, pc.CampaignId INTO vPanelistId, vCampaignId FROM PanelistCampaign pc WHERE pc.ID = vPcId;
+    END IF;
+    IF vPanelistId IS NULL THEN
+        SELECT MAX(t.PanelistId) INTO vPanelistId
+        FROM JSON_TABLE(IFNULL(pRows, '[]'), '$[*]' COLUMNS(PanelistId INT PATH '$[1]')) t;
+    END IF;
+    IF vPanelistId IS NOT NULL AND EXISTS(SELECT 1 FROM Panelist p WHERE p.ID = vPanelistId) THEN
+        CALL PanelistAnswersSave(vPanelistId, pRows);
+        SET pResult = 1;
+        IF vPcId IS NULL AND vCampaignId IS NOT NULL THEN
+            SELECT MAX(pc.ID) INTO vPcId FROM PanelistCampaign pc WHERE pc.PanelistId = vPanelistId AND pc.CampaignId = vCampaignId;
+            IF vPcId IS NULL THEN
+                INSERT INTO PanelistCampaign (PanelistId, CampaignId, IsDOI, DOIDate, CreatedDate)
+                VALUES (vPanelistId, vCampaignId, 1, NOW(), NOW());
+                SET vPcId = LAST_INSERT_ID();
+            END IF;
+        END IF;
+        IF vPcId IS NOT NULL THEN
+            SELECT IFNULL(c.Points, 0), pc.PointsAwarded INTO vPoints, vAwarded
+            FROM PanelistCampaign pc LEFT JOIN Campaign c ON c.ID = pc.CampaignId WHERE pc.ID = vPcId;
+            IF vPoints > 0 AND vAwarded = 0
+               AND NOT EXISTS(SELECT 1 FROM CampaignQuestionnaire cq WHERE cq.CampaignId = vCampaignId AND cq.IsActive = 1
+                              AND NOT EXISTS(SELECT 1 FROM PanelistProfilingData d
+                                             WHERE d.PanelistId = vPanelistId AND d.QuestionId = cq.QuestionId)) THEN
+                INSERT INTO PanelistIncentive (PanelistId, Points, TransactionDate, IsRedemption, Source, CampaignID, CreatedDate)
+                VALUES (vPanelistId, vPoints, NOW(), 0, pSource, vCampaignId, NOW());
+                UPDATE PanelistCampaign pc SET pc.PointsAwarded = vPoints, pc.ModifiedDate = NOW() WHERE pc.ID = vPcId;
+                SET pResult = 2;
+            END IF;
+        END IF;
+    END IF;
+END $$
+
+DROP PROCEDURE IF EXISTS PanelistProfilingDataSaveMode3 $$
+CREATE PROCEDURE PanelistProfilingDataSaveMode3(IN PanelistId INT, IN PanelistCampaignId INT, IN CampaignId INT,
+    IN PanelistProfilingData LONGTEXT, OUT Result INT)
+BEGIN
+    CALL PanelistCampaignAnswersSave(PanelistId, PanelistCampaignId, CampaignId, PanelistProfilingData, 'Profile', Result);
+END $$
+
+DROP PROCEDURE IF EXISTS PopUpProfilerPanelistProfilingDataSaveMode3 $$
+CREATE PROCEDURE PopUpProfilerPanelistProfilingDataSaveMode3(IN PanelistId INT, IN PanelistCampaignId INT,
+    IN CampaignId INT, IN PanelistProfilingData LONGTEXT, OUT Result INT)
+BEGIN
+    CALL PanelistCampaignAnswersSave(PanelistId, PanelistCampaignId, CampaignId, PanelistProfilingData, 'PopUpProfiler', Result);
+END $$
+
+-- The app's profile save; with a SessionId the session must be the panelist's valid one (Result -1 otherwise).
+DROP PROCEDURE IF EXISTS PanelistProfileDataSaveWebAPI $$
+CREATE PROCEDURE PanelistProfileDataSaveWebAPI(IN PanelistId INT, IN PanelistCampaignId INT, IN CampaignId INT,
+    IN SessionId VARCHAR(200), IN PanelistProfilingData LONGTEXT, OUT Result INT)
+BEGIN
+    IF IFNULL(SessionId, '') <> '' AND NOT EXISTS(
+        SELECT 1 FROM PanelistSession s WHERE s.ID = (SELECT MAX(l.ID) FROM PanelistSession l WHERE l.PanelistId = PanelistId)
+          AND s.PSessionId = SessionId AND s.SessionEnd IS NULL) THEN
+        SET Result = -1;
+    ELSE
+        CALL PanelistCampaignAnswersSave(PanelistId, PanelistCampaignId, CampaignId, PanelistProfilingData, 'WebAPI', Result);
+    END IF;
+END $$
+
+-- A date sent as text: yyyy-MM-dd[ HH:mm:ss], dd/MM/yyyy or dd-MM-yyyy; NULL when it is none of them.
+DROP PROCEDURE IF EXISTS PanelistParseDate $$
+CREATE PROCEDURE PanelistParseDate(IN pText VARCHAR(30), OUT pDate DATETIME)
+BEGIN
+    DECLARE CONTINUE HANDLER FOR SQLWARNING BEGIN END;
+    SET pDate = NULL;
+    IF IFNULL(TRIM(pText), '') <> '' THEN
+        SET pDate = COALESCE(STR_TO_DATE(TRIM(pText), '%Y-%m-%d %H:%i:%s'), STR_TO_DATE(TRIM(pText), '%Y-%m-%d'),
+                             STR_TO_DATE(TRIM(pText), '%d/%m/%Y'), STR_TO_DATE(TRIM(pText), '%d-%m-%Y'));
+    END IF;
+END $$
+
+-- Registration. A new e-mail makes a panelist (status 1, registered); a known one keeps its panelist and
+-- password. The panelist is linked to the campaign (one panelist campaign per campaign) and the answers are
+-- saved. Market and language default to the campaign's (or, for the market, the country code's); a missing city
+-- comes from the postal code.
+DROP PROCEDURE IF EXISTS PanelistRegister $$
+CREATE PROCEDURE PanelistRegister(IN pEmail VARCHAR(200), IN pPassword VARCHAR(200), IN pFirstName VARCHAR(100),
+    IN pLastName VARCHAR(100), IN pGender VARCHAR(20), IN pDateOfBirth VARCHAR(30), IN pMobileNo VARCHAR(30),
+    IN pCity VARCHAR(100), IN pZip VARCHAR(20), IN pCampaignId INT, IN pMarketId INT, IN pLanguageId INT,
+    IN pCountryCode VARCHAR(10), IN pIP VARCHAR(50), IN pDeviceId VARCHAR(200), IN pSubId INT, IN pHistoryId INT,
+    IN pHaveCar TINYINT(1), IN pRows LONGTEXT, OUT pPanelistId INT, OUT pPanelistCampaignId INT)
+BEGIN
+    DECLARE vBirth DATETIME DEFAULT NULL;
+    DECLARE vMarketId INT DEFAULT NULLIF(pMarketId, 0);
+    DECLARE vLanguageId INT DEFAULT NULLIF(pLanguageId, 0);
+    DECLARE vCampaignId INT DEFAULT NULLIF(pCampaignId, 0);
+    DECLARE vCity VARCHAR(100) DEFAULT NULLIF(TRIM(pCity), '');
+    SET pPanelistId = NULL, pPanelistCampaignId = NULL;
+    CALL PanelistParseDate(pDateOfBirth, vBirth);
+    IF vCampaignId IS NOT NULL THEN
+        SELECT COALESCE(vMarketId, c.MarketId), COALESCE(vLanguageId, c.LanguageId) INTO vMarketId, vLanguageId
+        FROM Campaign c WHERE c.ID = vCampaignId;
+    END IF;
+    IF vMarketId IS NULL AND IFNULL(pCountryCode, '') <> '' THEN
+        SELECT MIN(m.ID) INTO vMarketId FROM Market m JOIN Country co ON co.ID = m.CountryId WHERE co.CountryCode = pCountryCode;
+    END IF;
+    IF vLanguageId IS NULL AND vMarketId IS NOT NULL THEN
+        SELECT m.LanguageId INTO vLanguageId FROM Market m WHERE m.ID = vMarketId;
+    END IF;
+    IF vCity IS NULL AND IFNULL(pZip, '') <> '' THEN
+        SELECT MIN(ci.CityName) INTO vCity FROM City ci WHERE CAST(ci.Zip AS CHAR) = TRIM(pZip);
+    END IF;
+    IF IFNULL(pEmail, '') <> '' THEN
+        SELECT MAX(p.ID) INTO pPanelistId FROM Panelist p WHERE p.Email = pEmail;
+    END IF;
+    IF pPanelistId IS NULL THEN
+        INSERT INTO Panelist (Email, Password, FirstName, LastName, Gender, DateOfBirth, MobileNo, City, Zip, MarketId,
+            LanguageId, CampaignId, StatusId, DateOfJoining, DeviceId, SubId, HaveCar, IsActive, CreatedDate)
+        VALUES (pEmail, pPassword, pFirstName, pLastName, pGender, vBirth, NULLIF(pMobileNo, ''), vCity, NULLIF(pZip, ''),
+            vMarketId, vLanguageId, vCampaignId, 1, NOW(), NULLIF(pDeviceId, ''), NULLIF(pSubId, 0), pHaveCar, 1, NOW());
+        SET pPanelistId = LAST_INSERT_ID();
+    ELSE
+        UPDATE Panelist p
+        SET p.FirstName = COALESCE(p.FirstName, pFirstName), p.LastName = COALESCE(p.LastName, pLastName),
+            p.Gender = COALESCE(p.Gender, pGender), p.DateOfBirth = COALESCE(p.DateOfBirth, vBirth),
+            p.City = COALESCE(p.City, vCity), p.Zip = COALESCE(p.Zip, NULLIF(pZip, '')),
+            p.MarketId = COALESCE(p.MarketId, vMarketId), p.LanguageId = COALESCE(p.LanguageId, vLanguageId),
+            p.HaveCar = COALESCE(pHaveCar, p.HaveCar), p.ModifiedDate = NOW()
+        WHERE p.ID = pPanelistId;
+    END IF;
+    SELECT MAX(pc.ID) INTO pPanelistCampaignId FROM PanelistCampaign pc
+    WHERE pc.PanelistId = pPanelistId AND pc.CampaignId <=> vCampaignId;
+    IF pPanelistCampaignId IS NULL THEN
+        INSERT INTO PanelistCampaign (PanelistId, CampaignId, IP, SubId, HistoryId, IsQualityFollowup, CreatedDate)
+        VALUES (pPanelistId, vCampaignId, pIP, NULLIF(pSubId, 0), NULLIF(pHistoryId, 0),
+            IFNULL((SELECT c.IsQualityFollowup FROM Campaign c WHERE c.ID = vCampaignId), 0), NOW());
+        SET pPanelistCampaignId = LAST_INSERT_ID();
+    END IF;
+    CALL PanelistAnswersSave(pPanelistId, pRows);
+END $$
+
+-- The result sets of the registration procedures: the panelist row, then the campaign data of the
+-- registration (with the market settings for the apps when pWithSettings).
+DROP PROCEDURE IF EXISTS PanelistRegistrationResult $$
+CREATE PROCEDURE PanelistRegistrationResult(IN pPanelistId INT, IN pPanelistCampaignId INT, IN pWithSettings TINYINT(1))
+BEGIN
+    SELECT p.* FROM Panelist p WHERE p.ID = pPanelistId;
+    IF pWithSettings = 1 THEN
+        SELECT pc.IsQualityFollowup AS ISQUALITYFOLLOWUP, pc.ID AS PANELISTCAMPAIGNID, IFNULL(p.LanguageId, 0) AS LANGUAGEID,
+            co.ISDCode, co.CountryCode, m.FBLink, m.TandCLink, m.PPLink, IFNULL(co.MobileNumberMaxLength, 0) AS MobileNumberMaxLength
+        FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId
+        LEFT JOIN Market m ON m.ID = p.MarketId LEFT JOIN Country co ON co.ID = m.CountryId
+        WHERE pc.ID = pPanelistCampaignId;
+    ELSE
+        SELECT pc.IsQualityFollowup AS ISQUALITYFOLLOWUP, pc.ID AS PANELISTCAMPAIGNID, IFNULL(p.LanguageId, 0) AS LANGUAGEID
+        FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId WHERE pc.ID = pPanelistCampaignId;
+    END IF;
+END $$
+
+-- Web registration: the new panelist's and panelist campaign's ids come back as output parameters.
+DROP PROCEDURE IF EXISTS PanelistCampaignDataSave $$
+CREATE PROCEDURE PanelistCampaignDataSave(IN Email VARCHAR(200), IN Password VARCHAR(200), IN FirstName VARCHAR(100),
+    IN LastName VARCHAR(100), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30), IN MobileNo VARCHAR(30),
+    IN City VARCHAR(100), IN Zip VARCHAR(20), IN CampaignId INT, IN MarketId INT, IN LanguageId INT, IN IP VARCHAR(50),
+    IN DeviceId VARCHAR(200), IN SubId INT, IN HistoryId INT, IN PanelistProfilingData LONGTEXT,
+    OUT PanelistId INT, OUT PanelistCampaignId INT)
+BEGIN
+    CALL PanelistRegister(Email, Password, FirstName, LastName, Gender, DateOfBirth, MobileNo, City, Zip, CampaignId,
+        MarketId, LanguageId, NULL, IP, DeviceId, SubId, HistoryId, NULL, PanelistProfilingData, PanelistId, PanelistCampaignId);
+END $$
+
+-- Registration from the mobile app (the app sends the e-mail as Email or EmailId).
+DROP PROCEDURE IF EXISTS spRegisterPanelistthroughMobileApp $$
+CREATE PROCEDURE spRegisterPanelistthroughMobileApp(IN Email VARCHAR(200), IN EmailId VARCHAR(200),
+    IN Password VARCHAR(200), IN FirstName VARCHAR(100), IN LastName VARCHAR(100), IN Gender VARCHAR(20),
+    IN DateOfBirth VARCHAR(30), IN MobileNo VARCHAR(30), IN City VARCHAR(100), IN Zip VARCHAR(20), IN CampaignId INT,
+    IN MarketId INT, IN LanguageId INT, IN CountryCode VARCHAR(10), IN IP VARCHAR(50), IN DeviceId VARCHAR(200),
+    IN PanelistProfilingData LONGTEXT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(COALESCE(Email, EmailId), Password, FirstName, LastName, Gender, DateOfBirth, MobileNo, City, Zip,
+        CampaignId, MarketId, LanguageId, CountryCode, IP, DeviceId, NULL, NULL, NULL, PanelistProfilingData, vPanelistId, vPcId);
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 0);
+END $$
+
+-- Registration through the Web API; the second result set carries the market settings too. The answers'
+-- Comments column, which the newer callers send, is kept.
+DROP PROCEDURE IF EXISTS spWebAPIRegisterPanelist $$
+CREATE PROCEDURE spWebAPIRegisterPanelist(IN Email VARCHAR(200), IN EmailId VARCHAR(200), IN Password VARCHAR(200),
+    IN FirstName VARCHAR(100), IN LastName VARCHAR(100), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30),
+    IN MobileNo VARCHAR(30), IN City VARCHAR(100), IN Zip VARCHAR(20), IN CampaignId INT, IN MarketId INT,
+    IN LanguageId INT, IN CountryCode VARCHAR(10), IN IP VARCHAR(50), IN DeviceId VARCHAR(200),
+    IN PanelistProfilingData LONGTEXT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(COALESCE(Email, EmailId), Password, FirstName, LastName, Gender, DateOfBirth, MobileNo, City, Zip,
+        CampaignId, MarketId, LanguageId, CountryCode, IP, DeviceId, NULL, NULL, NULL, PanelistProfilingData, vPanelistId, vPcId);
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 1);
+END $$
+
+-- The newer Web API registration: as spWebAPIRegisterPanelist, and the app's device (AppDeviceTypeID,
+-- AppDeviceID) is kept for push notifications.
+DROP PROCEDURE IF EXISTS spWebAPIRegisterPanelist_new $$
+CREATE PROCEDURE spWebAPIRegisterPanelist_new(IN Email VARCHAR(200), IN EmailId VARCHAR(200), IN Password VARCHAR(200),
+    IN FirstName VARCHAR(100), IN LastName VARCHAR(100), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30),
+    IN MobileNo VARCHAR(30), IN City VARCHAR(100), IN Zip VARCHAR(20), IN CampaignId INT, IN MarketId INT,
+    IN LanguageId INT, IN CountryCode VARCHAR(10), IN IP VARCHAR(50), IN DeviceId VARCHAR(200), IN AppDeviceTypeID VARCHAR(20),
+    IN AppDeviceID VARCHAR(500), IN PanelistProfilingData LONGTEXT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(COALESCE(Email, EmailId), Password, FirstName, LastName, Gender, DateOfBirth, MobileNo, City, Zip,
+        CampaignId, MarketId, LanguageId, CountryCode, IP, DeviceId, NULL, NULL, NULL, PanelistProfilingData, vPanelistId, vPcId);
+    IF IFNULL(AppDeviceID, '') <> '' THEN
+        CALL PanelistAppDeviceSave(vPanelistId, AppDeviceTypeID, AppDeviceID, NULL);
+    END IF;
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 1);
+END $$
+
+-- Co-registration from a partner's form (no password: the panelist sets one after activation).
+DROP PROCEDURE IF EXISTS spRegisterPanelistthroughcoregistration $$
+CREATE PROCEDURE spRegisterPanelistthroughcoregistration(IN FirstName VARCHAR(100), IN LastName VARCHAR(100),
+    IN EmailId VARCHAR(200), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30), IN City VARCHAR(100), IN CampaignId INT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(EmailId, NULL, FirstName, LastName, Gender, DateOfBirth, NULL, City, NULL, CampaignId, NULL, NULL,
+        NULL, NULL, NULL, NULL, NULL, NULL, NULL, vPanelistId, vPcId);
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 0);
+END $$
+
+DROP PROCEDURE IF EXISTS spRegisterPanelistthroughcoregistrationWIthCarfeatureid $$
+CREATE PROCEDURE spRegisterPanelistthroughcoregistrationWIthCarfeatureid(IN FirstName VARCHAR(100),
+    IN LastName VARCHAR(100), IN EmailId VARCHAR(200), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30),
+    IN City VARCHAR(100), IN CampaignId INT, IN havecar INT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(EmailId, NULL, FirstName, LastName, Gender, DateOfBirth, NULL, City, NULL, CampaignId, NULL, NULL,
+        NULL, NULL, NULL, NULL, NULL, havecar <> 0, NULL, vPanelistId, vPcId);
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 0);
+END $$
+
+-- Registration form of the site (Historyid: the visit that led to it).
+DROP PROCEDURE IF EXISTS spRegisterPanelistregistration $$
+CREATE PROCEDURE spRegisterPanelistregistration(IN FirstName VARCHAR(100), IN LastName VARCHAR(100),
+    IN EmailId VARCHAR(200), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30), IN City VARCHAR(100), IN CampaignId INT,
+    IN Zip VARCHAR(20), IN Historyid INT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(EmailId, NULL, FirstName, LastName, Gender, DateOfBirth, NULL, City, Zip, CampaignId, NULL, NULL,
+        NULL, NULL, NULL, NULL, Historyid, NULL, NULL, vPanelistId, vPcId);
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 0);
+END $$
+
+DROP PROCEDURE IF EXISTS spRegisterPanelistregistrationwithcar $$
+CREATE PROCEDURE spRegisterPanelistregistrationwithcar(IN FirstName VARCHAR(100), IN LastName VARCHAR(100),
+    IN EmailId VARCHAR(200), IN Gender VARCHAR(20), IN DateOfBirth VARCHAR(30), IN CampaignId INT, IN City VARCHAR(100),
+    IN Zip VARCHAR(20), IN ishavecar TINYINT(1), IN Historyid INT)
+BEGIN
+    DECLARE vPanelistId INT;
+    DECLARE vPcId INT;
+    CALL PanelistRegister(EmailId, NULL, FirstName, LastName, Gender, DateOfBirth, NULL, City, Zip, CampaignId, NULL, NULL,
+        NULL, NULL, NULL, NULL, Historyid, ishavecar, NULL, vPanelistId, vPcId);
+    CALL PanelistRegistrationResult(vPanelistId, vPcId, 0);
+END $$
+
+-- The partner's sub id of a co-registration, on the panelist and their latest panelist campaign.
+DROP PROCEDURE IF EXISTS spSubidsave $$
+CREATE PROCEDURE spSubidsave(IN panelistid INT, IN subid INT)
+BEGIN
+    UPDATE Panelist p SET p.SubId = subid WHERE p.ID = panelistid;
+    UPDATE PanelistCampaign pc SET pc.SubId = subid
+    WHERE pc.ID = (SELECT MAX(x.ID) FROM PanelistCampaign x WHERE x.PanelistId = panelistid);
+END $$
+
+-- Whether an e-mail and device may register through the app: STATUS 1 with 'Valid user', or STATUS 0 with
+-- the reason (e-mail or device already registered).
+DROP PROCEDURE IF EXISTS ValidateUserStatus $$
+CREATE PROCEDURE ValidateUserStatus(IN pEmailId VARCHAR(200), IN pDeviceId VARCHAR(200), OUT pStatus TINYINT(1),
+    OUT pMessage VARCHAR(200))
+BEGIN
+    IF IFNULL(TRIM(pEmailId), '') = '' THEN
+        SET pStatus = 0, pMessage = 'Please enter your e-mail address.';
+    ELSEIF EXISTS(SELECT 1 FROM Panelist p WHERE p.Email = pEmailId) THEN
+        SET pStatus = 0, pMessage = 'This e-mail address is already registered.';
+    ELSEIF IFNULL(pDeviceId, '') <> '' AND EXISTS(SELECT 1 FROM Panelist p WHERE p.DeviceId = pDeviceId) THEN
+        SET pStatus = 0, pMessage = 'This device is already registered.';
+    ELSE
+        SET pStatus = 1, pMessage = 'Valid user';
+    END IF;
+END $$
+
+DROP PROCEDURE IF EXISTS spValidateUserforMobileApp $$
+CREATE PROCEDURE spValidateUserforMobileApp(IN EmailId VARCHAR(200), IN DeviceId VARCHAR(200))
+BEGIN
+    DECLARE vStatus TINYINT(1);
+    DECLARE vMessage VARCHAR(200);
+    CALL ValidateUserStatus(EmailId, DeviceId, vStatus, vMessage);
+    SELECT vStatus AS STATUS, vMessage AS MESSAGE;
+END $$
+
+-- The Web API's check before registration: the status with the country's mobile length and links, then the
+-- country's cities for the registration form.
+DROP PROCEDURE IF EXISTS spWebAPIValidateUserforMobileApp $$
+CREATE PROCEDURE spWebAPIValidateUserforMobileApp(IN EmailId VARCHAR(200), IN DeviceId VARCHAR(200),
+    IN CountryCode VARCHAR(10))
+BEGIN
+    DECLARE vStatus TINYINT(1);
+    DECLARE vMessage VARCHAR(200);
+    CALL ValidateUserStatus(EmailId, DeviceId, vStatus, vMessage);
+    SELECT vStatus AS STATUS, vMessage AS MESSAGE, IFNULL(MAX(co.MobileNumberMaxLength), 0) AS MobileNumberMaxLength,
+        MAX(m.PPLink) AS PPLink, MAX(m.TandCLink) AS TandCLink
+    FROM (SELECT 1 AS One) x LEFT JOIN Country co ON co.CountryCode = CountryCode
+    LEFT JOIN Market m ON m.ID = (SELECT MIN(mm.ID) FROM Market mm WHERE mm.CountryId = co.ID);
+    SELECT ci.ID AS CityAnsID, ci.CityName FROM City ci WHERE ci.CountryCode = CountryCode ORDER BY ci.CityName;
+END $$
+
+DROP PROCEDURE IF EXISTS CityByZipget $$
+CREATE PROCEDURE CityByZipget(IN Zip INT)
+BEGIN
+    SELECT ci.CityName AS City, ci.ID, ci.CountryCode FROM City ci WHERE ci.Zip = Zip ORDER BY ci.ID;
+END $$
+
+-- Archive job: answers of panelists who never activated their registration, older than the days of setting
+-- UnscreenedDataArchiveDays (90 by default), move to UnscreenedDataArchive.
+DROP PROCEDURE IF EXISTS panelistprofilingdatadelete_unscreeneddata $$
+CREATE PROCEDURE panelistprofilingdatadelete_unscreeneddata()
+BEGIN
+    DECLARE vBefore DATETIME;
+    CALL UnscreenedArchiveDate(vBefore);
+    DROP TEMPORARY TABLE IF EXISTS tmpArchive;
+    CREATE TEMPORARY TABLE tmpArchive AS SELECT d.ID FROM PanelistProfilingData d JOIN Panelist p ON p.ID = d.PanelistId
+    WHERE p.StatusId = 1 AND d.CreatedDate < vBefore;
+    INSERT INTO UnscreenedDataArchive (SourceTable, SourceId, PanelistId, Data, ArchivedDate)
+    SELECT 'PanelistProfilingData', d.ID, d.PanelistId,
+        JSON_OBJECT('ID', d.ID, 'PanelistId', d.PanelistId, 'QuestionId', d.QuestionId, 'Answer', d.Answer,
+                    'Comments', d.Comments, 'CreatedDate', d.CreatedDate), NOW()
+    FROM PanelistProfilingData d JOIN tmpArchive t ON t.ID = d.ID;
+    DELETE d FROM PanelistProfilingData d JOIN tmpArchive t ON t.ID = d.ID;
+END $$
+
+DELIMITER ;

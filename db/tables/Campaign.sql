@@ -1,0 +1,18 @@
+CREATE TABLE Campaign (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CampaignName VARCHAR(200) NULL,
+    MarketId INT NULL,
+    LanguageId INT NULL,
+    CampaignStatusId INT NULL,
+    IsQualityFollowup TINYINT(1) NOT NULL DEFAULT 0,
+    Points INT NOT NULL DEFAULT 0,
+    PixelCode TEXT NULL,
+    TotalBudget DECIMAL(18,4) NOT NULL DEFAULT 0,
+    Cpa DECIMAL(18,4) NOT NULL DEFAULT 0,
+    CampaignURL VARCHAR(500) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,8 @@
+CREATE TABLE Country (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CountryName VARCHAR(200) NULL,
+    CountryCode VARCHAR(10) NULL,
+    ISDCode VARCHAR(10) NULL,
+    MobileNumberMaxLength INT NOT NULL DEFAULT 10,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

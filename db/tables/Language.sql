@@ -1,0 +1,6 @@
+CREATE TABLE Language (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    LanguageName VARCHAR(100) NULL,
+    LanguageCulture VARCHAR(20) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

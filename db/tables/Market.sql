@@ -1,0 +1,15 @@
+CREATE TABLE Market (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    MarketName VARCHAR(200) NULL,
+    CountryId INT NULL,
+    LanguageId INT NULL,
+    HelpDeskEmailId VARCHAR(4000) NULL,
+    IncentiveThreshold INT NOT NULL DEFAULT 0,
+    JoiningPoints INT NOT NULL DEFAULT 0,
+    IsOfflineIncentivesOn TINYINT(1) NOT NULL DEFAULT 0,
+    PortalUrl VARCHAR(400) NULL,
+    TandCLink VARCHAR(500) NULL,
+    PPLink VARCHAR(500) NULL,
+    FBLink VARCHAR(500) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

@@ -1,0 +1,11 @@
+CREATE TABLE OTP (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    Email VARCHAR(200) NOT NULL,
+    PanelistId INT NULL,
+    OTP VARCHAR(10) NOT NULL,
+    CreatedDate DATETIME NULL,
+    ExpiryDate DATETIME NULL,
+    IsVerified TINYINT(1) NOT NULL DEFAULT 0,
+    VerifiedDate DATETIME NULL,
+    KEY IX_OTP_Email (Email)
+);

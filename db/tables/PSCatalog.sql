@@ -1,0 +1,9 @@
+CREATE TABLE PSCatalog (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ItemName VARCHAR(200) NULL,
+    Description TEXT NULL,
+    ImageURL VARCHAR(500) NULL,
+    Points INT NOT NULL DEFAULT 0,
+    MarketId INT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

@@ -1,0 +1,10 @@
+CREATE TABLE PanelistMapping (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ColumnName VARCHAR(200) NOT NULL,
+    QuestionId INT NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,13 @@
+CREATE TABLE Project (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ProjectName VARCHAR(200) NULL,
+    SurveyTitle VARCHAR(500) NULL,
+    Points INT NOT NULL DEFAULT 0,
+    LOI INT NOT NULL DEFAULT 0,
+    StatusId INT NULL,
+    MarketId INT NULL,
+    StartDate DATETIME NULL,
+    EndDate DATETIME NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedDate DATETIME NULL
+);

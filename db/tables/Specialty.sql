@@ -1,0 +1,4 @@
+CREATE TABLE Specialty (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    SpecialtyName VARCHAR(200) NOT NULL
+);

@@ -1,0 +1,5 @@
+CREATE TABLE SubSpecialty (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    SpecialtyId INT NOT NULL,
+    SubSpecialtyName VARCHAR(200) NOT NULL
+);
