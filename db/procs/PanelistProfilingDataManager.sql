@@ -70,7 +70,7 @@ END $$
 
 -- Two callers share this name: PanelistProfilingDataManager.PanelistProfileSave sends the answers as the table
 -- PanelistProfilingData; PanelistManager's panelist save sends one answer as scalar parameters (derived child
--- save), which is inserted or updated and returned.
+-- save), which is inserted (always active: a new answer object carries IsActive false) or updated and returned.
 DROP PROCEDURE IF EXISTS PanelistProfilingDataSave $$
 CREATE PROCEDURE PanelistProfilingDataSave(IN ID INT, IN PanelistId INT, IN QuestionId INT, IN Answer TEXT, IN Comments TEXT,
     IN IsActive TINYINT(1), IN CreatedBy INT, IN CreatedDate DATETIME, IN ModifiedBy INT, IN ModifiedDate DATETIME,
@@ -82,7 +82,7 @@ BEGIN
     ELSE
         IF IFNULL(ID, 0) = 0 THEN
             INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer, Comments, IsActive, CreatedBy, CreatedDate)
-            VALUES (PanelistId, QuestionId, Answer, Comments, IFNULL(IsActive, 1), IFNULL(CreatedBy, 0), IFNULL(CreatedDate, NOW()));
+            VALUES (PanelistId, QuestionId, Answer, Comments, 1, IFNULL(CreatedBy, 0), IFNULL(CreatedDate, NOW()));
             SET savedId = LAST_INSERT_ID();
         ELSE
             UPDATE PanelistProfilingData d

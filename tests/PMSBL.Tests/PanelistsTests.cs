@@ -93,6 +93,281 @@ namespace PMSBL.Tests
         }
 
         [Fact]
+        public void PanelistIsReadAndSavedWithTheirProfileAnswers()
+        {
+            int q1 = Panel.Question("Age"), q2 = Panel.Question("Pets");
+            string email = Panel.NewEmail();
+            int id = Panel.Register(email, 0, "pw", Panel.Answer(q1, "34")).Panelist;
+            PanelistManager manager = new PanelistManager();
+
+            Panelist panelist = manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }).Single();
+            Assert.Equal("34", panelist.PanelistProfilingData.Single().Answer);
+            Assert.Null(new PanelistManager().PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }, true).Single().PanelistProfilingData);
+            Assert.Equal(id, manager.PanelistGetByIdPassword(email, "pw").Single().ID);
+            Assert.Null(manager.PanelistGetByIdPassword(email, "other"));
+
+            panelist.PanelistProfilingData[0].Answer = "35";
+            panelist.PanelistProfilingData.Add(new PanelistProfilingData { PanelistId = id, QuestionId = (short)q2, Answer = "Cat" });
+            panelist.ReasonForUnsubscription = "kept";
+            Assert.True(manager.SavePanelist(panelist));
+            Panelist saved = manager.PanelistSave(new Panelist { ID = id, IsActive = false });
+            Assert.Equal(id, saved.ID);
+            Assert.False(saved.IsActive);
+            Assert.Equal("kept", saved.ReasonForUnsubscription);
+            Assert.Equal(new[] { "35", "Cat" }, saved.PanelistProfilingData.Select(a => a.Answer));
+            Assert.True(new PanelistManager().PanelistSave(new Panelist { IsActive = true }).ID > id);
+        }
+
+        [Fact]
+        public void ChangedPasswordIsTheOneThatLogsIn()
+        {
+            var p = Panel.Active("old");
+            PanelistManager manager = new PanelistManager();
+            Assert.Equal(p.Email, manager.ChangePassword("new", p.Panelist.ToString()).Rows[0]["Email"]);
+            Assert.NotNull(manager.PanelistValidate(p.Email, "old", Panel.Session()).ErrorMessage);
+            Assert.Equal(p.Panelist, manager.PanelistValidate(p.Email, "new", Panel.Session()).ID);
+        }
+
+        [Fact]
+        public void ActivationAwardsPointsOnceAndQualityFollowupReportsTheCampaign()
+        {
+            int market = Panel.Market(joiningPoints: 50);
+            int campaign = Panel.Campaign(market, 20, true);
+            var ids = Panel.Register(Panel.NewEmail(), campaign);
+            PanelistManager manager = new PanelistManager();
+
+            var first = manager.PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1").Single();
+            Assert.Equal(ids.Panelist, first.Key.ID);
+            Assert.Equal(70, first.Value.Points);
+            Assert.Equal(campaign, first.Value.CampaignID);
+            var again = manager.PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1").Single();
+            Assert.Equal(ids.Panelist, again.Key.ID);
+            Assert.Null(again.Value);
+
+            var check = manager.CheckQualityFollowup(ids.PanelistCampaign).Single();
+            Assert.Equal(ids.Panelist, check.Key.ID);
+            Point point = check.Value;
+            Assert.True(point.QualityFollowup && point.IsVerified);
+            Assert.Equal(20, point.Points);
+            Assert.Equal(ids.Panelist.ToString(), point.PanelistID);
+            Assert.Equal(campaign, point.CampaignID);
+            Assert.Equal("en-IN", point.LanguageCulture);
+            Assert.Equal(2m, point.BudgetUtilization);
+            Assert.False(point.AlreadySentMail);
+            Assert.True(manager.CheckQualityFollowup(ids.PanelistCampaign).Single().Value.AlreadySentMail);
+
+            var single = Panel.Register(Panel.NewEmail(), Panel.Campaign(market));
+            Assert.Equal(50, manager.PanelistActivate(single.PanelistCampaign.ToString(), "2", "0").Single().Value.Points);
+            Assert.Null(manager.PanelistActivate("0", "1", "1").Single().Key);
+        }
+
+        [Fact]
+        public void UnsubscribedPanelistsCannotLogIn()
+        {
+            PanelistManager manager = new PanelistManager();
+            var a = Panel.Active();
+            Assert.Equal(a.Panelist, manager.PanelistUnsubscribeSave(new Panelist { ID = a.Panelist, ReasonForUnsubscription = "too many mails" }));
+            Assert.Equal("Your account has been unsubscribed.", manager.PanelistValidate(a.Email, "secret", Panel.Session()).ErrorMessage);
+            Assert.True(manager.Panelistunsubscribereasonssave(a.Panelist, 2, "too many mails"));
+
+            var b = Panel.Active();
+            string unique = "U" + b.Panelist;
+            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, Points) VALUES ('P', 'S', 10)");
+            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, CreatedDate) VALUES (" + b.Panelist + ", " + project + ", '" + unique + "', NOW())");
+            Assert.True(manager.PanelistUnsubscribe(0, "from the invitation", unique));
+            Assert.Equal("from the invitation", manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", b.Panelist) }).Single().ReasonForUnsubscription);
+
+            var c = Panel.Active();
+            Assert.True(manager.PanelistUnsubscribenew(c.Panelist, "no time"));
+            Assert.Equal(3, new PanelistManager().PanelistEmailVerify(c.Email));
+        }
+
+        [Fact]
+        public void EmailMobileAndOtpChecks()
+        {
+            PanelistManager manager = new PanelistManager();
+            var p = Panel.Active();
+            Assert.Equal(2, manager.PanelistEmailVerify(p.Email));
+            Assert.Equal(0, manager.PanelistEmailVerify(Panel.NewEmail()));
+
+            DataTable found = manager.getPanelistbyEmail(p.Email);
+            string otp = found.Rows[0]["OTP"].ToString();
+            Assert.Equal(6, otp.Length);
+            Assert.Equal(0, manager.verifyOtp(p.Email, otp == "000000" ? "111111" : "000000").Rows[0]["Status"].ToIntSafe());
+            Assert.Equal(p.Panelist, manager.verifyOtp(p.Email, otp).Rows[0]["PanelistId"].ToIntSafe());
+            Assert.Equal(0, manager.verifyOtp(p.Email, otp).Rows[0]["Status"].ToIntSafe());
+            Assert.Equal(0, manager.getPanelistbyEmail(Panel.NewEmail()).Rows.Count);
+
+            string mobile = "9" + new Random().Next(100000000, 999999999);
+            bool verified;
+            Assert.Equal("", manager.GetIdForMobile(p.Panelist, out verified));
+            Assert.True(manager.SaveMobile(mobile, true, p.Panelist.ToString()));
+            Assert.NotEqual("", manager.GetIdForMobile(p.Panelist, out verified));
+            Assert.True(verified);
+            Assert.True(manager.savetrackingmobileverification(p.Panelist.ToString(), 1234, 1));
+            Assert.Equal(1, manager.PanelistmobileVerify(mobile));
+
+            var other = Panel.Active();
+            Assert.Equal(1, manager.CheckDuplicateNo(mobile, other.Panelist));
+            Assert.Equal(0, manager.CheckDuplicateNo(mobile, p.Panelist));
+            string error = null;
+            Assert.Equal("0", manager.MobileVerification(other.Panelist, mobile, ref error));
+            Assert.Equal("This mobile number is already registered with another account.", error);
+            Assert.True(manager.SaveMobileforMobileApp(other.Panelist, mobile, false, ref error));
+            Assert.Equal("Mobile number already registered.", error);
+            Assert.Equal("1", manager.MobileVerification(other.Panelist, mobile + "1", ref error));
+            Assert.Equal("", error);
+            manager.GetIdForMobile(other.Panelist, out verified);
+            Assert.False(verified);
+        }
+
+        [Fact]
+        public void DashboardListsSurveysProfilersRewardsAndHelpDesk()
+        {
+            int market = Panel.Market();
+            int q1 = Panel.Question("Car"), q2 = Panel.Question("Bike");
+            int campaign = Panel.Campaign(market, 5, false, q1, q2);
+            var ids = Panel.Register(Panel.NewEmail(), campaign, "pw", Panel.Answer(q1, "yes"));
+            PanelistManager manager = new PanelistManager();
+            manager.PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1");
+            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, Points, LOI, EndDate) VALUES ('P', 'Shopping survey', 40, 10, NOW() + INTERVAL 5 DAY)");
+            int invite = Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, PanelStationUrl, CreatedDate) VALUES (" + ids.Panelist + ", " + project + ", 'A" + ids.Panelist + "', 'http://ps/s/1', NOW())");
+            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, PanelistSurveyStatus, CreatedDate) VALUES (" + ids.Panelist + ", " + project + ", 'B" + ids.Panelist + "', 1, NOW())");
+
+            Assert.Equal(invite, manager.PanlistAvailableSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Single()["ID"].ToIntSafe());
+            Assert.Equal(new[] { "Complete", "Invited" }, manager.InvitePanelistForSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Select(r => r["SurveyStatus"].ToString()));
+            DataTable both = manager.PanlistAvailableSurveyandProfilerGet(ids.Panelist);
+            Assert.Equal("http://ps/s/1", both.Rows[0]["SurveyLink"]);
+            Assert.Equal("http://site/c/Campaign/" + PMSLIB.EncryptedQueryString.Encrypt("?ID=" + ids.PanelistCampaign + "_3"), both.Rows[1]["SurveyLink"]);
+            int overall = 0;
+            var ratio = manager.GetCampaignInfoByPanelist(ids.Panelist.ToString(), ref overall).Single();
+            Assert.Equal(ids.PanelistCampaign, ratio.PanelistCampaignId);
+            Assert.Equal("50", ratio.PercentageOfComplete);
+            Assert.Equal(50, overall);
+            Assert.Equal("Shopping survey", manager.PanlistSurveyGetWebAPI(ids.Panelist, "1", "").Rows[0]["SurveyTitle"]);
+
+            Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Voucher " + market + "', 100, " + market + ")");
+            Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Elsewhere', 100, " + (market + 1000) + ")");
+            Assert.Equal("Voucher " + market, manager.GetPanelistGeneralRewards(ids.Panelist.ToString()).Rows.Cast<DataRow>().Single()["PartnerName"]);
+            Assert.Equal("<Campaign ID=\"" + campaign + "\" Name=\"Campaign &lt;" + market + "&gt;\" LanguageId=\"" + Panel.Scalar("SELECT LanguageId FROM Market WHERE ID = " + market)
+                + "\" MarketId=\"" + market + "\"><Question ID=\"" + q1 + "\" /><Question ID=\"" + q2 + "\" /></Campaign>", manager.GetCampaignXml(campaign));
+
+            string helpDesk = null, error = null;
+            Assert.Equal(ids.Panelist, manager.GetHelpdeskMailForContactUs(ids.Panelist, ref helpDesk, ref error).Tables[0].Rows[0]["ID"].ToIntSafe());
+            Assert.StartsWith("help", helpDesk);
+            Assert.Equal("", error);
+            manager.GetHelpdeskMailForContactUs(0, ref helpDesk, ref error);
+            Assert.Equal("Panelist not found.", error);
+        }
+
+        [Fact]
+        public void BatchJobsUpdateRatesStatusesAndLists()
+        {
+            PanelistManager manager = new PanelistManager();
+            var p = Panel.Active();
+            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, StatusId) VALUES ('P', 'S', " + (500000 + p.Panelist) + ")");
+            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, PanelistSurveyStatus, StartTime, EndTime, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", 1, '2026-01-02 10:00:00', '2026-01-02 10:20:00', NOW())");
+            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", NOW())");
+            Assert.True(manager.UPDATEPANELISTDATA());
+            Assert.Equal(50m, Panel.Scalar("SELECT ResponseRate FROM Panelist WHERE ID = " + p.Panelist).ToDecimalSafe());
+            Assert.True(manager.Dateoflastparticipationupdate());
+            Assert.Equal("2026-01-02 10:20:00", Panel.Scalar("SELECT DATE_FORMAT(DateOfLastParticipation, '%Y-%m-%d %H:%i:%s') FROM Panelist WHERE ID = " + p.Panelist));
+            Assert.Equal(1, manager.ProjectStatusCountOnProjectList((500000 + p.Panelist).ToString(), "0").Rows[0]["LiveProjects"].ToIntSafe());
+
+            DataTable statuses = new DataTable();
+            statuses.Columns.Add("PanelistId", typeof(int));
+            statuses.Columns.Add("StatusId", typeof(int));
+            statuses.Rows.Add(p.Panelist, 4);
+            statuses.Rows.Add(0, 2);
+            Assert.Equal(new[] { "Updated", "Panelist not found" }, manager.PanelistStatusupdate(statuses).Rows.Cast<DataRow>().Select(r => r["Result"].ToString()));
+            Assert.Equal("Your account is inactive.", manager.PanelistValidate(p.Email, "secret", Panel.Session()).ErrorMessage);
+            statuses.Rows[0]["StatusId"] = 2;
+            Assert.Equal("Logged", manager.PanelistStatusupdateLog(statuses).Rows[0]["Result"]);
+            Assert.Equal(4, manager.PanelistEmailVerify(p.Email));
+
+            int market = Panel.Market();
+            Assert.Contains("Mumbai", manager.indiacityname(Panel.Campaign(market)).Rows.Cast<DataRow>().Select(r => r["CityName"].ToString()));
+
+            int question = Panel.Question("EmploymentStatus");
+            int choice = Panel.Insert("INSERT INTO AnswerChoice (QuestionId, AnswerChoiceText) VALUES (" + question + ", 'Full time')");
+            string email = Panel.NewEmail();
+            Panel.Register(email, Panel.Campaign(market), "pw", Panel.Answer(question, choice.ToString()));
+            DataRow imi = manager.GetPanelistsDetailsforIMI(email).Rows[0];
+            Assert.Equal("Full time", imi["EmploymentStatus"]);
+            Assert.Equal("Country IN", imi["Country"]);
+
+            DataTable upload = new DataTable(), columns = new DataTable();
+            upload.Columns.Add("Email");
+            upload.Columns.Add("FirstName");
+            upload.Rows.Add(email, "Asha");
+            upload.Rows.Add(email, "Other");
+            columns.Columns.Add("ColumnName");
+            columns.Rows.Add("Email");
+            columns.Rows.Add("FirstName");
+            DataTable compared = manager.ComparePanelist(upload, columns);
+            Assert.Equal(imi["ID"].ToIntSafe(), compared.Rows[0]["PanelistId"].ToIntSafe());
+            Assert.Equal(DBNull.Value, compared.Rows[1]["PanelistId"]);
+
+            DataTable external = new DataTable();
+            foreach (string c in new[] { "Email", "FirstName", "LastName", "MobileNo", "Gender", "City" }) external.Columns.Add(c);
+            external.Columns.Add("SpecialtyId", typeof(int));
+            external.Columns.Add("SubSpecialtyId", typeof(int));
+            external.Rows.Add(email, "Asha", "Rao", "98", "F", "Pune", 1, 2);
+            Assert.True(manager.SaveExternalPanelist(external));
+            Assert.Equal(imi["ID"].ToString(), Panel.Scalar("SELECT PanelistId FROM ExternalPanelist WHERE Email = '" + email + "'"));
+            DataSet specialties = manager.GetSpecialtyandSubSpecialty();
+            Assert.Contains("Cardiology", specialties.Tables[0].Rows.Cast<DataRow>().Select(r => r["SpecialtyName"].ToString()));
+            Assert.Equal(5, specialties.Tables[1].Rows.Count);
+        }
+
+        [Fact]
+        public void DoiRemindersAndFailedOptInMailsListPendingRegistrations()
+        {
+            var pending = Panel.Register(Panel.NewEmail(), Panel.Campaign(Panel.Market()));
+            var active = Panel.Active();
+            PanelistManager manager = new PanelistManager();
+            var reminders = manager.Doireminderpanelists().Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()).ToList();
+            Assert.Contains(pending.PanelistCampaign, reminders);
+            Assert.DoesNotContain(active.PanelistCampaign, reminders);
+
+            string portal = null;
+            DataSet data = new PanelistCampaignManager().GetDOIReminderMailsData(ref portal);
+            Assert.Equal("http://127.0.0.1:8080", portal);
+            Assert.Contains(pending.PanelistCampaign, data.Tables[0].Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()));
+
+            Panel.Insert("INSERT INTO EmailFailed (ReferenceID, ToMail, StatusId, CreatedDate) SELECT pc.ID, p.Email, 102, NOW() FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId WHERE pc.ID IN (" + pending.PanelistCampaign + ", " + active.PanelistCampaign + ")");
+            var failed = manager.GetSOIFailedMails().Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()).ToList();
+            Assert.Contains(pending.PanelistCampaign, failed);
+            Assert.DoesNotContain(active.PanelistCampaign, failed);
+        }
+
+        [Fact]
+        public void ArchiveJobsMoveOldUnscreenedRows()
+        {
+            int question = Panel.Question("Hobby");
+            var p = Panel.Register(Panel.NewEmail(), 0, "pw", new PanelistProfilingData { QuestionId = (short)question, Answer = "old", CreatedDate = DateTime.Now.AddDays(-200) }, Panel.Answer(question + 1, "new"));
+            int project = Panel.Insert("INSERT INTO Project (ProjectName) VALUES ('old')");
+            string unique = "OLD" + p.Panelist;
+            int survey = Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", '" + unique + "', NOW() - INTERVAL 200 DAY)");
+            int kept = Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, PanelistSurveyStatus, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", 1, NOW() - INTERVAL 200 DAY)");
+            int reminder = Panel.Insert("INSERT INTO PanelistSurveyReminders (PanelistId, UniqueId, CreatedDate) VALUES (" + p.Panelist + ", '" + unique + "', NOW() - INTERVAL 200 DAY)");
+            int reminderPanelist = Panel.Insert("INSERT INTO ReminderPanelist (PanelistId, UniqueId, CreatedDate) VALUES (" + p.Panelist + ", '" + unique + "', NOW() - INTERVAL 200 DAY)");
+            int communique = Panel.Insert("INSERT INTO PanelistEmailCommunique (PanelistId, EmailCommuniqueId, CreatedDate) VALUES (" + p.Panelist + ", 1, NOW() - INTERVAL 200 DAY)");
+
+            PanelistManager manager = new PanelistManager();
+            Assert.True(manager.Panelistsurveyremindersarchive());
+            Assert.True(manager.ReminderPanelistarchive());
+            Assert.True(manager.PanelistSurveydataarchive());
+            Assert.True(manager.Panelistemailcommuniquearchive());
+            Assert.True(new PanelistProfilingDataManager().Panelistprofilingdataarchive());
+
+            Assert.Equal("new", new PanelistProfilingDataManager().PanelistProfileGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PanelistId", p.Panelist) }).Single().Answer);
+            Assert.Equal("PanelistEmailCommunique,PanelistProfilingData,PanelistSurvey,PanelistSurveyReminders,ReminderPanelist",
+                Panel.Scalar("SELECT GROUP_CONCAT(SourceTable ORDER BY SourceTable) FROM UnscreenedDataArchive WHERE PanelistId = " + p.Panelist));
+            Assert.Equal("1", Panel.Scalar("SELECT COUNT(*) FROM PanelistSurvey WHERE ID IN (" + survey + ", " + kept + ")"));
+        }
+
+        [Fact]
         public void RussiaXmlAndSocialLogins()
         {
             var p = Panel.Active("ru-pass");
