@@ -218,17 +218,15 @@ END $$
 DROP PROCEDURE IF EXISTS PanelistMonthStart $$
 CREATE PROCEDURE PanelistMonthStart(IN pText VARCHAR(30), OUT pDate DATETIME)
 BEGIN
-    DECLARE CONTINUE HANDLER FOR SQLWARNING BEGIN END;
+    DECLARE vText VARCHAR(30) DEFAULT TRIM(pText);
+    DECLARE CONTINUE HANDLER FOR SQLWARNING, SQLEXCEPTION SET pDate = NULL;
     SET pDate = NULL;
-    IF IFNULL(TRIM(pText), '') <> '' THEN
-        IF TRIM(pText) REGEXP '^[0-9]{1,2}$' THEN
-            SET pDate = MAKEDATE(YEAR(NOW()), 1) + INTERVAL (CAST(TRIM(pText) AS UNSIGNED) - 1) MONTH;
-        ELSE
-            SET pDate = COALESCE(STR_TO_DATE(CONCAT(LEFT(TRIM(pText), 7), '-01'), '%Y-%m-%d'),
-                                 STR_TO_DATE(CONCAT('01/', TRIM(pText)), '%d/%m/%Y'),
-                                 STR_TO_DATE(CONCAT('01-', TRIM(pText)), '%d-%m-%Y'));
-            SET pDate = pDate - INTERVAL (DAY(pDate) - 1) DAY;
-        END IF;
+    IF vText REGEXP '^[0-9]{1,2}$' THEN
+        SET pDate = MAKEDATE(YEAR(NOW()), 1) + INTERVAL (CAST(vText AS UNSIGNED) - 1) MONTH;
+    ELSEIF vText REGEXP '^[0-9]{4}-[0-9]{1,2}' THEN
+        SET pDate = STR_TO_DATE(CONCAT(SUBSTRING_INDEX(vText, '-', 2), '-01'), '%Y-%m-%d');
+    ELSEIF vText REGEXP '^[0-9]{1,2}[/-][0-9]{4}$' THEN
+        SET pDate = STR_TO_DATE(CONCAT('01/', REPLACE(vText, '-', '/')), '%d/%m/%Y');
     END IF;
 END $$
 

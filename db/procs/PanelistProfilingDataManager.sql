@@ -190,15 +190,19 @@ BEGIN
     END IF;
 END $$
 
--- A date sent as text: yyyy-MM-dd[ HH:mm:ss], dd/MM/yyyy or dd-MM-yyyy; NULL when it is none of them.
+-- A date sent as text: yyyy-MM-dd[ HH:mm:ss] (time dropped), dd/MM/yyyy or dd-MM-yyyy; NULL when it is none of them.
 DROP PROCEDURE IF EXISTS PanelistParseDate $$
 CREATE PROCEDURE PanelistParseDate(IN pText VARCHAR(30), OUT pDate DATETIME)
 BEGIN
-    DECLARE CONTINUE HANDLER FOR SQLWARNING BEGIN END;
+    DECLARE vText VARCHAR(30) DEFAULT TRIM(pText);
+    DECLARE CONTINUE HANDLER FOR SQLWARNING, SQLEXCEPTION SET pDate = NULL;
     SET pDate = NULL;
-    IF IFNULL(TRIM(pText), '') <> '' THEN
-        SET pDate = COALESCE(STR_TO_DATE(TRIM(pText), '%Y-%m-%d %H:%i:%s'), STR_TO_DATE(TRIM(pText), '%Y-%m-%d'),
-                             STR_TO_DATE(TRIM(pText), '%d/%m/%Y'), STR_TO_DATE(TRIM(pText), '%d-%m-%Y'));
+    IF vText REGEXP '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
+        SET pDate = STR_TO_DATE(SUBSTRING_INDEX(vText, ' ', 1), '%Y-%m-%d');
+    ELSEIF vText REGEXP '^[0-9]{1,2}/[0-9]{1,2}/[0-9]{4}$' THEN
+        SET pDate = STR_TO_DATE(vText, '%d/%m/%Y');
+    ELSEIF vText REGEXP '^[0-9]{1,2}-[0-9]{1,2}-[0-9]{4}$' THEN
+        SET pDate = STR_TO_DATE(vText, '%d-%m-%Y');
     END IF;
 END $$
 
