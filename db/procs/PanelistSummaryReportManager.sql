@@ -2,7 +2,8 @@
 DELIMITER $$
 
 -- By ID or e-mail: the summary (survey counts by status, points, response and conversion rates), then the points
--- earned, then the points spent. Survey statuses as in PanelistManager.sql.
+-- earned (with the status of the survey or campaign they came from, a complete first), then the points spent.
+-- Survey statuses as in PanelistManager.sql.
 DROP PROCEDURE IF EXISTS PanelistSummaryGet $$
 CREATE PROCEDURE PanelistSummaryGet(IN ID INT, IN Email VARCHAR(200))
 BEGIN
@@ -35,8 +36,9 @@ BEGIN
     WHERE p.ID = vId;
     SELECT i.ID, i.TransactionDate, i.Points, i.RedemptionStatus, i.IsRedemption, NULL AS RedeemChoices, i.Source,
         IFNULL(COALESCE(i.ProjectID, i.CampaignID), 0) AS SourceId,
-        COALESCE(ELT((SELECT MAX(ps.PanelistSurveyStatus) FROM PanelistSurvey ps
-                      WHERE ps.PanelistId = i.PanelistId AND ps.ProjectId = i.ProjectID) + 1,
+        COALESCE(ELT((SELECT ps.PanelistSurveyStatus FROM PanelistSurvey ps
+                      WHERE ps.PanelistId = i.PanelistId AND ps.ProjectId = i.ProjectID
+                      ORDER BY ps.PanelistSurveyStatus = 1 DESC, ps.ID DESC LIMIT 1) + 1,
                      'Invited', 'Complete', 'Terminate', 'Quota Full', 'Started Not Completed', 'Quality Fail',
                      'Quality Fail Pending', 'Quality Fail Rejected', 'Prescreener Terminate',
                      'Prescreener Started Not Completed'),
