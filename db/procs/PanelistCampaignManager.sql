@@ -19,7 +19,7 @@ BEGIN
     DECLARE savedId INT DEFAULT ID;
     IF IFNULL(ID, 0) = 0 THEN
         INSERT INTO PanelistCampaign (PanelistId, CampaignId, IsQualityFollowup, IsActive, CreatedBy, CreatedDate)
-        VALUES (PanelistId, CampaignId, IFNULL((SELECT c.IsQualityFollowup FROM Campaign c WHERE c.ID = CampaignId), 0),
+        VALUES (PanelistId, CampaignId, IFNULL((SELECT c.QualityFollowUp FROM Campaign c WHERE c.ID = CampaignId), 0),
             IFNULL(IsActive, 1), IFNULL(CreatedBy, 0), IFNULL(CreatedDate, NOW()));
         SET savedId = LAST_INSERT_ID();
     ELSE
@@ -39,11 +39,9 @@ CREATE PROCEDURE spGetDOIReminderMailsData(OUT PortalUrl VARCHAR(400))
 BEGIN
     SET PortalUrl = (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'PortalUrl');
     SELECT pc.ID AS PanelistCampaignId, p.ID AS PanelistId, p.Email, p.FirstName, p.LastName, pc.CampaignId,
-        c.CampaignName, p.LanguageId, l.LanguageCulture, p.MarketId, COALESCE(m.PortalUrl, PortalUrl) AS MarketPortalUrl,
-        pc.CreatedDate
+        c.CampaignName, p.LanguageId, l.LanguageCulture, p.MarketId, pc.CreatedDate
     FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId
     LEFT JOIN Campaign c ON c.ID = pc.CampaignId LEFT JOIN Language l ON l.ID = p.LanguageId
-    LEFT JOIN Market m ON m.ID = p.MarketId
     WHERE pc.IsDOI = 0 AND pc.IsActive = 1 AND p.StatusId = 1 AND IFNULL(p.Email, '') <> ''
       AND pc.CreatedDate >= NOW() - INTERVAL IFNULL((SELECT CAST(s.`Value` AS UNSIGNED) FROM Settings s
                                                      WHERE s.`Key` = 'DOIReminderDays'), 7) DAY

@@ -150,7 +150,7 @@ DROP PROCEDURE IF EXISTS PanelistIncentivesHistory $$
 CREATE PROCEDURE PanelistIncentivesHistory(IN pPanelistId INT)
 BEGIN
     SELECT i.ID, i.PanelistId, i.TransactionDate, i.Points, i.IsRedemption, i.Source,
-        COALESCE(pr.SurveyTitle, c.ItemName, ca.CampaignName, i.Source) AS Description, i.RedemptionStatus,
+        COALESCE(pr.ProjectName, c.ItemName, ca.CampaignName, i.Source) AS Description, i.RedemptionStatus,
         v.VoucherCode, v.Pin, v.ExpiryDate AS VoucherExpiryDate,
         SUM(IF(i.IsRedemption = 0, i.Points, -i.Points)) OVER (ORDER BY i.TransactionDate, i.ID) AS Balance
     FROM PanelistIncentive i

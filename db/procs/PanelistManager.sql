@@ -1,9 +1,10 @@
 -- Procedures of PanelistManager: panelist records, login and sessions, activation and quality follow-up,
 -- unsubscribe, e-mail/mobile/OTP checks, the dashboard's survey lists, batch and archive jobs.
 -- Panelist.StatusId: 1 registered (single opt-in), 2 active (double opt-in done), 3 unsubscribed, 4 inactive.
--- PanelistSurvey.PanelistSurveyStatus: 0 invited, 1 complete, 2 terminate, 3 quota full, 4 started not completed,
--- 5 quality fail, 6 quality fail pending, 7 quality fail rejected, 8 prescreener terminate,
--- 9 prescreener started not completed.
+-- PanelistSurvey.PanelistSurveyStatus (the projects area's SurveyStatus): 1 invited, 2 started, 3 completed,
+-- 4 terminated, 5 quota full, 6 quality fail, 7 panel duplicate, 8 validation terminate. Project.StatusID 2: live.
+-- The market settings the apps get: the country's ISD code, code and mobile number length, the market's FBLink,
+-- the settings TandCLink and PPLink.
 DELIMITER $$
 
 -- Derived Get of the Panelist record (PanelistGet, PanelistGetByIdPassword): each non-NULL parameter filters.
@@ -127,8 +128,10 @@ END $$
 DROP PROCEDURE IF EXISTS PanelistMarketSettingsGet $$
 CREATE PROCEDURE PanelistMarketSettingsGet(IN pPanelistId INT)
 BEGIN
-    SELECT co.ISDCode, co.CountryCode, m.TandCLink, m.PPLink, m.FBLink, IFNULL(co.MobileNumberMaxLength, 0) AS MobileNumberMaxLength
-    FROM Panelist p JOIN Market m ON m.ID = p.MarketId LEFT JOIN Country co ON co.ID = m.CountryId
+    SELECT co.ISDCode, co.CountryCode, (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'TandCLink') AS TandCLink,
+        (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'PPLink') AS PPLink, m.FBLink,
+        IFNULL(co.MobileNumberMaxLength, 0) AS MobileNumberMaxLength
+    FROM Panelist p JOIN Market m ON m.ID = p.MarketId LEFT JOIN Country co ON co.ID = m.CountryID
     WHERE p.ID = pPanelistId;
 END $$
 
@@ -247,19 +250,20 @@ BEGIN
 END $$
 
 -- The thank-you page of a registration: the panelist, then the campaign's points, quality follow-up flag,
--- pixel, budget use and whether the welcome mail was already sent (it counts as sent from this call on).
+-- pixel, budget use (double opt-ins in percent of the leads required, whose cost is Cpa each) and whether the
+-- welcome mail was already sent (it counts as sent from this call on).
 DROP PROCEDURE IF EXISTS CheckQualityFollowup $$
 CREATE PROCEDURE CheckQualityFollowup(IN PanelistCampaignID INT)
 BEGIN
     SELECT p.* FROM Panelist p JOIN PanelistCampaign pc ON pc.PanelistId = p.ID WHERE pc.ID = PanelistCampaignID;
-    SELECT IFNULL(c.Points, 0) AS Points, IFNULL(c.IsQualityFollowup, 0) AS QualityFollowup, pc.IsDOI AS IsVerified,
+    SELECT IFNULL(c.Points, 0) AS Points, IFNULL(c.QualityFollowUp, 0) AS QualityFollowup, pc.IsDOI AS IsVerified,
         c.PixelCode AS pixelCode, CAST(pc.PanelistId AS CHAR) AS PanelistID,
-        CASE WHEN IFNULL(c.TotalBudget, 0) > 0
-             THEN ROUND((SELECT COUNT(*) FROM PanelistCampaign x WHERE x.CampaignId = c.ID AND x.IsDOI = 1) * c.Cpa * 100
-                        / c.TotalBudget, 4)
+        CASE WHEN IFNULL(c.LeadsRequired, 0) > 0
+             THEN ROUND((SELECT COUNT(*) FROM PanelistCampaign x WHERE x.CampaignId = c.ID AND x.IsDOI = 1) * 100
+                        / c.LeadsRequired, 4)
              ELSE 0 END AS BudgetUtilization,
         pc.CampaignId AS CampaignID, c.CampaignName, p.LanguageId AS PanelistLanguage, l.LanguageCulture,
-        c.CampaignStatusId AS CampaignStatus, pc.IsMailSent AS AlreadySentMail
+        c.StatusId AS CampaignStatus, pc.IsMailSent AS AlreadySentMail
     FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId
     LEFT JOIN Campaign c ON c.ID = pc.CampaignId LEFT JOIN Language l ON l.ID = p.LanguageId
     WHERE pc.ID = PanelistCampaignID;
@@ -444,15 +448,16 @@ BEGIN
     FROM Panelist p LEFT JOIN Market m ON m.ID = p.MarketId WHERE p.ID = PanelistId;
 END $$
 
--- The surveys a panelist is invited to and has not entered yet, of projects still running.
+-- The surveys a panelist is invited to and has not entered yet, of live projects (points: the sample's points
+-- for a complete).
 DROP PROCEDURE IF EXISTS PanelistAvailableSurveyGet $$
 CREATE PROCEDURE PanelistAvailableSurveyGet(IN PanelistID INT)
 BEGIN
-    SELECT ps.ID, ps.ProjectId, pr.SurveyTitle, pr.Points, pr.LOI, COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink,
-        pr.EndDate, ps.CreatedDate
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId
-    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 0 AND ps.IsActive = 1 AND pr.IsActive = 1
-      AND (pr.EndDate IS NULL OR pr.EndDate >= NOW())
+    SELECT ps.ID, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
+        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, ps.CreatedDate
+    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
+    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
+      AND pr.IsActive = 1 AND pr.StatusID = 2
     ORDER BY ps.ID DESC;
 END $$
 
@@ -460,14 +465,13 @@ END $$
 DROP PROCEDURE IF EXISTS InvitePanelistForSurveyGet $$
 CREATE PROCEDURE InvitePanelistForSurveyGet(IN PanelistID INT)
 BEGIN
-    SELECT ps.ID, ps.ProjectId, pr.SurveyTitle, pr.Points, pr.LOI, COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink,
-        ps.PanelistSurveyStatus,
-        ELT(ps.PanelistSurveyStatus + 1, 'Invited', 'Complete', 'Terminate', 'Quota Full', 'Started Not Completed',
-            'Quality Fail', 'Quality Fail Pending', 'Quality Fail Rejected', 'Prescreener Terminate',
-            'Prescreener Started Not Completed') AS SurveyStatus,
-        ps.StartTime, ps.EndTime, ps.CreatedDate
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId
-    WHERE ps.PanelistId = PanelistID AND ps.IsActive = 1
+    SELECT ps.ID, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
+        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, ps.PanelistSurveyStatus,
+        ELT(ps.PanelistSurveyStatus, 'Invited', 'Started', 'Completed', 'Terminated', 'Quota Full', 'Quality Fail',
+            'Panel Duplicate', 'Validation Terminate') AS SurveyStatus,
+        ps.StartDate, ps.EndDate, ps.CreatedDate
+    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
+    WHERE ps.PanelistId = PanelistID AND ps.IsActive = 1 AND ps.IsTest = 0
     ORDER BY ps.ID DESC;
 END $$
 
@@ -493,15 +497,15 @@ END $$
 DROP PROCEDURE IF EXISTS PanelistAvailableSurveyandProfilerGet $$
 CREATE PROCEDURE PanelistAvailableSurveyandProfilerGet(IN PanelistID INT)
 BEGIN
-    SELECT ps.ID, pr.SurveyTitle, pr.Points, pr.LOI, COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink,
-        pr.EndDate, 0 AS IsProfiler
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId
-    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 0 AND ps.IsActive = 1 AND pr.IsActive = 1
-      AND (pr.EndDate IS NULL OR pr.EndDate >= NOW())
+    SELECT ps.ID, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
+        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, 0 AS IsProfiler
+    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
+    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
+      AND pr.IsActive = 1 AND pr.StatusID = 2
     ORDER BY ps.ID DESC;
     CALL PanelistCampaignFeatures(PanelistID);
-    SELECT f.PanelistCampaignId AS ID, f.CampaignName AS SurveyTitle, f.Points, 0 AS LOI, f.CampaignURL AS SurveyLink,
-        CAST(NULL AS DATETIME) AS EndDate, 1 AS IsProfiler
+    SELECT f.PanelistCampaignId AS ID, f.CampaignId AS ProjectId, f.CampaignName AS SurveyTitle, f.Points,
+        f.CampaignURL AS SurveyLink, 1 AS IsProfiler
     FROM tmpPanelistCampaignFeatures f WHERE f.FeaturesFilled < f.TotalFeatures
     ORDER BY f.PanelistCampaignId;
 END $$
@@ -524,11 +528,12 @@ BEGIN
     IF IFNULL(NotificationID, '') <> '' THEN
         CALL PanelistAppDeviceSave(PanelistID, AppDeviceTypeID, NULL, NotificationID);
     END IF;
-    SELECT ps.ID AS Id, pr.SurveyTitle, COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, pr.Points,
-        pr.EndDate, pr.StartDate AS StartTime, ps.CreatedDate
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId
-    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 0 AND ps.IsActive = 1 AND pr.IsActive = 1
-      AND (pr.EndDate IS NULL OR pr.EndDate >= NOW())
+    SELECT ps.ID AS Id, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
+        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink,
+        ps.StartDate AS StartTime, ps.EndDate, ps.CreatedDate
+    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
+    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
+      AND pr.IsActive = 1 AND pr.StatusID = 2
     ORDER BY ps.ID DESC;
 END $$
 
@@ -542,16 +547,16 @@ BEGIN
     ORDER BY c.ItemName;
 END $$
 
--- A campaign and its questionnaire as XML.
+-- A campaign's XML: the one stored with the campaign, else the campaign and its questionnaire built as XML.
 DROP PROCEDURE IF EXISTS getCampaignXml $$
 CREATE PROCEDURE getCampaignXml(IN ID INT)
 BEGIN
-    SELECT CONCAT('<Campaign ID="', c.ID, '" Name="',
+    SELECT COALESCE(NULLIF(c.CampaignXML, ''), CONCAT('<Campaign ID="', c.ID, '" Name="',
         REPLACE(REPLACE(REPLACE(REPLACE(IFNULL(c.CampaignName, ''), '&', '&amp;'), '<', '&lt;'), '>', '&gt;'), '"', '&quot;'),
-        '" LanguageId="', IFNULL(c.LanguageId, ''), '" MarketId="', IFNULL(c.MarketId, ''), '">',
-        IFNULL((SELECT GROUP_CONCAT(CONCAT('<Question ID="', cq.QuestionId, '" />') ORDER BY cq.ID SEPARATOR '')
+        '" MarketId="', IFNULL(c.MarketId, ''), '">',
+        IFNULL((SELECT GROUP_CONCAT(CONCAT('<Question ID="', cq.QuestionId, '" />') ORDER BY cq.DisplayOrder, cq.ID SEPARATOR '')
                 FROM CampaignQuestionnaire cq WHERE cq.CampaignId = c.ID AND cq.IsActive = 1), ''),
-        '</Campaign>') AS CampaignXml
+        '</Campaign>')) AS CampaignXml
     FROM Campaign c WHERE c.ID = ID;
 END $$
 
@@ -560,8 +565,8 @@ DROP PROCEDURE IF EXISTS SP_UPDATEPANELISTDATA $$
 CREATE PROCEDURE SP_UPDATEPANELISTDATA()
 BEGIN
     UPDATE Panelist p
-    JOIN (SELECT ps.PanelistId, COUNT(*) AS Invites, SUM(ps.PanelistSurveyStatus <> 0) AS Responses
-          FROM PanelistSurvey ps GROUP BY ps.PanelistId) r ON r.PanelistId = p.ID
+    JOIN (SELECT ps.PanelistId, COUNT(*) AS Invites, SUM(ps.PanelistSurveyStatus <> 1) AS Responses
+          FROM PanelistSurvey ps WHERE ps.IsTest = 0 GROUP BY ps.PanelistId) r ON r.PanelistId = p.ID
     SET p.ResponseRate = ROUND(r.Responses * 100 / r.Invites, 4);
 END $$
 
@@ -570,13 +575,13 @@ DROP PROCEDURE IF EXISTS Dateoflastparticipationupdate $$
 CREATE PROCEDURE Dateoflastparticipationupdate()
 BEGIN
     UPDATE Panelist p
-    JOIN (SELECT ps.PanelistId, MAX(COALESCE(ps.EndTime, ps.StartTime)) AS LastDate
-          FROM PanelistSurvey ps WHERE ps.StartTime IS NOT NULL GROUP BY ps.PanelistId) l ON l.PanelistId = p.ID
+    JOIN (SELECT ps.PanelistId, MAX(COALESCE(ps.EndDate, ps.StartDate)) AS LastDate
+          FROM PanelistSurvey ps WHERE ps.StartDate IS NOT NULL AND ps.IsTest = 0 GROUP BY ps.PanelistId) l ON l.PanelistId = p.ID
     SET p.DateOfLastParticipation = l.LastDate;
 END $$
 
--- Archive jobs: rows of panelists who never got to a survey ("unscreened") older than the days of setting
--- UnscreenedDataArchiveDays (90 by default) move to UnscreenedDataArchive.
+-- Archive jobs: rows about panelists who never got into a survey or campaign ("unscreened") older than the days
+-- of setting UnscreenedDataArchiveDays (90 by default) move to UnscreenedDataArchive.
 DROP PROCEDURE IF EXISTS UnscreenedArchiveDate $$
 CREATE PROCEDURE UnscreenedArchiveDate(OUT pBefore DATETIME)
 BEGIN
@@ -592,67 +597,69 @@ BEGIN
     CALL UnscreenedArchiveDate(vBefore);
     DROP TEMPORARY TABLE IF EXISTS tmpArchive;
     CREATE TEMPORARY TABLE tmpArchive AS SELECT ps.ID FROM PanelistSurvey ps
-    WHERE ps.PanelistSurveyStatus = 0 AND ps.CreatedDate < vBefore;
+    WHERE ps.PanelistSurveyStatus = 1 AND ps.CreatedDate < vBefore;
     INSERT INTO UnscreenedDataArchive (SourceTable, SourceId, PanelistId, Data, ArchivedDate)
     SELECT 'PanelistSurvey', ps.ID, ps.PanelistId,
-        JSON_OBJECT('ID', ps.ID, 'PanelistId', ps.PanelistId, 'ProjectId', ps.ProjectId, 'SampleId', ps.SampleId,
-                    'UniqueId', ps.UniqueId, 'SurveyUrl', ps.SurveyUrl, 'PanelStationUrl', ps.PanelStationUrl,
+        JSON_OBJECT('ID', ps.ID, 'PanelistID', ps.PanelistID, 'ProjectID', ps.ProjectID, 'SampleID', ps.SampleID,
+                    'UniqueID', ps.UniqueID, 'SurveyUrl', ps.SurveyUrl, 'PanelStationUrl', ps.PanelStationUrl,
                     'PanelistSurveyStatus', ps.PanelistSurveyStatus, 'CreatedDate', ps.CreatedDate), NOW()
     FROM PanelistSurvey ps JOIN tmpArchive t ON t.ID = ps.ID;
     DELETE ps FROM PanelistSurvey ps JOIN tmpArchive t ON t.ID = ps.ID;
 END $$
 
--- Reminders of invitations never entered.
+-- Sample reminders sent to panelists who never entered the sample's survey.
 DROP PROCEDURE IF EXISTS panelistsurveyremindersdelete_unscreeneddata $$
 CREATE PROCEDURE panelistsurveyremindersdelete_unscreeneddata()
 BEGIN
     DECLARE vBefore DATETIME;
     CALL UnscreenedArchiveDate(vBefore);
     DROP TEMPORARY TABLE IF EXISTS tmpArchive;
-    CREATE TEMPORARY TABLE tmpArchive AS SELECT r.ID FROM PanelistSurveyReminders r
+    CREATE TEMPORARY TABLE tmpArchive AS SELECT rp.ID FROM SampleReminderPanelist rp JOIN SampleReminder r ON r.ID = rp.SampleReminderID
     WHERE r.CreatedDate < vBefore
-      AND NOT EXISTS(SELECT 1 FROM PanelistSurvey ps WHERE ps.UniqueId = r.UniqueId AND ps.PanelistSurveyStatus <> 0);
+      AND NOT EXISTS(SELECT 1 FROM PanelistSurvey ps WHERE ps.PanelistID = rp.PanelistID AND ps.SampleID = r.SampleID
+                     AND ps.PanelistSurveyStatus <> 1);
     INSERT INTO UnscreenedDataArchive (SourceTable, SourceId, PanelistId, Data, ArchivedDate)
-    SELECT 'PanelistSurveyReminders', r.ID, r.PanelistId,
-        JSON_OBJECT('ID', r.ID, 'PanelistId', r.PanelistId, 'ProjectId', r.ProjectId, 'SampleId', r.SampleId,
-                    'UniqueId', r.UniqueId, 'CreatedDate', r.CreatedDate), NOW()
-    FROM PanelistSurveyReminders r JOIN tmpArchive t ON t.ID = r.ID;
-    DELETE r FROM PanelistSurveyReminders r JOIN tmpArchive t ON t.ID = r.ID;
+    SELECT 'SampleReminderPanelist', rp.ID, rp.PanelistID,
+        JSON_OBJECT('ID', rp.ID, 'SampleReminderID', rp.SampleReminderID, 'PanelistID', rp.PanelistID, 'ProjectID', r.ProjectID,
+                    'SampleID', r.SampleID, 'CreatedDate', r.CreatedDate), NOW()
+    FROM SampleReminderPanelist rp JOIN SampleReminder r ON r.ID = rp.SampleReminderID JOIN tmpArchive t ON t.ID = rp.ID;
+    DELETE rp FROM SampleReminderPanelist rp JOIN tmpArchive t ON t.ID = rp.ID;
 END $$
 
+-- Campaign send-out reminders sent to panelists who never opened that campaign's mail.
 DROP PROCEDURE IF EXISTS ReminderPanelistdelete_unscreeneddata $$
 CREATE PROCEDURE ReminderPanelistdelete_unscreeneddata()
 BEGIN
     DECLARE vBefore DATETIME;
     CALL UnscreenedArchiveDate(vBefore);
     DROP TEMPORARY TABLE IF EXISTS tmpArchive;
-    CREATE TEMPORARY TABLE tmpArchive AS SELECT r.ID FROM ReminderPanelist r
+    CREATE TEMPORARY TABLE tmpArchive AS SELECT rp.ID FROM SendOutReminderPanelist rp JOIN SendOutReminder r ON r.ID = rp.SendOutReminderID
     WHERE r.CreatedDate < vBefore
-      AND NOT EXISTS(SELECT 1 FROM PanelistSurvey ps WHERE ps.UniqueId = r.UniqueId AND ps.PanelistSurveyStatus <> 0);
+      AND NOT EXISTS(SELECT 1 FROM PanelistCampaign pc WHERE pc.PanelistId = rp.PanelistID AND pc.CampaignId = r.CampaignID
+                     AND pc.IsEmailOpened = 1);
     INSERT INTO UnscreenedDataArchive (SourceTable, SourceId, PanelistId, Data, ArchivedDate)
-    SELECT 'ReminderPanelist', r.ID, r.PanelistId,
-        JSON_OBJECT('ID', r.ID, 'PanelistId', r.PanelistId, 'ProjectId', r.ProjectId, 'SampleId', r.SampleId,
-                    'UniqueId', r.UniqueId, 'SurveyUrl', r.SurveyUrl, 'PanelStationUrl', r.PanelStationUrl,
-                    'CreatedDate', r.CreatedDate), NOW()
-    FROM ReminderPanelist r JOIN tmpArchive t ON t.ID = r.ID;
-    DELETE r FROM ReminderPanelist r JOIN tmpArchive t ON t.ID = r.ID;
+    SELECT 'SendOutReminderPanelist', rp.ID, rp.PanelistID,
+        JSON_OBJECT('ID', rp.ID, 'SendOutReminderID', rp.SendOutReminderID, 'PanelistID', rp.PanelistID,
+                    'CampaignID', r.CampaignID, 'SendOutID', r.SendOutID, 'CreatedDate', r.CreatedDate), NOW()
+    FROM SendOutReminderPanelist rp JOIN SendOutReminder r ON r.ID = rp.SendOutReminderID JOIN tmpArchive t ON t.ID = rp.ID;
+    DELETE rp FROM SendOutReminderPanelist rp JOIN tmpArchive t ON t.ID = rp.ID;
 END $$
 
--- Campaign mails never opened.
+-- E-mail communique recipients whose mail never went out or failed.
 DROP PROCEDURE IF EXISTS Panelistemailcommuniquedelete_unscreeneddata $$
 CREATE PROCEDURE Panelistemailcommuniquedelete_unscreeneddata()
 BEGIN
     DECLARE vBefore DATETIME;
     CALL UnscreenedArchiveDate(vBefore);
     DROP TEMPORARY TABLE IF EXISTS tmpArchive;
-    CREATE TEMPORARY TABLE tmpArchive AS SELECT e.ID FROM PanelistEmailCommunique e
-    WHERE e.CreatedDate < vBefore AND e.IsEmailOpened = 0;
+    CREATE TEMPORARY TABLE tmpArchive AS SELECT e.ID FROM EmailCommuniquePanelist e
+    WHERE e.CreatedDate < vBefore AND (e.IsEmailSent = 0 OR e.IsFailed = 1);
     INSERT INTO UnscreenedDataArchive (SourceTable, SourceId, PanelistId, Data, ArchivedDate)
-    SELECT 'PanelistEmailCommunique', e.ID, e.PanelistId,
-        JSON_OBJECT('ID', e.ID, 'PanelistId', e.PanelistId, 'EmailCommuniqueId', e.EmailCommuniqueId,
-                    'CampaignId', e.CampaignId, 'CreatedDate', e.CreatedDate), NOW()
-    FROM PanelistEmailCommunique e JOIN tmpArchive t ON t.ID = e.ID;
-    DELETE e FROM PanelistEmailCommunique e JOIN tmpArchive t ON t.ID = e.ID;
+    SELECT 'EmailCommuniquePanelist', e.ID, e.PanelistID,
+        JSON_OBJECT('ID', e.ID, 'EmailCommuniqueID', e.EmailCommuniqueID, 'PanelistID', e.PanelistID,
+                    'IsEmailSent', e.IsEmailSent, 'IsFailed', e.IsFailed, 'CreatedDate', e.CreatedDate), NOW()
+    FROM EmailCommuniquePanelist e JOIN tmpArchive t ON t.ID = e.ID;
+    DELETE e FROM EmailCommuniquePanelist e JOIN tmpArchive t ON t.ID = e.ID;
 END $$
 
 -- Bulk status change from an upload: the table's rows are (PanelistId, StatusId). Given as
@@ -693,7 +700,7 @@ END $$
 DROP PROCEDURE IF EXISTS Indiacityname $$
 CREATE PROCEDURE Indiacityname(IN campaignid INT)
 BEGIN
-    SELECT ci.ID, ci.CityName FROM Campaign c JOIN Market m ON m.ID = c.MarketId JOIN Country co ON co.ID = m.CountryId
+    SELECT ci.ID, ci.CityName FROM Campaign c JOIN Market m ON m.ID = c.MarketId JOIN Country co ON co.ID = m.CountryID
     JOIN City ci ON ci.CountryCode = co.CountryCode
     WHERE c.ID = campaignid ORDER BY ci.CityName;
 END $$

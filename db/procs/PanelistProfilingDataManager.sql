@@ -208,8 +208,8 @@ END $$
 
 -- Registration. A new e-mail makes a panelist (status 1, registered); a known one keeps its panelist and
 -- password. The panelist is linked to the campaign (one panelist campaign per campaign) and the answers are
--- saved. Market and language default to the campaign's (or, for the market, the country code's); a missing city
--- comes from the postal code.
+-- saved. The market defaults to the campaign's (else the country code's), the language to the market's default
+-- one; a missing city comes from the postal code.
 DROP PROCEDURE IF EXISTS PanelistRegister $$
 CREATE PROCEDURE PanelistRegister(IN pEmail VARCHAR(200), IN pPassword VARCHAR(200), IN pFirstName VARCHAR(100),
     IN pLastName VARCHAR(100), IN pGender VARCHAR(20), IN pDateOfBirth VARCHAR(30), IN pMobileNo VARCHAR(30),
@@ -225,14 +225,15 @@ BEGIN
     SET pPanelistId = NULL, pPanelistCampaignId = NULL;
     CALL PanelistParseDate(pDateOfBirth, vBirth);
     IF vCampaignId IS NOT NULL THEN
-        SELECT COALESCE(vMarketId, c.MarketId), COALESCE(vLanguageId, c.LanguageId) INTO vMarketId, vLanguageId
-        FROM Campaign c WHERE c.ID = vCampaignId;
+        SELECT COALESCE(vMarketId, NULLIF(c.MarketId, 0)) INTO vMarketId FROM Campaign c WHERE c.ID = vCampaignId;
     END IF;
     IF vMarketId IS NULL AND IFNULL(pCountryCode, '') <> '' THEN
-        SELECT MIN(m.ID) INTO vMarketId FROM Market m JOIN Country co ON co.ID = m.CountryId WHERE co.CountryCode = pCountryCode;
+        SELECT MIN(m.ID) INTO vMarketId FROM Market m JOIN Country co ON co.ID = m.CountryID
+        WHERE co.CountryCode = pCountryCode AND m.IsActive = 1;
     END IF;
     IF vLanguageId IS NULL AND vMarketId IS NOT NULL THEN
-        SELECT m.LanguageId INTO vLanguageId FROM Market m WHERE m.ID = vMarketId;
+        SELECT MIN(ml.LanguageId) INTO vLanguageId FROM MarketLanguage ml
+        WHERE ml.MarketId = vMarketId AND ml.IsDefault = 1 AND ml.IsActive = 1;
     END IF;
     IF vCity IS NULL AND IFNULL(pZip, '') <> '' THEN
         SELECT MIN(ci.CityName) INTO vCity FROM City ci WHERE CAST(ci.Zip AS CHAR) = TRIM(pZip);
@@ -260,7 +261,7 @@ BEGIN
     IF pPanelistCampaignId IS NULL THEN
         INSERT INTO PanelistCampaign (PanelistId, CampaignId, IP, SubId, HistoryId, IsQualityFollowup, CreatedDate)
         VALUES (pPanelistId, vCampaignId, pIP, NULLIF(pSubId, 0), NULLIF(pHistoryId, 0),
-            IFNULL((SELECT c.IsQualityFollowup FROM Campaign c WHERE c.ID = vCampaignId), 0), NOW());
+            IFNULL((SELECT c.QualityFollowUp FROM Campaign c WHERE c.ID = vCampaignId), 0), NOW());
         SET pPanelistCampaignId = LAST_INSERT_ID();
     END IF;
     CALL PanelistAnswersSave(pPanelistId, pRows);
@@ -274,9 +275,11 @@ BEGIN
     SELECT p.* FROM Panelist p WHERE p.ID = pPanelistId;
     IF pWithSettings = 1 THEN
         SELECT pc.IsQualityFollowup AS ISQUALITYFOLLOWUP, pc.ID AS PANELISTCAMPAIGNID, IFNULL(p.LanguageId, 0) AS LANGUAGEID,
-            co.ISDCode, co.CountryCode, m.FBLink, m.TandCLink, m.PPLink, IFNULL(co.MobileNumberMaxLength, 0) AS MobileNumberMaxLength
+            co.ISDCode, co.CountryCode, m.FBLink, (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'TandCLink') AS TandCLink,
+            (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'PPLink') AS PPLink,
+            IFNULL(co.MobileNumberMaxLength, 0) AS MobileNumberMaxLength
         FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId
-        LEFT JOIN Market m ON m.ID = p.MarketId LEFT JOIN Country co ON co.ID = m.CountryId
+        LEFT JOIN Market m ON m.ID = p.MarketId LEFT JOIN Country co ON co.ID = m.CountryID
         WHERE pc.ID = pPanelistCampaignId;
     ELSE
         SELECT pc.IsQualityFollowup AS ISQUALITYFOLLOWUP, pc.ID AS PANELISTCAMPAIGNID, IFNULL(p.LanguageId, 0) AS LANGUAGEID
@@ -430,7 +433,7 @@ BEGIN
     SELECT vStatus AS STATUS, vMessage AS MESSAGE;
 END $$
 
--- The Web API's check before registration: the status with the country's mobile length and links, then the
+-- The Web API's check before registration: the status with the country's mobile length and the links, then the
 -- country's cities for the registration form.
 DROP PROCEDURE IF EXISTS spWebAPIValidateUserforMobileApp $$
 CREATE PROCEDURE spWebAPIValidateUserforMobileApp(IN EmailId VARCHAR(200), IN DeviceId VARCHAR(200),
@@ -439,10 +442,10 @@ BEGIN
     DECLARE vStatus TINYINT(1);
     DECLARE vMessage VARCHAR(200);
     CALL ValidateUserStatus(EmailId, DeviceId, vStatus, vMessage);
-    SELECT vStatus AS STATUS, vMessage AS MESSAGE, IFNULL(MAX(co.MobileNumberMaxLength), 0) AS MobileNumberMaxLength,
-        MAX(m.PPLink) AS PPLink, MAX(m.TandCLink) AS TandCLink
-    FROM (SELECT 1 AS One) x LEFT JOIN Country co ON co.CountryCode = CountryCode
-    LEFT JOIN Market m ON m.ID = (SELECT MIN(mm.ID) FROM Market mm WHERE mm.CountryId = co.ID);
+    SELECT vStatus AS STATUS, vMessage AS MESSAGE,
+        IFNULL((SELECT MAX(co.MobileNumberMaxLength) FROM Country co WHERE co.CountryCode = CountryCode), 0) AS MobileNumberMaxLength,
+        (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'PPLink') AS PPLink,
+        (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'TandCLink') AS TandCLink;
     SELECT ci.ID AS CityAnsID, ci.CityName FROM City ci WHERE ci.CountryCode = CountryCode ORDER BY ci.CityName;
 END $$
 

@@ -3,7 +3,8 @@ DELIMITER $$
 
 -- By ID or e-mail: the summary (survey counts by status, points, response and conversion rates), then the points
 -- earned (with the status of the survey or campaign they came from, a complete first), then the points spent.
--- Survey statuses as in PanelistManager.sql.
+-- Survey statuses as in PanelistManager.sql: SNC counts the started ones, QF the quota fulls, QFR the quality
+-- fails, PT the validation terminates; no status stands for QFP and PSNC, which stay 0.
 DROP PROCEDURE IF EXISTS PanelistSummaryGet $$
 CREATE PROCEDURE PanelistSummaryGet(IN ID INT, IN Email VARCHAR(200))
 BEGIN
@@ -24,12 +25,12 @@ BEGIN
     LEFT JOIN PanelistStatus st ON st.ID = p.StatusId
     LEFT JOIN Language l ON l.ID = p.LanguageId
     LEFT JOIN Market m ON m.ID = p.MarketId
-    LEFT JOIN (SELECT ps.PanelistId, COUNT(*) AS Invites, SUM(ps.PanelistSurveyStatus <> 0) AS Responses,
-                      SUM(ps.PanelistSurveyStatus = 1) AS Completes, SUM(ps.PanelistSurveyStatus = 2) AS Terminates,
-                      SUM(ps.PanelistSurveyStatus = 3) AS QF, SUM(ps.PanelistSurveyStatus = 4) AS SNC,
-                      SUM(ps.PanelistSurveyStatus = 6) AS QFP, SUM(ps.PanelistSurveyStatus = 7) AS QFR,
-                      SUM(ps.PanelistSurveyStatus = 8) AS PT, SUM(ps.PanelistSurveyStatus = 9) AS PSNC
-               FROM PanelistSurvey ps WHERE ps.PanelistId = vId GROUP BY ps.PanelistId) s ON s.PanelistId = p.ID
+    LEFT JOIN (SELECT ps.PanelistId, COUNT(*) AS Invites, SUM(ps.PanelistSurveyStatus <> 1) AS Responses,
+                      SUM(ps.PanelistSurveyStatus = 3) AS Completes, SUM(ps.PanelistSurveyStatus = 4) AS Terminates,
+                      SUM(ps.PanelistSurveyStatus = 5) AS QF, SUM(ps.PanelistSurveyStatus = 2) AS SNC,
+                      0 AS QFP, SUM(ps.PanelistSurveyStatus = 6) AS QFR,
+                      SUM(ps.PanelistSurveyStatus = 8) AS PT, 0 AS PSNC
+               FROM PanelistSurvey ps WHERE ps.PanelistId = vId AND ps.IsTest = 0 GROUP BY ps.PanelistId) s ON s.PanelistId = p.ID
     LEFT JOIN (SELECT x.PanelistId, SUM(IF(x.IsRedemption = 0, x.Points, 0)) AS Earned,
                       SUM(IF(x.IsRedemption = 1, x.Points, 0)) AS Spent
                FROM PanelistIncentive x WHERE x.PanelistId = vId AND x.IsActive = 1 GROUP BY x.PanelistId) i ON i.PanelistId = p.ID
@@ -38,10 +39,9 @@ BEGIN
         IFNULL(COALESCE(i.ProjectID, i.CampaignID), 0) AS SourceId,
         COALESCE(ELT((SELECT ps.PanelistSurveyStatus FROM PanelistSurvey ps
                       WHERE ps.PanelistId = i.PanelistId AND ps.ProjectId = i.ProjectID
-                      ORDER BY ps.PanelistSurveyStatus = 1 DESC, ps.ID DESC LIMIT 1) + 1,
-                     'Invited', 'Complete', 'Terminate', 'Quota Full', 'Started Not Completed', 'Quality Fail',
-                     'Quality Fail Pending', 'Quality Fail Rejected', 'Prescreener Terminate',
-                     'Prescreener Started Not Completed'),
+                      ORDER BY ps.PanelistSurveyStatus = 3 DESC, ps.ID DESC LIMIT 1),
+                     'Invited', 'Started', 'Completed', 'Terminated', 'Quota Full', 'Quality Fail', 'Panel Duplicate',
+                     'Validation Terminate'),
                  IF(i.CampaignID IS NOT NULL, 'Registered', NULL)) AS SourceStatus
     FROM PanelistIncentive i WHERE i.PanelistId = vId AND i.IsRedemption = 0 AND i.IsActive = 1
     ORDER BY i.TransactionDate DESC, i.ID DESC;

@@ -1,8 +1,12 @@
 CREATE TABLE Country (
     ID INT AUTO_INCREMENT PRIMARY KEY,
-    CountryName VARCHAR(200) NULL,
+    CountryName VARCHAR(100) NOT NULL,
     CountryCode VARCHAR(10) NULL,
     ISDCode VARCHAR(10) NULL,
     MobileNumberMaxLength INT NOT NULL DEFAULT 10,
-    IsActive TINYINT(1) NOT NULL DEFAULT 1
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
 );

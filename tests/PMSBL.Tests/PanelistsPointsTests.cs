@@ -20,12 +20,12 @@ namespace PMSBL.Tests
         {
             int market = Panel.Market(threshold: 250);
             var p = Panel.Active(market: market);
-            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, Points) VALUES ('P', 'Travel survey', 30)");
+            int project = Panel.Project(30).Project;
             Assert.True(Earn(p.Panelist, 30, project));
             Assert.True(Earn(p.Panelist, 12));
             PanelistIncentiveManager manager = new PanelistIncentiveManager();
             DataTable history = manager.PanelistIncentivesHistoryGet(p.Panelist);
-            Assert.Equal(new[] { "Manual", "Travel survey" }, history.Rows.Cast<DataRow>().Select(r => r["Description"].ToString()));
+            Assert.Equal(new[] { "Manual", "Shopping survey" }, history.Rows.Cast<DataRow>().Select(r => r["Description"].ToString()));
             Assert.Equal(42, history.Rows[0]["Balance"].ToIntSafe());
 
             bool verified = true;
@@ -123,10 +123,10 @@ namespace PMSBL.Tests
         {
             int market = Panel.Market(joiningPoints: 40);
             var p = Panel.Active(market: market);
-            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle) VALUES ('P', 'S')");
-            foreach (int status in new[] { 0, 1, 1, 2, 3, 4 })
-                Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, PanelistSurveyStatus, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", " + status + ", NOW())");
-            Earn(p.Panelist, 60, project);
+            var project = Panel.Project();
+            foreach (int status in new[] { 1, 3, 3, 4, 5, 2 })
+                Panel.Survey(p.Panelist, project, status);
+            Earn(p.Panelist, 60, project.Project);
             new PanelistIncentiveManager().PanelistSweepStakesave(p.Panelist, 30, 0);
 
             PanelistSummaryReport summary = new PanelistSummaryReportManager().PanelistSummaryGet(p.Panelist, null);
@@ -142,7 +142,7 @@ namespace PMSBL.Tests
             Assert.Equal(40m, summary.CR);
             Assert.Equal(100, summary.PointsEarned);
             Assert.Equal(70, summary.PointBalance);
-            Assert.Equal(new[] { "Complete", "Registered" }, summary.EarnedHistory.Select(h => h.SourceStatus));
+            Assert.Equal(new[] { "Completed", "Registered" }, summary.EarnedHistory.Select(h => h.SourceStatus));
             Assert.Equal("SweepStakes", summary.RedemptionHistory.Single().Source);
             Assert.Equal(p.Panelist, new PanelistSummaryReportManager().PanelistSummaryGet(0, p.Email).PanelistID);
             Assert.Null(new PanelistSummaryReportManager().PanelistSummaryGet(0, Panel.NewEmail()));

@@ -80,8 +80,7 @@ namespace PMSBL.Tests
         [Fact]
         public void AppAndWebApiRegistrationsAnswerTheCampaignAndMarket()
         {
-            int market = Panel.Market("IN");
-            int campaign = Panel.Campaign(market, 0, true);
+            int campaign = Panel.Campaign(2, 0, true);
             int question = Panel.Question("Income");
             PanelistProfilingDataManager manager = new PanelistProfilingDataManager();
 
@@ -89,14 +88,14 @@ namespace PMSBL.Tests
                 Params("@EmailId", Panel.NewEmail(), "@Password", "pw", "@FirstName", "Ravi", "@CampaignId", campaign, "@DeviceId", "dev-" + Guid.NewGuid()));
             Assert.True(app.Panalist.ID > 0);
             Assert.True(app.ISQualityFollup);
-            Assert.Equal(Panel.Scalar("SELECT LanguageId FROM Market WHERE ID = " + market).ToIntSafe(), app.LanguageId);
+            Assert.Equal(1, app.LanguageId);
             Assert.Equal(new[] { question + "=3" }, Answers(app.Panalist.ID));
 
             MobileAPIRegistration api = manager.RegisterPanelistWebAPI(new List<PanelistProfilingData>(), Params("@EmailId", Panel.NewEmail(), "@CampaignId", campaign));
             Assert.True(api.PanelistCampaignID > 0);
             Assert.Equal("+91", api.ISDCode);
             Assert.Equal("IN", api.CountryCode);
-            Assert.Equal("http://f/b", api.FBLink);
+            Assert.Equal("http://127.0.0.1:8080/PrivacyPolicy.aspx", api.PPLink);
             Assert.Equal(10, api.MobileNumberMaxLength);
 
             var answer = Panel.Answer(question, "4");
@@ -113,7 +112,7 @@ namespace PMSBL.Tests
         [Fact]
         public void CoRegistrationAndSiteFormsRegister()
         {
-            int market = Panel.Market("IN");
+            int market = Panel.Market();
             int campaign = Panel.Campaign(market);
             PanelistProfilingDataManager manager = new PanelistProfilingDataManager();
             string email = Panel.NewEmail();

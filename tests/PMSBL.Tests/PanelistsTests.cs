@@ -12,9 +12,10 @@ using Xunit;
 namespace PMSBL.Tests
 {
     /// <summary>
-    /// Rows for the panelist tests. Panelists are registered and activated through the managers; rows of
-    /// tables other areas' managers write (campaigns, markets, projects, survey invitations, questions, the
-    /// catalogue) are put in with plain SQL batches.
+    /// Rows for the panelist tests. Panelists are registered and activated, markets and questions saved through
+    /// the managers; rows that other areas' managers write and whose procedures are not on this branch yet
+    /// (campaigns, projects and survey invitations, the catalogue, failed mails, reminders) are put in with
+    /// plain SQL batches.
     /// </summary>
     static class Panel
     {
@@ -24,25 +25,42 @@ namespace PMSBL.Tests
 
         public static string Scalar(string sql) => new SqlHelper().ExecuteScalar(new SqlCommand(sql));
 
-        /// <summary>A market of a new country with the given code, links and thresholds.</summary>
-        public static int Market(string countryCode = "IN", int threshold = 0, int joiningPoints = 0)
+        /// <summary>A new market of India (country 2 of db/data.sql) with the given threshold and joining points.</summary>
+        public static int Market(int threshold = 0, int joiningPoints = 0)
         {
-            int country = Insert("INSERT INTO Country (CountryName, CountryCode, ISDCode, MobileNumberMaxLength) VALUES ('Country " + countryCode + "', '" + countryCode + "', '+91', 10)");
-            int language = Insert("INSERT INTO Language (LanguageName, LanguageCulture) VALUES ('English', 'en-IN')");
-            return Insert("INSERT INTO Market (MarketName, CountryId, LanguageId, HelpDeskEmailId, IncentiveThreshold, JoiningPoints, TandCLink, PPLink, FBLink) VALUES ('Market "
-                + country + "', " + country + ", " + language + ", 'help" + country + "@pms.local', " + threshold + ", " + joiningPoints + ", 'http://t/c', 'http://p/p', 'http://f/b')");
+            string name = "Market " + Guid.NewGuid().ToString("N").Substring(0, 10);
+            MarketManager markets = new MarketManager();
+            Assert.True(markets.SaveMarketByID(new Market { MarketName = name, Country = new Country { ID = 2 }, HelpDeskEmailId = "help@pms.local",
+                IncentiveThreshold = threshold, JoiningPoints = joiningPoints, IsActive = true }));
+            return markets.MarketSearchByName(name).Single().ID;
         }
 
         public static int Campaign(int market, int points = 0, bool qualityFollowup = false, params int[] questions)
         {
-            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId, LanguageId, IsQualityFollowup, Points, PixelCode, TotalBudget, Cpa, CampaignURL, CampaignStatusId) "
-                + "SELECT 'Campaign <" + market + ">', m.ID, m.LanguageId, " + (qualityFollowup ? 1 : 0) + ", " + points + ", '<img src=x>', 100, 2, 'http://site/c', 1 FROM Market m WHERE m.ID = " + market);
+            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId, QualityFollowUp, Points, PixelCode, LeadsRequired, Cpa, CampaignUrl, StatusId) VALUES ('Campaign <"
+                + market + ">', " + market + ", " + (qualityFollowup ? 1 : 0) + ", " + points + ", '<img src=x>', 50, 2, 'http://site/c', 1)");
             foreach (int q in questions)
                 Insert("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId) VALUES (" + campaign + ", " + q + ")");
             return campaign;
         }
 
-        public static int Question(string name) => Insert("INSERT INTO Question (QuestionName, QuestionText) VALUES ('" + name + "', 'What is your " + name + "?')");
+        public static int Question(string name, params string[] choices) => new QuestionManager().QuestionSave(new Question {
+            QuestionName = name, QuestionText = "What is your " + name + "?", QuestionTypeId = choices.Length > 0 ? 8 : 1, QuestionCategoryId = 1, IsActive = true,
+            AnswerChoice = choices.Select((c, i) => new AnswerChoice { AnswerChoiceSequence = (short)(i + 1), AnswerChoiceText = c, IsActive = true }).ToList() });
+
+        /// <summary>A live project (status 2) and its sample with the points of a complete.</summary>
+        public static (int Project, int Sample) Project(int points = 0, int status = 2)
+        {
+            int project = Insert("INSERT INTO Project (ProjectName, StatusID) VALUES ('Shopping survey', " + status + ")");
+            return (project, Insert("INSERT INTO ProjectSample (ProjectId, SampleName, CompletesPointsSample) VALUES (" + project + ", 'S', " + points + ")"));
+        }
+
+        /// <summary>A survey invitation (status 1 invited, 2 started, 3 completed, 4 terminated, 5 quota full...).</summary>
+        public static int Survey(int panelist, (int Project, int Sample) project, int status = 1, string created = "NOW()", string unique = null, string extra = "", string extraValues = "")
+        {
+            return Insert("INSERT INTO PanelistSurvey (PanelistID, ProjectID, SampleID, UniqueID, PanelistSurveyStatus, CreatedDate" + extra + ") VALUES (" + panelist + ", " + project.Project + ", "
+                + project.Sample + ", '" + (unique ?? Guid.NewGuid().ToString("N")) + "', " + status + ", " + created + extraValues + ")");
+        }
 
         public static PanelistProfilingData Answer(int question, string answer) => new PanelistProfilingData { QuestionId = (short)question, Answer = answer };
 
@@ -151,7 +169,6 @@ namespace PMSBL.Tests
             Assert.Equal(20, point.Points);
             Assert.Equal(ids.Panelist.ToString(), point.PanelistID);
             Assert.Equal(campaign, point.CampaignID);
-            Assert.Equal("en-IN", point.LanguageCulture);
             Assert.Equal(2m, point.BudgetUtilization);
             Assert.False(point.AlreadySentMail);
             Assert.True(manager.CheckQualityFollowup(ids.PanelistCampaign).Single().Value.AlreadySentMail);
@@ -172,8 +189,7 @@ namespace PMSBL.Tests
 
             var b = Panel.Active();
             string unique = "U" + b.Panelist;
-            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, Points) VALUES ('P', 'S', 10)");
-            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, CreatedDate) VALUES (" + b.Panelist + ", " + project + ", '" + unique + "', NOW())");
+            Panel.Survey(b.Panelist, Panel.Project(), unique: unique);
             Assert.True(manager.PanelistUnsubscribe(0, "from the invitation", unique));
             Assert.Equal("from the invitation", manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", b.Panelist) }).Single().ReasonForUnsubscription);
 
@@ -230,12 +246,14 @@ namespace PMSBL.Tests
             var ids = Panel.Register(Panel.NewEmail(), campaign, "pw", Panel.Answer(q1, "yes"));
             PanelistManager manager = new PanelistManager();
             manager.PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1");
-            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, Points, LOI, EndDate) VALUES ('P', 'Shopping survey', 40, 10, NOW() + INTERVAL 5 DAY)");
-            int invite = Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, PanelStationUrl, CreatedDate) VALUES (" + ids.Panelist + ", " + project + ", 'A" + ids.Panelist + "', 'http://ps/s/1', NOW())");
-            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, PanelistSurveyStatus, CreatedDate) VALUES (" + ids.Panelist + ", " + project + ", 'B" + ids.Panelist + "', 1, NOW())");
+            var project = Panel.Project(40);
+            int invite = Panel.Survey(ids.Panelist, project, extra: ", PanelStationUrl", extraValues: ", 'http://ps/s/1'");
+            Panel.Survey(ids.Panelist, project, 3);
+            Panel.Survey(ids.Panelist, Panel.Project(10, 3));
 
             Assert.Equal(invite, manager.PanlistAvailableSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Single()["ID"].ToIntSafe());
-            Assert.Equal(new[] { "Complete", "Invited" }, manager.InvitePanelistForSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Select(r => r["SurveyStatus"].ToString()));
+            Assert.Equal(new[] { "Invited", "Completed", "Invited" }, manager.InvitePanelistForSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Select(r => r["SurveyStatus"].ToString()));
+            Assert.Equal(40, manager.PanlistAvailableSurveyGet(ids.Panelist).Rows[0]["Points"].ToIntSafe());
             DataTable both = manager.PanlistAvailableSurveyandProfilerGet(ids.Panelist);
             Assert.Equal("http://ps/s/1", both.Rows[0]["SurveyLink"]);
             Assert.Equal("http://site/c/Campaign/" + PMSLIB.EncryptedQueryString.Encrypt("?ID=" + ids.PanelistCampaign + "_3"), both.Rows[1]["SurveyLink"]);
@@ -249,12 +267,14 @@ namespace PMSBL.Tests
             Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Voucher " + market + "', 100, " + market + ")");
             Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Elsewhere', 100, " + (market + 1000) + ")");
             Assert.Equal("Voucher " + market, manager.GetPanelistGeneralRewards(ids.Panelist.ToString()).Rows.Cast<DataRow>().Single()["PartnerName"]);
-            Assert.Equal("<Campaign ID=\"" + campaign + "\" Name=\"Campaign &lt;" + market + "&gt;\" LanguageId=\"" + Panel.Scalar("SELECT LanguageId FROM Market WHERE ID = " + market)
-                + "\" MarketId=\"" + market + "\"><Question ID=\"" + q1 + "\" /><Question ID=\"" + q2 + "\" /></Campaign>", manager.GetCampaignXml(campaign));
+            Assert.Equal("<Campaign ID=\"" + campaign + "\" Name=\"Campaign &lt;" + market + "&gt;\" MarketId=\"" + market + "\"><Question ID=\"" + q1 + "\" /><Question ID=\""
+                + q2 + "\" /></Campaign>", manager.GetCampaignXml(campaign));
+            Panel.Scalar("UPDATE Campaign SET CampaignXML = '<Campaign/>' WHERE ID = " + campaign);
+            Assert.Equal("<Campaign/>", manager.GetCampaignXml(campaign));
 
             string helpDesk = null, error = null;
             Assert.Equal(ids.Panelist, manager.GetHelpdeskMailForContactUs(ids.Panelist, ref helpDesk, ref error).Tables[0].Rows[0]["ID"].ToIntSafe());
-            Assert.StartsWith("help", helpDesk);
+            Assert.Equal("help@pms.local", helpDesk);
             Assert.Equal("", error);
             manager.GetHelpdeskMailForContactUs(0, ref helpDesk, ref error);
             Assert.Equal("Panelist not found.", error);
@@ -265,9 +285,9 @@ namespace PMSBL.Tests
         {
             PanelistManager manager = new PanelistManager();
             var p = Panel.Active();
-            int project = Panel.Insert("INSERT INTO Project (ProjectName, SurveyTitle, StatusId) VALUES ('P', 'S', " + (500000 + p.Panelist) + ")");
-            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, PanelistSurveyStatus, StartTime, EndTime, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", 1, '2026-01-02 10:00:00', '2026-01-02 10:20:00', NOW())");
-            Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", NOW())");
+            var project = Panel.Project(0, 500000 + p.Panelist);
+            Panel.Survey(p.Panelist, project, 3, extra: ", StartDate, EndDate", extraValues: ", '2026-01-02 10:00:00', '2026-01-02 10:20:00'");
+            Panel.Survey(p.Panelist, project);
             Assert.True(manager.UPDATEPANELISTDATA());
             Assert.Equal(50m, Panel.Scalar("SELECT ResponseRate FROM Panelist WHERE ID = " + p.Panelist).ToDecimalSafe());
             Assert.True(manager.Dateoflastparticipationupdate());
@@ -288,13 +308,13 @@ namespace PMSBL.Tests
             int market = Panel.Market();
             Assert.Contains("Mumbai", manager.indiacityname(Panel.Campaign(market)).Rows.Cast<DataRow>().Select(r => r["CityName"].ToString()));
 
-            int question = Panel.Question("EmploymentStatus");
-            int choice = Panel.Insert("INSERT INTO AnswerChoice (QuestionId, AnswerChoiceText) VALUES (" + question + ", 'Full time')");
+            int question = Panel.Question("EmploymentStatus", "Full time", "Part time");
+            int choice = new QuestionManager().QuestionSearch(question, 0, 0, null, null).Single().AnswerChoice[0].ID;
             string email = Panel.NewEmail();
             Panel.Register(email, Panel.Campaign(market), "pw", Panel.Answer(question, choice.ToString()));
             DataRow imi = manager.GetPanelistsDetailsforIMI(email).Rows[0];
             Assert.Equal("Full time", imi["EmploymentStatus"]);
-            Assert.Equal("Country IN", imi["Country"]);
+            Assert.Equal("India", imi["Country"]);
 
             DataTable upload = new DataTable(), columns = new DataTable();
             upload.Columns.Add("Email");
@@ -346,13 +366,15 @@ namespace PMSBL.Tests
         {
             int question = Panel.Question("Hobby");
             var p = Panel.Register(Panel.NewEmail(), 0, "pw", new PanelistProfilingData { QuestionId = (short)question, Answer = "old", CreatedDate = DateTime.Now.AddDays(-200) }, Panel.Answer(question + 1, "new"));
-            int project = Panel.Insert("INSERT INTO Project (ProjectName) VALUES ('old')");
-            string unique = "OLD" + p.Panelist;
-            int survey = Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, UniqueId, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", '" + unique + "', NOW() - INTERVAL 200 DAY)");
-            int kept = Panel.Insert("INSERT INTO PanelistSurvey (PanelistId, ProjectId, PanelistSurveyStatus, CreatedDate) VALUES (" + p.Panelist + ", " + project + ", 1, NOW() - INTERVAL 200 DAY)");
-            int reminder = Panel.Insert("INSERT INTO PanelistSurveyReminders (PanelistId, UniqueId, CreatedDate) VALUES (" + p.Panelist + ", '" + unique + "', NOW() - INTERVAL 200 DAY)");
-            int reminderPanelist = Panel.Insert("INSERT INTO ReminderPanelist (PanelistId, UniqueId, CreatedDate) VALUES (" + p.Panelist + ", '" + unique + "', NOW() - INTERVAL 200 DAY)");
-            int communique = Panel.Insert("INSERT INTO PanelistEmailCommunique (PanelistId, EmailCommuniqueId, CreatedDate) VALUES (" + p.Panelist + ", 1, NOW() - INTERVAL 200 DAY)");
+            var project = Panel.Project();
+            int survey = Panel.Survey(p.Panelist, project, 1, "NOW() - INTERVAL 200 DAY");
+            int kept = Panel.Survey(p.Panelist, Panel.Project(), 3, "NOW() - INTERVAL 200 DAY");
+            int sampleReminder = Panel.Insert("INSERT INTO SampleReminder (ProjectID, SampleID, CreatedDate) VALUES (" + project.Project + ", " + project.Sample + ", NOW() - INTERVAL 200 DAY)");
+            Panel.Insert("INSERT INTO SampleReminderPanelist (SampleReminderID, PanelistID) VALUES (" + sampleReminder + ", " + p.Panelist + ")");
+            int sendOutReminder = Panel.Insert("INSERT INTO SendOutReminder (CampaignID, SendOutID, CreatedDate) VALUES (1, 1, NOW() - INTERVAL 200 DAY)");
+            Panel.Insert("INSERT INTO SendOutReminderPanelist (SendOutReminderID, PanelistID) VALUES (" + sendOutReminder + ", " + p.Panelist + ")");
+            Panel.Insert("INSERT INTO EmailCommuniquePanelist (EmailCommuniqueID, PanelistID, IsEmailSent, CreatedDate) VALUES (1, " + p.Panelist + ", 0, NOW() - INTERVAL 200 DAY)");
+            Panel.Insert("INSERT INTO EmailCommuniquePanelist (EmailCommuniqueID, PanelistID, IsEmailSent, CreatedDate) VALUES (2, " + p.Panelist + ", 1, NOW() - INTERVAL 200 DAY)");
 
             PanelistManager manager = new PanelistManager();
             Assert.True(manager.Panelistsurveyremindersarchive());
@@ -362,7 +384,7 @@ namespace PMSBL.Tests
             Assert.True(new PanelistProfilingDataManager().Panelistprofilingdataarchive());
 
             Assert.Equal("new", new PanelistProfilingDataManager().PanelistProfileGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PanelistId", p.Panelist) }).Single().Answer);
-            Assert.Equal("PanelistEmailCommunique,PanelistProfilingData,PanelistSurvey,PanelistSurveyReminders,ReminderPanelist",
+            Assert.Equal("EmailCommuniquePanelist,PanelistProfilingData,PanelistSurvey,SampleReminderPanelist,SendOutReminderPanelist",
                 Panel.Scalar("SELECT GROUP_CONCAT(SourceTable ORDER BY SourceTable) FROM UnscreenedDataArchive WHERE PanelistId = " + p.Panelist));
             Assert.Equal("1", Panel.Scalar("SELECT COUNT(*) FROM PanelistSurvey WHERE ID IN (" + survey + ", " + kept + ")"));
         }
@@ -401,7 +423,7 @@ namespace PMSBL.Tests
             Assert.Equal(p.Panelist, manager.PanelistValidateforWebAPI(p.Email, "app-pass", Panel.Session("d1"), 2, "app-device-1", ref settings).ID);
             Assert.Equal("IN", settings.CountryCode);
             Assert.Equal(10, settings.MobileNumberMaxLength);
-            Assert.Equal("http://t/c", settings.TandCLink);
+            Assert.Equal("http://127.0.0.1:8080/TermsAndConditions.aspx", settings.TandCLink);
             settings = null;
             Assert.Equal("Invalid email address or password.", manager.PanelistValidateforWebAPI(p.Email, "no", Panel.Session("d1"), 2, "x", ref settings).ErrorMessage);
             Assert.Null(settings);
