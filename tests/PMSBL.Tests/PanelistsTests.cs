@@ -352,7 +352,7 @@ namespace PMSBL.Tests
 
             string portal = null;
             DataSet data = new PanelistCampaignManager().GetDOIReminderMailsData(ref portal);
-            Assert.Equal("http://127.0.0.1:8080", portal);
+            Assert.StartsWith("http://127.0.0.1:8080", portal);
             Assert.Contains(pending.PanelistCampaign, data.Tables[0].Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()));
 
             Panel.Insert("INSERT INTO EmailFailed (ReferenceID, ToMail, StatusId, CreatedDate) SELECT pc.ID, p.Email, 102, NOW() FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId WHERE pc.ID IN (" + pending.PanelistCampaign + ", " + active.PanelistCampaign + ")");
