@@ -7,14 +7,15 @@
 -- the settings TandCLink and PPLink.
 DELIMITER $$
 
--- Derived Get of the Panelist record (PanelistGet, PanelistGetByIdPassword): each non-NULL parameter filters.
+-- Derived Get of the Panelist record (PanelistGet, PanelistGetByIdPassword): each non-NULL parameter filters
+-- (the password with its case, as at login).
 DROP PROCEDURE IF EXISTS PanelistGet $$
 CREATE PROCEDURE PanelistGet(IN ID INT, IN Email VARCHAR(200), IN Password VARCHAR(200), IN MobileNo VARCHAR(30),
     IN StatusId INT, IN MarketId INT)
 BEGIN
     SELECT p.* FROM Panelist p
     WHERE (ID IS NULL OR p.ID = ID) AND (Email IS NULL OR p.Email = Email)
-      AND (Password IS NULL OR p.Password = Password) AND (MobileNo IS NULL OR p.MobileNo = MobileNo)
+      AND (Password IS NULL OR BINARY p.Password = BINARY Password) AND (MobileNo IS NULL OR p.MobileNo = MobileNo)
       AND (StatusId IS NULL OR p.StatusId = StatusId) AND (MarketId IS NULL OR p.MarketId = MarketId)
     ORDER BY p.ID;
 END $$
@@ -39,7 +40,7 @@ BEGIN
     SELECT p.* FROM Panelist p WHERE p.ID = savedId;
 END $$
 
--- Checks a login and records its session. E-mail and password, or a social id (Twitter, Facebook or another
+-- Checks a login and records its session. E-mail and password (compared with its case), or a social id (Twitter, Facebook or another
 -- plug-in); a social id not yet known is linked to the panelist of the given e-mail. On success pPanelistId is
 -- set and pError is NULL; otherwise pError holds the message for the member.
 DROP PROCEDURE IF EXISTS PanelistLoginCheck $$
@@ -76,7 +77,7 @@ BEGIN
     ELSE
         SELECT p.ID, p.Password INTO pPanelistId, vPassword FROM Panelist p
         WHERE p.Email = pEmail ORDER BY p.ID DESC LIMIT 1;
-        IF pPanelistId IS NULL OR pPassword IS NULL OR NOT (vPassword <=> pPassword) THEN
+        IF pPanelistId IS NULL OR pPassword IS NULL OR vPassword IS NULL OR BINARY vPassword <> BINARY pPassword THEN
             SET pPanelistId = NULL, pError = 'Invalid email address or password.';
         END IF;
     END IF;

@@ -395,7 +395,7 @@ namespace PMSBL.Tests
             var p = Panel.Active("ru-pass");
             PanelistManager manager = new PanelistManager();
             Assert.Equal(p.Panelist, manager.PanelistValidateRussia(p.Email, "ru-pass", Panel.Session()).ID);
-            Assert.Equal("Invalid email address or password.", manager.PanelistValidateRussia(p.Email, "x", Panel.Session()).ErrorMessage);
+            Assert.Equal("Invalid email address or password.", manager.PanelistValidateRussia(p.Email, "RU-PASS", Panel.Session()).ErrorMessage);
             Assert.Equal(p.Panelist, manager.PanelistValidateRussia(Panel.Session("dev-1"), null, null, p.Email, "ru-pass").ID);
             Assert.Equal(p.Panelist, manager.PanelistValidateXmlString(p.Email, "ru-pass", "device-9").Rows[0]["ID"].ToIntSafe());
 
