@@ -12,5 +12,9 @@ CREATE TABLE PanelistIncentive (
     CreatedDate DATETIME NULL,
     ModifiedBy INT NOT NULL DEFAULT 0,
     ModifiedDate DATETIME NULL,
+    CampaignID INT NULL,
+    PSCatalogueId INT NULL,
+    ProjectID INT NULL,
+    SampleID INT NULL,
     KEY IX_PanelistIncentive_Panelist (PanelistId)
 );
