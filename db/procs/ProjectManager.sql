@@ -76,16 +76,7 @@ BEGIN
     ORDER BY p.ID DESC;
 END $$
 
--- How many projects there are, and how many have the live and the completed status (status ids as text).
-DROP PROCEDURE IF EXISTS ProjectStatusCountOnList $$
-CREATE PROCEDURE ProjectStatusCountOnList(IN ProjectStatusLive VARCHAR(20), IN ProjectStatusCompleted VARCHAR(20))
-BEGIN
-    SELECT COUNT(*) AS Total,
-           IFNULL(SUM(p.StatusID = IFNULL(NULLIF(ProjectStatusLive, ''), 2)), 0) AS Live,
-           IFNULL(SUM(p.StatusID = IFNULL(NULLIF(ProjectStatusCompleted, ''), 3)), 0) AS Completed
-    FROM Project p
-    WHERE p.IsActive = 1;
-END $$
+-- ProjectStatusCountOnList, which PanelistManager calls too, is in PanelistManager.sql.
 
 -- Project id and name pairs for drop-downs.
 DROP PROCEDURE IF EXISTS ProjectIDNameGet $$

@@ -122,7 +122,7 @@ namespace PMSBL.Tests
 
             Assert.Equal(p.ID, pm.FilterProjects(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("@ProjectName", name) }).Single().ID);
             DataRow counts = pm.ProjectStatusCountOnProjectList("2", "3").Rows[0];
-            Assert.True(Convert.ToInt32(counts["Live"]) >= 1 && Convert.ToInt32(counts["Total"]) >= Convert.ToInt32(counts["Live"]));
+            Assert.True(Convert.ToInt32(counts["LiveProjects"]) >= 1 && Convert.ToInt32(counts["TotalProjects"]) >= Convert.ToInt32(counts["LiveProjects"]));
             Assert.Contains(pm.ProjectIDNameBind(), kv => kv.Key == p.ID.ToString() && kv.Value == name);
             Assert.Contains(pm.ProjectIDNameOnDashboardGet(7), x => x.ID == p.ID && x.ProjectName == name);
             List<Project> found = pm.ProjectIDNameOnDashboardGet(name);
