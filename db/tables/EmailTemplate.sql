@@ -1,0 +1,15 @@
+CREATE TABLE EmailTemplate (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    TemplateName VARCHAR(200) NOT NULL,
+    Sender VARCHAR(200) NOT NULL DEFAULT '',
+    Subject VARCHAR(500) NOT NULL DEFAULT '',
+    Content LONGTEXT NULL,
+    TextContent LONGTEXT NULL,
+    Category VARCHAR(100) NULL,
+    MarketId INT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,11 @@
+CREATE TABLE EmailTemplateEvent (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    EventName VARCHAR(200) NOT NULL,
+    TableName VARCHAR(200) NULL,
+    TemplateId INT NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

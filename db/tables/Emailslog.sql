@@ -1,0 +1,7 @@
+CREATE TABLE Emailslog (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    PanelistId INT NOT NULL DEFAULT 0,
+    TemplateId INT NOT NULL DEFAULT 0,
+    TemplateType INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL
+);
