@@ -13,5 +13,10 @@ namespace PMSBL.Entity
         public string Subject { get; set; }
         public string Content { get; set; }
         public string TextContent { get; set; }
+        /// <summary>
+        /// The category name and the market that the category- and market-wise look-ups filter on.
+        /// </summary>
+        public string Category { get; set; }
+        public int? MarketId { get; set; }
     }
 }

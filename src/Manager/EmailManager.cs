@@ -528,9 +528,6 @@ namespace PMSBL.Manager
                 if (!fileInfo.Exists)
                 {
                     System.IO.File.WriteAllText(htmlFilePath, emails.Content.ToString());
-                    // Opens the written file with the shell's default handler on the machine
-                    // running this code.
-                    System.Diagnostics.Process.Start(htmlFilePath);
                 }
                 else
                 {
@@ -538,7 +535,6 @@ namespace PMSBL.Manager
                     // steps leaves no template at all.
                     fileInfo.Delete();
                     System.IO.File.WriteAllText(htmlFilePath, emails.Content.ToString());
-                    System.Diagnostics.Process.Start(htmlFilePath);
                 }
                 return true;
             }
@@ -550,8 +546,8 @@ namespace PMSBL.Manager
         }
 
         /// <summary>
-        /// Unlike the other overload, the caller supplies the base path and the file is not opened
-        /// afterwards. Errors are logged and rethrown.
+        /// Unlike the other overload, the caller supplies the base path. Errors are logged and
+        /// rethrown.
         /// </summary>
         public bool GenerateEmail(string Name, string Content, string htmlfilepath)
         {

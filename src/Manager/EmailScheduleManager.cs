@@ -126,7 +126,7 @@ namespace PMSBL.Manager
                 new SqlParameter("@BatchStartTime",batchStartTime)
 
             };
-            SqlCommand cmd = new SqlCommand("dbo.EmailScheduleDataGet_SYMELOR");
+            SqlCommand cmd = new SqlCommand("dbo.EmailSchedulePEGet_SYMELOR");
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddRange(param);
             PMSDAL.SqlHelper sqlHelper = new PMSDAL.SqlHelper();

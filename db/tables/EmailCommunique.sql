@@ -1,0 +1,7 @@
+CREATE TABLE EmailCommunique (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    MarketId INT NOT NULL DEFAULT 0,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,4 @@
+CREATE TABLE EmailType (
+    ID INT PRIMARY KEY,
+    EmailType VARCHAR(100) NOT NULL
+);

@@ -1,0 +1,12 @@
+CREATE TABLE Panelist (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    FirstName VARCHAR(100) NULL,
+    LastName VARCHAR(100) NULL,
+    Email VARCHAR(200) NULL,
+    MarketId INT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);
