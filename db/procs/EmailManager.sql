@@ -102,7 +102,7 @@ BEGIN
     SELECT COUNT(*) AS Recipients FROM EmailCommuniquePanelist cp WHERE cp.EmailCommuniqueID = EmailCommuniqueID;
 END $$
 
--- The market's communiques made between SentFrom and SentTo (either may be NULL), with the
+-- The market's communiques made between SentFrom and SentTo (dates as text, either may be NULL), with the
 -- subject of their e-mail, how many panelists each goes to and how many it has reached.
 DROP PROCEDURE IF EXISTS EmailCommuniqueGet $$
 CREATE PROCEDURE EmailCommuniqueGet(IN MarketID INT, IN SentFrom VARCHAR(30), IN SentTo VARCHAR(30))
@@ -113,8 +113,8 @@ BEGIN
            (SELECT COUNT(*) FROM EmailCommuniquePanelist cp WHERE cp.EmailCommuniqueID = c.ID AND cp.IsEmailSent = 1) AS Sent
     FROM EmailCommunique c
     WHERE c.MarketId = MarketID
-      AND (SentFrom IS NULL OR c.CreatedDate >= CAST(SentFrom AS DATETIME))
-      AND (SentTo IS NULL OR c.CreatedDate < CAST(SentTo AS DATE) + INTERVAL 1 DAY)
+      AND (SentFrom IS NULL OR c.CreatedDate >= EmailScheduleParseTime(SentFrom))
+      AND (SentTo IS NULL OR c.CreatedDate < DATE(EmailScheduleParseTime(SentTo)) + INTERVAL 1 DAY)
     ORDER BY c.ID DESC;
 END $$
 

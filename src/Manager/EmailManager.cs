@@ -957,7 +957,7 @@ namespace PMSBL.Manager
                 MailMessage mm = new MailMessage();
                 
 
-                AlternateView plainViewFinal = AlternateView.CreateAlternateViewFromString(email.TextContent, null, "Text/html");
+                AlternateView plainViewFinal = AlternateView.CreateAlternateViewFromString(email.Content, null, "Text/html");
                 mm.AlternateViews.Add(plainViewFinal);
                 mm.From = new System.Net.Mail.MailAddress(email.emailSender.SenderEmail.Trim());
                 mm.Subject = email.MailSubject.Trim();

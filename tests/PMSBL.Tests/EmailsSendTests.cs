@@ -109,5 +109,63 @@ namespace PMSBL.Tests
             Assert.False(manager.DeleteGeneratedMail(email.Name));
             Assert.Throws<ArgumentException>(() => manager.DeleteGeneratedMail("../../escape"));
         }
+
+        /// <summary>A sender account whose row sends through the local mail server.</summary>
+        static EmailSender NewSender()
+        {
+            EmailSender sender = new EmailSenderManager().Save(new EmailSender { SenderName = Unique("Sender "), SenderEmail = Unique("sender") + "@pms.local", UserName = "x", Password = "x", Host = "127.0.0.1", Port = 2525, IsActive = true });
+            Assert.NotEqual(0, sender.ID);
+            return sender;
+        }
+
+        [Fact]
+        public void SenderAccountsAreSavedAndFoundByIdNameAndAddress()
+        {
+            EmailSender sender = NewSender();
+            EmailSenderManager manager = new EmailSenderManager();
+            Assert.Contains(manager.EmailSenderGet(), s => s.ID == sender.ID);
+            Assert.Equal(sender.SenderEmail, manager.GetBySenderID(sender.ID.ToString()).SenderEmail);
+            Assert.Equal(sender.ID, manager.GetBySenderName(sender.SenderName).ID);
+            EmailSender byEmail = manager.GetByEmail(sender.SenderEmail);
+            Assert.Equal(2525, byEmail.Port);
+            Assert.Equal("127.0.0.1", new EmailManager().GetSmtpClient(byEmail).Host);
+            Assert.Null(manager.GetByEmail(Unique("nobody") + "@pms.local"));
+        }
+
+        [Fact]
+        public void AFailedSendIsQueuedAndItsResendArrives()
+        {
+            EmailManager manager = new EmailManager();
+            EmailSender sender = NewSender();
+            string guid = Guid.NewGuid().ToString();
+            EmailTemplate template = TemplateWithBody(guid);
+            template.Sender = sender.SenderEmail;
+            string error;
+            string setting = PMSLIBCommon.InterlAppMailSetting;
+            PMSLIBCommon.InterlAppMailSetting = "Host:127.0.0.1;Port:9;Username:x;Password:x;EnableSsl:false";
+            try
+            {
+                Assert.False(manager.SendMail("jo@pms.local", "plain", template, Replacements("Jo Kim"), guid, out error, 4711));
+            }
+            finally
+            {
+                PMSLIBCommon.InterlAppMailSetting = setting;
+            }
+            Assert.NotEqual(string.Empty, error);
+
+            PMSLIB.Enumerations.EmailStatus failedStatus = (PMSLIB.Enumerations.EmailStatus)102, resentStatus = (PMSLIB.Enumerations.EmailStatus)101;
+            EmailFailed failed = manager.EmailsFailedGet(failedStatus).Single(f => f.MailSubject == template.Subject);
+            Assert.Equal(4711, failed.ReferenceID);
+            Assert.Equal("jo@pms.local", failed.ToMail);
+            Assert.Equal(sender.ID, failed.emailSender.ID);
+            Assert.True(manager.SendMail(failed, ConfigurationManager.AppSettings["filepath"], template.TemplateName));
+            string message = Message(template.Subject);
+            Assert.Contains("Dear Jo Kim, welcome.", message);
+            Assert.Contains(sender.SenderEmail, message);
+
+            Assert.Equal(1, manager.UpdateEmailFailedStatus(new List<EmailFailedStatus> { new EmailFailedStatus { ID = failed.ID, StatusId = 101 } }));
+            Assert.DoesNotContain(manager.EmailsFailedGet(failedStatus) ?? new List<EmailFailed>(), f => f.ID == failed.ID);
+            Assert.Equal((short)1, manager.EmailsFailedGet(resentStatus).Single(f => f.ID == failed.ID).SendOccurrence);
+        }
     }
 }
