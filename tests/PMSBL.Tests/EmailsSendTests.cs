@@ -18,7 +18,6 @@ namespace PMSBL.Tests
         {
             // What the program does at its start: the shared mail settings come from the settings.
             new SettingsManager().GetSettings();
-            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/emails-trace.log")); System.Diagnostics.Trace.AutoFlush = true;
         }
 
         static ListDictionary Replacements(string name)
@@ -108,14 +107,6 @@ namespace PMSBL.Tests
             Assert.False(File.Exists(file));
             Assert.False(manager.DeleteGeneratedMail(email.Name));
             Assert.Throws<ArgumentException>(() => manager.DeleteGeneratedMail("../../escape"));
-        }
-
-        /// <summary>A sender account whose row sends through the local mail server.</summary>
-        static EmailSender NewSender()
-        {
-            EmailSender sender = new EmailSenderManager().Save(new EmailSender { SenderName = Unique("Sender "), SenderEmail = Unique("sender") + "@pms.local", UserName = "x", Password = "x", Host = "127.0.0.1", Port = 2525, IsActive = true });
-            Assert.NotEqual(0, sender.ID);
-            return sender;
         }
 
         [Fact]

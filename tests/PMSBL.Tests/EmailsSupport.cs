@@ -56,6 +56,13 @@ namespace PMSBL.Tests
                 firstName, Unique(firstName.ToLower()) + "@pms.local", (object)marketId ?? DBNull.Value));
         }
 
+        /// <summary>A sender account (EmailSenderManager) whose row sends through the local mail server.</summary>
+        public static PMSBL.Entity.EmailSender NewSender()
+        {
+            return new PMSBL.Manager.EmailSenderManager().Save(new PMSBL.Entity.EmailSender { SenderName = Unique("Sender "), SenderEmail = Unique("sender") + "@pms.local",
+                UserName = "x", Password = "x", Host = "127.0.0.1", Port = 2525, IsActive = true });
+        }
+
         /// <summary>The raw text of the one message whose text holds marker, waiting for it to arrive.</summary>
         public static string Message(string marker)
         {
