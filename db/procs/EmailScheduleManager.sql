@@ -4,7 +4,7 @@
 -- recipients, points-expiry notices and the response-rate alert.
 --
 -- The kind of an e-mail (the schedulers' @SenderType; table EmailType): 1 sample invitation (the
--- panelists of Emails.SampleId), 2 campaign send-out (Emails.SendOutPEId; its recipients are the
+-- panelists of Emails.SampleId: their PanelistSurvey rows), 2 campaign send-out (Emails.SendOutPEId; its recipients are the
 -- campaign area's), 3 communique (Emails.EmailCommuniqueID), 4 redemption (Emails.IncentiveBatchID;
 -- recipients the panelist area's), 5 points expiry (Category 'Points Expiry': the notices of the
 -- template's market). @SenderType 0 (Unknown) or NULL reads every kind.
@@ -71,10 +71,10 @@ BEGIN
         FROM Emails e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
     END IF;
     IF emailType = 1 THEN
-        SELECT COUNT(*) INTO n FROM PanelistProject pp
-        WHERE vSampleId <> 0 AND pp.SampleId = vSampleId
+        SELECT COUNT(*) INTO n FROM PanelistSurvey ps
+        WHERE vSampleId <> 0 AND ps.SampleID = vSampleId AND ps.IsActive = 1
           AND NOT EXISTS (SELECT 1 FROM EmailRecipientStatus r WHERE r.IsSymelor = symelor AND r.EmailRowID = emailRowId
-                          AND r.SenderType = 1 AND r.RecipientID = pp.ID);
+                          AND r.SenderType = 1 AND r.RecipientID = ps.ID);
     ELSEIF emailType = 3 THEN
         SELECT COUNT(*) INTO n FROM EmailCommuniquePanelist cp
         WHERE vCommuniqueId <> 0 AND cp.EmailCommuniqueID = vCommuniqueId AND cp.IsEmailSent = 0 AND cp.IsFailed = 0;
@@ -310,13 +310,14 @@ BEGIN
         SET vBatch = 2147483647;
     END IF;
     IF emailType = 1 THEN
-        SELECT pp.ID, pp.PanelistId, p.Email, p.FirstName, p.LastName, TRIM(CONCAT_WS(' ', p.FirstName, p.LastName)) AS ToName,
-               pp.ProjectId, pp.SampleId
-        FROM PanelistProject pp JOIN Panelist p ON p.ID = pp.PanelistId
-        WHERE vSampleId <> 0 AND pp.SampleId = vSampleId
+        SELECT ps.ID, ps.PanelistID AS PanelistId, p.Email, p.FirstName, p.LastName,
+               TRIM(CONCAT_WS(' ', p.FirstName, p.LastName)) AS ToName, ps.ProjectID AS ProjectId, ps.SampleID AS SampleId,
+               ps.UniqueID, ps.SurveyUrl
+        FROM PanelistSurvey ps JOIN Panelist p ON p.ID = ps.PanelistID
+        WHERE vSampleId <> 0 AND ps.SampleID = vSampleId AND ps.IsActive = 1
           AND NOT EXISTS (SELECT 1 FROM EmailRecipientStatus r WHERE r.IsSymelor = symelor AND r.EmailRowID = emailRowId
-                          AND r.SenderType = 1 AND r.RecipientID = pp.ID)
-        ORDER BY pp.ID LIMIT vBatch;
+                          AND r.SenderType = 1 AND r.RecipientID = ps.ID)
+        ORDER BY ps.ID LIMIT vBatch;
     ELSEIF emailType = 3 THEN
         SELECT cp.ID, cp.PanelistID AS PanelistId, p.Email, p.FirstName, p.LastName,
                TRIM(CONCAT_WS(' ', p.FirstName, p.LastName)) AS ToName, cp.EmailCommuniqueID
@@ -548,12 +549,13 @@ END $$
 DROP PROCEDURE IF EXISTS PanelistForScheduleGet $$
 CREATE PROCEDURE PanelistForScheduleGet(IN SampleID INT)
 BEGIN
-    SELECT pp.ID AS PanelistProjectID, pp.PanelistId, p.Email, p.FirstName, p.LastName, pp.ProjectId, pp.SampleId,
+    SELECT ps.ID AS PanelistSurveyID, ps.PanelistID AS PanelistId, p.Email, p.FirstName, p.LastName,
+           ps.ProjectID AS ProjectId, ps.SampleID AS SampleId, ps.UniqueID, ps.SurveyUrl,
            EXISTS (SELECT 1 FROM EmailRecipientStatus r JOIN Emails e ON e.ID = r.EmailRowID
-                   WHERE r.IsSymelor = 0 AND r.SenderType = 1 AND r.RecipientID = pp.ID AND e.SampleId = pp.SampleId) AS IsEmailSent
-    FROM PanelistProject pp JOIN Panelist p ON p.ID = pp.PanelistId
-    WHERE pp.SampleId = SampleID
-    ORDER BY pp.ID;
+                   WHERE r.IsSymelor = 0 AND r.SenderType = 1 AND r.RecipientID = ps.ID AND e.SampleId = ps.SampleID) AS IsEmailSent
+    FROM PanelistSurvey ps JOIN Panelist p ON p.ID = ps.PanelistID
+    WHERE ps.SampleID = SampleID AND ps.IsActive = 1
+    ORDER BY ps.ID;
 END $$
 
 DROP PROCEDURE IF EXISTS PanelistGetBySampleID $$
@@ -562,7 +564,7 @@ BEGIN
     SELECT p.ID, p.FirstName, p.LastName, p.Email, p.MarketId, p.IsActive, p.CreatedBy, p.CreatedDate, p.ModifiedBy,
            p.ModifiedDate
     FROM Panelist p
-    WHERE p.ID IN (SELECT pp.PanelistId FROM PanelistProject pp WHERE pp.SampleId = SampleID)
+    WHERE p.ID IN (SELECT ps.PanelistID FROM PanelistSurvey ps WHERE ps.SampleID = SampleID AND ps.IsActive = 1)
     ORDER BY p.ID;
 END $$
 
@@ -593,12 +595,12 @@ DROP PROCEDURE IF EXISTS PointsExpiration $$
 CREATE PROCEDURE PointsExpiration(IN Marketid INT)
 BEGIN
     INSERT INTO PointsExpiry (PanelistId, MarketId, Points, ExpiryDate, CreatedDate)
-    SELECT p.ID, p.MarketId, SUM(i.Points), CURDATE() + INTERVAL 1 MONTH, NOW()
+    SELECT p.ID, p.MarketId, SUM(IF(i.IsRedemption = 1, -i.Points, i.Points)), CURDATE() + INTERVAL 1 MONTH, NOW()
     FROM Panelist p JOIN PanelistIncentive i ON i.PanelistId = p.ID
     WHERE p.MarketId = Marketid AND p.IsActive = 1
       AND NOT EXISTS (SELECT 1 FROM PointsExpiry x WHERE x.PanelistId = p.ID AND x.ExpiryDate >= CURDATE())
     GROUP BY p.ID, p.MarketId
-    HAVING SUM(i.Points) > 0 AND MAX(IFNULL(i.TransactionDate, i.CreatedDate)) < NOW() - INTERVAL 12 MONTH;
+    HAVING SUM(IF(i.IsRedemption = 1, -i.Points, i.Points)) > 0 AND MAX(IFNULL(i.TransactionDate, i.CreatedDate)) < NOW() - INTERVAL 12 MONTH;
 END $$
 
 -- The market's notices still to come, by expiry date: how many panelists and points.

@@ -35,11 +35,11 @@ namespace PMSBL.Tests
             return new Random(Guid.NewGuid().GetHashCode()).Next(1000000, 90000000);
         }
 
-        /// <summary>A panelist in a sample (table PanelistProject, the projects area's); returns the panelist.</summary>
+        /// <summary>A panelist in a sample (table PanelistSurvey, the projects area's); returns the panelist.</summary>
         static int InSample(int sample, string firstName)
         {
             int panelist = NewPanelist(firstName);
-            Sql("INSERT INTO PanelistProject (PanelistId, ProjectId, SampleId, CreatedDate) VALUES (@p0, 0, @p1, NOW())", panelist, sample);
+            Sql("INSERT INTO PanelistSurvey (PanelistID, SampleID, UniqueID, CreatedDate) VALUES (@p0, @p1, @p2, NOW())", panelist, sample, Unique("U"));
             return panelist;
         }
 
@@ -133,7 +133,7 @@ namespace PMSBL.Tests
             int australian = templates.GetEmailTemplate(Filter("TemplateName", templateName)).Single().ID;
 
             int big = NewId(), small = NewId();
-            Sql("INSERT INTO PanelistProject (PanelistId, SampleId) SELECT seq, @p0 FROM seq_1_to_1001", big);
+            Sql("INSERT INTO PanelistSurvey (PanelistID, SampleID, UniqueID) SELECT seq, @p0, CONCAT(@p0, '-', seq) FROM seq_1_to_1001", big);
             InSample(small, "Dan");
             EmailSchedule plain = Schedule(new Emails { SampleId = NewId() }, new EmailSchedule { BatchStartTime = due });
             EmailSchedule large = Schedule(new Emails { SampleId = big }, new EmailSchedule { BatchStartTime = due });
@@ -275,7 +275,7 @@ namespace PMSBL.Tests
         {
             int market = int.Parse(Sql("INSERT INTO Market (MarketName, CreatedDate) VALUES (@p0, NOW()); SELECT LAST_INSERT_ID();", Unique("Market ")));
             int idle = NewPanelist("Ida", market), active = NewPanelist("Abe", market);
-            Sql("INSERT INTO PanelistIncentive (PanelistId, Points, TransactionDate) VALUES (@p0, 500, NOW() - INTERVAL 2 YEAR), (@p0, -100, NOW() - INTERVAL 18 MONTH), (@p1, 300, NOW() - INTERVAL 2 YEAR), (@p1, 10, NOW())", idle, active);
+            Sql("INSERT INTO PanelistIncentive (PanelistId, Points, IsRedemption, TransactionDate) VALUES (@p0, 500, 0, NOW() - INTERVAL 2 YEAR), (@p0, 100, 1, NOW() - INTERVAL 18 MONTH), (@p1, 300, 0, NOW() - INTERVAL 2 YEAR), (@p1, 10, 0, NOW())", idle, active);
             Assert.True(schedules.PointsExpiration(market));
             Assert.True(schedules.PointsExpiration(market));
             DataRow notice = schedules.PointExpiryPanelistGet(market).Rows.Cast<DataRow>().Single();
