@@ -4,8 +4,8 @@
 -- recipients, points-expiry notices and the response-rate alert.
 --
 -- The kind of an e-mail (the schedulers' @SenderType; table EmailType): 1 sample invitation (the
--- panelists of Emails.SampleId: their PanelistSurvey rows), 2 campaign send-out (Emails.SendOutPEId; its recipients are the
--- campaign area's), 3 communique (Emails.EmailCommuniqueID), 4 redemption (Emails.IncentiveBatchID;
+-- panelists of Emails.SampleId: their PanelistSurvey rows), 2 campaign send-out (the
+-- SendOutPECampaignPanelist rows of Emails.SendOutPEId), 3 communique (Emails.EmailCommuniqueID), 4 redemption (Emails.IncentiveBatchID;
 -- recipients the panelist area's), 5 points expiry (Category 'Points Expiry': the notices of the
 -- template's market). @SenderType 0 (Unknown) or NULL reads every kind.
 -- A batch is due when its schedule is active and scheduled (IsEmailScheduled), its BatchStartTime
@@ -61,13 +61,14 @@ CREATE FUNCTION EmailPendingCount(symelor TINYINT(1), emailRowId INT, emailType 
 BEGIN
     DECLARE vSampleId INT DEFAULT 0;
     DECLARE vCommuniqueId INT DEFAULT 0;
+    DECLARE vSendOutId INT DEFAULT 0;
     DECLARE vMarketId INT DEFAULT NULL;
     DECLARE n INT DEFAULT 0;
     IF symelor = 1 THEN
-        SELECT e.SampleId, e.EmailCommuniqueID, t.MarketId INTO vSampleId, vCommuniqueId, vMarketId
+        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
         FROM Emails_SYMELOR e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
     ELSE
-        SELECT e.SampleId, e.EmailCommuniqueID, t.MarketId INTO vSampleId, vCommuniqueId, vMarketId
+        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
         FROM Emails e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
     END IF;
     IF emailType = 1 THEN
@@ -75,6 +76,9 @@ BEGIN
         WHERE vSampleId <> 0 AND ps.SampleID = vSampleId AND ps.IsActive = 1
           AND NOT EXISTS (SELECT 1 FROM EmailRecipientStatus r WHERE r.IsSymelor = symelor AND r.EmailRowID = emailRowId
                           AND r.SenderType = 1 AND r.RecipientID = ps.ID);
+    ELSEIF emailType = 2 THEN
+        SELECT COUNT(*) INTO n FROM SendOutPECampaignPanelist so
+        WHERE vSendOutId <> 0 AND so.SendOutPECampaignID = vSendOutId AND so.IsEmailSent = 0;
     ELSEIF emailType = 3 THEN
         SELECT COUNT(*) INTO n FROM EmailCommuniquePanelist cp
         WHERE vCommuniqueId <> 0 AND cp.EmailCommuniqueID = vCommuniqueId AND cp.IsEmailSent = 0 AND cp.IsFailed = 0;
@@ -293,15 +297,16 @@ CREATE PROCEDURE EmailRecipientsGet(IN symelor TINYINT(1), IN emailRowId INT, IN
 BEGIN
     DECLARE vSampleId INT DEFAULT 0;
     DECLARE vCommuniqueId INT DEFAULT 0;
+    DECLARE vSendOutId INT DEFAULT 0;
     DECLARE vMarketId INT DEFAULT NULL;
     DECLARE vBatch INT DEFAULT NULL;
     IF symelor = 1 THEN
-        SELECT e.SampleId, e.EmailCommuniqueID, t.MarketId INTO vSampleId, vCommuniqueId, vMarketId
+        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
         FROM Emails_SYMELOR e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
         SELECT es.EmailPerBatch INTO vBatch FROM EmailSchedule_SYMELOR es
         WHERE es.EmailRowId = emailRowId AND es.IsActive = 1 ORDER BY es.ID DESC LIMIT 1;
     ELSE
-        SELECT e.SampleId, e.EmailCommuniqueID, t.MarketId INTO vSampleId, vCommuniqueId, vMarketId
+        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
         FROM Emails e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
         SELECT es.EmailPerBatch INTO vBatch FROM EmailSchedule es
         WHERE es.EmailRowId = emailRowId AND es.IsActive = 1 ORDER BY es.ID DESC LIMIT 1;
@@ -318,6 +323,12 @@ BEGIN
           AND NOT EXISTS (SELECT 1 FROM EmailRecipientStatus r WHERE r.IsSymelor = symelor AND r.EmailRowID = emailRowId
                           AND r.SenderType = 1 AND r.RecipientID = ps.ID)
         ORDER BY ps.ID LIMIT vBatch;
+    ELSEIF emailType = 2 THEN
+        SELECT so.ID, so.PanelistID AS PanelistId, p.Email, p.FirstName, p.LastName,
+               TRIM(CONCAT_WS(' ', p.FirstName, p.LastName)) AS ToName, so.PanelistCampaignID, so.EncryptedID, so.CampaignID
+        FROM SendOutPECampaignPanelist so JOIN Panelist p ON p.ID = so.PanelistID
+        WHERE vSendOutId <> 0 AND so.SendOutPECampaignID = vSendOutId AND so.IsEmailSent = 0
+        ORDER BY so.ID LIMIT vBatch;
     ELSEIF emailType = 3 THEN
         SELECT cp.ID, cp.PanelistID AS PanelistId, p.Email, p.FirstName, p.LastName,
                TRIM(CONCAT_WS(' ', p.FirstName, p.LastName)) AS ToName, cp.EmailCommuniqueID
@@ -367,7 +378,11 @@ BEGIN
     SELECT symelor, IFNULL(EmailScheduleID, 0), EmailRowID, IFNULL(SenderType, 0), t.RecipientID, NOW()
     FROM JSON_TABLE(IDTable, '$[*]' COLUMNS(RecipientID INT PATH '$[0]')) AS t
     WHERE t.RecipientID IS NOT NULL AND EmailRowID IS NOT NULL;
-    IF SenderType = 3 THEN
+    IF SenderType = 2 THEN
+        UPDATE SendOutPECampaignPanelist so
+        JOIN JSON_TABLE(IDTable, '$[*]' COLUMNS(RecipientID INT PATH '$[0]')) AS t ON t.RecipientID = so.ID
+        SET so.IsEmailSent = 1, so.EmailSentDate = NOW(), so.EmailScheduleID = EmailScheduleID;
+    ELSEIF SenderType = 3 THEN
         UPDATE EmailCommuniquePanelist cp
         JOIN JSON_TABLE(IDTable, '$[*]' COLUMNS(RecipientID INT PATH '$[0]')) AS t ON t.RecipientID = cp.ID
         SET cp.IsEmailSent = 1, cp.SentDate = NOW(), cp.EmailScheduleID = EmailScheduleID;

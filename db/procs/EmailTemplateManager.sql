@@ -253,14 +253,22 @@ BEGIN
     ORDER BY e.ID;
 END $$
 
+-- The campaign's e-mails that have gone out, with how many recipients each reached: for a send-out
+-- mail its send-out's panelists sent to, for another the recipients the schedulers marked.
 DROP PROCEDURE IF EXISTS Sp_SentMailsForCampaignGet $$
 CREATE PROCEDURE Sp_SentMailsForCampaignGet(IN CampaignID INT)
 BEGIN
-    SELECT e.ID, e.Name, e.Subject, e.TemplateId, e.CampaignId, COUNT(r.ID) AS SentCount, MAX(r.SentDate) AS LastSentDate
-    FROM Emails e JOIN EmailRecipientStatus r ON r.EmailRowID = e.ID
-    WHERE e.CampaignId = CampaignID
-    GROUP BY e.ID, e.Name, e.Subject, e.TemplateId, e.CampaignId
-    ORDER BY e.ID;
+    SELECT x.ID, x.Name, x.Subject, x.TemplateId, x.CampaignId, x.SendOutPEId, x.SentCount
+    FROM (SELECT e.ID, e.Name, e.Subject, e.TemplateId, e.CampaignId, e.SendOutPEId,
+                 IF(e.SendOutPEId <> 0,
+                    (SELECT COUNT(*) FROM SendOutPECampaignPanelist so
+                     WHERE so.SendOutPECampaignID = e.SendOutPEId AND so.IsEmailSent = 1),
+                    (SELECT COUNT(*) FROM EmailRecipientStatus r WHERE r.IsSymelor = 0 AND r.EmailRowID = e.ID)) AS SentCount
+          FROM Emails e
+          WHERE e.CampaignId = CampaignID
+             OR e.SendOutPEId IN (SELECT so.SendOutPECampaignID FROM SendOutPECampaignPanelist so WHERE so.CampaignID = CampaignID)) AS x
+    WHERE x.SentCount > 0
+    ORDER BY x.ID;
 END $$
 
 DELIMITER ;

@@ -227,11 +227,20 @@ namespace PMSBL.Tests
         [Fact]
         public void CampaignSchedulesAndTheSymelorCopies()
         {
-            EmailSchedule campaign = Schedule(new Emails { SendOutPEId = NewId(), CampaignId = NewId() }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
+            // A send-out's panelists (table SendOutPECampaignPanelist, the campaigns area's).
+            int sendOutId = NewId(), campaignId = NewId();
+            foreach (string name in new[] { "Gil", "Hoa" })
+            {
+                Sql("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p0, @p1, 0, @p2)", sendOutId, campaignId, NewPanelist(name));
+            }
+            EmailSchedule campaign = Schedule(new Emails { SendOutPEId = sendOutId, CampaignId = campaignId }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
             Assert.Contains(schedules.EmailScheduleForPEGet(DateTime.Now), s => s.ID == campaign.ID);
-            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(new[] { 11, 12 }), Campaign, campaign.ID));
-            int campaignId = mails.EmailGet(Filter("ID", campaign.EmailRowId)).Single().CampaignId;
-            Assert.Equal(2, Convert.ToInt32(new EmailTemplateManager().GetSentEmailsViaCampaignID(campaignId).Rows[0]["SentCount"]));
+            EmailScheduleData sendOutBatch = schedules.EmailScheduleDataGet(DateTime.Now, Campaign).Single(b => b.SchedulerId == campaign.ID);
+            DataTable panelists = schedules.PlaceHolderDataGet(sendOutBatch.ID, Campaign);
+            Assert.Equal("Gil Tester", panelists.Rows[0]["ToName"]);
+            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(new[] { Convert.ToInt32(panelists.Rows[0]["ID"]) }), Campaign, campaign.ID));
+            Assert.Equal(1, schedules.PlaceHolderDataGet(sendOutBatch.ID, Campaign).Rows.Count);
+            Assert.Equal(1, Convert.ToInt32(new EmailTemplateManager().GetSentEmailsViaCampaignID(campaignId).Rows.Cast<DataRow>().Single()["SentCount"]));
 
             EmailManager_SYMELOR symelorMails = new EmailManager_SYMELOR();
             EmailScheduleManager_SYMELOR symelorSchedules = new EmailScheduleManager_SYMELOR();
