@@ -126,7 +126,7 @@ namespace PMSBL.Tests
         public void EachSchedulerReadTakesItsShareOfTheDueBatches()
         {
             DateTime read = new DateTime(2031, 3, 3, 10, 0, 0), due = read.AddHours(-1);
-            int australia = int.Parse(Sql("INSERT INTO Market (MarketName, CreatedDate) VALUES ('Australia', NOW()); SELECT LAST_INSERT_ID();"));
+            int australia = NewMarket("Australia");
             EmailTemplateManager templates = new EmailTemplateManager();
             string templateName = Unique("Australian ");
             templates.EmailTemplateSave(new EmailTemplate { TemplateName = templateName, Subject = "S", MarketId = australia, IsActive = true });
@@ -282,7 +282,7 @@ namespace PMSBL.Tests
         [Fact]
         public void PointsExpiryNoticesAreMadeListedAndMailed()
         {
-            int market = int.Parse(Sql("INSERT INTO Market (MarketName, CreatedDate) VALUES (@p0, NOW()); SELECT LAST_INSERT_ID();", Unique("Market ")));
+            int market = NewMarket(Unique("Market "));
             int idle = NewPanelist("Ida", market), active = NewPanelist("Abe", market);
             Sql("INSERT INTO PanelistIncentive (PanelistId, Points, IsRedemption, TransactionDate) VALUES (@p0, 500, 0, NOW() - INTERVAL 2 YEAR), (@p0, 100, 1, NOW() - INTERVAL 18 MONTH), (@p1, 300, 0, NOW() - INTERVAL 2 YEAR), (@p1, 10, 0, NOW())", idle, active);
             Assert.True(schedules.PointsExpiration(market));

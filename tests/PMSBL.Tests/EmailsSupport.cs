@@ -35,9 +35,20 @@ namespace PMSBL.Tests
             return folder;
         }
 
+        /// <summary>A new market of that name (MarketManager); returns its id.</summary>
+        public static int NewMarket(string name)
+        {
+            PMSBL.Manager.MarketManager markets = new PMSBL.Manager.MarketManager();
+            if (!markets.SaveMarket(new PMSBL.Entity.Market { MarketName = name, Country = new PMSBL.Entity.Country { ID = 1 }, IsActive = true }))
+            {
+                throw new InvalidOperationException("market " + name + " not saved");
+            }
+            return markets.MarketSearchByName(name).Where(m => m.MarketName == name).Max(m => m.ID);
+        }
+
         /// <summary>
         /// Runs SQL on a table another area owns and whose manager cannot save here yet (a panelist,
-        /// a sample's panelist, points, a market); returns the first cell as text.
+        /// a sample's panelist, a send-out's panelist, points); returns the first cell as text.
         /// </summary>
         public static string Sql(string sql, params object[] values)
         {

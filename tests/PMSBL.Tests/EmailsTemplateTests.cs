@@ -87,7 +87,7 @@ namespace PMSBL.Tests
         public void PointsExpiryAndRedemptionTemplatesPerMarket()
         {
             EmailTemplateManager manager = new EmailTemplateManager();
-            int india = int.Parse(Sql("INSERT INTO Market (MarketName, CreatedDate) VALUES ('India', NOW()); SELECT LAST_INSERT_ID();"));
+            int india = NewMarket("India");
             EmailTemplate expiry = NewTemplate("Points Expiry", india), redemption = NewTemplate("Redemption", india), global = NewTemplate("Redemption");
 
             Assert.Equal(expiry.Subject, manager.GetEmailtemplatePointsExpiry(expiry.TemplateName).Rows[0]["Subject"]);
