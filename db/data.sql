@@ -141,3 +141,18 @@ INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES ('TandCLink', 'http://127.0.
     ('PPLink', 'http://127.0.0.1:8080/PrivacyPolicy.aspx');
 UPDATE Country SET ISDCode = CASE CountryCode WHEN 'GB' THEN '+44' WHEN 'IN' THEN '+91' WHEN 'US' THEN '+1'
     WHEN 'DE' THEN '+49' WHEN 'FR' THEN '+33' END WHERE ISDCode IS NULL;
+
+-- emails: the mail settings (the local SMTP server), the SES sender settings, the portals and the kinds
+-- of e-mail (the schedulers' @SenderType)
+INSERT INTO Settings (`Key`, `Value`, CreatedDate) VALUES
+    ('InterlAppMailSetting', 'Host:127.0.0.1;Port:2525;Username:x;Password:x;EnableSsl:false', NOW()),
+    ('PanelStationMailSetting', 'Host:127.0.0.1;Port:2525;Username:x;Password:x;EnableSsl:false', NOW()),
+    ('TestMailSetting', 'Host:127.0.0.1;Port:2525;Username:x;Password:x;EnableSsl:false', NOW()),
+    ('UseTestMailSetting', 'false', NOW()),
+    ('AWSAccessKey', 'YOUR_AWS_ACCESS_KEY_ID', NOW()),
+    ('AWSSecretKey', 'YOUR_AWS_SECRET_ACCESS_KEY', NOW()),
+    ('AWSDefaultEmailSender', 'noreply@pms.local', NOW()),
+    ('AWSReturnEmail', 'bounces@pms.local', NOW());
+INSERT INTO Portal (ID, PortalName) VALUES (1, 'PanelStation'), (2, 'InterlApp');
+INSERT INTO EmailType (ID, EmailType) VALUES
+    (1, 'Sample invitation'), (2, 'Campaign send-out'), (3, 'Communique'), (4, 'Redemption'), (5, 'Points expiry');
