@@ -52,7 +52,7 @@ namespace PMSBL.Tests
             int campaign = Db.Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE summary', @p0)", market);
             int[] pan = Projects.NewPanelists(2);
             Db.Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SurveyStatusId) VALUES (@p0, @p2, 3), (@p1, @p2, 2), (@p1, @p2, 1)", pan[0], pan[1], campaign);
-            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistID) VALUES (1, @p2, @p0), (1, @p2, @p1), (2, @p2, @p1)", pan[0], pan[1], campaign);
+            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (1, @p2, 0, @p0), (1, @p2, 0, @p1), (2, @p2, 0, @p1)", pan[0], pan[1], campaign);
 
             PanelSummaryManager sum = new PanelSummaryManager();
             SurveyPanelSummary s = sum.SurveyPanelSummaryGet().Single(x => x.ProjectId == p.ID);

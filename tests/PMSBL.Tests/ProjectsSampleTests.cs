@@ -209,7 +209,7 @@ namespace PMSBL.Tests
             int campaign = Db.Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE', 3)");
             int sendOut = new Random().Next(1000000, 2000000000);
             int[] pan = Projects.NewPanelists(3);
-            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistID, IsEmailOpened) VALUES (@p4, @p3, @p0, 0), (@p4, @p3, @p1, 0), (@p4, @p3, @p2, 1)", pan[0], pan[1], pan[2], campaign, sendOut);
+            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID, IsEmailOpened) VALUES (@p4, @p3, 0, @p0, 0), (@p4, @p3, 0, @p1, 0), (@p4, @p3, 0, @p2, 1)", pan[0], pan[1], pan[2], campaign, sendOut);
             ProjectSampleManager sm = new ProjectSampleManager();
 
             DataSet counts = sm.SendOutReminderCountGet(sendOut);
