@@ -45,16 +45,6 @@ BEGIN
     FROM SelectionCriteriaNestedQuotaDistribution d WHERE d.SampleID = SampleID AND d.IsActive = 1 ORDER BY d.ID;
 END $$
 
--- The samples (comma-separated ids) whose panelists the sample ID takes in.
-DROP PROCEDURE IF EXISTS IncludeSampleSave $$
-CREATE PROCEDURE IncludeSampleSave(IN ID INT, IN SampleIDs VARCHAR(1000))
-BEGIN
-    UPDATE ProjectSample s
-    SET s.IncludedSamples = NULLIF(REPLACE(IFNULL(SampleIDs, ''), ' ', ''), ''),
-        s.IsOldSampleInclude = IF(IFNULL(SampleIDs, '') = '', 0, 1), s.ModifiedDate = NOW()
-    WHERE s.ID = ID;
-END $$
-
 -- The other projects whose samples the project's samples include: [0] the projects, [1] those samples.
 DROP PROCEDURE IF EXISTS ProjectDeDupeProjectsGet $$
 CREATE PROCEDURE ProjectDeDupeProjectsGet(IN ProjectID INT)

@@ -14,6 +14,7 @@ CREATE TABLE PanelistCampaign (
     PointsAwarded INT NOT NULL DEFAULT 0,
     IsMailSent TINYINT(1) NOT NULL DEFAULT 0,
     IsEmailOpened TINYINT(1) NOT NULL DEFAULT 0,
+    SurveyStatusId INT NOT NULL DEFAULT 0,
     IsActive TINYINT(1) NOT NULL DEFAULT 1,
     CreatedBy INT NOT NULL DEFAULT 0,
     CreatedDate DATETIME NULL,
