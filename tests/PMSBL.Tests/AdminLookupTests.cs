@@ -51,6 +51,18 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { "=", "!=" }, manager.OperatorGetPB(5).Select(o => o.OperatorText));
             Assert.Equal(2, manager.OperatorGetPB(Filter("QuestionTypeId", 8)).Count);
             Assert.True(manager.OperatorGet().Count > numeric.Count);
+            Assert.Equal(numeric.Select(o => o.OperatorID), manager.OperatorGet("Integer").Select(o => o.OperatorID));
+
+            Question question = new Question { QuestionName = NewName("Age question "), QuestionText = "How old are you?", QuestionTypeId = 3, QuestionCategoryId = 17, IsActive = true, AnswerChoice = new List<AnswerChoice>() };
+            int questionId = new QuestionManager().QuestionSave(question);
+            List<Operator> byQuestion = manager.OperatorGet(Filter("QuestionId", questionId));
+            Assert.Equal(numeric.Select(o => o.OperatorText), byQuestion.Select(o => o.OperatorText));
+            Assert.All(byQuestion, o => Assert.Equal(questionId, o.QuestionId));
+            List<KeyValuePair<string, object>> inCategory = Filter("QuestionId", questionId);
+            inCategory.Add(new KeyValuePair<string, object>("QuestionCategoryId", 17));
+            Assert.Equal(3, manager.OperatorGet(inCategory).First().QuestionTypeID);
+            inCategory[1] = new KeyValuePair<string, object>("QuestionCategoryId", 1);
+            Assert.Null(manager.OperatorGet(inCategory));
         }
 
         [Fact]
