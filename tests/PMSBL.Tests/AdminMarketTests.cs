@@ -105,6 +105,13 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { "English:1", "Hindi:2" }, languages.GetLanguageByMarketId(2).Select(p => p.Key + ":" + p.Value));
             Assert.Equal(2, languages.GetLanguageByMarketIdPS(2).Rows.Count);
             Assert.Equal(new[] { "English", "Hindi" }, languages.GetLanguageByStaticPages(2, 0).Select(p => p.Key));
+            StaticPagesManager pages = new StaticPagesManager();
+            string pageName = NewName("Page ");
+            Assert.True(pages.SaveStaticPages(new StaticPages { PageName = pageName, PageContent = "<p>en</p>", LanguageId = 1, Market = new Market { ID = 2 }, IsActive = true }));
+            int pageId = pages.StaticPagesGet().Single(p => p.PageName == pageName).ID;
+            Assert.Equal(new[] { "Hindi:2" }, languages.GetLanguageByStaticPages(2, pageId).Select(p => p.Key + ":" + p.Value));
+            Assert.True(pages.SaveStaticPages(new StaticPages { ParentID = pageId, PageName = pageName, PageContent = "<p>hi</p>", LanguageId = 2, Market = new Market { ID = 2 }, IsActive = true }));
+            Assert.Empty(languages.GetLanguageByStaticPages(2, pageId));
 
             MarketLanguageManager marketLanguages = new MarketLanguageManager();
             Assert.Contains(marketLanguages.GetLanguage(), ml => ml.MarketId == 3 && ml.LanguageId == 3);
