@@ -1,0 +1,20 @@
+CREATE TABLE BidOtherCost (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    BidID INT NOT NULL,
+    NumberOfMarkets INT NOT NULL DEFAULT 0,
+    NumberOfWords INT NOT NULL DEFAULT 0,
+    CostPermarket DECIMAL(18,4) NOT NULL DEFAULT 0,
+    ToolID INT NOT NULL DEFAULT 0,
+    ComplexityID INT NOT NULL DEFAULT 0,
+    CostTypeID INT NOT NULL DEFAULT 0,
+    TranslationText TEXT NULL,
+    NoOfCompletes INT NOT NULL DEFAULT 0,
+    PerCompleteCost DECIMAL(18,4) NOT NULL DEFAULT 0,
+    NoOfOpenends INT NOT NULL DEFAULT 0,
+    CostPerCodeOrOpenEnd DECIMAL(18,4) NOT NULL DEFAULT 0,
+    NoOfBanners INT NOT NULL DEFAULT 0,
+    CostPerBanner DECIMAL(18,4) NOT NULL DEFAULT 0,
+    TotalCost DECIMAL(18,4) NOT NULL DEFAULT 0,
+    FieldTime VARCHAR(100) NULL,
+    KEY IX_BidOtherCost_Bid (BidID)
+);

@@ -1,0 +1,22 @@
+CREATE TABLE BidStandardTemplate (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    BidID INT NOT NULL,
+    MarketID INT NOT NULL DEFAULT 0,
+    AudienceId INT NOT NULL DEFAULT 0,
+    AudienceSegment VARCHAR(300) NULL,
+    IR VARCHAR(50) NULL,
+    CompletesRequired VARCHAR(50) NULL,
+    Feasibility VARCHAR(50) NULL,
+    LOIinminutes VARCHAR(50) NULL,
+    CPI VARCHAR(50) NULL,
+    RC VARCHAR(50) NULL,
+    IC VARCHAR(50) NULL,
+    PMfee VARCHAR(50) NULL,
+    IsOtherPhysician TINYINT(1) NOT NULL DEFAULT 0,
+    TotalCosts VARCHAR(50) NULL,
+    FieldTime VARCHAR(100) NULL,
+    TableName VARCHAR(200) NULL,
+    TableID INT NOT NULL DEFAULT 0,
+    IsIncluded TINYINT(1) NOT NULL DEFAULT 1,
+    KEY IX_BidStandardTemplate_Bid (BidID)
+);

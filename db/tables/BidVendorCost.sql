@@ -1,0 +1,21 @@
+CREATE TABLE BidVendorCost (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    BidID INT NOT NULL,
+    MarketID INT NOT NULL DEFAULT 0,
+    VendorID INT NOT NULL DEFAULT 0,
+    CompletesRequired VARCHAR(50) NULL,
+    CompletesFeasible VARCHAR(50) NULL,
+    CurrencyID INT NOT NULL DEFAULT 0,
+    CPI VARCHAR(50) NULL,
+    TotalCost DECIMAL(18,4) NOT NULL DEFAULT 0,
+    LOI VARCHAR(50) NULL,
+    CPI_BA VARCHAR(50) NULL,
+    MethodologyId INT NOT NULL DEFAULT 0,
+    Ir VARCHAR(50) NULL,
+    AudienceId INT NOT NULL DEFAULT 0,
+    Margin INT NOT NULL DEFAULT 0,
+    TotalCostVendor DECIMAL(18,4) NOT NULL DEFAULT 0,
+    VendorCompletesFeasible VARCHAR(50) NULL,
+    AudienceSegment VARCHAR(300) NULL,
+    KEY IX_BidVendorCost_Bid (BidID)
+);

@@ -1,0 +1,5 @@
+CREATE TABLE RateCardImage (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    Image LONGTEXT NULL,
+    CreatedDate DATETIME NULL
+);
