@@ -8,5 +8,7 @@ namespace PMSBL.Entity
     [Serializable]
     public class BidExecutive : BaseEntity
     {
+        public string Name { get; set; }
+        public string Email { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class RateCard : BaseEntity
     {
+        public string RateCardName { get; set; }
     }
 }

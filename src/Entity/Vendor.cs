@@ -8,5 +8,6 @@ namespace PMSBL.Entity
     [Serializable]
     public class Vendor : BaseEntity
     {
+        public string VendorName { get; set; }
     }
 }
