@@ -22,6 +22,11 @@ namespace PMSBL.Tests
     {
         const string Logo = "<img src=\"http://203.0.113.7:9393/Images/logoBA.gif\" alt=\"Example Vendor\" width=\"500\" height=\"100\" />";
 
+        static string ClientPageFile(int bidId)
+        {
+            return new Uri(ConfigurationManager.AppSettings["ClientPagePath"] + bidId).LocalPath;
+        }
+
         static void SaveClientPage(int bidId)
         {
             int typeOfStudy = 0;
@@ -32,7 +37,7 @@ namespace PMSBL.Tests
                 html.Append("<tr><td>" + row["AudienceSegment"] + "</td><td>" + row["CompletesRequired"] + "</td><td>" + row["CPI"] + "</td></tr>");
             }
             html.Append("</table><p>Grand total " + data.Tables[3].Rows[0]["GrandTotal"] + "</p><a href=\"../../images/download.jpg\">file</a></body></html>");
-            string path = new Uri(ConfigurationManager.AppSettings["ClientPagePath"] + bidId).LocalPath;
+            string path = ClientPageFile(bidId);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, html.ToString());
         }
@@ -121,6 +126,10 @@ namespace PMSBL.Tests
                 BidRolesAndResponsibility = new List<RolesandResponsibilities> { new RolesandResponsibilities { RolesAndResponsibilitiesid = 2 } }
             };
             // The first import saves the bid; its mail fails (the page is not there yet) and is logged.
+            if (File.Exists(ClientPageFile(id)))
+            {
+                File.Delete(ClientPageFile(id));
+            }
             Assert.True(manager.SaveHSRfpDetails(new List<BidDetails> { hs }));
             SaveClientPage(id);
             Assert.True(manager.SaveHSRfpDetails(new List<BidDetails> { hs }));
