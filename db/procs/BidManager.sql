@@ -105,7 +105,7 @@ BEGIN
 END $$
 
 -- Closes the revision and marks the bid Submitted (its RFP is created); returns the addresses to notify: the bid
--- executive's and those of the active users of the groups that handle bids (UserGroups.IsRFP).
+-- executive's and those of the active users the bid is shared with (AllowAccessTo).
 DROP PROCEDURE IF EXISTS BidFinalise $$
 CREATE PROCEDURE BidFinalise(IN BidId INT, IN RevisionId INT)
 BEGIN
@@ -114,7 +114,8 @@ BEGIN
     SELECT DISTINCT x.email FROM (
         SELECT e.Email AS email FROM Bid b JOIN BidExecutive e ON e.ID = b.BidExecutiveID WHERE b.ID = BidId
         UNION
-        SELECT u.Email FROM Users u JOIN UserGroups g ON g.ID = u.GroupId WHERE g.IsRFP = 1 AND u.IsActive = 1
+        SELECT u.Email FROM Bid b JOIN Users u ON FIND_IN_SET(u.ID, REPLACE(IFNULL(b.AllowAccessTo, ''), ' ', '')) > 0
+        WHERE b.ID = BidId AND u.IsActive = 1
     ) x WHERE IFNULL(x.email, '') <> '';
 END $$
 

@@ -74,11 +74,12 @@ BEGIN
     SELECT m.ID, m.MediumName FROM UtmMedium m ORDER BY m.ID;
 END $$
 
--- 1 when the project exists, else 0.
+-- 1 when a project with this id exists, else 0 (always one row). ProjectSampleManager calls it too: the same
+-- procedure is in ProjectSampleManager.sql of the projects area.
 DROP PROCEDURE IF EXISTS usp_projectexist $$
-CREATE PROCEDURE usp_projectexist(IN pid VARCHAR(50))
+CREATE PROCEDURE usp_projectexist(IN pid INT)
 BEGIN
-    SELECT IF(EXISTS (SELECT 1 FROM Project p WHERE p.ID = pid AND p.IsActive = 1), 1, 0) AS ProjectExists;
+    SELECT IF(EXISTS(SELECT 1 FROM Project p WHERE p.ID = pid), 1, 0) AS ProjectExists;
 END $$
 
 DELIMITER ;

@@ -114,7 +114,7 @@ namespace PMSBL.Tests
             string creator = "hs-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pms.local";
             BidDetails hs = new BidDetails
             {
-                BidID = id, OppurtunityName = name, AccountEntityID = 7, BidExecutiveID = 2, TypeOfStudyID = 2, CurrencyID = 1,
+                BidID = id, OppurtunityName = name, AccountEntityID = 7, TypeOfStudyID = 2, CurrencyID = 1,
                 CreatedBy = creator, EmailId = "client@pms.local", BidUniqueId = "HS-" + id, AllowAccessTo = new List<string> { "5", "6" },
                 BidAudience = new List<BidAudience> { new BidAudience { AudienceID = 3 } },
                 StandardTemplate = new List<StandardTemplate> { new StandardTemplate { MarketID = 1, AudienceId = 3, AudienceSegment = "Oncologists",

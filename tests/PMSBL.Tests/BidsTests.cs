@@ -19,9 +19,18 @@ namespace PMSBL.Tests
         {
             return new Bid
             {
-                OppurtunityName = name, AccountEntityID = 7, BidExecutiveID = 1, MethodologyID = "1,2", TypeOfStudyID = typeOfStudy,
+                OppurtunityName = name, AccountEntityID = 7, MethodologyID = "1,2", TypeOfStudyID = typeOfStudy,
                 RfpDescription = "Tracking study", CurrencyID = 1, ClientName = "Client of " + name, CreatedBy = 3, ShowGrandTotal = true
             };
+        }
+
+        /// <summary>A new user of the Bid Team group (UserGroups.IsRFP), which makes the user a bid executive.</summary>
+        internal static User NewUser(int groupId = 3)
+        {
+            string name = "Exec" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            UserManager users = new UserManager();
+            Assert.True(users.SaveUser(new User { FirstName = name, LastName = "Bids", Email = name + "@pms.local", GroupId = groupId, IsActive = true }));
+            return users.UsersGet(name + "@pms.local").Single();
         }
 
         /// <summary>A new bid saved by its first step; returns its id and sets its BidID.</summary>
@@ -50,6 +59,9 @@ namespace PMSBL.Tests
         {
             BidManager manager = new BidManager();
             Bid bid = NewBid(NewName("Steps"));
+            User executive = NewUser(), shared = NewUser(1);
+            bid.BidExecutiveID = executive.ID;
+            bid.AllowAccessTo = shared.ID + ",99999";
             int revision = 0;
             int id = manager.SaveBasicBidDetails(bid, new List<BidAudience> { new BidAudience { AudienceID = 1 }, new BidAudience { AudienceID = 2 } },
                 true, true, ref revision);
@@ -72,8 +84,7 @@ namespace PMSBL.Tests
                 null, new List<RolesandResponsibilities> { new RolesandResponsibilities { RolesAndResponsibilitiesid = 1, IsBArole = true } },
                 true, true, false, true, ref revision, ref notify));
             Assert.Equal(first, revision);
-            Assert.Contains("kept@pms.local", notify);
-            Assert.Contains("asha.rao@pms.local", notify);
+            Assert.Equal(new[] { "kept@pms.local", executive.Email, shared.Email }.OrderBy(e => e), notify.OrderBy(e => e));
 
             DataSet details = manager.GetBidDetails(id);
             Assert.Equal(bid.OppurtunityName, details.Tables[0].Rows[0]["OppurtunityName"]);
@@ -101,12 +112,14 @@ namespace PMSBL.Tests
         {
             BidManager manager = new BidManager();
             Bid bid = NewBid(NewName("Sample only"), 1);
+            User executive = NewUser();
+            bid.BidExecutiveID = executive.ID;
             int revision = 0;
             int id = NewBidId(manager, bid, ref revision);
             List<string> notify = new List<string> { "old@pms.local" };
             Assert.Equal(id, manager.SaveSampleOnlyBidFinalDetails(bid, new List<BidDocumentLibrary> { new BidDocumentLibrary { DocumentsLinkID = 2 } },
                 false, true, ref revision, ref notify));
-            Assert.Equal(new[] { "asha.rao@pms.local" }, notify);
+            Assert.Equal(new[] { executive.Email }, notify);
 
             string uniqueId = manager.GetUniqueId(id);
             Assert.Equal(36, uniqueId.Length);
@@ -114,7 +127,7 @@ namespace PMSBL.Tests
             Assert.Equal(id, Convert.ToInt32(rfp.Rows[0]["BidID"]));
             Assert.Equal(bid.OppurtunityName, rfp.Rows[0]["OppurtunityName"]);
             Assert.Equal("Submitted", rfp.Rows[0]["BidStatus"]);
-            Assert.Equal("Asha Rao", rfp.Rows[0]["BidExecutiveName"]);
+            Assert.Equal(executive.FirstName + " Bids", rfp.Rows[0]["BidExecutiveName"]);
             Assert.Single(manager.GetBidDetails(id).Tables[5].Rows);
         }
 
@@ -161,7 +174,8 @@ namespace PMSBL.Tests
             string name = NewName("Dashboard");
             int revision = 0;
             Bid bid = NewBid(name);
-            bid.BidExecutiveID = 2;
+            User executive = NewUser();
+            bid.BidExecutiveID = executive.ID;
             int id = NewBidId(manager, bid, ref revision);
             manager.UpdateAllowAccessForBid(id, "41,42");
 
@@ -169,40 +183,50 @@ namespace PMSBL.Tests
                 Enumerable.Range(0, filters.Length / 2).Select(i => new KeyValuePair<string, object>((string)filters[2 * i], filters[2 * i + 1])).ToList())
                 .Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["BidID"])).ToList();
             Assert.Equal(new[] { id }, search(new object[] { "@OppurtunityName", name.Substring(10) }));
-            Assert.Equal(new[] { id }, search(new object[] { "@OppurtunityName", name, "@BidExecutiveID", 2, "@BidStatusID", 1, "@UserID", 42 }));
+            Assert.Equal(new[] { id }, search(new object[] { "@OppurtunityName", name, "@BidExecutiveID", executive.ID, "@BidStatusID", 1, "@UserID", 42 }));
             Assert.Empty(search(new object[] { "@OppurtunityName", name, "@UserID", 43 }));
             Assert.Empty(search(new object[] { "@OppurtunityName", name, "@BidStatusID", 2 }));
-            Assert.Equal("Daniel Moore", new DashBoardManager().GetSearchList(new List<KeyValuePair<string, object>> {
+            Assert.Equal(executive.FirstName + " Bids", new DashBoardManager().GetSearchList(new List<KeyValuePair<string, object>> {
                 new KeyValuePair<string, object>("@BidID", id) }).Rows[0]["BidExecutiveName"]);
         }
 
         [Fact]
         public void RfpFormIsFilledFromTheAccountAndTheExecutives()
         {
+            string parent = NewName("Parent");
+            DataSet client = new AccountEntityManager().SaveRfpClient(new AccountEntityRequest { OriginParentName = parent, Region = "APAC",
+                ClientName = "Office client", OfficeLocation = "Mumbai", City = "Mumbai", EmailId = "client@pms.local", CreatedBy = "3" });
+            int account = Convert.ToInt32(client.Tables[0].Rows[0]["AccountEntityID"]);
+            RfpManager rfp = new RfpManager();
+            Assert.Contains(rfp.FillaccountentityfromDB().Rows.Cast<DataRow>(), r => Convert.ToInt32(r["AccountEntityID"]) == account);
+            DataRow filled = rfp.autofillbasedonaccountentity(account).Rows[0];
+            Assert.Equal(parent + " - APAC", filled["AccountEntityName"]);
+            Assert.Equal("Office client", filled["ClientName"]);
+            Assert.Equal(Convert.ToInt32(client.Tables[1].Rows[0]["ID"]), Convert.ToInt32(filled["OfficeLocation"]));
+
             BidManager manager = new BidManager();
-            int account = new Random().Next(100000, 900000);
             int revision = 0;
             Bid older = NewBid(NewName("Older"));
             older.AccountEntityID = account;
             NewBidId(manager, older, ref revision);
             Bid latest = NewBid(NewName("Latest"));
             latest.AccountEntityID = account;
-            latest.BidExecutiveID = 3;
+            User executive = NewUser();
+            latest.BidExecutiveID = executive.ID;
             latest.OfficeLocation = 6;
             revision = 0;
             NewBidId(manager, latest, ref revision);
-
-            RfpManager rfp = new RfpManager();
-            DataRow filled = rfp.autofillbasedonaccountentity(account).Rows[0];
+            filled = rfp.autofillbasedonaccountentity(account).Rows[0];
             Assert.Equal(latest.ClientName, filled["ClientName"]);
-            Assert.Equal("Priya Nair", filled["BidExecutiveName"]);
+            Assert.Equal(executive.FirstName + " Bids", filled["BidExecutiveName"]);
             Assert.Equal(6, Convert.ToInt32(filled["OfficeLocation"]));
-            Assert.Empty(rfp.autofillbasedonaccountentity(account + 1).Rows);
+            Assert.Empty(rfp.autofillbasedonaccountentity(int.MaxValue).Rows);
 
-            Assert.Contains(rfp.FillbidexecutivenamefromDB().Rows.Cast<DataRow>(), r => (string)r["Name"] == "Daniel Moore");
-            BidExecutive executive = new BidExecutiveManager().GetExecutiveList().Single(e => e.ID == 3);
-            Assert.Equal("Priya Nair", executive.Name);
-            Assert.Equal("priya.nair@pms.local", executive.Email);
+            Assert.Contains(rfp.FillbidexecutivenamefromDB().Rows.Cast<DataRow>(), r => (string)r["Email"] == executive.Email);
+            BidExecutive listed = new BidExecutiveManager().GetExecutiveList().Single(e => e.ID == executive.ID);
+            Assert.Equal(executive.FirstName + " Bids", listed.Name);
+            Assert.Equal(executive.Email, listed.Email);
+            Assert.DoesNotContain(new BidExecutiveManager().GetExecutiveList(), e => e.ID == NewUser(1).ID);
         }
 
         [Fact]

@@ -85,6 +85,7 @@ namespace PMSBL.Tests
             Assert.Equal("Vendor already exists", manager.InsertVendorDetails(name, "", 1, "Active", "", "", "", "", "", "", "", 3));
             Assert.Equal(evaluating + 1, count("Under Evaluation"));
             Assert.Equal(new[] { "Active", "Under Evaluation", "Inactive", "Blacklisted" }, Column(manager.GetStatusList(), "StatusName"));
+            Assert.Contains("Germany", Column(manager.GetCountryList(), "CountryName"));
 
             Assert.Contains(name, Column(manager.GetVendorDetails(), "VendorName"));
             Assert.Equal(new[] { name }, Column(manager.SearchVendorDetails(name.Substring(9)), "VendorName"));
