@@ -71,6 +71,10 @@ namespace PMSBL.Tests
             Assert.Contains(new KeyValuePair<string, string>("1", "google"), manager.GetUtmSourceDetails());
             Assert.Contains(new KeyValuePair<string, string>("2", "email"), manager.GetUtmMediumDetails());
             Assert.Empty(manager.isprojectexist(int.MaxValue.ToString()));
+            // A project row as ProjectManager (projects area) saves it.
+            System.Data.SqlClient.SqlCommand insert = new System.Data.SqlClient.SqlCommand("INSERT INTO Project (ProjectName) VALUES ('Vendor check'); SELECT LAST_INSERT_ID()");
+            string project = new PMSDAL.SqlHelper().ExecuteScalar(insert);
+            Assert.Equal(new[] { new KeyValuePair<string, string>("1", "1") }, manager.isprojectexist(project));
         }
 
         [Fact]
