@@ -17,6 +17,23 @@ INSERT INTO APIRateCard (Speciality, IRFrom, IRTo, LOIFrom, LOITo, Rate) VALUES
     (0, 0, 24, 0, 15, 6), (0, 0, 24, 16, 60, 9), (0, 25, 100, 0, 15, 3), (0, 25, 100, 16, 60, 5),
     (1, 0, 24, 0, 15, 60), (1, 0, 24, 16, 60, 90), (1, 25, 100, 0, 15, 40), (1, 25, 100, 16, 60, 55);
 
+-- bids: bid statuses, vendor statuses, UTM sources and mediums, rate cards and their CPI grids (nothing saves these lists)
+INSERT INTO BidStatus (ID, StatusName) VALUES (1, 'In Progress'), (2, 'Submitted'), (3, 'Won'), (4, 'Lost'), (5, 'On Hold');
+INSERT INTO VendorStatus (ID, StatusName) VALUES (1, 'Active'), (2, 'Under Evaluation'), (3, 'Inactive'), (4, 'Blacklisted');
+INSERT INTO UtmSource (ID, SourceName) VALUES (1, 'google'), (2, 'facebook'), (3, 'newsletter'), (4, 'affiliate');
+INSERT INTO UtmMedium (ID, MediumName) VALUES (1, 'cpc'), (2, 'email'), (3, 'social'), (4, 'referral');
+INSERT INTO RateCard (ID, RateCardName) VALUES (1, 'Genpop Standard'), (2, 'B2B Standard');
+-- CPI = market base x incidence factor x length factor x volume factor; the B2B card (audience 2) costs three times more.
+INSERT INTO RateCardDetail (RateCardID, MarketName, AudienceId, IRFrom, IRTo, LOIFrom, LOITo, CompletesFrom, CompletesTo, CPI)
+SELECT c.ID, m.MarketName, c.ID, i.IRFrom, i.IRTo, l.LOIFrom, l.LOITo, v.CompletesFrom, v.CompletesTo,
+    ROUND(m.Base * IF(c.ID = 2, 3, 1) * i.F * l.F * v.F, 2)
+FROM RateCard c
+CROSS JOIN (SELECT 'India' AS MarketName, 2.00 AS Base UNION ALL SELECT 'United Kingdom', 4.50
+            UNION ALL SELECT 'United States', 5.00) m
+CROSS JOIN (SELECT 1 AS IRFrom, 10 AS IRTo, 3.0 AS F UNION ALL SELECT 11, 30, 2.0 UNION ALL SELECT 31, 100, 1.0) i
+CROSS JOIN (SELECT 1 AS LOIFrom, 10 AS LOITo, 1.0 AS F UNION ALL SELECT 11, 20, 1.5 UNION ALL SELECT 21, 60, 2.2) l
+CROSS JOIN (SELECT 1 AS CompletesFrom, 1000 AS CompletesTo, 1.0 AS F UNION ALL SELECT 1001, 1000000, 0.9) v;
+
 -- questions: question types (ids as PMSBL.Enumerations.QuestionType; 9 = grid, as XQuestionManager tests
 -- QuestionTypeId == 9 with IsGridType) and question categories (17 = Panelist Meta Data and 18 = Internal
 -- Conditional as PMSLIB.Enumerations.QuestionCategory; "Internal Fields" and "Hybrid" are matched by name)
