@@ -5,27 +5,30 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class PanelistsPointsTests
     {
-        static bool Earn(int panelist, int points, int? project = null) =>
-            new PanelistIncentiveManager().PanelistIncentivesSave(new PanelistIncentive { PanelistId = panelist, Points = points, ProjectID = project, TransactionDate = DateTime.Now });
-
-        static int Catalogue(int market, int points) => Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Gift card " + points + "', " + points + ", " + market + ")");
+        static int Catalogue(int market, int points)
+        {
+            string name = Unique("Gift card ");
+            Assert.True(new PSCatalogueManager().SavePSCatalog(new PSCatalog { ItemName = name, Points = points, MarketId = market, IsActive = true }));
+            return new PSCatalogueManager().PSCatalogValueGet(new PSCatalog { ItemName = name }).Single().ID;
+        }
 
         [Fact]
         public void EarnedPointsShowInTheHistory()
         {
             int market = Panel.Market(threshold: 250);
             var p = Panel.Active(market: market);
-            int project = Panel.Project(30).Project;
-            Assert.True(Earn(p.Panelist, 30, project));
-            Assert.True(Earn(p.Panelist, 12));
+            Project project = NewProject(points: 30);
+            Earn(p.Panelist, 30, project.ID);
+            Earn(p.Panelist, 12);
             PanelistIncentiveManager manager = new PanelistIncentiveManager();
             DataTable history = manager.PanelistIncentivesHistoryGet(p.Panelist);
-            Assert.Equal(new[] { "Manual", "Shopping survey" }, history.Rows.Cast<DataRow>().Select(r => r["Description"].ToString()));
+            Assert.Equal(new[] { "Manual", project.ProjectName }, history.Rows.Cast<DataRow>().Select(r => r["Description"].ToString()));
             Assert.Equal(42, history.Rows[0]["Balance"].ToIntSafe());
 
             bool verified = true;
@@ -123,10 +126,10 @@ namespace PMSBL.Tests
         {
             int market = Panel.Market(joiningPoints: 40);
             var p = Panel.Active(market: market);
-            var project = Panel.Project();
-            foreach (int status in new[] { 1, 3, 3, 4, 5, 2 })
-                Panel.Survey(p.Panelist, project, status);
-            Earn(p.Panelist, 60, project.Project);
+            Project project = NewProject(samples: 6);
+            int[] statuses = { 1, 3, 3, 4, 5, 2 };
+            for (int i = 0; i < 6; i++) Invite(project.ProjectSample[i], p.Panelist, statuses[i]);
+            Earn(p.Panelist, 60, project.ID);
             new PanelistIncentiveManager().PanelistSweepStakesave(p.Panelist, 30, 0);
 
             PanelistSummaryReport summary = new PanelistSummaryReportManager().PanelistSummaryGet(p.Panelist, null);
@@ -151,8 +154,6 @@ namespace PMSBL.Tests
 
     public class PanelistsRecordsTests
     {
-        static List<KeyValuePair<string, object>> Filter(string key, object value) => new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(key, value) };
-
         [Fact]
         public void SessionsAreSavedAndGiveTheDevices()
         {

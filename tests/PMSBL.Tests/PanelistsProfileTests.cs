@@ -5,18 +5,12 @@ using PMSBL.Entity;
 using PMSBL.Entity.PSWebService;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class PanelistsProfileTests
     {
-        static List<KeyValuePair<string, object>> Params(params object[] pairs)
-        {
-            var list = new List<KeyValuePair<string, object>>();
-            for (int i = 0; i < pairs.Length; i += 2) list.Add(new KeyValuePair<string, object>((string)pairs[i], pairs[i + 1]));
-            return list;
-        }
-
         static List<string> Answers(int panelist) =>
             new PanelistProfilingDataManager().PanelistProfileGet(Params("PanelistId", panelist)).Select(a => a.QuestionId + "=" + a.Answer).ToList();
 
@@ -26,7 +20,7 @@ namespace PMSBL.Tests
             int q1 = Panel.Question("Diet"), q2 = Panel.Question("Sport"), q3 = Panel.Question("Brands");
             int market = Panel.Market();
             int campaign = Panel.Campaign(market, 30, false, q1, q2);
-            var p = Panel.Register(Panel.NewEmail(), campaign);
+            var p = Register(Panel.NewEmail(), campaign);
             PanelistProfilingDataManager manager = new PanelistProfilingDataManager();
 
             Func<int, string, PanelistProfilingData> row = (q, a) => new PanelistProfilingData { PanelistId = p.Panelist, QuestionId = (short)q, Answer = a };
@@ -63,7 +57,7 @@ namespace PMSBL.Tests
             int question = Panel.Question("Age");
             int first = Panel.Campaign(market), second = Panel.Campaign(market);
             string email = Panel.NewEmail();
-            var ids = Panel.Register(email, first, "pw", Panel.Answer(question, "41"));
+            var ids = Register(email, first, "pw", Panel.Answer(question, "41"));
             Assert.True(ids.Panelist > 0 && ids.PanelistCampaign > 0);
             PanelistCampaign link = new PanelistCampaignManager().PanelistCampaignGet(Params("PanelistId", ids.Panelist)).Single();
             Assert.Equal(ids.PanelistCampaign, link.ID);
@@ -71,10 +65,10 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { question + "=41" }, Answers(ids.Panelist));
             Assert.Equal(1, new PanelistManager().PanelistEmailVerify(email));
 
-            var again = Panel.Register(email, second, "other");
+            var again = Register(email, second, "other");
             Assert.Equal(ids.Panelist, again.Panelist);
             Assert.NotEqual(ids.PanelistCampaign, again.PanelistCampaign);
-            Assert.Equal(ids.PanelistCampaign, Panel.Register(email, first).PanelistCampaign);
+            Assert.Equal(ids.PanelistCampaign, Register(email, first).PanelistCampaign);
         }
 
         [Fact]
@@ -121,18 +115,18 @@ namespace PMSBL.Tests
             Assert.True(co.PanelistCampaignID > 0);
             Assert.Equal(new DateTime(1990, 8, 15), new PanelistSummaryReportManager().PanelistSummaryGet(0, email).DateOfBirth);
             Assert.True(manager.saveSubidforCoregistration(co.Panalist.ID, 77));
-            Assert.Equal("77", Panel.Scalar("SELECT SubId FROM PanelistCampaign WHERE ID = " + co.PanelistCampaignID));
+            Assert.Equal("77", Sql("SELECT SubId FROM PanelistCampaign WHERE ID = " + co.PanelistCampaignID));
 
             MobileAPIRegistration car = manager.RegisterPanelistThroughCoRegistrationwithcar("Anil", "K", Panel.NewEmail(), "1990-08-15", "M", "Pune", campaign, 1);
-            Assert.Equal("True", Panel.Scalar("SELECT HaveCar FROM Panelist WHERE ID = " + car.Panalist.ID));
+            Assert.Equal("True", Sql("SELECT HaveCar FROM Panelist WHERE ID = " + car.Panalist.ID));
 
             string site = Panel.NewEmail();
             MobileAPIRegistration form = manager.RegisterPanelist("Lata", "M", site, "01-02-1985", "F", campaign, "", "400001", 12);
-            Assert.Equal("Mumbai", Panel.Scalar("SELECT City FROM Panelist WHERE ID = " + form.Panalist.ID));
-            Assert.Equal("12", Panel.Scalar("SELECT HistoryId FROM PanelistCampaign WHERE ID = " + form.PanelistCampaignID));
+            Assert.Equal("Mumbai", Sql("SELECT City FROM Panelist WHERE ID = " + form.Panalist.ID));
+            Assert.Equal("12", Sql("SELECT HistoryId FROM PanelistCampaign WHERE ID = " + form.PanelistCampaignID));
 
             MobileAPIRegistration withCar = manager.RegisterPanelistwithcar("Lata", "M", Panel.NewEmail(), "1985-02-01", "F", campaign, "Delhi", "", 0, true);
-            Assert.Equal("Delhi|1", Panel.Scalar("SELECT CONCAT(City, '|', HaveCar) FROM Panelist WHERE ID = " + withCar.Panalist.ID));
+            Assert.Equal("Delhi|1", Sql("SELECT CONCAT(City, '|', HaveCar) FROM Panelist WHERE ID = " + withCar.Panalist.ID));
         }
 
         [Fact]

@@ -8,32 +8,20 @@ using PMSBL.Entity.PSWebService;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     /// <summary>
-    /// Rows for the panelist tests. Panelists are registered and activated, markets and questions saved through
-    /// the managers; rows that other areas' managers write and whose procedures are not on this branch yet
-    /// (campaigns, projects and survey invitations, the catalogue, failed mails, reminders) are put in with
-    /// plain SQL batches.
+    /// Rows for the panelist tests, through the managers (TestData); campaigns, whose manager is not on main yet, with
+    /// plain SQL.
     /// </summary>
     static class Panel
     {
         public static string NewEmail() => "p" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@example.com";
 
-        public static int Insert(string sql) => new SqlHelper().ExecuteScalar(new SqlCommand(sql + "; SELECT LAST_INSERT_ID();")).ToIntSafe();
-
-        public static string Scalar(string sql) => new SqlHelper().ExecuteScalar(new SqlCommand(sql));
-
         /// <summary>A new market of India (country 2 of db/data.sql) with the given threshold and joining points.</summary>
-        public static int Market(int threshold = 0, int joiningPoints = 0)
-        {
-            string name = "Market " + Guid.NewGuid().ToString("N").Substring(0, 10);
-            MarketManager markets = new MarketManager();
-            Assert.True(markets.SaveMarketByID(new Market { MarketName = name, Country = new Country { ID = 2 }, HelpDeskEmailId = "help@pms.local",
-                IncentiveThreshold = threshold, JoiningPoints = joiningPoints, IsActive = true }));
-            return markets.MarketSearchByName(name).Single().ID;
-        }
+        public static int Market(int threshold = 0, int joiningPoints = 0) => NewMarket(2, threshold, joiningPoints).ID;
 
         public static int Campaign(int market, int points = 0, bool qualityFollowup = false, params int[] questions)
         {
@@ -44,35 +32,9 @@ namespace PMSBL.Tests
             return campaign;
         }
 
-        public static int Question(string name, params string[] choices) => new QuestionManager().QuestionSave(new Question {
-            QuestionName = name, QuestionText = "What is your " + name + "?", QuestionTypeId = choices.Length > 0 ? 8 : 1, QuestionCategoryId = 1, IsActive = true,
-            AnswerChoice = choices.Select((c, i) => new AnswerChoice { AnswerChoiceSequence = (short)(i + 1), AnswerChoiceText = c, IsActive = true }).ToList() });
-
-        /// <summary>A live project (status 2) and its sample with the points of a complete.</summary>
-        public static (int Project, int Sample) Project(int points = 0, int status = 2)
-        {
-            int project = Insert("INSERT INTO Project (ProjectName, StatusID) VALUES ('Shopping survey', " + status + ")");
-            return (project, Insert("INSERT INTO ProjectSample (ProjectId, SampleName, CompletesPointsSample) VALUES (" + project + ", 'S', " + points + ")"));
-        }
-
-        /// <summary>A survey invitation (status 1 invited, 2 started, 3 completed, 4 terminated, 5 quota full...).</summary>
-        public static int Survey(int panelist, (int Project, int Sample) project, int status = 1, string created = "NOW()", string unique = null, string extra = "", string extraValues = "")
-        {
-            return Insert("INSERT INTO PanelistSurvey (PanelistID, ProjectID, SampleID, UniqueID, PanelistSurveyStatus, CreatedDate" + extra + ") VALUES (" + panelist + ", " + project.Project + ", "
-                + project.Sample + ", '" + (unique ?? Guid.NewGuid().ToString("N")) + "', " + status + ", " + created + extraValues + ")");
-        }
+        public static int Question(string name, params string[] choices) => NewQuestion(name, choices.Length > 0 ? 8 : 1, 1, choices);
 
         public static PanelistProfilingData Answer(int question, string answer) => new PanelistProfilingData { QuestionId = (short)question, Answer = answer };
-
-        /// <summary>Registers through the web form; returns the panelist id and the panelist campaign id.</summary>
-        public static (int Panelist, int PanelistCampaign) Register(string email, int campaign, string password = "secret", params PanelistProfilingData[] answers)
-        {
-            var result = new PanelistProfilingDataManager().PanelistCampaignSave(answers.ToList(), new List<KeyValuePair<string, object>> {
-                new KeyValuePair<string, object>("@Email", email), new KeyValuePair<string, object>("@Password", password),
-                new KeyValuePair<string, object>("@FirstName", "Asha"), new KeyValuePair<string, object>("@LastName", "Rao"),
-                new KeyValuePair<string, object>("@CampaignId", campaign), new KeyValuePair<string, object>("@IP", "10.0.0.1") });
-            return (result.Single(r => r.Key == "PanelistId").Value.ToIntSafe(), result.Single(r => r.Key == "PanelistCampaignId").Value.ToIntSafe());
-        }
 
         /// <summary>A registered and activated panelist of a new market and campaign.</summary>
         public static (int Panelist, int PanelistCampaign, string Email) Active(string password = "secret", int market = 0)
@@ -92,7 +54,7 @@ namespace PMSBL.Tests
         public void LoginChecksTheAccountAndRecordsTheSession()
         {
             string email = Panel.NewEmail();
-            var ids = Panel.Register(email, Panel.Campaign(Panel.Market()), EncryptDecryptManager.Encrypt("Pa55word", true));
+            var ids = Register(email, Panel.Campaign(Panel.Market()), EncryptDecryptManager.Encrypt("Pa55word", true));
             PanelistManager manager = new PanelistManager();
             Assert.StartsWith("Your account is not activated", manager.PanelistValidate(email, EncryptDecryptManager.Encrypt("Pa55word", true), Panel.Session()).ErrorMessage);
 
@@ -115,7 +77,7 @@ namespace PMSBL.Tests
         {
             int q1 = Panel.Question("Age"), q2 = Panel.Question("Pets");
             string email = Panel.NewEmail();
-            int id = Panel.Register(email, 0, "pw", Panel.Answer(q1, "34")).Panelist;
+            int id = Register(email, 0, "pw", Panel.Answer(q1, "34")).Panelist;
             PanelistManager manager = new PanelistManager();
 
             Panelist panelist = manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }).Single();
@@ -151,7 +113,7 @@ namespace PMSBL.Tests
         {
             int market = Panel.Market(joiningPoints: 50);
             int campaign = Panel.Campaign(market, 20, true);
-            var ids = Panel.Register(Panel.NewEmail(), campaign);
+            var ids = Register(Panel.NewEmail(), campaign);
             PanelistManager manager = new PanelistManager();
 
             var first = manager.PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1").Single();
@@ -173,7 +135,7 @@ namespace PMSBL.Tests
             Assert.False(point.AlreadySentMail);
             Assert.True(manager.CheckQualityFollowup(ids.PanelistCampaign).Single().Value.AlreadySentMail);
 
-            var single = Panel.Register(Panel.NewEmail(), Panel.Campaign(market));
+            var single = Register(Panel.NewEmail(), Panel.Campaign(market));
             Assert.Equal(50, manager.PanelistActivate(single.PanelistCampaign.ToString(), "2", "0").Single().Value.Points);
             Assert.Null(manager.PanelistActivate("0", "1", "1").Single().Key);
         }
@@ -188,8 +150,7 @@ namespace PMSBL.Tests
             Assert.True(manager.Panelistunsubscribereasonssave(a.Panelist, 2, "too many mails"));
 
             var b = Panel.Active();
-            string unique = "U" + b.Panelist;
-            Panel.Survey(b.Panelist, Panel.Project(), unique: unique);
+            string unique = Invite(NewProject().ProjectSample[0], b.Panelist);
             Assert.True(manager.PanelistUnsubscribe(0, "from the invitation", unique));
             Assert.Equal("from the invitation", manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", b.Panelist) }).Single().ReasonForUnsubscription);
 
@@ -243,33 +204,32 @@ namespace PMSBL.Tests
             int market = Panel.Market();
             int q1 = Panel.Question("Car"), q2 = Panel.Question("Bike");
             int campaign = Panel.Campaign(market, 5, false, q1, q2);
-            var ids = Panel.Register(Panel.NewEmail(), campaign, "pw", Panel.Answer(q1, "yes"));
+            var ids = Register(Panel.NewEmail(), campaign, "pw", Panel.Answer(q1, "yes"));
             PanelistManager manager = new PanelistManager();
             manager.PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1");
-            var project = Panel.Project(40);
-            int invite = Panel.Survey(ids.Panelist, project, extra: ", PanelStationUrl", extraValues: ", 'http://ps/s/1'");
-            Panel.Survey(ids.Panelist, project, 3);
-            Panel.Survey(ids.Panelist, Panel.Project(10, 3));
+            Project project = NewProject(samples: 2, points: 40);
+            DataRow invite = Draw(project.ProjectSample[0], ids.Panelist)[0];
+            Invite(project.ProjectSample[1], ids.Panelist, 3);
+            Invite(NewProject(points: 10, status: 3).ProjectSample[0], ids.Panelist);
 
-            Assert.Equal(invite, manager.PanlistAvailableSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Single()["ID"].ToIntSafe());
+            Assert.Equal(invite["PanelStationUrl"], manager.PanlistAvailableSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Single()["SurveyLink"]);
             Assert.Equal(new[] { "Invited", "Completed", "Invited" }, manager.InvitePanelistForSurveyGet(ids.Panelist).Rows.Cast<DataRow>().Select(r => r["SurveyStatus"].ToString()));
             Assert.Equal(40, manager.PanlistAvailableSurveyGet(ids.Panelist).Rows[0]["Points"].ToIntSafe());
             DataTable both = manager.PanlistAvailableSurveyandProfilerGet(ids.Panelist);
-            Assert.Equal("http://ps/s/1", both.Rows[0]["SurveyLink"]);
+            Assert.Equal(invite["PanelStationUrl"], both.Rows[0]["SurveyLink"]);
             Assert.Equal("http://site/c/Campaign/" + PMSLIB.EncryptedQueryString.Encrypt("?ID=" + ids.PanelistCampaign + "_3"), both.Rows[1]["SurveyLink"]);
             int overall = 0;
             var ratio = manager.GetCampaignInfoByPanelist(ids.Panelist.ToString(), ref overall).Single();
             Assert.Equal(ids.PanelistCampaign, ratio.PanelistCampaignId);
             Assert.Equal("50", ratio.PercentageOfComplete);
             Assert.Equal(50, overall);
-            Assert.Equal("Shopping survey", manager.PanlistSurveyGetWebAPI(ids.Panelist, "1", "").Rows[0]["SurveyTitle"]);
+            Assert.Equal(project.ProjectName, manager.PanlistSurveyGetWebAPI(ids.Panelist, "1", "").Rows[0]["SurveyTitle"]);
 
-            Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Voucher " + market + "', 100, " + market + ")");
-            Panel.Insert("INSERT INTO PSCatalog (ItemName, Points, MarketId) VALUES ('Elsewhere', 100, " + (market + 1000) + ")");
+            foreach (int m in new[] { market, Panel.Market() }) new PSCatalogueManager().SavePSCatalog(new PSCatalog { ItemName = "Voucher " + m, Points = 100, MarketId = m, IsActive = true });
             Assert.Equal("Voucher " + market, manager.GetPanelistGeneralRewards(ids.Panelist.ToString()).Rows.Cast<DataRow>().Single()["PartnerName"]);
             Assert.Equal("<Campaign ID=\"" + campaign + "\" Name=\"Campaign &lt;" + market + "&gt;\" MarketId=\"" + market + "\"><Question ID=\"" + q1 + "\" /><Question ID=\""
                 + q2 + "\" /></Campaign>", manager.GetCampaignXml(campaign));
-            Panel.Scalar("UPDATE Campaign SET CampaignXML = '<Campaign/>' WHERE ID = " + campaign);
+            Sql("UPDATE Campaign SET CampaignXML = '<Campaign/>' WHERE ID = " + campaign);
             Assert.Equal("<Campaign/>", manager.GetCampaignXml(campaign));
 
             string helpDesk = null, error = null;
@@ -285,13 +245,13 @@ namespace PMSBL.Tests
         {
             PanelistManager manager = new PanelistManager();
             var p = Panel.Active();
-            var project = Panel.Project(0, 500000 + p.Panelist);
-            Panel.Survey(p.Panelist, project, 3, extra: ", StartDate, EndDate", extraValues: ", '2026-01-02 10:00:00', '2026-01-02 10:20:00'");
-            Panel.Survey(p.Panelist, project);
+            Project project = NewProject(samples: 2, status: 500000 + p.Panelist);
+            string completed = Invite(project.ProjectSample[0], p.Panelist, 3);
+            Invite(project.ProjectSample[1], p.Panelist);
             Assert.True(manager.UPDATEPANELISTDATA());
-            Assert.Equal(50m, Panel.Scalar("SELECT ResponseRate FROM Panelist WHERE ID = " + p.Panelist).ToDecimalSafe());
+            Assert.Equal(50m, Sql("SELECT ResponseRate FROM Panelist WHERE ID = " + p.Panelist).ToDecimalSafe());
             Assert.True(manager.Dateoflastparticipationupdate());
-            Assert.Equal("2026-01-02 10:20:00", Panel.Scalar("SELECT DATE_FORMAT(DateOfLastParticipation, '%Y-%m-%d %H:%i:%s') FROM Panelist WHERE ID = " + p.Panelist));
+            Assert.Equal("1", Sql("SELECT p.DateOfLastParticipation = s.EndDate FROM Panelist p JOIN PanelistSurvey s ON s.PanelistID = p.ID WHERE s.UniqueID = @p0", completed));
             Assert.Equal(1, manager.ProjectStatusCountOnProjectList((500000 + p.Panelist).ToString(), "0").Rows[0]["LiveProjects"].ToIntSafe());
 
             DataTable statuses = new DataTable();
@@ -311,7 +271,7 @@ namespace PMSBL.Tests
             int question = Panel.Question("EmploymentStatus", "Full time", "Part time");
             int choice = new QuestionManager().QuestionSearch(question, 0, 0, null, null).Single().AnswerChoice[0].ID;
             string email = Panel.NewEmail();
-            Panel.Register(email, Panel.Campaign(market), "pw", Panel.Answer(question, choice.ToString()));
+            Register(email, Panel.Campaign(market), "pw", Panel.Answer(question, choice.ToString()));
             DataRow imi = manager.GetPanelistsDetailsforIMI(email).Rows[0];
             Assert.Equal("Full time", imi["EmploymentStatus"]);
             Assert.Equal("India", imi["Country"]);
@@ -334,7 +294,7 @@ namespace PMSBL.Tests
             external.Columns.Add("SubSpecialtyId", typeof(int));
             external.Rows.Add(email, "Asha", "Rao", "98", "F", "Pune", 1, 2);
             Assert.True(manager.SaveExternalPanelist(external));
-            Assert.Equal(imi["ID"].ToString(), Panel.Scalar("SELECT PanelistId FROM ExternalPanelist WHERE Email = '" + email + "'"));
+            Assert.Equal(imi["ID"].ToString(), Sql("SELECT PanelistId FROM ExternalPanelist WHERE Email = '" + email + "'"));
             DataSet specialties = manager.GetSpecialtyandSubSpecialty();
             Assert.Contains("Cardiology", specialties.Tables[0].Rows.Cast<DataRow>().Select(r => r["SpecialtyName"].ToString()));
             Assert.Equal(5, specialties.Tables[1].Rows.Count);
@@ -343,7 +303,8 @@ namespace PMSBL.Tests
         [Fact]
         public void DoiRemindersAndFailedOptInMailsListPendingRegistrations()
         {
-            var pending = Panel.Register(Panel.NewEmail(), Panel.Campaign(Panel.Market()));
+            string email = Panel.NewEmail();
+            var pending = Register(email, Panel.Campaign(Panel.Market()));
             var active = Panel.Active();
             PanelistManager manager = new PanelistManager();
             var reminders = manager.Doireminderpanelists().Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()).ToList();
@@ -355,7 +316,8 @@ namespace PMSBL.Tests
             Assert.StartsWith("http://127.0.0.1:8080", portal);
             Assert.Contains(pending.PanelistCampaign, data.Tables[0].Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()));
 
-            Panel.Insert("INSERT INTO EmailFailed (ReferenceID, ToMail, StatusId, CreatedDate) SELECT pc.ID, p.Email, 102, NOW() FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId WHERE pc.ID IN (" + pending.PanelistCampaign + ", " + active.PanelistCampaign + ")");
+            Assert.Equal(1, new EmailManager().EmailsFailedSave(new List<EmailFailed> { new EmailFailed { ReferenceID = pending.PanelistCampaign, ToMail = email, StatusId = 102 },
+                new EmailFailed { ReferenceID = active.PanelistCampaign, ToMail = active.Email, StatusId = 102 } }));
             var failed = manager.GetSOIFailedMails().Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()).ToList();
             Assert.Contains(pending.PanelistCampaign, failed);
             Assert.DoesNotContain(active.PanelistCampaign, failed);
@@ -364,17 +326,24 @@ namespace PMSBL.Tests
         [Fact]
         public void ArchiveJobsMoveOldUnscreenedRows()
         {
-            int question = Panel.Question("Hobby");
-            var p = Panel.Register(Panel.NewEmail(), 0, "pw", new PanelistProfilingData { QuestionId = (short)question, Answer = "old", CreatedDate = DateTime.Now.AddDays(-200) }, Panel.Answer(question + 1, "new"));
-            var project = Panel.Project();
-            int survey = Panel.Survey(p.Panelist, project, 1, "NOW() - INTERVAL 200 DAY");
-            int kept = Panel.Survey(p.Panelist, Panel.Project(), 3, "NOW() - INTERVAL 200 DAY");
-            int sampleReminder = Panel.Insert("INSERT INTO SampleReminder (ProjectID, SampleID, CreatedDate) VALUES (" + project.Project + ", " + project.Sample + ", NOW() - INTERVAL 200 DAY)");
-            Panel.Insert("INSERT INTO SampleReminderPanelist (SampleReminderID, PanelistID) VALUES (" + sampleReminder + ", " + p.Panelist + ")");
-            int sendOutReminder = Panel.Insert("INSERT INTO SendOutReminder (CampaignID, SendOutID, CreatedDate) VALUES (1, 1, NOW() - INTERVAL 200 DAY)");
-            Panel.Insert("INSERT INTO SendOutReminderPanelist (SendOutReminderID, PanelistID) VALUES (" + sendOutReminder + ", " + p.Panelist + ")");
-            Panel.Insert("INSERT INTO EmailCommuniquePanelist (EmailCommuniqueID, PanelistID, IsEmailSent, CreatedDate) VALUES (1, " + p.Panelist + ", 0, NOW() - INTERVAL 200 DAY)");
-            Panel.Insert("INSERT INTO EmailCommuniquePanelist (EmailCommuniqueID, PanelistID, IsEmailSent, CreatedDate) VALUES (2, " + p.Panelist + ", 1, NOW() - INTERVAL 200 DAY)");
+            int hobby = Panel.Question("Hobby"), sport = Panel.Question("Sport"), campaign = Panel.Campaign(Panel.Market());
+            var p = Register(Panel.NewEmail(), 0, "pw", new PanelistProfilingData { QuestionId = (short)hobby, Answer = "old", CreatedDate = DateTime.Now.AddDays(-200) }, Panel.Answer(sport, "new"));
+            Project project = NewProject(samples: 2);
+            string survey = Invite(project.ProjectSample[0], p.Panelist), kept = Invite(project.ProjectSample[1], p.Panelist, 3);
+            List<int> panelist = new List<int> { p.Panelist };
+            Assert.True(new ProjectSampleManager().ReminderPanelistSave(panelist, project.ID, project.ProjectSample[0].ID));
+            Assert.True(new ProjectSampleManager().SendOutReminderPanelistSave(panelist, campaign, campaign));
+            EmailManager mails = new EmailManager();
+            int unsent = mails.EmailCommuniqueSave(1, 44, 0), sent = mails.EmailCommuniqueSave(1, 44, 0);
+            DataTable ids = new DataTable();
+            ids.Columns.Add("PanelistID", typeof(int));
+            ids.Rows.Add(p.Panelist);
+            mails.EmailCommuniquePanelistSave(unsent, ids);
+            mails.EmailCommuniquePanelistSave(sent, ids);
+            // What no manager does: the rows age 200 days, and the communique's mail goes out.
+            Sql("UPDATE PanelistSurvey SET CreatedDate = NOW() - INTERVAL 200 DAY WHERE PanelistID = @p0; UPDATE SampleReminder r JOIN SampleReminderPanelist rp ON rp.SampleReminderID = r.ID "
+                + "SET r.CreatedDate = NOW() - INTERVAL 200 DAY WHERE rp.PanelistID = @p0; UPDATE SendOutReminder r SET r.CreatedDate = NOW() - INTERVAL 200 DAY WHERE r.CampaignID = @p1; "
+                + "UPDATE EmailCommuniquePanelist SET CreatedDate = NOW() - INTERVAL 200 DAY, IsEmailSent = EmailCommuniqueID = @p2 WHERE PanelistID = @p0", p.Panelist, campaign, sent);
 
             PanelistManager manager = new PanelistManager();
             Assert.True(manager.Panelistsurveyremindersarchive());
@@ -385,8 +354,8 @@ namespace PMSBL.Tests
 
             Assert.Equal("new", new PanelistProfilingDataManager().PanelistProfileGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PanelistId", p.Panelist) }).Single().Answer);
             Assert.Equal("EmailCommuniquePanelist,PanelistProfilingData,PanelistSurvey,SampleReminderPanelist,SendOutReminderPanelist",
-                Panel.Scalar("SELECT GROUP_CONCAT(SourceTable ORDER BY SourceTable) FROM UnscreenedDataArchive WHERE PanelistId = " + p.Panelist));
-            Assert.Equal("1", Panel.Scalar("SELECT COUNT(*) FROM PanelistSurvey WHERE ID IN (" + survey + ", " + kept + ")"));
+                Sql("SELECT GROUP_CONCAT(SourceTable ORDER BY SourceTable) FROM UnscreenedDataArchive WHERE PanelistId = @p0", p.Panelist));
+            Assert.Equal(kept, Sql("SELECT GROUP_CONCAT(UniqueID) FROM PanelistSurvey WHERE UniqueID IN (@p0, @p1)", survey, kept));
         }
 
         [Fact]
