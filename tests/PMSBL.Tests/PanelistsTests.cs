@@ -332,7 +332,7 @@ namespace PMSBL.Tests
             string survey = Invite(project.ProjectSample[0], p.Panelist), kept = Invite(project.ProjectSample[1], p.Panelist, 3);
             List<int> panelist = new List<int> { p.Panelist };
             Assert.True(new ProjectSampleManager().ReminderPanelistSave(panelist, project.ID, project.ProjectSample[0].ID));
-            Assert.True(new ProjectSampleManager().SendOutReminderPanelistSave(panelist, campaign, campaign));
+            Assert.True(new ProjectSampleManager().SendOutReminderPanelistSave(panelist, campaign, NewId()));
             EmailManager mails = new EmailManager();
             int unsent = mails.EmailCommuniqueSave(1, 44, 0), sent = mails.EmailCommuniqueSave(1, 44, 0);
             DataTable ids = new DataTable();

@@ -6,6 +6,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSLIB;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -14,7 +15,7 @@ namespace PMSBL.Tests
         [Fact]
         public void ClientLinksAreUploadedOnceAndDownloadedWithTheirUse()
         {
-            Project p = Projects.NewProject(Projects.Unique("Links"));
+            Project p = NewProject(Unique("Links"));
             ProjectDynamicLinkManager lm = new ProjectDynamicLinkManager();
             Func<string[], ProjectDynamicLink> links = urls => new ProjectDynamicLink
             {
@@ -28,8 +29,8 @@ namespace PMSBL.Tests
             Assert.Equal(3, Convert.ToInt32(second["UnusedLinks"]));
 
             string[] handed = new ProjectSampleManager().IdsAndLinkbyCientGet(p.ID, 1, p.ProjectSample[0].ID).Select().Select(r => r["DynamicLink"].ToString()).ToArray();
-            int pan = Projects.NewPanelists(1)[0];
-            Assert.True(new ProjectSampleManager().PanelistSurveyPanelistSave(new[] { pan }, p.ID, p.ProjectSample[0].ID, 0, "", Projects.PortalUrl, "", IdsOrLinks: handed));
+            int pan = NewPanelists(1)[0];
+            Assert.True(new ProjectSampleManager().PanelistSurveyPanelistSave(new[] { pan }, p.ID, p.ProjectSample[0].ID, 0, "", PortalUrl, "", IdsOrLinks: handed));
             DataTable download = lm.ProjectDynamicLinksDownload(p.ID);
             Assert.Equal(new[] { "http://client.example/l1", "http://client.example/l2", "http://client.example/l3" }, download.Select().Select(r => r["DynamicLink"].ToString()));
             string uid = download.Rows[0]["UsedByUniqueID"].ToString();
@@ -41,18 +42,18 @@ namespace PMSBL.Tests
         [Fact]
         public void SurveyAndPendingEarningsPanelSummaries()
         {
-            string marketName = Projects.Unique("Mkt");
+            string marketName = Unique("Mkt");
             Assert.True(new MarketManager().SaveMarket(new Market { MarketName = marketName, Country = new Country { ID = 1 }, IsActive = true }));
             int market = new MarketManager().MarketSearchByName(marketName).Single().ID;
-            Project p = Projects.NewProject(Projects.Unique("Sum"), marketId: market);
-            DataRow[] rows = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(3));
-            Projects.Enter(rows[0]);
-            Projects.Enter(rows[1]);
-            Projects.End(rows[1]["UniqueID"].ToString(), 3);
-            int campaign = Db.Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE summary', @p0)", market);
-            int[] pan = Projects.NewPanelists(2);
-            Db.Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SurveyStatusId) VALUES (@p0, @p2, 3), (@p1, @p2, 2), (@p1, @p2, 1)", pan[0], pan[1], campaign);
-            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (1, @p2, 0, @p0), (1, @p2, 0, @p1), (2, @p2, 0, @p1)", pan[0], pan[1], campaign);
+            Project p = NewProject(Unique("Sum"), marketId: market);
+            DataRow[] rows = Draw(p.ProjectSample[0], NewPanelists(3));
+            Enter(rows[0]);
+            Enter(rows[1]);
+            End(rows[1]["UniqueID"].ToString(), 3);
+            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE summary', @p0)", market);
+            int[] pan = NewPanelists(2);
+            Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SurveyStatusId) VALUES (@p0, @p2, 3), (@p1, @p2, 2), (@p1, @p2, 1)", pan[0], pan[1], campaign);
+            Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p3, @p2, 0, @p0), (@p3, @p2, 0, @p1), (@p4, @p2, 0, @p1)", pan[0], pan[1], campaign, NewId(), NewId());
 
             PanelSummaryManager sum = new PanelSummaryManager();
             SurveyPanelSummary s = sum.SurveyPanelSummaryGet().Single(x => x.ProjectId == p.ID);
@@ -69,8 +70,9 @@ namespace PMSBL.Tests
         [Fact]
         public void ExternalSamplesAndTheEncryptedProjectIdOfARespondent()
         {
-            int vendor = Db.Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('Cint', UUID())");
-            Project p = Projects.NewProject(Projects.Unique("Ext"));
+            string vendorName = Unique("Cint");
+            int vendor = NewVendor(vendorName);
+            Project p = NewProject(Unique("Ext"));
             ProjectSample s = p.ProjectSample[0];
             ExternalSampleManager em = new ExternalSampleManager();
             ExternalSample ext = new ExternalSample
@@ -84,13 +86,13 @@ namespace PMSBL.Tests
             Assert.Equal(id, em.ExternalSampleSave(ext));
             DataRow saved = em.ExternalSampleGet(s.ID).Rows.Cast<DataRow>().Single();
             Assert.Equal("http://vendor.example/q", saved["clientqualityfail"]);
-            Assert.Equal("Cint", saved["VendorName"]);
+            Assert.Equal(vendorName, saved["VendorName"]);
             Assert.Equal(3m, Convert.ToDecimal(saved["CostPerInterview"]));
             Assert.Equal("Yes", new ProjectSampleManager().ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", s.ID) })[0].IsExternal);
 
-            string respondent = Projects.Unique("Cint");
+            string respondent = Unique("Cint");
             new ProjectManager().PanelistSurveySave(new List<string> { respondent, "0", "", "", s.ID.ToString(), "live", "", "", "", "0" });
-            Projects.End(respondent, 6);
+            End(respondent, 6);
             DataRow details = em.GetExternalVendorSampleDetails(vendor, p.ID).Rows[0];
             Assert.Equal(1, Convert.ToInt32(details["Total"]));
             Assert.Equal("http://vendor.example/q", new ProjectManager().GetUrlForExternalsample(6, respondent));
@@ -103,14 +105,14 @@ namespace PMSBL.Tests
         [Fact]
         public void IntegrationRunsItsNamedProceduresAndCreatesAPartnersProject()
         {
-            Project p = Projects.NewProject(Projects.Unique("Api"));
+            Project p = NewProject(Unique("Api"));
             int sample = p.ProjectSample[0].ID;
             Func<string, string, KeyValuePair<string, string>> kv = (k, v) => new KeyValuePair<string, string>(k, v);
             Assert.True(OBRELINManager.ExecuteQuery("dbo.API_ApilistSave", new List<KeyValuePair<string, string>> { kv("@SampleId", sample.ToString()), kv("@Url", "http://partner.example/api"), kv("@ApilistId", "4") }));
             Integration_Apilist api = OBRELINManager.FetchIntegration_APIListDB(sample).Single();
             Assert.Equal(new object[] { sample, "http://partner.example/api", 4 }, new object[] { api.SampleId, api.Url, api.ApilistId });
 
-            string zip = Projects.Unique("feed") + ".zip";
+            string zip = Unique("feed") + ".zip";
             Assert.True(OBRELINManager.SaveIntegrationInputInfo(zip, "/tmp/in/" + zip));
             List<KeyValuePair<string, string>> byZip = new List<KeyValuePair<string, string>> { kv("@InputZipFileName", zip) };
             Integration_InputInfo info = OBRELINManager.GetEntityFromProcedure<Integration_InputInfo>("dbo.API_IntegrationInputInfoGet", byZip);
@@ -120,7 +122,7 @@ namespace PMSBL.Tests
             Assert.Equal(1, OBRELINManager.ExecuteQueryForIntegerOutput("dbo.API_IntegrationInputPendingCount", new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("@MinID", info.ID) }));
             Assert.Equal("/tmp/in/" + zip, OBRELINManager.GetOutputValueFromProcedure("dbo.API_IntegrationInputProceed", byZip, "@ExtractFilePath"));
             Assert.True(Convert.ToBoolean(OBRELINManager.GetDataTableFromProcedure("dbo.API_IntegrationInputInfoGet", byZip).Rows[0]["IsProceed"]));
-            Assert.Equal(p.ID.ToString(), OBRELINManager.ExecuteScalar("API_GetProjectIdByUniqueId", new List<KeyValuePair<string, string>> { kv("@UniqueId", Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(1))[0]["UniqueID"].ToString()) }));
+            Assert.Equal(p.ID.ToString(), OBRELINManager.ExecuteScalar("API_GetProjectIdByUniqueId", new List<KeyValuePair<string, string>> { kv("@UniqueId", Draw(p.ProjectSample[0], NewPanelists(1))[0]["UniqueID"].ToString()) }));
             Assert.Equal("http://127.0.0.1:8080/Survey/ID=<#uniqueid#>.aspx", OBRELINManager.GetPanelStationUrl());
             Assert.Equal("42", OBRELINManager.GetValueFromKey(new List<Integration_Configuration> { new Integration_Configuration { KeyName = " ClientId ", KeyValue = "42" } }, "clientid"));
             Assert.Equal("", OBRELINManager.GetValueFromKey_MarketConfig(new List<Integration_MarketConfiguration> { new Integration_MarketConfiguration { KeyName = "Currency", KeyValue = "GBP" } }, "Locale"));
@@ -130,12 +132,12 @@ namespace PMSBL.Tests
             feed.Columns.Add("Points", typeof(int));
             feed.Rows.Add("pp-1", 10);
             feed.Rows.Add("pp-2", 20);
-            string client = Projects.Unique("Client");
+            string client = Unique("Client");
             new OBRELINManager().SaveCompleteFeed(client, feed, "Update", "dbo.API_SavePartnerFeed");
             DataTable stored = OBRELINManager.GetDataTableFromProcedure("dbo.API_PartnerFeedGet", new List<KeyValuePair<string, string>> { kv("@ClientID", client) });
             Assert.Equal(new[] { "[\"pp-1\", 10]", "[\"pp-2\", 20]" }, stored.Select().Select(r => r["RowData"].ToString()));
 
-            string name = Projects.Unique("Partner");
+            string name = Unique("Partner");
             Project partner = new Project { ProjectName = name, MarketId = 3, IsActive = true, CreatedBy = 7,
                 ProjectSample = new List<ProjectSample> { new ProjectSample { SampleName = name + "-S", NumberNeeded = 5, IsActive = true } } };
             new OBRELINManager().AddProject(partner, "dbo.API_ProjectSave");
@@ -148,7 +150,7 @@ namespace PMSBL.Tests
         [Fact]
         public void StaticAndDynamicSurveyUrlsOfAProject()
         {
-            Project p = Projects.NewProject(Projects.Unique("Url"));
+            Project p = NewProject(Unique("Url"));
             new ProjectManager().UpdateClientSurveyURL(p.ID, "http://client.example/static");
             new ProjectDynamicLinkManager().ProjectDynamicLinkLSave(new ProjectDynamicLink { ProjectDynamicTableType = new List<ProjectDynamicLink> {
                 new ProjectDynamicLink { ProjectId = p.ID, DynamicLink = "http://client.example/d1", IDsLinkByClient = "D1", CreatedDate = DateTime.Now },

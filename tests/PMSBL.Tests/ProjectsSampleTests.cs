@@ -6,6 +6,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSLIB;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -14,7 +15,7 @@ namespace PMSBL.Tests
         [Fact]
         public void SamplesAreDefinedEditedListedAndDeleted()
         {
-            Project p = Projects.NewProject(Projects.Unique("Smp"));
+            Project p = NewProject(Unique("Smp"));
             ProjectSampleManager sm = new ProjectSampleManager();
             int id = sm.ProjectSampleSave(new ProjectSample { ProjectId = p.ID, SampleName = "Extra", SampleSize = 40, NumberNeeded = 8, MarketId = 3, CompletesPointsSample = 25, IsActive = true });
             Assert.True(id > 0);
@@ -36,8 +37,8 @@ namespace PMSBL.Tests
             Assert.Equal("1", sm.projectexist(p.ID));
             Assert.Equal("0", sm.projectexist(-1));
 
-            Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(2));
-            Projects.Draw(saved, Projects.NewPanelists(1));
+            Draw(p.ProjectSample[0], NewPanelists(2));
+            Draw(saved, NewPanelists(1));
             SampleListCount byIds = sm.ProjectSampleByIdsGet(p.ProjectSample[0].ID + "," + id);
             Assert.Equal(new KeyValuePair<string, string>(p.ProjectName, p.ProjectSample[0].SampleName + ", Extra renamed"), byIds.projectsampleList.Single());
             Assert.Equal(3, byIds.PanelistCount);
@@ -47,8 +48,7 @@ namespace PMSBL.Tests
             Assert.Equal(2, sm.UpdatePreScreenerInMultipalProjectSample(null, p.ID, 7));
             Assert.Null(sm.ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) })[0].PreScreenerId);
 
-            int email = Db.Insert("INSERT INTO Emails (SampleId, Subject) VALUES (@p0, 'Invite')", id);
-            Db.Insert("INSERT INTO EmailSchedule (EmailRowId, ProjectID, IsEmailScheduled) VALUES (@p0, @p1, 1)", email, p.ID);
+            ScheduleMail(p.ID, id);
             Assert.Single(sm.IsSampleExistsEmailSchedule(id).Rows);
 
             Assert.True(sm.DeleteSample(id));
@@ -59,12 +59,12 @@ namespace PMSBL.Tests
         [Fact]
         public void ADrawnSampleGivesEachPanelistOneUniqueIdAndALinkThatDecryptsBack()
         {
-            Project p = Projects.NewProject(Projects.Unique("Draw"));
+            Project p = NewProject(Unique("Draw"));
             ProjectSample s = p.ProjectSample[0];
-            int[] pan = Projects.NewPanelists(3);
+            int[] pan = NewPanelists(3);
             ProjectSampleManager sm = new ProjectSampleManager();
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1], pan[2], pan[0] }, p.ID, s.ID, 10, Projects.ClientUrl, Projects.PortalUrl, ""));
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[1] }, p.ID, s.ID, 10, "http://client.example/plain", Projects.PortalUrl, ""));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1], pan[2], pan[0] }, p.ID, s.ID, 10, ClientUrl, PortalUrl, ""));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[1] }, p.ID, s.ID, 10, "http://client.example/plain", PortalUrl, ""));
 
             DataTable rows = sm.SampleReminderPanelistGet(s.ID);
             Assert.Equal(pan, rows.Select().Select(r => Convert.ToInt32(r["PanelistID"])).OrderBy(i => i));
@@ -81,7 +81,7 @@ namespace PMSBL.Tests
             }
             Assert.Equal("3", sm.Sampledrawn(s.ID));
 
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { Projects.NewPanelists(1)[0] }, p.ID, s.ID, 10, "http://client.example/plain", Projects.PortalUrl, ""));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { NewPanelists(1)[0] }, p.ID, s.ID, 10, "http://client.example/plain", PortalUrl, ""));
             DataRow plain = sm.SampleReminderPanelistGet(s.ID).Select().Last();
             Assert.Equal("http://client.example/plain?ID=" + plain["UniqueID"], plain["SurveyUrl"]);
         }
@@ -89,25 +89,25 @@ namespace PMSBL.Tests
         [Fact]
         public void DrawingVariantsIncludeExclusiveCustomClientIdsReinviteAndRelease()
         {
-            Project p = Projects.NewProject(Projects.Unique("Var"), 3);
+            Project p = NewProject(Unique("Var"), 3);
             ProjectSample s1 = p.ProjectSample[0], s2 = p.ProjectSample[1], s3 = p.ProjectSample[2];
-            int[] pan = Projects.NewPanelists(4);
+            int[] pan = NewPanelists(4);
             ProjectSampleManager sm = new ProjectSampleManager();
-            Projects.Draw(s1, pan[0], pan[1]);
+            Draw(s1, pan[0], pan[1]);
 
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[2] }, p.ID, s2.ID, 0, Projects.ClientUrl, Projects.PortalUrl, s1.ID.ToString(), true, true));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[2] }, p.ID, s2.ID, 0, ClientUrl, PortalUrl, s1.ID.ToString(), true, true));
             Assert.Equal(new[] { pan[2] }, sm.SampleReminderPanelistGet(s2.ID).Select().Select(r => Convert.ToInt32(r["PanelistID"])));
             Assert.Equal(new[] { pan[0], pan[1] }, sm.PanelistSurveyPanelistSave(s2.ID, p.ID, s1.ID.ToString()).OrderBy(i => i));
             Assert.Null(sm.PanelistSurveyPanelistSave(s2.ID, p.ID, "-5"));
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[3] }, p.ID, s2.ID, 1, Projects.ClientUrl, Projects.PortalUrl, ""));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[3] }, p.ID, s2.ID, 1, ClientUrl, PortalUrl, ""));
             Assert.Single(sm.SampleReminderPanelistGet(s2.ID).Rows);
 
-            string[] clientIds = { Projects.Unique("C1"), Projects.Unique("C2") };
+            string[] clientIds = { Unique("C1"), Unique("C2") };
             ProjectDynamicLink upload = new ProjectDynamicLink { ProjectDynamicTableType = clientIds.Select(c => new ProjectDynamicLink { ProjectId = p.ID, IDsLinkByClient = c, CreatedBy = 7, CreatedDate = DateTime.Now }).ToList() };
             new ProjectDynamicLinkManager().ProjectDynamicLinkLSave(upload);
             string[] given = sm.IdsAndLinkbyCientGet(p.ID, 5, s3.ID).Select().Select(r => r["IDsLinkByClient"].ToString()).ToArray();
             Assert.Equal(clientIds, given);
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1] }, p.ID, s3.ID, 0, Projects.ClientUrl, Projects.PortalUrl, "", IsIdsorLink: true, IdsOrLinks: given));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1] }, p.ID, s3.ID, 0, ClientUrl, PortalUrl, "", IsIdsorLink: true, IdsOrLinks: given));
             DataTable s3rows = sm.SampleReminderPanelistGet(s3.ID);
             Assert.Equal(clientIds, s3rows.Select().Select(r => r["UniqueID"].ToString()));
             Assert.Equal("http://client.example/survey?rid=" + clientIds[0], s3rows.Rows[0]["SurveyUrl"]);
@@ -115,31 +115,31 @@ namespace PMSBL.Tests
 
             DataTable custom = new DataTable();
             foreach (string c in new[] { "PanelistID", "UniqueID", "SurveyURL", "ClientSurveyUrl" }) custom.Columns.Add(c);
-            int[] cp = Projects.NewPanelists(2);
-            string given0 = Projects.Unique("G");
+            int[] cp = NewPanelists(2);
+            string given0 = Unique("G");
             custom.Rows.Add(cp[0], given0, "http://client.example/own?x=<#uniqueid#>", "");
             custom.Rows.Add(cp[1], "", "", "");
             int customSample = sm.ProjectSampleSave(new ProjectSample { ProjectId = p.ID, SampleName = "Custom", IsActive = true });
-            DataTable mailed = sm.PanelistSurveyPanelistSaveCustomSample(custom, p.ID, customSample, 0, Projects.ClientUrl, Projects.PortalUrl, "");
+            DataTable mailed = sm.PanelistSurveyPanelistSaveCustomSample(custom, p.ID, customSample, 0, ClientUrl, PortalUrl, "");
             Assert.Equal(2, mailed.Rows.Count);
             Assert.Equal("http://client.example/own?x=" + given0, mailed.Select("PanelistID = " + cp[0])[0]["SurveyUrl"]);
             Assert.Equal(3, sm.ProjectSampleGetAll_WithoutCustomSample(new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("@ProjectId", p.ID.ToString()) }).Count);
             DataTable given2 = new DataTable();
             foreach (string c in new[] { "PanelistID", "UniqueID", "ClientSurveyUrl" }) given2.Columns.Add(c);
-            string given1 = Projects.Unique("H");
-            given2.Rows.Add(Projects.NewPanelists(1)[0], given1, "http://client.example/h");
-            DataRow added = sm.PanelistSurveyPanelistSaveCustomSample(given2, p.ID, customSample, 0, Projects.PortalUrl).Rows[0];
+            string given1 = Unique("H");
+            given2.Rows.Add(NewPanelists(1)[0], given1, "http://client.example/h");
+            DataRow added = sm.PanelistSurveyPanelistSaveCustomSample(given2, p.ID, customSample, 0, PortalUrl).Rows[0];
             Assert.Equal(given1, EncryptedQueryString.Decrypt(added["PanelStationUrl"].ToString().Substring(32).Replace(".aspx", "")));
 
             DataTable again = new DataTable();
             foreach (string c in new[] { "PanelistID", "UniqueID", "SurveyURL" }) again.Columns.Add(c);
             DataRow first = sm.SampleReminderPanelistGet(s1.ID).Rows[0];
             again.Rows.Add(first["PanelistID"], first["UniqueID"], "");
-            DataSet reinvited = sm.PanelistSurveyReinvitePanelist(again, p.ID, s1.ID, 0, "http://client.example/new", Projects.PortalUrl, "");
+            DataSet reinvited = sm.PanelistSurveyReinvitePanelist(again, p.ID, s1.ID, 0, "http://client.example/new", PortalUrl, "");
             Assert.Equal("http://client.example/new?ID=" + first["UniqueID"], reinvited.Tables[0].Rows[0]["SurveyUrl"]);
             Assert.Equal(1, Convert.ToInt32(reinvited.Tables[0].Rows[0]["PanelistSurveyStatus"]));
 
-            Projects.Enter(sm.SampleReminderPanelistGet(s1.ID).Rows[1]);
+            Enter(sm.SampleReminderPanelistGet(s1.ID).Rows[1]);
             Assert.True(sm.DeletePanelistSurveyForReleasePanelist(s1.ID));
             Assert.Equal("1", sm.Sampledrawn(s1.ID));
         }
@@ -147,10 +147,10 @@ namespace PMSBL.Tests
         [Fact]
         public void RoutingOffersAPanelistAnotherLiveSample()
         {
-            Project from = Projects.NewProject(Projects.Unique("RouteA"));
-            Project to = Projects.NewProject(Projects.Unique("RouteB"));
-            int pan = Projects.NewPanelists(1)[0];
-            string uid = Projects.Draw(from.ProjectSample[0], pan)[0]["UniqueID"].ToString();
+            Project from = NewProject(Unique("RouteA"));
+            Project to = NewProject(Unique("RouteB"));
+            int pan = NewPanelists(1)[0];
+            string uid = Draw(from.ProjectSample[0], pan)[0]["UniqueID"].ToString();
             ProjectSampleManager sm = new ProjectSampleManager();
             ProjectManager pm = new ProjectManager();
             Assert.Equal("", pm.GetEligibleSurvey(uid));
@@ -163,7 +163,7 @@ namespace PMSBL.Tests
             Assert.DoesNotContain(live.Tables[0].Select(), r => Convert.ToInt32(r["SampleID"]) == from.ProjectSample[0].ID);
             Assert.Equal(pan, Convert.ToInt32(live.Tables[1].Rows[0][0]));
 
-            string routed = Projects.Unique("Routed");
+            string routed = Unique("Routed");
             Assert.True(sm.PanelistSurveySaveRouting(pan, routed, to.ProjectSample[0].ID, "http://client.example/b", "http://portal.example/b", uid));
             Assert.Equal(to.ID, Convert.ToInt32(pm.GetSurveySatus(routed).Rows[0]["ProjectID"]));
             Assert.Equal("", pm.GetEligibleSurvey(uid));
@@ -172,15 +172,15 @@ namespace PMSBL.Tests
         [Fact]
         public void SampleRemindersGoToPanelistsWhoseSurveyIsOpen()
         {
-            Project p = Projects.NewProject(Projects.Unique("Remind"), 2);
+            Project p = NewProject(Unique("Remind"), 2);
             ProjectSample s = p.ProjectSample[0];
-            int[] pan = Projects.NewPanelists(3);
-            DataRow[] rows = Projects.Draw(s, pan);
-            Projects.Draw(p.ProjectSample[1], Projects.NewPanelists(1));
-            Projects.Enter(rows[2]);
-            Projects.End(rows[2]["UniqueID"].ToString(), 3);
-            int question = Projects.NewQuestion("City");
-            Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, 'Pune')", pan[0], question);
+            int[] pan = NewPanelists(3);
+            DataRow[] rows = Draw(s, pan);
+            Draw(p.ProjectSample[1], NewPanelists(1));
+            Enter(rows[2]);
+            End(rows[2]["UniqueID"].ToString(), 3);
+            int question = NewQuestion(Unique("City"), 8, 17);
+            Answer(pan[0], question, "Pune");
             ProjectSampleManager sm = new ProjectSampleManager();
 
             DataRow counts = sm.SampleReminderCountGet(s.ID).Rows[0];
@@ -206,10 +206,10 @@ namespace PMSBL.Tests
         [Fact]
         public void SendOutRemindersGoToTheSendOutsPanelistsWhoHaveNotOpenedIt()
         {
-            int campaign = Db.Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE', 3)");
-            int sendOut = new Random().Next(1000000, 2000000000);
-            int[] pan = Projects.NewPanelists(3);
-            Db.Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID, IsEmailOpened) VALUES (@p4, @p3, 0, @p0, 0), (@p4, @p3, 0, @p1, 0), (@p4, @p3, 0, @p2, 1)", pan[0], pan[1], pan[2], campaign, sendOut);
+            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE', 3)");
+            int sendOut = NewId();
+            int[] pan = NewPanelists(3);
+            Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID, IsEmailOpened) VALUES (@p4, @p3, 0, @p0, 0), (@p4, @p3, 0, @p1, 0), (@p4, @p3, 0, @p2, 1)", pan[0], pan[1], pan[2], campaign, sendOut);
             ProjectSampleManager sm = new ProjectSampleManager();
 
             DataSet counts = sm.SendOutReminderCountGet(sendOut);
@@ -226,24 +226,24 @@ namespace PMSBL.Tests
         [Fact]
         public void PushNotificationsAreRecordedPerDeviceToken()
         {
-            Project p = Projects.NewProject(Projects.Unique("Push"));
+            Project p = NewProject(Unique("Push"));
             int sample = p.ProjectSample[0].ID;
             DataTable tokens = new DataTable();
             tokens.Columns.Add("PanelistID", typeof(int));
             tokens.Columns.Add("DeviceToken", typeof(string));
-            int[] pan = Projects.NewPanelists(2);
+            int[] pan = NewPanelists(2);
             tokens.Rows.Add(pan[0], "token-a");
             tokens.Rows.Add(pan[1], "token-b");
             new ProjectSampleManager().InsertNotificationintoDatabase(tokens, "A new survey", sample);
-            Assert.Equal("2", Db.Scalar("SELECT COUNT(*) FROM PanelistNotifications WHERE SampleID = @p0 AND Message = 'A new survey'", sample));
-            Assert.Equal("token-b", Db.Scalar("SELECT DeviceToken FROM PanelistNotifications WHERE SampleID = @p0 AND PanelistID = @p1", sample, pan[1]));
+            Assert.Equal("2", Sql("SELECT COUNT(*) FROM PanelistNotifications WHERE SampleID = @p0 AND Message = 'A new survey'", sample));
+            Assert.Equal("token-b", Sql("SELECT DeviceToken FROM PanelistNotifications WHERE SampleID = @p0 AND PanelistID = @p1", sample, pan[1]));
         }
 
         [Fact]
         public void OpeningTheSurveyMailIsRecordedForTheUniqueId()
         {
-            Project p = Projects.NewProject(Projects.Unique("Open"));
-            DataRow[] rows = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(2));
+            Project p = NewProject(Unique("Open"));
+            DataRow[] rows = Draw(p.ProjectSample[0], NewPanelists(2));
             string uid = rows[0]["UniqueID"].ToString();
             ProjectSampleManager sm = new ProjectSampleManager();
             Assert.True(sm.IsEmailOpenedUpdateSurvey(uid));

@@ -11,55 +11,13 @@ using PMSBL.Manager;
 using PMSDAL;
 using PMSLIB;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     /// <summary>Rows the projects tests make, through the managers.</summary>
     static class Projects
     {
-        static int nextPanelist = new Random().Next(10000000, 1000000000);
-
-        internal const string ClientUrl = "http://client.example/survey?rid=<#uniqueid#>";
-        internal const string PortalUrl = "http://portal.example/Survey/ID=<#uniqueid#>.aspx";
-
-        internal static string Unique(string prefix) { return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 10); }
-
-        internal static int[] NewPanelists(int count) { return Enumerable.Range(0, count).Select(i => Interlocked.Increment(ref nextPanelist)).ToArray(); }
-
-        /// <summary>A live project (status 2) with its samples, each needing <paramref name="needed"/> completes, loaded back.</summary>
-        internal static Project NewProject(string name, int samples = 1, int needed = 2, int groupId = 0, int marketId = 3)
-        {
-            Project p = new Project { ProjectName = name, MarketId = marketId, StatusID = 2, ProjectGroupID = groupId, UsersAllowAccess = "7", IsActive = true, CreatedBy = 7 };
-            p.ProjectSample = Enumerable.Range(1, samples).Select(i => new ProjectSample
-            {
-                SampleName = name + "-S" + i, SampleSize = 10, NumberNeeded = needed, MarketId = (byte)marketId, CompletesPointsSample = 50, IsActive = true, CreatedBy = 7
-            }).ToList();
-            int id = new ProjectManager().ProjectsAdd(p);
-            Assert.True(id > 0);
-            return new ProjectManager().ProjectGetByID(id);
-        }
-
-        /// <summary>Draws the panelists into the sample and returns their rows (PanelistID, UniqueID, SurveyUrl, PanelStationUrl).</summary>
-        internal static DataRow[] Draw(ProjectSample sample, params int[] panelists)
-        {
-            Assert.True(new ProjectSampleManager().PanelistSurveyPanelistSave(panelists, sample.ProjectId, sample.ID, 0, ClientUrl, PortalUrl, ""));
-            return new ProjectSampleManager().SampleReminderPanelistGet(sample.ID).Select().Where(r => panelists.Contains(Convert.ToInt32(r["PanelistID"]))).ToArray();
-        }
-
-        /// <summary>A panelist enters the survey through the portal link.</summary>
-        internal static string Enter(DataRow row, string mode = "live")
-        {
-            return new ProjectManager().PanelistSurveySave(new List<string> { row["UniqueID"].ToString(), row["PanelistID"].ToString(), row["SurveyUrl"].ToString(), "", "", mode, row["SurveyUrl"].ToString(), "Firefox 120", "", "false" });
-        }
-
-        internal static int NewQuestion(string name, byte category = 17)
-        {
-            int id = new QuestionManager().QuestionSave(new Question { QuestionName = Unique(name), QuestionText = name + "?", QuestionTypeId = 8, QuestionCategoryId = category,
-                IsActive = true, AnswerChoice = new List<AnswerChoice>() });
-            Assert.True(id > 0);
-            return id;
-        }
-
         internal static int NewCriteria(int sampleId, string expression)
         {
             SelectionCriteria saved = new SelectionCriteriaManager().SelectionCriteriaSave(new SelectionCriteria { SampleId = sampleId, CombinedFinalExpression = expression });
@@ -72,26 +30,6 @@ namespace PMSBL.Tests
             Assert.True(new UserManager().SaveUser(new User { FirstName = "PM", LastName = "Team", Email = email, Password = "Secret1", IsActive = true }));
             return new UserManager().UsersGet(email).Single().ID;
         }
-
-        internal static List<string> End(string uniqueId, int status, int projectId = 0)
-        {
-            return new ProjectManager().ProjectStatusupdate(new PanelistSurvey { UniqueId = uniqueId, PanelistSurveyStatus = status, ProjectId = projectId });
-        }
-    }
-
-    /// <summary>Rows of other areas' tables whose managers' procedures are not on main yet, and reads of tables no manager reads.</summary>
-    static class Db
-    {
-        static SqlCommand Command(string sql, object[] args)
-        {
-            SqlCommand cmd = new SqlCommand(sql);
-            for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i] ?? DBNull.Value);
-            return cmd;
-        }
-
-        internal static int Insert(string sql, params object[] args) { return new SqlHelper().ExecuteScalar(Command(sql + "; SELECT LAST_INSERT_ID();", args)).ToIntSafe(); }
-
-        internal static string Scalar(string sql, params object[] args) { return new SqlHelper().ExecuteScalar(Command(sql, args)); }
     }
 
     public class ProjectsTests
@@ -99,8 +37,8 @@ namespace PMSBL.Tests
         [Fact]
         public void ProjectsAddSavesTheProjectWithItsSamplesAndGetByIDLoadsThem()
         {
-            string name = Projects.Unique("Prj");
-            Project loaded = Projects.NewProject(name, 2);
+            string name = Unique("Prj");
+            Project loaded = NewProject(name, 2);
             Assert.Equal(name, loaded.ProjectName);
             Assert.Equal(2, loaded.StatusID);
             Assert.Equal(2, loaded.ProjectSample.Count);
@@ -116,8 +54,8 @@ namespace PMSBL.Tests
         [Fact]
         public void ProjectListAndDashboardFindTheProject()
         {
-            string name = Projects.Unique("List");
-            Project p = Projects.NewProject(name);
+            string name = Unique("List");
+            Project p = NewProject(name);
             ProjectManager pm = new ProjectManager();
 
             Assert.Equal(p.ID, pm.FilterProjects(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("@ProjectName", name) }).Single().ID);
@@ -142,21 +80,21 @@ namespace PMSBL.Tests
         [Fact]
         public void FieldProgressCountsAndPanelistExport()
         {
-            Project p = Projects.NewProject(Projects.Unique("Field"), 2, needed: 5);
+            Project p = NewProject(Unique("Field"), 2, needed: 5);
             ProjectSample s1 = p.ProjectSample[0], s2 = p.ProjectSample[1];
-            int[] pan = Projects.NewPanelists(4);
-            DataRow[] rows = Projects.Draw(s1, pan[0], pan[1], pan[2]);
-            Projects.Draw(s2, pan[3]);
-            Assert.Equal("2", Projects.Enter(rows[0]));
-            Projects.Enter(rows[1]);
-            Assert.Equal("Updated", Projects.End(rows[1]["UniqueID"].ToString(), 3, p.ID)[1]);
-            Assert.Equal("0", Projects.Enter(NoSuchRow()));
-            string tester = Projects.Unique("T");
+            int[] pan = NewPanelists(4);
+            DataRow[] rows = Draw(s1, pan[0], pan[1], pan[2]);
+            Draw(s2, pan[3]);
+            Assert.Equal("2", Enter(rows[0]));
+            Enter(rows[1]);
+            Assert.Equal("Updated", End(rows[1]["UniqueID"].ToString(), 3, p.ID)[1]);
+            Assert.Equal("0", Enter(NoSuchRow()));
+            string tester = Unique("T");
             Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { tester, "0", "", p.ID.ToString(), "", "test", "", "", "", "1" }));
             Assert.Equal(1, new ProjectManager().PanelistsurveytestingGet(tester, p.ID));
             Assert.Equal("Test", new ProjectManager().GetPanelistType(tester, p.ID));
-            int question = Projects.NewQuestion("Age");
-            Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '34')", pan[0], question);
+            int question = NewQuestion(Unique("Age"), 8, 17);
+            Answer(pan[0], question, "34");
 
             ProjectManager pm = new ProjectManager();
             DataRow all = pm.ProjectStatusCountByProjectID(p).Rows[0];
@@ -191,23 +129,24 @@ namespace PMSBL.Tests
         {
             DataTable t = new DataTable();
             foreach (string c in new[] { "UniqueID", "PanelistID", "SurveyUrl" }) t.Columns.Add(c);
-            return t.Rows.Add(Projects.Unique("None"), "1", "");
+            return t.Rows.Add(Unique("None"), "1", "");
         }
 
         [Fact]
         public void QuotaMonitorSavesAndReadsTheSampleCriteriaQuotas()
         {
-            Project p = Projects.NewProject(Projects.Unique("Quota"));
+            Project p = NewProject(Unique("Quota"));
             ProjectSample s = p.ProjectSample[0];
-            int[] pan = Projects.NewPanelists(2);
-            DataRow[] rows = Projects.Draw(s, pan);
-            int question = Projects.NewQuestion("Gender");
+            int[] pan = NewPanelists(2);
+            DataRow[] rows = Draw(s, pan);
+            int question = NewQuestion(Unique("Gender"), 8, 17);
             int criteria = Projects.NewCriteria(s.ID, "(Q1A$1)");
-            Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 1, '=', 'Your gender?', 'Female', 17)", criteria, question);
-            Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 2, '=', 'Your gender?', 'Male', 17)", criteria, question);
-            Db.Insert("INSERT INTO PanelistProfilingData (PanelistId, QuestionId, Answer) VALUES (@p0, @p1, '1'), (@p2, @p1, '2')", pan[0], question, pan[1]);
-            Projects.Enter(rows[0]);
-            Projects.End(rows[0]["UniqueID"].ToString(), 3);
+            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 1, '=', 'Your gender?', 'Female', 17)", criteria, question);
+            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 2, '=', 'Your gender?', 'Male', 17)", criteria, question);
+            Answer(pan[0], question, "1");
+            Answer(pan[1], question, "2");
+            Enter(rows[0]);
+            End(rows[0]["UniqueID"].ToString(), 3);
 
             ProjectManager pm = new ProjectManager();
             DataTable criteriaRows = pm.GetSampleCriteriaByProjectIDSampleID(p.ID, s.ID);
@@ -239,13 +178,14 @@ namespace PMSBL.Tests
         public void VendorPortalShowsTheVendorsExternalSamplesByItsKey()
         {
             string key = Guid.NewGuid().ToString();
-            int vendor = Db.Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('Vendor', @p0)", key);
-            Project p = Projects.NewProject(Projects.Unique("Vendor"));
+            // No manager gives a vendor its key.
+            int vendor = Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('Vendor', @p0)", key);
+            Project p = NewProject(Unique("Vendor"));
             ProjectSample s = p.ProjectSample[0];
             Assert.NotEqual("", new ExternalSampleManager().ExternalSampleSave(new ExternalSample { ExternalVendorId = vendor, ProjectId = p.ID, ProjectSampleId = s.ID, SampleName = "ext", IsActive = true }));
-            string respondent = Projects.Unique("R");
+            string respondent = Unique("R");
             Assert.Equal("2", new ProjectManager().PanelistSurveySave(new List<string> { respondent, "0", "", p.ID.ToString(), s.ID.ToString(), "live", "", "", "", "0" }));
-            Projects.End(respondent, 3);
+            End(respondent, 3);
 
             ProjectManager pm = new ProjectManager();
             DataRow row = pm.ProjectSampleOverviewGetByVendorID(key).Rows.Cast<DataRow>().Single();
@@ -265,11 +205,11 @@ namespace PMSBL.Tests
             ProjectManager pm = new ProjectManager();
             int group = pm.ProjectGroupIDGet();
             Assert.True(group > 0 && pm.ProjectGroupIDGet() > group);
-            Project a = Projects.NewProject(Projects.Unique("SetA"), groupId: group, marketId: 4);
-            Project b = Projects.NewProject(Projects.Unique("SetB"), groupId: group, marketId: 4);
+            Project a = NewProject(Unique("SetA"), groupId: group, marketId: 4);
+            Project b = NewProject(Unique("SetB"), groupId: group, marketId: 4);
 
-            Assert.True(pm.UpdateClientSurveyURL(a.ID, Projects.ClientUrl));
-            Assert.Equal(Projects.ClientUrl, pm.GetProjectLinkbyID(a.ID.ToString()).Rows[0]["ClientSurveyURL"]);
+            Assert.True(pm.UpdateClientSurveyURL(a.ID, ClientUrl));
+            Assert.Equal(ClientUrl, pm.GetProjectLinkbyID(a.ID.ToString()).Rows[0]["ClientSurveyURL"]);
             string complete = pm.RedirectLink(a.ID).Rows[0]["CompleteLink"].ToString();
             Assert.Contains("<#uniqueid#>", complete);
             Assert.Equal(2, pm.RedirectLink(0, group).Rows.Count);
@@ -277,7 +217,7 @@ namespace PMSBL.Tests
             Assert.Equal(2, pm.Projectredirectscheck(a.ID));
             Assert.Equal(4, pm.GetEndpagelinks(a.ID).Rows.Count);
             // No manager sets a project's end links (they are made from PortalURL): a client's own link stands in.
-            Db.Scalar("UPDATE Project SET CompleteLink = 'http://x.example/c' WHERE ID = @p0", a.ID);
+            Sql("UPDATE Project SET CompleteLink = 'http://x.example/c' WHERE ID = @p0", a.ID);
             Assert.Equal(a.ID, Convert.ToInt32(pm.CloneLink(a.ID).Rows[0]["ProjectID"]));
             Assert.Equal("http://x.example/c", pm.CloneLink(a.ID, b.ID).Rows[0]["CompleteLink"]);
             Assert.Equal("http://x.example/c", pm.RedirectLink(b.ID).Rows[0]["CompleteLink"]);
@@ -291,13 +231,12 @@ namespace PMSBL.Tests
             Assert.False(pm.CheckSameMarketInGroup(5, group));
 
             Assert.False(pm.CheckIfSampleDrawnForProject(a.ID));
-            Projects.Draw(a.ProjectSample[0], Projects.NewPanelists(1));
+            Draw(a.ProjectSample[0], NewPanelists(1));
             Assert.True(pm.CheckIfSampleDrawnForProject(a.ID));
-            int email = Db.Insert("INSERT INTO Emails (SampleId, Subject) VALUES (@p0, 'Invite')", a.ProjectSample[0].ID);
-            Db.Insert("INSERT INTO EmailSchedule (EmailRowId, ProjectID, IsEmailScheduled) VALUES (@p0, @p1, 1)", email, a.ID);
+            ScheduleMail(a.ID, a.ProjectSample[0].ID);
             Assert.Single(pm.IsProjectInEmailSchedule(a.ID).Rows);
             Assert.Empty(pm.IsProjectInEmailSchedule(b.ID).Rows);
-            Assert.Equal(Projects.ClientUrl, pm.GETSurveyUrl(a.ProjectSample[0].ID).Rows[0]["ClientSurveyURL"]);
+            Assert.Equal(ClientUrl, pm.GETSurveyUrl(a.ProjectSample[0].ID).Rows[0]["ClientSurveyURL"]);
             Assert.Equal(3, pm.API_Ratecardget(30, 10, 0));
             Assert.Equal(90, pm.API_Ratecardget(10, 20, 1));
         }
@@ -305,10 +244,10 @@ namespace PMSBL.Tests
         [Fact]
         public void SampleCriteriaAndOtherCriteriaOfASample()
         {
-            Project p = Projects.NewProject(Projects.Unique("Crit"));
+            Project p = NewProject(Unique("Crit"));
             int sample = p.ProjectSample[0].ID;
             int criteria = Projects.NewCriteria(sample, "(Q3A$1)");
-            Db.Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, 3, 1, '=')", criteria);
+            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, 3, 1, '=')", criteria);
             int other = new SelectionCriteriaOthersManager().SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = p.ID, CriteriaType = 2, CombinedFinalExpression = "(Q3A$1)" }).ID;
 
             ProjectManager pm = new ProjectManager();
@@ -322,14 +261,14 @@ namespace PMSBL.Tests
         [Fact]
         public void APanelistEntersAndLeavesASurvey()
         {
-            Project p = Projects.NewProject(Projects.Unique("Enter"), needed: 5, marketId: 2);
+            Project p = NewProject(Unique("Enter"), needed: 5, marketId: 2);
             ProjectSample s = p.ProjectSample[0];
-            int[] pan = Projects.NewPanelists(2);
-            DataRow[] rows = Projects.Draw(s, pan);
+            int[] pan = NewPanelists(2);
+            DataRow[] rows = Draw(s, pan);
             string uid = rows[0]["UniqueID"].ToString(), other = rows[1]["UniqueID"].ToString();
             ProjectManager pm = new ProjectManager();
 
-            Assert.Equal("2", Projects.Enter(rows[0]));
+            Assert.Equal("2", Enter(rows[0]));
             Assert.Equal(s.ID, pm.GetSampleIDByUniqueID(uid));
             Assert.Equal("Internal", pm.GetPanelistType(uid, p.ID));
             Assert.Equal(0, pm.PanelistsurveytestingGet(uid, p.ID));
@@ -339,7 +278,7 @@ namespace PMSBL.Tests
             Assert.True(pm.PanelistSurveyPreviouspageurlsave(uid, "http://client.example/p2", true));
             Assert.True(pm.UpdatePanelistSurveyIPAddress(uid, "198.51.100.7"));
             Assert.Equal(1, Convert.ToInt32(pm.UserValidtionstatus(uid).Rows[0]["IsValid"]));
-            Projects.Enter(rows[1]);
+            Enter(rows[1]);
             pm.UpdatePanelistSurveyIPAddress(other, "198.51.100.7");
             Assert.Equal(0, Convert.ToInt32(pm.UserValidtionstatus(other).Rows[0]["IsValid"]));
             Assert.True(pm.UserValidationterminate(other));
@@ -349,9 +288,9 @@ namespace PMSBL.Tests
             Assert.Equal("1", pm.ProjectStatusupdateValidation(uid, p.ID, 3)[0]);
             Assert.Equal("Unique id of another project", pm.ProjectStatusupdateValidation(uid, p.ID + 100000, 3)[1]);
             Assert.Contains(uid, pm.GetCompletesUrl(uid).Rows[0]["CompleteLink"].ToString());
-            List<string> ended = Projects.End(uid, 5, p.ID);
+            List<string> ended = End(uid, 5, p.ID);
             Assert.Equal(new[] { "1", "Updated", uid, pan[0].ToString(), "5", s.ID.ToString(), p.ProjectName }, ended);
-            Assert.Equal("5", Projects.Enter(rows[0]));
+            Assert.Equal("5", Enter(rows[0]));
 
             DataTable bulk = new DataTable();
             bulk.Columns.Add("UniqueID", typeof(string));
@@ -363,7 +302,7 @@ namespace PMSBL.Tests
             Assert.Equal(0, Convert.ToInt32(result.Select("UniqueID = 'no-such-id'")[0]["Updated"]));
             Assert.Equal("Quality Fail", pm.GetSurveySatus(uid).Rows[0]["StatusName"]);
 
-            int vendor = Db.Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('V', UUID())");
+            int vendor = NewVendor(Unique("V"));
             new ExternalSampleManager().ExternalSampleSave(new ExternalSample { ExternalVendorId = vendor, ProjectId = p.ID, ProjectSampleId = s.ID, IsActive = true,
                 ExternalVendorCompletesLink = "http://vendor.example/c?id=<#uniqueid#>", ExternalVendorTerminatesLink = "http://vendor.example/t?id=<#uniqueid#>" });
             Assert.Equal("http://vendor.example/t?id=" + uid, pm.GetUrlForExternalsample(4, uid));
@@ -380,67 +319,54 @@ namespace PMSBL.Tests
         [Fact]
         public void StatusValidationReportsAUniqueIdNoSampleIssued()
         {
-            Project p = Projects.NewProject(Projects.Unique("Valid"));
-            string stranger = Projects.Unique("Nobody");
+            Project p = NewProject(Unique("Valid"));
+            string stranger = Unique("Nobody");
             List<string> values = new ProjectManager().ProjectStatusupdateValidation(new PanelistSurvey { UniqueId = stranger, PanelistSurveyStatus = 3, ProjectId = p.ID });
             Assert.Equal(new[] { "0", "Unique id not issued", stranger, "0", "0", "0", "" }, values);
             Assert.Equal(values, new ProjectManager().ProjectStatusupdateValidation(stranger, p.ID, 3));
-            Assert.Equal("0", Projects.End(stranger, 3, p.ID)[0]);
+            Assert.Equal("0", End(stranger, 3, p.ID)[0]);
             Assert.Equal(0, new ProjectManager().GetSurveySatus(stranger).Rows.Count);
         }
 
         [Fact]
         public void PerQuestionCaptureIsWrittenThroughItsOwnConnection()
         {
-            Project p = Projects.NewProject(Projects.Unique("Capture"));
-            string uid = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(1))[0]["UniqueID"].ToString();
+            Project p = NewProject(Unique("Capture"));
+            string uid = Draw(p.ProjectSample[0], NewPanelists(1))[0]["UniqueID"].ToString();
             PanelistSurvey ps = new PanelistSurvey { UniqueId = uid, PanelistSurveyStatus = 2, ProjectId = p.ID };
             new ProjectManager().capturepaneliststatusfeaturesdetails(ps, "12", "3,4", "internal");
             new ProjectManager().capturepaneliststatusfeaturesdetails(ps, "13", "7", "internal");
-            Assert.Equal("2", Db.Scalar("SELECT COUNT(*) FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND ProjectID = @p1", uid, p.ID));
-            Assert.Equal("3,4", Db.Scalar("SELECT Ansid FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND QId = '12'", uid));
+            Assert.Equal("2", Sql("SELECT COUNT(*) FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND ProjectID = @p1", uid, p.ID));
+            Assert.Equal("3,4", Sql("SELECT Ansid FROM PanelistSurveyDataCapture WHERE UniqueID = @p0 AND QId = '12'", uid));
         }
 
         [Fact]
         public void CompletingTheProjectMailsTheProjectTeam()
         {
-            string a = Projects.Unique("pm-a").ToLower() + "@pms.local", b = Projects.Unique("pm-b").ToLower() + "@pms.local";
+            string a = Unique("pm-a").ToLower() + "@pms.local", b = Unique("pm-b").ToLower() + "@pms.local";
             int creator = Projects.NewUser(a);
             int member = Projects.NewUser(b);
             new EmailTemplateManager().EmailTemplateSave(new EmailTemplate { TemplateName = "Project Completed Successfully", Sender = "pms@pms.local", IsActive = true,
                 Subject = "Project completed", Content = "<p>Dear #ToName#, #ProjectName# (#ProjectID#) has its completes.</p>", TextContent = "The project has its completes." });
             Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["filepath"], "htmlfile"));
-            foreach (string sub in new[] { "tmp", "new", "cur" }) Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["MailDir"], sub));
             new SettingsManager().GetSettings();
 
-            Project p = new ProjectManager().ProjectGetByID(new ProjectManager().ProjectsAdd(new Project { ProjectName = Projects.Unique("Done"), StatusID = 2, IsActive = true, CreatedBy = creator,
+            Project p = new ProjectManager().ProjectGetByID(new ProjectManager().ProjectsAdd(new Project { ProjectName = Unique("Done"), StatusID = 2, IsActive = true, CreatedBy = creator,
                 UsersAllowAccess = member + ",0", ProjectSample = new List<ProjectSample> { new ProjectSample { SampleName = "S", NumberNeeded = 2, IsActive = true } } }));
             ProjectManager pm = new ProjectManager();
             Assert.Equal(a + "," + b, pm.SMMailIDsGet(p.ID));
-            DataRow[] rows = Projects.Draw(p.ProjectSample[0], Projects.NewPanelists(3));
-            foreach (DataRow r in rows) Projects.Enter(r);
-            Projects.End(rows[0]["UniqueID"].ToString(), 3);
-            Projects.End(rows[1]["UniqueID"].ToString(), 4);
-            Assert.Null(MailTo(a, 5));
+            DataRow[] rows = Draw(p.ProjectSample[0], NewPanelists(3));
+            foreach (DataRow r in rows) Enter(r);
+            End(rows[0]["UniqueID"].ToString(), 3);
+            End(rows[1]["UniqueID"].ToString(), 4);
+            Assert.Null(Message(a, 5));
             Assert.Equal(2, pm.ProjectStatusGet(p.ID));
-            Assert.Equal(p.ProjectName, Projects.End(rows[2]["UniqueID"].ToString(), 3, p.ID)[6]);
+            Assert.Equal(p.ProjectName, End(rows[2]["UniqueID"].ToString(), 3, p.ID)[6]);
             Assert.Equal(3, pm.ProjectStatusGet(p.ID));
-            string mail = MailTo(a, 50);
+            string mail = Message(a);
             Assert.NotNull(mail);
             Assert.Contains(b, mail);
             Assert.Contains(p.ProjectName, mail);
-        }
-
-        /// <summary>The raw text of the message that arrived for the address, or null.</summary>
-        static string MailTo(string address, int tries)
-        {
-            string folder = Path.Combine(ConfigurationManager.AppSettings["MailDir"], "new");
-            for (int i = 0; i < tries; i++, System.Threading.Thread.Sleep(100))
-            {
-                string found = Directory.GetFiles(folder).Select(File.ReadAllText).FirstOrDefault(m => m.Contains(address));
-                if (found != null) return found;
-            }
-            return null;
         }
     }
 }
