@@ -6,37 +6,35 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
 using static PMSBL.Tests.EmailsSupport;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class EmailsRecordTests
     {
-        static List<KeyValuePair<string, object>> Filter(string name, object value)
-        {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(name, value) };
-        }
-
         [Fact]
         public void EmailRecordsTheirLogCopiesAndSymelorCopiesAreSaved()
         {
             EmailManager manager = new EmailManager();
-            Emails saved = manager.EmailSave(new Emails { Name = Unique("Invite "), Subject = "Invitation", Sender = "panel@pms.local", Content = "<p>Hi</p>", SampleId = 31, ProjectID = 30, TemplateId = 5, IsActive = true });
+            Project project = NewProject(samples: 2);
+            int sample = project.ProjectSample[0].ID;
+            Emails saved = manager.EmailSave(new Emails { Name = Unique("Invite "), Subject = "Invitation", Sender = "panel@pms.local", Content = "<p>Hi</p>", SampleId = sample, ProjectID = project.ID, TemplateId = 5, IsActive = true });
             Assert.NotEqual(0, saved.ID);
             saved.Subject = "Changed";
             manager.EmailSave(saved);
             Emails read = manager.EmailGet(Filter("ID", saved.ID)).Single();
             Assert.Equal("Changed", read.Subject);
-            Assert.Equal(31, read.SampleId);
+            Assert.Equal(sample, read.SampleId);
             Assert.Contains(manager.EmailGet(), e => e.ID == saved.ID);
 
             Emails copy = manager.EmailLogSave(read);
             Assert.NotEqual(0, copy.ID);
             Assert.Equal("Changed", copy.Subject);
-            Assert.Equal(30, copy.ProjectID);
+            Assert.Equal(project.ID, copy.ProjectID);
 
-            Emails_SYMELOR symelor = new EmailManager_SYMELOR().EmailSave(new Emails_SYMELOR { Name = Unique("Symelor "), Subject = "S", Sender = "panel@pms.local", SampleId = 32, IsActive = true });
+            Emails_SYMELOR symelor = new EmailManager_SYMELOR().EmailSave(new Emails_SYMELOR { Name = Unique("Symelor "), Subject = "S", Sender = "panel@pms.local", SampleId = project.ProjectSample[1].ID, IsActive = true });
             Assert.NotEqual(0, symelor.ID);
-            Assert.Equal(32, symelor.SampleId);
+            Assert.Equal(project.ProjectSample[1].ID, symelor.SampleId);
         }
 
         [Fact]
@@ -92,7 +90,8 @@ namespace PMSBL.Tests
             Assert.NotEqual(0, communique);
             DataTable panelists = new DataTable();
             panelists.Columns.Add("PanelistID", typeof(int));
-            foreach (int id in new[] { 501, 502, 501 })
+            int[] pan = NewPanelists(2);
+            foreach (int id in new[] { pan[0], pan[1], pan[0] })
             {
                 panelists.Rows.Add(id);
             }

@@ -8,6 +8,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
 using static PMSBL.Tests.EmailsSupport;
+using static PMSBL.Tests.TestData;
 using EmailType = PMSLIB.Enumerations.EmailType;
 
 namespace PMSBL.Tests
@@ -25,23 +26,15 @@ namespace PMSBL.Tests
             new SettingsManager().GetSettings();
         }
 
-        static List<KeyValuePair<string, object>> Filter(string name, object value)
+        /// <summary>A new panelist drawn into the sample; returns the panelist.</summary>
+        static int InSample(ProjectSample sample, string firstName)
         {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(name, value) };
-        }
-
-        static int NewId()
-        {
-            return new Random(Guid.NewGuid().GetHashCode()).Next(1000000, 90000000);
-        }
-
-        /// <summary>A panelist in a sample (table PanelistSurvey, the projects area's); returns the panelist.</summary>
-        static int InSample(int sample, string firstName)
-        {
-            int panelist = NewPanelist(firstName);
-            Sql("INSERT INTO PanelistSurvey (PanelistID, SampleID, UniqueID, CreatedDate) VALUES (@p0, @p1, @p2, NOW())", panelist, sample, Unique("U"));
+            int panelist = NewPanelist(firstName: firstName);
+            Draw(sample, panelist);
             return panelist;
         }
+
+        static ProjectSample NewSample() => NewProject().ProjectSample[0];
 
         /// <summary>An e-mail record with its body file, and its schedule; returns the schedule.</summary>
         EmailSchedule Schedule(Emails email, EmailSchedule schedule)
@@ -93,14 +86,14 @@ namespace PMSBL.Tests
         [Fact]
         public void ADueBatchIsSentAndItsRecipientsStatusShowsInTheNextRead()
         {
-            int sample = NewId();
+            ProjectSample sample = NewSample();
             foreach (string name in new[] { "Ann", "Bob", "Cy" })
             {
                 InSample(sample, name);
             }
             EmailSender sender = NewSender();
             DateTime start = new DateTime(2031, 3, 3, 9, 0, 0);
-            EmailSchedule schedule = Schedule(new Emails { Sender = sender.SenderEmail, SampleId = sample, IsScheduled = true },
+            EmailSchedule schedule = Schedule(new Emails { Sender = sender.SenderEmail, SampleId = sample.ID, IsScheduled = true },
                 new EmailSchedule { EmailPerBatch = 2, FrequencyInMinutes = 60, BatchStartTime = start });
 
             Assert.False(Reads(schedules.EmailScheduleDataGet(start.AddMinutes(-1), Sample), schedule));
@@ -119,23 +112,24 @@ namespace PMSBL.Tests
             Assert.False(Reads(schedules.EmailScheduleDataGet(start.AddDays(1), Sample), schedule));
             Assert.False(schedules.EmailScheduleGet(Filter("ID", schedule.ID)).Single().IsEmailScheduled);
             Assert.False(mails.EmailGet(Filter("ID", batch.ID)).Single().IsScheduled);
-            Assert.Equal(3, Convert.ToInt32(new EmailTemplateManager().GetSentEmailSampleWise(sample).Rows[0]["SentCount"]));
+            Assert.Equal(3, Convert.ToInt32(new EmailTemplateManager().GetSentEmailSampleWise(sample.ID).Rows[0]["SentCount"]));
         }
 
         [Fact]
         public void EachSchedulerReadTakesItsShareOfTheDueBatches()
         {
             DateTime read = new DateTime(2031, 3, 3, 10, 0, 0), due = read.AddHours(-1);
-            int australia = NewMarket("Australia");
+            int australia = NewMarket(name: "Australia").ID;
             EmailTemplateManager templates = new EmailTemplateManager();
             string templateName = Unique("Australian ");
             templates.EmailTemplateSave(new EmailTemplate { TemplateName = templateName, Subject = "S", MarketId = australia, IsActive = true });
             int australian = templates.GetEmailTemplate(Filter("TemplateName", templateName)).Single().ID;
 
-            int big = NewId(), small = NewId();
-            Sql("INSERT INTO PanelistSurvey (PanelistID, SampleID, UniqueID) SELECT seq, @p0, CONCAT(@p0, '-', seq) FROM seq_1_to_1001", big);
-            InSample(small, "Dan");
-            EmailSchedule plain = Schedule(new Emails { SampleId = NewId() }, new EmailSchedule { BatchStartTime = due });
+            Project project = NewProject(samples: 3);
+            int plainSample = project.ProjectSample[0].ID, big = project.ProjectSample[1].ID, small = project.ProjectSample[2].ID;
+            Draw(project.ProjectSample[1], NewPanelists(1001));
+            InSample(project.ProjectSample[2], "Dan");
+            EmailSchedule plain = Schedule(new Emails { SampleId = plainSample }, new EmailSchedule { BatchStartTime = due });
             EmailSchedule large = Schedule(new Emails { SampleId = big }, new EmailSchedule { BatchStartTime = due });
             EmailSchedule weekdays = Schedule(new Emails { SampleId = small }, new EmailSchedule { BatchStartTime = due, SendOnMonday = true, SendOnTuesday = false });
             EmailSchedule notToday = Schedule(new Emails { SampleId = small }, new EmailSchedule { BatchStartTime = due, SendOnMonday = false });
@@ -171,7 +165,8 @@ namespace PMSBL.Tests
         [Fact]
         public void SchedulesAreSavedUpdatedLoggedAndSavedForAnIntegration()
         {
-            EmailSchedule schedule = Schedule(new Emails { SampleId = NewId() }, new EmailSchedule { EmailPerBatch = 50, FrequencyInMinutes = 30.5m, SendOnMonday = true, BatchStartTime = new DateTime(2031, 1, 1, 8, 0, 0), ProjectID = 12 });
+            Project project = NewProject();
+            EmailSchedule schedule = Schedule(new Emails { SampleId = project.ProjectSample[0].ID }, new EmailSchedule { EmailPerBatch = 50, FrequencyInMinutes = 30.5m, SendOnMonday = true, BatchStartTime = new DateTime(2031, 1, 1, 8, 0, 0), ProjectID = project.ID });
             Assert.Equal((short)50, schedule.EmailPerBatch);
             Assert.Equal(30.5m, schedule.FrequencyInMinutes);
             Assert.True(schedule.SendOnMonday);
@@ -189,8 +184,8 @@ namespace PMSBL.Tests
             Assert.True(schedules.EmailScheduleLogSave(updated));
             Assert.Equal("1", Sql("SELECT COUNT(*) FROM EmailScheduleLog WHERE EmailScheduleID = @p0 AND EmailPerBatch = 50", schedule.ID));
 
-            Emails integration = mails.EmailSave(new Emails { Name = Unique("Cint mail "), SampleId = NewId(), IsActive = true });
-            Assert.True(schedules.EmailScheduleForIntegrationSave(new EmailSchedule { EmailRowId = integration.ID, BatchStartTime = DateTime.Now, SamplePageType = "Cint", ProjectID = 3 }, "EmailScheduleIntegrationSave"));
+            Emails integration = mails.EmailSave(new Emails { Name = Unique("Cint mail "), SampleId = project.ProjectSample[0].ID, IsActive = true });
+            Assert.True(schedules.EmailScheduleForIntegrationSave(new EmailSchedule { EmailRowId = integration.ID, BatchStartTime = DateTime.Now, SamplePageType = "Cint", ProjectID = project.ID }, "EmailScheduleIntegrationSave"));
             EmailSchedule saved = schedules.EmailScheduleGet(Filter("EmailRowId", integration.ID)).Single();
             Assert.Equal("Cint", saved.SamplePageType);
             Assert.True(saved.IsEmailScheduled);
@@ -200,7 +195,7 @@ namespace PMSBL.Tests
         public void ACommuniqueBatchGoesToItsPanelistsAndTheirResultsAreSaved()
         {
             int communique = mails.EmailCommuniqueSave(1, 44, 0);
-            int ann = NewPanelist("Ann"), bob = NewPanelist("Bob");
+            int ann = NewPanelist(firstName: "Ann"), bob = NewPanelist(firstName: "Bob");
             mails.EmailCommuniquePanelistSave(communique, Ids(new[] { ann, bob }));
             EmailSender sender = NewSender();
             EmailSchedule schedule = Schedule(new Emails { EmailCommuniqueID = communique, Sender = sender.SenderEmail }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
@@ -231,7 +226,7 @@ namespace PMSBL.Tests
             int sendOutId = NewId(), campaignId = NewId();
             foreach (string name in new[] { "Gil", "Hoa" })
             {
-                Sql("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p0, @p1, 0, @p2)", sendOutId, campaignId, NewPanelist(name));
+                Sql("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p0, @p1, 0, @p2)", sendOutId, campaignId, NewPanelist(firstName: name));
             }
             EmailSchedule campaign = Schedule(new Emails { SendOutPEId = sendOutId, CampaignId = campaignId }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
             Assert.Contains(schedules.EmailScheduleForPEGet(DateTime.Now), s => s.ID == campaign.ID);
@@ -248,10 +243,10 @@ namespace PMSBL.Tests
             Assert.True(symelorSchedules.EmailScheduleForPESave(new EmailSchedule_SYMELOR { EmailRowId = sendOut.ID, BatchStartTime = DateTime.Now.AddMinutes(-1), IsEmailScheduled = true }));
             Assert.Contains(schedules.EmailScheduleForPEGet_SYMELOR(DateTime.Now), s => s.EmailRowId == sendOut.ID);
 
-            int sample = NewId();
+            ProjectSample sample = NewSample();
             InSample(sample, "Eve");
             InSample(sample, "Fay");
-            Emails_SYMELOR invite = symelorMails.EmailSave(new Emails_SYMELOR { Name = Unique("Invite "), SampleId = sample, IsActive = true });
+            Emails_SYMELOR invite = symelorMails.EmailSave(new Emails_SYMELOR { Name = Unique("Invite "), SampleId = sample.ID, IsActive = true });
             Assert.True(symelorSchedules.EmailScheduleForPESave(new EmailSchedule_SYMELOR { EmailRowId = invite.ID, BatchStartTime = DateTime.Now.AddMinutes(-1), IsEmailScheduled = true }));
             EmailScheduleData batch = schedules.EmailScheduleDataGet_SYMELOR(DateTime.Now, Sample).Single(b => b.ID == invite.ID);
             DataTable recipients = schedules.PlaceHolderDataGet_SYMELOR(invite.ID, Sample);
@@ -266,15 +261,15 @@ namespace PMSBL.Tests
         [Fact]
         public void PanelistsOfASampleAndItsTestRead()
         {
-            int sample = NewId();
+            ProjectSample sample = NewSample();
             int gus = InSample(sample, "Gus"), hal = InSample(sample, "Hal");
-            EmailSchedule later = Schedule(new Emails { SampleId = sample }, new EmailSchedule { BatchStartTime = DateTime.Now.AddDays(30) });
+            EmailSchedule later = Schedule(new Emails { SampleId = sample.ID }, new EmailSchedule { BatchStartTime = DateTime.Now.AddDays(30) });
 
-            DataTable panelists = schedules.PanelistForScheduleGet(sample);
+            DataTable panelists = schedules.PanelistForScheduleGet(sample.ID);
             Assert.Equal(new[] { gus, hal }, panelists.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["PanelistId"])));
             Assert.All(panelists.Rows.Cast<DataRow>(), r => Assert.EndsWith("@pms.local", (string)r["Email"]));
-            Assert.Equal(new[] { gus, hal }, schedules.PanelistGetBySampleID(sample).Select(p => p.ID));
-            Assert.Equal(later.ID, schedules.EmailScheduleDataGettest(sample, Sample).Single().SchedulerId);
+            Assert.Equal(new[] { gus, hal }, schedules.PanelistGetBySampleID(sample.ID).Select(p => p.ID));
+            Assert.Equal(later.ID, schedules.EmailScheduleDataGettest(sample.ID, Sample).Single().SchedulerId);
             Assert.Equal(2, schedules.PlaceHolderDataGetOBRELIN(later.EmailRowId, Sample, 5).Rows.Count);
             Assert.Null(schedules.PlaceHolderDataGet(later.EmailRowId, EmailType.Unknown));
         }
@@ -282,9 +277,13 @@ namespace PMSBL.Tests
         [Fact]
         public void PointsExpiryNoticesAreMadeListedAndMailed()
         {
-            int market = NewMarket(Unique("Market "));
-            int idle = NewPanelist("Ida", market), active = NewPanelist("Abe", market);
-            Sql("INSERT INTO PanelistIncentive (PanelistId, Points, IsRedemption, TransactionDate) VALUES (@p0, 500, 0, NOW() - INTERVAL 2 YEAR), (@p0, 100, 1, NOW() - INTERVAL 18 MONTH), (@p1, 300, 0, NOW() - INTERVAL 2 YEAR), (@p1, 10, 0, NOW())", idle, active);
+            int market = NewMarket().ID;
+            int idle = NewPanelist(market, "Ida"), active = NewPanelist(market, "Abe");
+            Earn(idle, 500, date: DateTime.Now.AddYears(-2));
+            Earn(active, 300, date: DateTime.Now.AddYears(-2));
+            Earn(active, 10);
+            // No manager records a redemption of another day.
+            Sql("INSERT INTO PanelistIncentive (PanelistId, Points, IsRedemption, TransactionDate) VALUES (@p0, 100, 1, NOW() - INTERVAL 18 MONTH)", idle);
             Assert.True(schedules.PointsExpiration(market));
             Assert.True(schedules.PointsExpiration(market));
             DataRow notice = schedules.PointExpiryPanelistGet(market).Rows.Cast<DataRow>().Single();

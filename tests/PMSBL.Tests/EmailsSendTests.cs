@@ -9,6 +9,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
 using static PMSBL.Tests.EmailsSupport;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {

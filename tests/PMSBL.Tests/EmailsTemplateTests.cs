@@ -7,6 +7,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
 using static PMSBL.Tests.EmailsSupport;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -42,24 +43,19 @@ namespace PMSBL.Tests
             Assert.Null(manager.GetEmailTemplate(byId));
         }
 
-        static List<KeyValuePair<string, object>> Filter(string name, object value)
-        {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(name, value) };
-        }
-
         [Fact]
         public void TemplatesAreFoundByCategoryAndMarket()
         {
             EmailTemplateManager manager = new EmailTemplateManager();
             string category = Unique("Category ");
-            EmailTemplate inMarket = NewTemplate(category, 41), otherMarket = NewTemplate(category, 42), otherCategory = NewTemplate(Unique("Other "), 41);
+            int market = NewMarket().ID, other = NewMarket().ID;
+            EmailTemplate inMarket = NewTemplate(category, market), otherMarket = NewTemplate(category, other), otherCategory = NewTemplate(Unique("Other "), market);
 
             Assert.Equal(new[] { inMarket.ID, otherMarket.ID }, manager.GetEmailTemplateCategoryWise(category).Select(t => t.ID));
-            Assert.Equal(new[] { inMarket.ID }, manager.GetEmailTemplateCategoryandMarketWise(category, 41).Select(t => t.ID));
+            Assert.Equal(new[] { inMarket.ID }, manager.GetEmailTemplateCategoryandMarketWise(category, market).Select(t => t.ID));
             Assert.Equal(2, manager.GetEmailTemplateCategoryandMarketWise(category).Count);
-            Assert.Contains(manager.GetEmailTemplateMarketWise(41), t => t.ID == otherCategory.ID);
-            Assert.DoesNotContain(manager.GetEmailTemplateMarketWise(41), t => t.ID == otherMarket.ID);
-            Assert.Equal(new[] { otherMarket.ID }, manager.GetEmailTemplateCategoryMarketWise(category, 42).Select(t => t.ID));
+            Assert.Equal(new[] { inMarket.ID, otherCategory.ID }, manager.GetEmailTemplateMarketWise(market).Select(t => t.ID));
+            Assert.Equal(new[] { otherMarket.ID }, manager.GetEmailTemplateCategoryMarketWise(category, other).Select(t => t.ID));
             Assert.Equal(2, manager.GetEmailTemplateCategoryMarketWise(category).Count);
         }
 
@@ -67,7 +63,8 @@ namespace PMSBL.Tests
         public void TemplatesOfASampleAndOfACampaign()
         {
             EmailTemplateManager manager = new EmailTemplateManager();
-            int sample = new Random().Next(100000, 900000), project = sample + 1, campaign = sample + 2;
+            Project p = NewProject();
+            int sample = p.ProjectSample[0].ID, project = p.ID, campaign = NewId();
             EmailTemplate linked = NewTemplate(), mailed = NewTemplate(), campaignTemplate = NewTemplate();
             manager.SampleEmailTemplateSave(sample, linked.ID);
             manager.SampleEmailTemplateSave(sample, linked.ID);
@@ -87,7 +84,7 @@ namespace PMSBL.Tests
         public void PointsExpiryAndRedemptionTemplatesPerMarket()
         {
             EmailTemplateManager manager = new EmailTemplateManager();
-            int india = NewMarket("India");
+            int india = NewMarket(name: "India").ID;
             EmailTemplate expiry = NewTemplate("Points Expiry", india), redemption = NewTemplate("Redemption", india), global = NewTemplate("Redemption");
 
             Assert.Equal(expiry.Subject, manager.GetEmailtemplatePointsExpiry(expiry.TemplateName).Rows[0]["Subject"]);
