@@ -173,3 +173,10 @@ INSERT INTO Settings (`Key`, `Value`, CreatedDate) VALUES
 INSERT INTO Portal (ID, PortalName) VALUES (1, 'PanelStation'), (2, 'InterlApp');
 INSERT INTO EmailType (ID, EmailType) VALUES
     (1, 'Sample invitation'), (2, 'Campaign send-out'), (3, 'Communique'), (4, 'Redemption'), (5, 'Points expiry');
+
+-- testfix: look-up rows the tests read rather than make (no manager saves them): the countries of the
+-- sweepstakes' regions and a market whose default language is German
+INSERT INTO Country (ID, CountryName, CountryCode, CreatedDate) VALUES
+    (6, 'China', 'CN', NOW()), (7, 'Brazil', 'BR', NOW()), (8, 'Mexico', 'MX', NOW());
+INSERT INTO Market (ID, MarketName, CountryID, HelpDeskEmailId, CreatedDate) VALUES (4, 'Germany', 4, 'helpdesk.de@pms.local', NOW());
+INSERT INTO MarketLanguage (MarketId, LanguageId, IsDefault, CreatedDate) VALUES (4, 4, 1, NOW());

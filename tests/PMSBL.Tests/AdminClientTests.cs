@@ -5,6 +5,7 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -13,24 +14,19 @@ namespace PMSBL.Tests
     /// </summary>
     public class AdminClientTests
     {
-        static string NewName(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
         [Fact]
         public void ClientsOfAMarketAreSavedListedAndDeleted()
         {
             MarketManager markets = new MarketManager();
-            string marketName = NewName("Client market ");
+            string marketName = Unique("Client market ");
             Assert.True(markets.SaveMarket(new Market { MarketName = marketName, Country = new Country { ID = 1 }, IsActive = true }));
             int marketId = markets.MarketSearchByName(marketName).Single().ID;
 
             ClientManager manager = new ClientManager();
-            string name = NewName("Client ");
+            string name = Unique("Client ");
             int id = manager.ClientAdd(new Client { ClientName = name, MarketId = marketId, IsActive = true });
             Assert.NotEqual(0, id);
-            Assert.NotEqual(0, manager.ClientAdd(new Client { ClientName = NewName("Other client "), MarketId = 1, IsActive = true }));
+            Assert.NotEqual(0, manager.ClientAdd(new Client { ClientName = Unique("Other client "), MarketId = 1, IsActive = true }));
 
             Client client = manager.ClientGet(new Client { MarketId = marketId }).Single();
             Assert.Equal(name, client.ClientName);
@@ -51,12 +47,12 @@ namespace PMSBL.Tests
         public void RfpClientMakesAnAccountWithItsOfficeLocations()
         {
             AccountEntityManager manager = new AccountEntityManager();
-            string parent = NewName("Parent ");
+            string parent = Unique("Parent ");
             AccountEntityRequest request = new AccountEntityRequest
             {
-                OriginParentName = parent, Region = "Europe", AccountManager = NewName("Manager "), ADLead = NewName("Lead "),
+                OriginParentName = parent, Region = "Europe", AccountManager = Unique("Manager "), ADLead = Unique("Lead "),
                 AccountFocus = "Oncology", City = "London", OfficeLocation = "London HQ", ClientName = "Jane Client",
-                EmailId = "jane@client.example", CreatedBy = "7", SalesOwner = NewName("Sales "), Designation = "Director", PhoneNumber = "+44 20 0000"
+                EmailId = "jane@client.example", CreatedBy = "7", SalesOwner = Unique("Sales "), Designation = "Director", PhoneNumber = "+44 20 0000"
             };
             DataSet saved = manager.SaveRfpClient(request);
             Assert.Equal(2, saved.Tables.Count);

@@ -7,6 +7,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -17,16 +18,6 @@ namespace PMSBL.Tests
     /// </summary>
     public class AdminLookupTests
     {
-        static string NewName(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        static List<KeyValuePair<string, object>> Filter(string key, object value)
-        {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(key, value) };
-        }
-
         [Fact]
         public void BidLookUpLists()
         {
@@ -53,7 +44,7 @@ namespace PMSBL.Tests
             Assert.True(manager.OperatorGet().Count > numeric.Count);
             Assert.Equal(numeric.Select(o => o.OperatorID), manager.OperatorGet("Integer").Select(o => o.OperatorID));
 
-            Question question = new Question { QuestionName = NewName("Age question "), QuestionText = "How old are you?", QuestionTypeId = 3, QuestionCategoryId = 17, IsActive = true, AnswerChoice = new List<AnswerChoice>() };
+            Question question = new Question { QuestionName = Unique("Age question "), QuestionText = "How old are you?", QuestionTypeId = 3, QuestionCategoryId = 17, IsActive = true, AnswerChoice = new List<AnswerChoice>() };
             int questionId = new QuestionManager().QuestionSave(question);
             List<Operator> byQuestion = manager.OperatorGet(Filter("QuestionId", questionId));
             Assert.Equal(numeric.Select(o => o.OperatorText), byQuestion.Select(o => o.OperatorText));
@@ -81,7 +72,7 @@ namespace PMSBL.Tests
         public void StatusIsSavedReadAndDeactivated()
         {
             StatusManager manager = new StatusManager();
-            string name = NewName("Status ");
+            string name = Unique("Status ");
             Status status = manager.Save(new Status { StatusName = name, IsActive = true });
             Assert.NotEqual(0, status.ID);
             Assert.Equal(name, manager.Get(status.ID).StatusName);
@@ -94,7 +85,7 @@ namespace PMSBL.Tests
         public void DocumentsLibraryKeepsItsLinks()
         {
             DocumentManager manager = new DocumentManager();
-            string link = "/docs/" + NewName("file") + ".pdf";
+            string link = "/docs/" + Unique("file") + ".pdf";
             DocumentsLibrary document = manager.Save(new DocumentsLibrary { DocumentsLink = link, IsActive = true });
             Assert.NotEqual(0, document.ID);
             Assert.Equal(link, manager.Get(document.ID).DocumentsLink);
@@ -105,7 +96,7 @@ namespace PMSBL.Tests
         public void IntegrationFieldConstantIsSavedByTheNamedProcedure()
         {
             Integration_FieldConstantManager manager = new Integration_FieldConstantManager();
-            Integration_FieldConstants constant = new Integration_FieldConstants { ColumnName = NewName("Column"), Value = "42", TableType = 2, IsActive = true };
+            Integration_FieldConstants constant = new Integration_FieldConstants { ColumnName = Unique("Column"), Value = "42", TableType = 2, IsActive = true };
             int id = manager.CallProcedure(constant, "Integration_FieldConstantsSave", null);
             Assert.NotEqual(0, id);
             constant.ID = id;
@@ -122,7 +113,7 @@ namespace PMSBL.Tests
             SQSManager manager = new SQSManager();
             Assert.Contains(manager.GetSQS(), q => q.QueueName == "pms-ses-bounces" && q.QueueUrl.EndsWith("pms-ses-bounces"));
 
-            string messageId = NewName("msg-");
+            string messageId = Unique("msg-");
             DataTable bounces = new DataTable();
             bounces.Columns.Add("MessageId");
             bounces.Columns.Add("Email");

@@ -6,6 +6,7 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -16,23 +17,11 @@ namespace PMSBL.Tests
     /// </summary>
     public class AdminMarketTests
     {
-        static string NewName(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        static Market NewMarket(MarketManager manager, int countryId)
-        {
-            string name = NewName("Market ");
-            Assert.True(manager.SaveMarket(new Market { MarketName = name, Country = new Country { ID = countryId }, IsActive = true }));
-            return manager.MarketSearchByName(name).Single();
-        }
-
         [Fact]
         public void MarketIsSavedWithItsCountryAndReadBackWithIt()
         {
             MarketManager manager = new MarketManager();
-            Market market = NewMarket(manager, 2);
+            Market market = NewMarket(2);
             Assert.Equal("India", market.Country.CountryName);
             Assert.Equal("IN", market.Country.CountryCode);
             Assert.Contains(manager.MarketSearchByCountryCode("IN"), m => m.ID == market.ID);
@@ -53,7 +42,7 @@ namespace PMSBL.Tests
         public void DeletedMarketLeavesTheLiveListsButKeepsItsRow()
         {
             MarketManager manager = new MarketManager();
-            Market market = NewMarket(manager, 1);
+            Market market = NewMarket(1);
             string id = market.ID.ToString();
             Assert.Contains(manager.GetSeedValue(), p => p.Key == id && p.Value == market.MarketName);
             SqlCommand command = new SqlCommand();
@@ -72,7 +61,7 @@ namespace PMSBL.Tests
         public void RedemptionSettingsAreKeptBySaveMarket()
         {
             MarketManager manager = new MarketManager();
-            Market market = NewMarket(manager, 3);
+            Market market = NewMarket(3);
             market.IncentiveThreshold = 500;
             market.IncentiveThreshold2 = 1000;
             market.IncentiveThreshold3 = 2000;
@@ -106,7 +95,7 @@ namespace PMSBL.Tests
             Assert.Equal(2, languages.GetLanguageByMarketIdPS(2).Rows.Count);
             Assert.Equal(new[] { "English", "Hindi" }, languages.GetLanguageByStaticPages(2, 0).Select(p => p.Key));
             StaticPagesManager pages = new StaticPagesManager();
-            string pageName = NewName("Page ");
+            string pageName = Unique("Page ");
             Assert.True(pages.SaveStaticPages(new StaticPages { PageName = pageName, PageContent = "<p>en</p>", LanguageId = 1, Market = new Market { ID = 2 }, IsActive = true }));
             int pageId = pages.StaticPagesGet().Single(p => p.PageName == pageName).ID;
             Assert.Equal(new[] { "Hindi:2" }, languages.GetLanguageByStaticPages(2, pageId).Select(p => p.Key + ":" + p.Value));
@@ -138,7 +127,7 @@ namespace PMSBL.Tests
         [Fact]
         public void LatestNewsIsOneTextPerMarketAndLanguage()
         {
-            Market market = NewMarket(new MarketManager(), 1);
+            Market market = NewMarket(1);
             MarketLanguageManager manager = new MarketLanguageManager();
             Assert.True(manager.MarketLatestNewsSave(1, market.ID, "First news"));
             Assert.True(manager.MarketLatestNewsSave(1, market.ID, "Second news"));

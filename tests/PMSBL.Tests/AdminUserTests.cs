@@ -7,6 +7,7 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -17,27 +18,17 @@ namespace PMSBL.Tests
     /// </summary>
     public class AdminUserTests
     {
-        static string NewName(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        static List<KeyValuePair<string, object>> Filter(string key, object value)
-        {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(key, value) };
-        }
-
         static Role NewRole(string moduleIds)
         {
-            Role role = new RoleManager().RoleSave(new Role { RoleName = NewName("Role "), Description = "test role", ModuleIds = moduleIds, TemplateCategory = "Internal", IsActive = true });
+            Role role = new RoleManager().RoleSave(new Role { RoleName = Unique("Role "), Description = "test role", ModuleIds = moduleIds, TemplateCategory = "Internal", IsActive = true });
             Assert.NotEqual(0, role.ID);
             return role;
         }
 
         static User NewUser(UserManager manager, int roleId, int groupId)
         {
-            string email = NewName("user") + "@pms.local";
-            Assert.True(manager.SaveUser(new User { FirstName = "Test", LastName = NewName("User"), Email = email, Password = "Secret1", RoleID = roleId, GroupId = groupId, IsActive = true }));
+            string email = Unique("user") + "@pms.local";
+            Assert.True(manager.SaveUser(new User { FirstName = "Test", LastName = Unique("User"), Email = email, Password = "Secret1", RoleID = roleId, GroupId = groupId, IsActive = true }));
             return manager.UsersGet(email).Single();
         }
 
@@ -106,7 +97,7 @@ namespace PMSBL.Tests
         [Fact]
         public void HealthSightUserIsSavedApart()
         {
-            string email = NewName("hs") + "@pms.local";
+            string email = Unique("hs") + "@pms.local";
             Assert.True(new UserManager().SaveHsUser(new User { FirstName = "HS", Email = email, Password = "pw", RoleName = "Client", IsActive = true }));
             SqlCommand count = new SqlCommand("SELECT COUNT(*) FROM HSuser WHERE Email = @Email AND RoleName = 'Client'");
             count.Parameters.AddWithValue("@Email", email);

@@ -5,15 +5,13 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class BidsTests
     {
-        internal static string NewName(string prefix)
-        {
-            return prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 10);
-        }
+        internal static string NewName(string prefix) => Unique(prefix + " ");
 
         internal static Bid NewBid(string name, int typeOfStudy = 2)
         {

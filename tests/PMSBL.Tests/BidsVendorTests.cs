@@ -5,16 +5,12 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class BidsVendorTests
     {
-        static int NewProjectId()
-        {
-            return new Random().Next(100000, 900000);
-        }
-
         /// <summary>Registers a vendor and returns its id.</summary>
         static int Register(VendorMangementManager manager, string name, string country = "India,Germany", string status = "Active")
         {
@@ -59,22 +55,19 @@ namespace PMSBL.Tests
             string name = BidsTests.NewName("Partner");
             manager.SaveVendor(new Vendor { VendorName = name, IsActive = true });
             int vendorId = manager.VendorGet().Single(v => v.VendorName == name).ID;
-            int projectId = NewProjectId();
+            int projectId = NewProject().ID;
             Assert.True(new opBAL().insertVcost(0, projectId, vendorId, 2.5, "USD", 10, 25, 3, DateTime.Now) > 0);
 
             // po_mode is ON in the test configuration: the partners of the project's purchase orders.
             Assert.Equal(new[] { new KeyValuePair<string, string>(vendorId.ToString(), name) }, manager.getpartners(projectId.ToString()));
-            Assert.Empty(manager.getpartners(NewProjectId().ToString()));
+            Assert.Empty(manager.getpartners(NewProject().ID.ToString()));
             // With po_mode off, every partner.
             Assert.Contains(new KeyValuePair<string, string>(vendorId.ToString(), name), manager.GetSeedValueOfPartners(0));
 
             Assert.Contains(new KeyValuePair<string, string>("1", "google"), manager.GetUtmSourceDetails());
             Assert.Contains(new KeyValuePair<string, string>("2", "email"), manager.GetUtmMediumDetails());
             Assert.Empty(manager.isprojectexist(int.MaxValue.ToString()));
-            // A project row as ProjectManager (projects area) saves it.
-            System.Data.SqlClient.SqlCommand insert = new System.Data.SqlClient.SqlCommand("INSERT INTO Project (ProjectName) VALUES ('Vendor check'); SELECT LAST_INSERT_ID()");
-            string project = new PMSDAL.SqlHelper().ExecuteScalar(insert);
-            Assert.Equal(new[] { new KeyValuePair<string, string>("1", "1") }, manager.isprojectexist(project));
+            Assert.Equal(new[] { new KeyValuePair<string, string>("1", "1") }, manager.isprojectexist(projectId.ToString()));
         }
 
         [Fact]
@@ -126,7 +119,7 @@ namespace PMSBL.Tests
             VendorMangementManager manager = new VendorMangementManager();
             int first = Register(manager, BidsTests.NewName("Rated"));
             int second = Register(manager, BidsTests.NewName("Rated"));
-            int projectId = NewProjectId(), otherProject = NewProjectId();
+            int projectId = NewProject().ID, otherProject = NewProject().ID;
             opBAL closure = new opBAL();
             closure.insertVcost(0, projectId, first, 2, "USD", 10, 20, 3, DateTime.Now);
             closure.insertVcost(0, projectId, second, 3, "USD", 10, 30, 3, DateTime.Now);

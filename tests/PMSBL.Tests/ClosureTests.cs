@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -10,7 +11,7 @@ namespace PMSBL.Tests
         public void ClosureAndVendorCostsAreRecordedAndReadBack()
         {
             opBAL op = new opBAL();
-            int projectId = new Random().Next(100000, 900000);
+            int projectId = NewProject().ID;
             string invoice = "INV-" + projectId;
             DateTime date = new DateTime(2026, 3, 1);
 

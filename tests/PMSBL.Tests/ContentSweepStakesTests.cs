@@ -4,7 +4,7 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
-using static PMSBL.Tests.ContentSupport;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -29,6 +29,10 @@ namespace PMSBL.Tests
         {
             return Convert.ToInt32(manager.DrawMarketGroupGet(market.ID, drawId).Rows.Cast<DataRow>().Single()["DrawMarketGroupID"]);
         }
+
+        /// <summary>The panelist's points balance as the points tables keep it: earned minus spent.</summary>
+        static int Balance(int panelistId) =>
+            int.Parse(Sql("SELECT IFNULL(SUM(IF(IsRedemption = 0, Points, -Points)), 0) FROM PanelistIncentive WHERE PanelistId = @p0 AND IsActive = 1", panelistId));
 
         static string[] Column(DataTable table, string name)
         {
@@ -94,7 +98,7 @@ namespace PMSBL.Tests
             SweepStakesManager manager = new SweepStakesManager();
             Market market = NewMarket();
             int drawId = NewDraw(manager, market, 50, 100);
-            int rich = NewPanelist(market.ID, 300), poor = NewPanelist(market.ID, 90), elsewhere = NewPanelist(NewMarket().ID, 500);
+            int rich = NewPanelist(market.ID, points: 300), poor = NewPanelist(market.ID, points: 90), elsewhere = NewPanelist(NewMarket().ID, points: 500);
 
             WASweepstake offer = manager.GetSweepstakes(rich.ToString());
             Assert.True(offer.Status);
@@ -138,7 +142,7 @@ namespace PMSBL.Tests
             SweepStakesManager manager = new SweepStakesManager();
             Market market = NewMarket();
             int drawId = NewDraw(manager, market, 20);
-            int panelist = NewPanelist(market.ID, 100);
+            int panelist = NewPanelist(market.ID, points: 100);
             Assert.True(manager.BuyTicket(panelist.ToString(), 2, GroupOf(manager, market, drawId)).Status);
             Assert.Equal(60, Balance(panelist));
 
@@ -165,7 +169,7 @@ namespace PMSBL.Tests
             manager.SaveDrawPrizeGroup(drawId, 0, 1, 2);
             int otherDraw = NewDraw(manager, market, 10);
             int group = GroupOf(manager, market, drawId), otherGroup = GroupOf(manager, market, otherDraw);
-            int[] panelists = { NewPanelist(market.ID, 100), NewPanelist(market.ID, 100), NewPanelist(market.ID, 100) };
+            int[] panelists = { NewPanelist(market.ID, points: 100), NewPanelist(market.ID, points: 100), NewPanelist(market.ID, points: 100) };
             Assert.True(manager.BuyTicket(panelists[0].ToString(), 3, group).Status);
             Assert.True(manager.BuyTicket(panelists[1].ToString(), 1, group).Status);
             Assert.True(manager.BuyTicket(panelists[2].ToString(), 5, otherGroup).Status);
@@ -197,14 +201,9 @@ namespace PMSBL.Tests
             var regions = new (string Code, Func<DataTable> AutoDraw)[] { ("GB", manager.AutoDrawGlobal), ("IN", manager.AutoDrawIndia), ("CN", manager.AutoDrawChina), ("BR", manager.AutoDrawBrazil), ("MX", manager.AutoDrawMexico) };
             var draws = regions.Select(r =>
             {
-                int countryId = int.Parse(Sql("SELECT IFNULL((SELECT MIN(ID) FROM Country WHERE CountryCode = @p0), 0)", r.Code));
-                if (countryId == 0)
-                {
-                    countryId = int.Parse(Sql("INSERT INTO Country (CountryName, CountryCode, CreatedDate) VALUES (@p0, @p0, NOW()); SELECT LAST_INSERT_ID();", r.Code));
-                }
-                Market market = NewMarket(countryId);
+                Market market = NewMarket(new CountryManager().GetCountry().Single(c => c.CountryCode == r.Code).ID);
                 int drawId = NewDraw(manager, market, 10);
-                Assert.True(manager.BuyTicket(NewPanelist(market.ID, 10).ToString(), 1, GroupOf(manager, market, drawId)).Status);
+                Assert.True(manager.BuyTicket(NewPanelist(market.ID, points: 10).ToString(), 1, GroupOf(manager, market, drawId)).Status);
                 Assert.True(manager.PostponeDraw(drawId, DateTime.Now.AddHours(-1), 1));
                 return drawId.ToString();
             }).ToArray();

@@ -3,7 +3,7 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
-using static PMSBL.Tests.ContentSupport;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -146,7 +146,7 @@ namespace PMSBL.Tests
 
             // What the program does at its start: the shared mail settings come from the settings.
             new SettingsManager().GetSettings();
-            MailDirReady();
+            MailDir("new");
             string subject = Unique("FAQ ");
             Assert.True(new EmailManager().SendFAQMail("panelist@pms.local", subject, read.Question + " " + read.Answer, "helpdesk@pms.local"));
             Assert.Contains("Choose a reward in the catalogue.", Message(subject));

@@ -350,6 +350,7 @@ namespace PMSBL.Tests
                 Subject = "Project completed", Content = "<p>Dear #ToName#, #ProjectName# (#ProjectID#) has its completes.</p>", TextContent = "The project has its completes." });
             Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["filepath"], "htmlfile"));
             new SettingsManager().GetSettings();
+            MailDir("new");
 
             Project p = new ProjectManager().ProjectGetByID(new ProjectManager().ProjectsAdd(new Project { ProjectName = Unique("Done"), StatusID = 2, IsActive = true, CreatedBy = creator,
                 UsersAllowAccess = member + ",0", ProjectSample = new List<ProjectSample> { new ProjectSample { SampleName = "S", NumberNeeded = 2, IsActive = true } } }));

@@ -7,25 +7,19 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     /// <summary>Translations, questions shown to panelists, look-ups, hybrid and featured questions, end pages.</summary>
     public class QuestionsDisplayTests
     {
-        static int Sql(string text, params object[] values)
-        {
-            var cmd = new SqlCommand(text + "; SELECT LAST_INSERT_ID()");
-            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-            return Convert.ToInt32(new SqlHelper().ExecuteScalar(cmd));
-        }
-
         [Fact]
         public void TranslatedQuestionReadsBackInItsLanguageFallingBackWhereMissing()
         {
             TestHttpContext.Start();
-            byte German = (byte)Sql("INSERT INTO Language (LanguageName, LanguageCulture) VALUES ('German', @p0)", QuestionsTests.Unique("de-"));
-            Question question = QuestionsTests.NewQuestion(QuestionsTests.Unique("Drink"), 8, 3, "Tea", "Coffee");
+            const byte German = 4, Germany = 4; // the language and its market of db/data.sql
+            Question question = QuestionsTests.NewQuestion(Unique("Drink"), 8, 3, "Tea", "Coffee");
             var translations = new QuestionTranslationManager();
             var choices = translations.QuestionTranslationAnswerChoiceGet(question.ID, 0);
             Assert.Equal(new[] { question.AnswerChoice[0].ID, question.AnswerChoice[1].ID }, choices.Select(c => c.AnswerChoiceId));
@@ -50,9 +44,7 @@ namespace PMSBL.Tests
             Assert.Equal("10", french.MaxLength);
 
             // The translation-check load: the market's default language, or the question's own text.
-            int market = Sql("INSERT INTO Market (MarketName) VALUES (@p0)", QuestionsTests.Unique("Market"));
-            Sql("INSERT INTO MarketLanguage (MarketId, LanguageId, IsDefault) VALUES (@p0, @p1, 1)", market, German);
-            XQuestion byMarket = new XQuestionManager().Get(null, null, null, null, null, null, null, true, question.ID, false, market);
+            XQuestion byMarket = new XQuestionManager().Get(null, null, null, null, null, null, null, true, question.ID, false, Germany);
             Assert.Equal("Getraenk?", byMarket.QuestionText);
             XQuestion plain = new XQuestionManager().Get("5", "numeric", true, question.ID, false);
             Assert.Equal(question.QuestionText, plain.QuestionText);
@@ -61,7 +53,7 @@ namespace PMSBL.Tests
             Assert.Null(new XQuestionManager().Get(null, null, true, 0, 0, false));
 
             // Grid sub-questions' translations come with their answer choices.
-            Question grid = QuestionsTests.NewQuestion(QuestionsTests.Unique("Grid"), 9, 3, "Yes");
+            Question grid = QuestionsTests.NewQuestion(Unique("Grid"), 9, 3, "Yes");
             var sub = new Question { QuestionName = grid.QuestionName + "Row", QuestionText = "Row", QuestionTypeId = 8, QuestionCategoryId = 3, IsActive = true, GroupId = grid.ID, AnswerChoice = new List<AnswerChoice> { QuestionsTests.Choice(1, "Yes", grid.AnswerChoice[0].ID) } };
             sub.ID = new QuestionManager().QuestionSave(sub);
             int subChoice = new QuestionManager().QuestionGridSubQuestionGet(grid.ID).Single().AnswerChoice.Single().ID;
@@ -80,7 +72,7 @@ namespace PMSBL.Tests
         public void QuestionnairesListsPollsAndMappedAnswers()
         {
             TestHttpContext.Start();
-            string tag = QuestionsTests.Unique("Q");
+            string tag = Unique("Q");
             Question first = QuestionsTests.NewQuestion(tag + "A", 8, 1, "Male", "Female");
             Question second = QuestionsTests.NewQuestion(tag + "B", 1, 1);
 
@@ -92,31 +84,31 @@ namespace PMSBL.Tests
             Assert.Equal("QuestionGet_Dependency", dependency.CommandText);
 
             // Campaign questionnaire (rows of the campaigns area's tables).
-            int campaign = Sql("INSERT INTO Campaign (CampaignName, CampaignXML) VALUES (@p0, '<campaign/>')", tag);
-            Sql("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId, DisplayOrder) VALUES (@p0, @p1, 2)", campaign, first.ID);
-            Sql("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId, DisplayOrder) VALUES (@p0, @p1, 1)", campaign, second.ID);
+            int campaign = Insert("INSERT INTO Campaign (CampaignName, CampaignXML) VALUES (@p0, '<campaign/>')", tag);
+            Insert("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId, DisplayOrder) VALUES (@p0, @p1, 2)", campaign, first.ID);
+            Insert("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId, DisplayOrder) VALUES (@p0, @p1, 1)", campaign, second.ID);
             List<XQuestion> byCampaign = x.QuestionGetByCampaign(campaign, 1);
             Assert.Equal(new[] { second.ID, first.ID }, byCampaign.Select(q => q.ID));
             Assert.Equal(new[] { "Male", "Female" }, byCampaign[1].AnswerChoice.Select(a => a.AnswerChoiceText));
 
-            int panelistCampaign = Sql("INSERT INTO PanelistCampaign (PanelistId, CampaignId) VALUES (4242, @p0)", campaign);
-            string xml = null, error = null; int panelist = 0;
-            Assert.Equal(2, x.QuestionGetByPanelistCampign(panelistCampaign, ref xml, ref error, ref panelist).Count);
+            int panelist = NewPanelist(), panelistCampaign = Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId) VALUES (@p0, @p1)", panelist, campaign);
+            string xml = null, error = null; int read = 0;
+            Assert.Equal(2, x.QuestionGetByPanelistCampign(panelistCampaign, ref xml, ref error, ref read).Count);
             Assert.Equal("<campaign/>", xml);
-            Assert.Equal(4242, panelist);
+            Assert.Equal(panelist, read);
             Assert.Equal("", error);
 
             // Polls: an enabled featured question the panelist has not answered, then the answer is stored.
             var hybrid = new HybrideQuestionManager();
             Assert.True(hybrid.UpdateFeaturedQuestionStatus(first.ID, "Question", true));
-            int pollster = new Random().Next(1000000, 9000000);
+            int pollster = NewPanelist();
             DataSet poll = x.GetPollingQuestionByMarket(pollster, 1, "de-DE");
             Assert.Contains(poll.Tables[0].Rows.Cast<DataRow>(), r => (int)r["ID"] == first.ID);
             x.InsertPollingData(new List<PanelistProfilingData> { new PanelistProfilingData { PanelistId = pollster, QuestionId = (short)first.ID, Answer = first.AnswerChoice[1].ID.ToString() } });
             Assert.DoesNotContain(x.GetPollingQuestionByMarket(pollster, 1, "de-DE").Tables[0].Rows.Cast<DataRow>(), r => (int)r["ID"] == first.ID);
             Assert.False(new QuestionManager().IsAnswerChoicePanelistAssociated(first.ID, first.AnswerChoice[1].ID));
 
-            string answer = QuestionsTests.Unique("Answer");
+            string answer = Unique("Answer");
             Question mapped = QuestionsTests.NewQuestion(tag + "C", 8, 1, answer);
             DataTable answers = x.GetMappedquestions(answer);
             Assert.Equal(mapped.ID, Convert.ToInt32(answers.Rows.Cast<DataRow>().Single()["QuestionId"]));
@@ -149,10 +141,10 @@ namespace PMSBL.Tests
         [Fact]
         public void HybridQuestionsAndFeaturedQuestions()
         {
-            Question used = QuestionsTests.NewQuestion(QuestionsTests.Unique("Age"), 3, 1);
-            Question unused = QuestionsTests.NewQuestion(QuestionsTests.Unique("Car"), 8, 5, "Yes");
+            Question used = QuestionsTests.NewQuestion(Unique("Age"), 3, 1);
+            Question unused = QuestionsTests.NewQuestion(Unique("Car"), 8, 5, "Yes");
             var manager = new HybrideQuestionManager();
-            string name = QuestionsTests.Unique("Young drivers");
+            string name = Unique("Young drivers");
             HybrideQuestion saved = manager.HybrideQuestionSave(new HybrideQuestion { HybrideQuestionName = name, ExpressionText = "(Age < 25)", ExpressionIdText = "(Q" + used.ID + "<A$25)", QuestionTypeId = 8 });
             Assert.True(saved.ID > 0);
             Assert.Equal(name, manager.HybrideQuestionGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", saved.ID) }).Single().HybrideQuestionName);

@@ -7,31 +7,27 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     /// <summary>Prescreeners, buckets, selection criteria and quotas.</summary>
     public class QuestionsSamplingTests
     {
-        static int Sql(string text, params object[] values)
-        {
-            var cmd = new SqlCommand(text + "; SELECT LAST_INSERT_ID()");
-            for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-            return Convert.ToInt32(new SqlHelper().ExecuteScalar(cmd));
-        }
-
-        /// <summary>A project with one sample (rows of the projects area's tables).</summary>
+        /// <summary>A sample of the project with its prescreener (ProjectSampleManager).</summary>
         static int Sample(int projectId, int prescreenerId = 0, bool external = false)
         {
-            return Sql("INSERT INTO ProjectSample (ProjectId, SampleName, PreScreenerId, IsExternalSample) VALUES (@p0, 'Sample', @p1, @p2)", projectId, prescreenerId, external);
+            ProjectSampleManager samples = new ProjectSampleManager();
+            int id = samples.ProjectSampleSave(new ProjectSample { ProjectId = projectId, SampleName = "Sample", IsExternalSample = external, IsActive = true });
+            return prescreenerId == 0 ? id : samples.UpdatePreScreenerInProjectSample(prescreenerId, projectId, id, 1);
         }
 
         [Fact]
         public void PrescreenerIsMaintainedFoundAndTakenByAPanelist()
         {
             TestHttpContext.Start();
-            string name = QuestionsTests.Unique("Screener");
-            int project = Sql("INSERT INTO Project (ProjectName) VALUES (@p0)", name);
+            string name = Unique("Screener");
+            int project = NewProject(name).ID, panelist = NewPanelist();
             var manager = new PreScreenerManager();
             int id = manager.PreScreenerSave(new PreScreener { PreScreenerName = name, ProjectID = project, IsActive = true, PreScreenerTestLink = "http://test/" + name });
             Assert.True(id > 0);
@@ -62,8 +58,8 @@ namespace PMSBL.Tests
 
             // A panelist's pass: the test record, the status with start and end, the answers.
             int sample = Sample(project, id);
-            string uid = QuestionsTests.Unique("U");
-            Assert.True(manager.SavePreScreenerTestingStatus(77, uid, project, sample, 1, "http://survey/" + uid) > 0);
+            string uid = Unique("U");
+            Assert.True(manager.SavePreScreenerTestingStatus(panelist, uid, project, sample, 1, "http://survey/" + uid) > 0);
             PreScreenerPanelistSurveySample taking = manager.GetPreScreenerByPanelistUniqueId(uid);
             Assert.Equal(id, taking.ID);
             Assert.Equal("http://survey/" + uid, taking.SurveyURL);
@@ -73,7 +69,7 @@ namespace PMSBL.Tests
             Assert.Equal(found.PrescreenerXML, manager.PreScreenerGetByPreScreenerId(id, true, uid).PrescreenerXML);
 
             var data = new PreScreenerPanelistDataManager();
-            Func<string, PreScreenerPanelistData> answer = a => new PreScreenerPanelistData { PreScreenerId = id, PanelistUniqueId = uid, PanelistId = 77, ProjectId = project, QuestionId = q2.ID, Answer = a };
+            Func<string, PreScreenerPanelistData> answer = a => new PreScreenerPanelistData { PreScreenerId = id, PanelistUniqueId = uid, PanelistId = panelist, ProjectId = project, QuestionId = q2.ID, Answer = a };
             Assert.Equal(1, data.PreScreenerPanelistSave(new List<PreScreenerPanelistData> { answer("first") }, id, uid));
             Assert.Equal(1, data.PreScreenerPanelistSave(new List<PreScreenerPanelistData> { answer("second") }, id, uid));
             var saved = data.PreScreenerPanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PanelistUniqueId", uid) });
@@ -81,7 +77,7 @@ namespace PMSBL.Tests
 
             // An external sample: its respondent's survey link comes with the sample.
             int external = Sample(project, id, true);
-            string extUid = QuestionsTests.Unique("E");
+            string extUid = Unique("E");
             manager.SavePreScreenerTestingStatus(0, extUid, project, external, 1, "http://ext/" + extUid);
             PreScreenerPanelistSurveySample ext = manager.GetPreScreenerByExternalSampleId(external, extUid);
             Assert.True(ext.IsExternalSample);
@@ -92,7 +88,7 @@ namespace PMSBL.Tests
         [Fact]
         public void BucketsAndThePanelistsInThem()
         {
-            string name = QuestionsTests.Unique("Bucket");
+            string name = Unique("Bucket");
             var buckets = new BucketsManager();
             Assert.True(buckets.BucketSave(new Buckets { BucketTableList = new List<BucketTable> {
                 new BucketTable { BucketName = name + "A", Criteria = "Age > 30", IsIncluded = true, IsActive = true, Priority = 1 },
@@ -106,12 +102,13 @@ namespace PMSBL.Tests
             Assert.Equal(name + "C", buckets.BucketsGetbyBucketGroupID(Convert.ToInt32(group["ID"])).Single().BucketName);
 
             var panelists = new PanelistBucketManager();
-            int p1 = new Random().Next(1000000, 5000000), p2 = p1 + 1, p3 = p1 + 2;
+            int[] ids = NewPanelists(3);
+            int p1 = ids[0], p2 = ids[1], p3 = ids[2];
             foreach (var pair in new[] { Tuple.Create(p1, a.ID), Tuple.Create(p2, a.ID), Tuple.Create(p3, a.ID) })
                 Assert.True(panelists.PanelistBucketSave(new PanelistBucket { BucketId = (byte)pair.Item2, PanelistId = pair.Item1, PanelistIdArr = new[] { pair.Item1 } }).ID > 0);
             PanelistBucket moved = panelists.PanelistBucketSave(new PanelistBucket { BucketId = (byte)b.ID, PanelistId = p3 });
             Assert.Equal(name + "B", moved.BucketName);
-            Assert.Equal(2, panelists.PanelistBucketGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("BucketId", a.ID) }).Count(x => x.PanelistId >= p1 && x.PanelistId <= p3));
+            Assert.Equal(2, panelists.PanelistBucketGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("BucketId", a.ID) }).Count(x => ids.Contains(x.PanelistId)));
             Assert.Contains(panelists.PanelistBucketGet(), x => x.PanelistId == p3);
 
             List<PanelistBucket> grouped = panelists.PanelistBucketGet(new[] { p1, p2, p3, 0 });
@@ -122,7 +119,8 @@ namespace PMSBL.Tests
         [Fact]
         public void SelectionCriteriaAndTheQuotaMonitor()
         {
-            int sample = new Random().Next(1000000, 9000000);
+            Project project = NewProject();
+            int sample = project.ProjectSample[0].ID;
             var criteria = new SelectionCriteriaManager();
             SelectionCriteria saved = criteria.SelectionCriteriaSave(new SelectionCriteria { SampleId = sample, CombinedFinalExpression = "(Element 1)" });
             Assert.True(saved.ID > 0);
@@ -133,12 +131,12 @@ namespace PMSBL.Tests
             Assert.Contains(criteria.SelectionCriteriaGet(), c => c.ID == saved.ID);
 
             var others = new SelectionCriteriaOthersManager();
-            SelectionCriteriaOthers other = others.SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = 5, CriteriaType = 1, CombinedFinalExpression = "(Element 3)" });
+            SelectionCriteriaOthers other = others.SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = project.ID, CriteriaType = 1, CombinedFinalExpression = "(Element 3)" });
             Assert.True(other.ID > 0);
-            string quotaName = QuestionsTests.Unique("Quota");
-            int withMonitor = others.SelectionCriteriaOthersSaveWithQuotaMonitor(new SelectionCriteriaOthers { SampleId = sample, ProjectId = 5, CriteriaType = 2, CombinedFinalExpression = "(Element 4)" }, new ProjectQuotaMonitor { Name = quotaName });
+            string quotaName = Unique("Quota");
+            int withMonitor = others.SelectionCriteriaOthersSaveWithQuotaMonitor(new SelectionCriteriaOthers { SampleId = sample, ProjectId = project.ID, CriteriaType = 2, CombinedFinalExpression = "(Element 4)" }, new ProjectQuotaMonitor { Name = quotaName });
             Assert.True(withMonitor > other.ID);
-            Assert.Equal(withMonitor, others.SelectionCriteriaOthersSaveWithQuotaMonitor(new SelectionCriteriaOthers { ID = withMonitor, SampleId = sample, ProjectId = 5, CriteriaType = 2, CombinedFinalExpression = "(Element 5)" }, new ProjectQuotaMonitor { Name = quotaName }));
+            Assert.Equal(withMonitor, others.SelectionCriteriaOthersSaveWithQuotaMonitor(new SelectionCriteriaOthers { ID = withMonitor, SampleId = sample, ProjectId = project.ID, CriteriaType = 2, CombinedFinalExpression = "(Element 5)" }, new ProjectQuotaMonitor { Name = quotaName }));
             List<SelectionCriteriaOthers> list = others.SelectionCriteriaOthersGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("SampleId", sample) });
             Assert.Equal(new[] { "(Element 3)", "(Element 5)" }, list.Select(o => o.CombinedFinalExpression));
             Assert.Contains(others.SelectionCriteriaGet(), o => o.ID == withMonitor);
@@ -149,8 +147,7 @@ namespace PMSBL.Tests
         [Fact]
         public void QuotasSplitASamplingOutputByTheirPercentages()
         {
-            int project = Sql("INSERT INTO Project (ProjectName) VALUES ('Quota project')");
-            int sample = Sample(project);
+            int project = NewProject().ID, sample = Sample(project);
             var manager = new SelectionCriteriaQuotaDistributionManager();
             var quotas = new DataTable();
             foreach (var c in new[] { "SampleID", "QuestionID", "AnswerChoiceID", "AnswerChoiceText", "Quota", "Counts" })
@@ -189,8 +186,8 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { 11, 12 }, nestedSplit[1].PanelistQuotaIds);
 
             // Samples included from other projects are the project's de-dupe projects.
-            int other = Sql("INSERT INTO Project (ProjectName) VALUES ('Earlier project')");
-            int otherSample = Sample(other);
+            Project earlier = NewProject();
+            int other = earlier.ID, otherSample = earlier.ProjectSample[0].ID;
             Assert.True(manager.IncludeSampleSave(sample, otherSample.ToString()));
             Project dedupe = manager.GetDeDupeProjectByProjectId(project).Single();
             Assert.Equal(other, dedupe.ID);

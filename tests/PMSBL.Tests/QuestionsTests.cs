@@ -7,34 +7,20 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class QuestionsTests
     {
-        internal static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-        }
-
         internal static AnswerChoice Choice(short sequence, string text, int parent = 0)
         {
             return new AnswerChoice { AnswerChoiceSequence = sequence, AnswerChoiceText = text, IsActive = true, ParentAnswerChoice = parent };
         }
 
         /// <summary>Saves a question with choices through QuestionManager.QuestionSave and reads it back by id.</summary>
-        internal static Question NewQuestion(string name, int typeId = 8, byte categoryId = 1, params string[] choices)
-        {
-            var question = new Question
-            {
-                QuestionName = name, QuestionText = name + " text", QuestionTypeId = typeId, QuestionCategoryId = categoryId,
-                Instructions = "Pick one", IsActive = true,
-                AnswerChoice = choices.Select((c, i) => Choice((short)(i + 1), c)).ToList()
-            };
-            int id = new QuestionManager().QuestionSave(question);
-            Assert.True(id > 0);
-            return new QuestionManager().QuestionSearch(id, 0, 0, null, null).Single();
-        }
+        internal static Question NewQuestion(string name, int typeId = 8, byte categoryId = 1, params string[] choices) =>
+            new QuestionManager().QuestionSearch(TestData.NewQuestion(name, typeId, categoryId, choices), 0, 0, null, null).Single();
 
         [Fact]
         public void QuestionIsSavedWithItsChoicesSearchedAndUpdated()
@@ -84,7 +70,7 @@ namespace PMSBL.Tests
             Assert.True(manager.IsQuestionPanelistAssociated(question.ID));
             Assert.True(manager.IsAnswerChoicePanelistAssociated(question.ID, cat));
 
-            int panelist = new Random().Next(1000000, 9000000);
+            int panelist = NewPanelist();
             new XQuestionManager().InsertPollingData(new List<PanelistProfilingData> { new PanelistProfilingData { PanelistId = panelist, QuestionId = (short)question.ID, Answer = cat.ToString() } });
             Assert.False(manager.IsQuestionPanelistAssociated(question.ID));
             Assert.False(manager.IsAnswerChoicePanelistAssociated(question.ID, cat));
@@ -128,7 +114,7 @@ namespace PMSBL.Tests
             // An answer to a sub-question keeps the grid and its answer column from deletion.
             int agree = grid.AnswerChoice[0].ID, disagree = grid.AnswerChoice[1].ID;
             int agreeOfPrice = subs[0].AnswerChoice[0].ID;
-            new XQuestionManager().InsertPollingData(new List<PanelistProfilingData> { new PanelistProfilingData { PanelistId = 7, QuestionId = (short)subs[0].ID, Answer = agreeOfPrice.ToString() } });
+            new XQuestionManager().InsertPollingData(new List<PanelistProfilingData> { new PanelistProfilingData { PanelistId = NewPanelist(), QuestionId = (short)subs[0].ID, Answer = agreeOfPrice.ToString() } });
             Assert.False(manager.IsQuestionPanelistAssociatedGridType(grid.ID));
             Assert.False(manager.IsAnswerChoicePanelistAssociatedForGridType(grid.ID, agree));
             Assert.True(manager.IsAnswerChoicePanelistAssociatedForGridType(grid.ID, disagree));

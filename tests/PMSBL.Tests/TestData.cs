@@ -128,7 +128,7 @@ namespace PMSBL.Tests
 
         public static int NewQuestion(string name, int typeId = 8, byte categoryId = 1, params string[] choices)
         {
-            int id = new QuestionManager().QuestionSave(new Question { QuestionName = name, QuestionText = "What is your " + name + "?", QuestionTypeId = typeId,
+            int id = new QuestionManager().QuestionSave(new Question { QuestionName = name, QuestionText = name + " text", QuestionTypeId = typeId,
                 QuestionCategoryId = categoryId, Instructions = "Pick one", IsActive = true,
                 AnswerChoice = choices.Select((c, i) => new AnswerChoice { AnswerChoiceSequence = (short)(i + 1), AnswerChoiceText = c, IsActive = true }).ToList() });
             Assert.True(id > 0);
