@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using PMSBL.Entity;
@@ -41,7 +40,7 @@ namespace PMSBL.Tests
         public void SendLogWithItsSentAndOpenedStatusRecords()
         {
             EmailManager manager = new EmailManager();
-            int templateId = new Random().Next(100000, 900000);
+            int templateId = EmailsTemplateTests.NewTemplate().ID;
             string first = Unique("U"), second = Unique("U");
             Assert.Equal(1, manager.Emailslog(7, templateId, 1));
             // The status records go to the procedure as a table-valued parameter, with the log row
@@ -75,7 +74,7 @@ namespace PMSBL.Tests
         public void RecruitmentMailsAreLoggedAndTheirStatusUpdated()
         {
             EmailManager manager = new EmailManager();
-            int panelistCampaignId = new Random().Next(100000, 900000);
+            int panelistCampaignId = Register(Unique("rita") + "@pms.local", 0).PanelistCampaign;
             int id = manager.RecruitmentEmailSave(Unique("rita") + "@pms.local", panelistCampaignId, false, "queued");
             Assert.NotEqual(0, id);
             Assert.True(manager.UpdateRecruitmentEmailstatus(panelistCampaignId, true));

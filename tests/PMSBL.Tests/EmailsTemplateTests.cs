@@ -13,7 +13,7 @@ namespace PMSBL.Tests
 {
     public class EmailsTemplateTests
     {
-        static EmailTemplate NewTemplate(string category = null, int? marketId = null)
+        internal static EmailTemplate NewTemplate(string category = null, int? marketId = null)
         {
             string name = Unique("Template ");
             EmailTemplateManager manager = new EmailTemplateManager();

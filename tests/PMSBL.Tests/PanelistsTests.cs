@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Entity.PSWebService;
 using PMSBL.Manager;
-using PMSDAL;
 using Xunit;
 using static PMSBL.Tests.TestData;
 

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.IO;
-using System.Data.SqlClient;
 using System.Linq;
-using System.Threading;
 using PMSBL.Entity;
 using PMSBL.Manager;
-using PMSDAL;
-using PMSLIB;
 using Xunit;
 using static PMSBL.Tests.TestData;
 
@@ -246,12 +242,14 @@ namespace PMSBL.Tests
         {
             Project p = NewProject(Unique("Crit"));
             int sample = p.ProjectSample[0].ID;
-            int criteria = Projects.NewCriteria(sample, "(Q3A$1)");
-            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, 3, 1, '=')", criteria);
-            int other = new SelectionCriteriaOthersManager().SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = p.ID, CriteriaType = 2, CombinedFinalExpression = "(Q3A$1)" }).ID;
+            int question = NewQuestion(Unique("Q"));
+            string expression = "(Q" + question + "A$1)";
+            int criteria = Projects.NewCriteria(sample, expression);
+            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, @p1, 1, '=')", criteria, question);
+            int other = new SelectionCriteriaOthersManager().SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = p.ID, CriteriaType = 2, CombinedFinalExpression = expression }).ID;
 
             ProjectManager pm = new ProjectManager();
-            Assert.Equal("(Q3A$1)", pm.FilterCriteriaOfSample(sample).Rows[0]["CombinedFinalExpression"]);
+            Assert.Equal(expression, pm.FilterCriteriaOfSample(sample).Rows[0]["CombinedFinalExpression"]);
             Assert.Single(pm.GetFilterCriteriaByType(sample, p.ID, 2, 0).Rows);
             Assert.True(new ProjectSampleManager().UpdateCriteriaOthers(555, other));
             Assert.Equal("SampleReminder", pm.GetFilterCriteriaByType(sample, p.ID, 2, 555).Rows[0]["ReminderType"]);

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
-using PMSDAL;
 using Xunit;
 using static PMSBL.Tests.TestData;
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
-using PMSDAL;
 using Xunit;
 using static PMSBL.Tests.TestData;
 
