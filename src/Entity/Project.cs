@@ -11,6 +11,10 @@ namespace PMSBL.Entity
     {
         public int StepID { get; set; }
         public string UsersAllowAccess { get; set; }
+        public string ProjectName { get; set; }
+        public int MarketId { get; set; }
+        public int StatusID { get; set; }
+        public int ProjectGroupID { get; set; }
         public List<ProjectSample> ProjectSample { get; set; }
     }
 }

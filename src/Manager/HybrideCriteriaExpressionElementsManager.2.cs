@@ -661,16 +661,13 @@ namespace PMSBL.Manager
                                                         queryOutputList.Add(queryOutputObj);
                                                         break;
                                                     case 3:
-                                                        // Type 3 is the only call in this scope that sends
-                                                        // an empty string in the operatorType position
-                                                        // instead of the category name.
                                                         List<int> panelistIdsBool =
                                                             panelistProfilingDataManager.PanelistByCriteriaGet(
                                                                 (Convert.ToInt32(hybrideCriteriaExpressionElementsEntity.QuestionId)),
                                                                 (hybrideCriteriaExpressionElementsEntity.AnswerText),
                                                                 hybrideCriteriaExpressionElementsEntity.OperatorText,
                                                                 hybrideCriteriaExpressionElementsEntity.Category.ToString(),
-                                                                "", sampleId, campaignID, emailCommuniqueId);
+                                                                operatorType, sampleId, campaignID, emailCommuniqueId);
                                                         if (panelistIdsBool != null)
                                                         {
                                                             queryOutputObj.PanelistIds = panelistIdsBool;

@@ -801,7 +801,7 @@ namespace PMSBL.Manager
 
                                              if (HttpContext.Current.Session["IsReminderPanelistFilter"] != null && (HttpContext.Current.Session["IsReminderPanelistFilter"].ToStringSafe().ToLower() == "true" || HttpContext.Current.Session["ProjectQuotaType"].ToStringSafe().ToLower() == "true"))
                                              {
-                                                 List<int> panelistIdsForAQuestion = panelistProfilingDataManager.ReminderPanelistListByCriteriaGet(Convert.ToInt32(row.QuestionId), "", row.OperatorText, row.Category.ToString(), strQuestioncategoryText, sampleId, campaignID, emailCommuniqueId, operators, projectId, isAProjectLevelReminder);
+                                                 List<int> panelistIdsForAQuestion = panelistProfilingDataManager.ReminderPanelistListByCriteriaGet(Convert.ToInt32(row.QuestionId), row.AnswerText, row.OperatorText, row.Category.ToString(), strQuestioncategoryText, sampleId, campaignID, emailCommuniqueId, operators, projectId, isAProjectLevelReminder);
                                                  if (panelistIdsForAQuestion != null)
                                                  {
                                                      queryOutput.PanelistIds = panelistIdsForAQuestion;
@@ -811,7 +811,7 @@ namespace PMSBL.Manager
                                                  }
                                              if (HttpContext.Current.Session["SendOutReminder"] != null)
                                              {
-                                                 List<int> panelistIdsForAQuestion = panelistProfilingDataManager.SendOutReminderPanelistListByCriteriaGet(Convert.ToInt32(row.QuestionId), "", row.OperatorText, row.Category.ToString(), strQuestioncategoryText, sampleId, campaignID, emailCommuniqueId, HttpContext.Current.Session["SendOutReminder"].ToIntSafe(), operators);
+                                                 List<int> panelistIdsForAQuestion = panelistProfilingDataManager.SendOutReminderPanelistListByCriteriaGet(Convert.ToInt32(row.QuestionId), row.AnswerText, row.OperatorText, row.Category.ToString(), strQuestioncategoryText, sampleId, campaignID, emailCommuniqueId, HttpContext.Current.Session["SendOutReminder"].ToIntSafe(), operators);
                                                  if (panelistIdsForAQuestion != null)
                                                  {
                                                      queryOutput.PanelistIds = panelistIdsForAQuestion;
@@ -1040,7 +1040,7 @@ namespace PMSBL.Manager
                                                  }
                                                  else
                                                  {
-                                                             List<int> panelistIdsForAQuestion = panelistProfilingDataManager.PanelistByCriteriaGet(Convert.ToInt32(row.QuestionId), row.AnswerText, row.OperatorText, row.Category.ToString(), "",sampleId, campaignID, emailCommuniqueId);
+                                                             List<int> panelistIdsForAQuestion = panelistProfilingDataManager.PanelistByCriteriaGet(Convert.ToInt32(row.QuestionId), row.AnswerText, row.OperatorText, row.Category.ToString(), strQuestioncategoryText,sampleId, campaignID, emailCommuniqueId);
                                                              if (panelistIdsForAQuestion != null)
                                                      {
                                                                  queryOutput.PanelistIds = panelistIdsForAQuestion;

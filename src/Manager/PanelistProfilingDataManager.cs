@@ -561,7 +561,7 @@ namespace PMSBL.Manager
                     if (expressionData != null)
                     {
 
-                        List<ExpressionOutput> exprData = BindExpressionTable(expressionData, SampleId);
+                        List<ExpressionOutput> exprData = BindExpressionTable(expressionData, SampleId, 0);
 
                         int[] panelistIds = ValidateFinalExpression(hybridFinalExpression, exprData);
                     }
@@ -640,7 +640,7 @@ namespace PMSBL.Manager
                     if (expressionData != null)
                     {
 
-                        List<ExpressionOutput> exprData = BindExpressionTable(expressionData, SampleId);
+                        List<ExpressionOutput> exprData = BindExpressionTable(expressionData, SampleId, 0);
 
                         int[] panelistIds = ValidateFinalExpression(hybridFinalExpression, exprData);
 

@@ -1090,6 +1090,7 @@ namespace PMSBL.Manager
 		public string GetSampleforPanelist(string UniqueID)
 		{
 			int sampleId=0;
+			int matchedSampleId = 0;
 			int panelistId = 0;
 			string ExpressionOutPut = string.Empty;
 
@@ -1165,10 +1166,9 @@ namespace PMSBL.Manager
 										// second result table, not against UniqueID.
 										if (lst.Contains(panelistId))
 										{
-											// Leaving the loop here keeps sampleId at the first
-											// live sample whose respondent list contains this
-											// panelist. Without the break, sampleId would be
-											// overwritten by every later row.
+											// The first live sample whose respondent list
+											// contains this panelist is the answer.
+											matchedSampleId = sampleId;
 											break;
 										}
 									}
@@ -1184,10 +1184,9 @@ namespace PMSBL.Manager
 				PMSLIB.ExceptionLogger.Log(ex);
 				throw;
 			}
-			// The result has the form "sampleId_panelistId", for example "57_1203". If no live row
-			// matched, sampleId is the one from the last row examined, not zero. It is "0_1203"
-			// only when there were no live rows at all.
-			return sampleId + "_" + panelistId;
+			// The result has the form "sampleId_panelistId", for example "57_1203". It is "0_1203"
+			// when no live sample's criteria take the panelist.
+			return matchedSampleId + "_" + panelistId;
 
 		}
 

@@ -1216,6 +1216,7 @@ namespace PMSBL.Manager
         public string GetSampleforPanelist(string UniqueID)
         {
             int SampleID = 0;
+            int matchedSampleID = 0;
             int PanelistID = 0;
             string SampleInfo = string.Empty;
             ProjectSampleManager objProjectSampleManager = new ProjectSampleManager();
@@ -1289,8 +1290,8 @@ namespace PMSBL.Manager
                                         // the second table.
                                         if (matchingPanellistIds.Contains(PanelistID))
                                         {
-                                            // Leaving the loop keeps SampleID at the matching
-                                            // sample for the return value.
+                                            // The first matching sample is the answer.
+                                            matchedSampleID = SampleID;
                                             break;
                                         }
                                         else { continue; }
@@ -1307,7 +1308,7 @@ namespace PMSBL.Manager
                 ExceptionLogger.Log(ex);
                 throw;
             }
-            return string.Format("{0}_{1}", SampleID, PanelistID);
+            return string.Format("{0}_{1}", matchedSampleID, PanelistID);
         }
 
         /// <summary>

@@ -1,0 +1,8 @@
+CREATE TABLE InternalFieldAnswerChoice (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    InternalFieldId INT NOT NULL,
+    `Text` VARCHAR(200) NOT NULL,
+    `Value` VARCHAR(200) NOT NULL,
+    Sequence INT NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

@@ -1,0 +1,7 @@
+CREATE TABLE Operator (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    OperatorName VARCHAR(100) NOT NULL,
+    OperatorText VARCHAR(100) NOT NULL,
+    Description VARCHAR(500) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1
+);

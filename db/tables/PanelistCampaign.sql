@@ -1,0 +1,23 @@
+CREATE TABLE PanelistCampaign (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    PanelistId INT NOT NULL,
+    CampaignId INT NULL,
+    IP VARCHAR(50) NULL,
+    SubId INT NULL,
+    HistoryId INT NULL,
+    IsDOI TINYINT(1) NOT NULL DEFAULT 0,
+    DOIDate DATETIME NULL,
+    IsQualityFollowup TINYINT(1) NOT NULL DEFAULT 0,
+    IsVerified TINYINT(1) NOT NULL DEFAULT 0,
+    VerifiedDate DATETIME NULL,
+    PointsAwarded INT NOT NULL DEFAULT 0,
+    IsMailSent TINYINT(1) NOT NULL DEFAULT 0,
+    IsEmailOpened TINYINT(1) NOT NULL DEFAULT 0,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_PanelistCampaign_Panelist (PanelistId),
+    KEY IX_PanelistCampaign_Campaign (CampaignId)
+);

@@ -1,0 +1,20 @@
+CREATE TABLE Project (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    ProjectName VARCHAR(250) NULL,
+    StepID INT NOT NULL DEFAULT 0,
+    StatusID INT NOT NULL DEFAULT 1,
+    MarketId INT NOT NULL DEFAULT 0,
+    ProjectGroupID INT NOT NULL DEFAULT 0,
+    UsersAllowAccess VARCHAR(1000) NULL,
+    ClientSurveyURL TEXT NULL,
+    CompleteLink TEXT NULL,
+    TerminateLink TEXT NULL,
+    QuotaFullLink TEXT NULL,
+    QualityFailLink TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_Project_Group (ProjectGroupID)
+);

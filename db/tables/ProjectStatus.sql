@@ -1,0 +1,4 @@
+CREATE TABLE ProjectStatus (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    StatusName VARCHAR(100) NOT NULL
+);

@@ -1,0 +1,22 @@
+CREATE TABLE Question (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    OldFeatureID INT NULL,
+    QuestionCategoryId INT NOT NULL DEFAULT 0,
+    QuestionTypeId INT NOT NULL DEFAULT 0,
+    QuestionName VARCHAR(500) NULL,
+    QuestionText TEXT NULL,
+    Instructions TEXT NULL,
+    IsRandom TINYINT(1) NOT NULL DEFAULT 0,
+    IsGridType TINYINT(1) NOT NULL DEFAULT 0,
+    GroupId INT NOT NULL DEFAULT 0,
+    IsHtmlType TINYINT(1) NOT NULL DEFAULT 0,
+    TextBeforeAnswer TEXT NULL,
+    TextAfterAnswer TEXT NULL,
+    GridTypeSchema TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_Question_GroupId (GroupId)
+);

@@ -1,0 +1,10 @@
+CREATE TABLE QuestionCategory (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CategoryName VARCHAR(200) NOT NULL,
+    IsExternalSample TINYINT(1) NOT NULL DEFAULT 1,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,9 @@
+CREATE TABLE QuestionType (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    QuestionTypeName VARCHAR(100) NOT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);
