@@ -50,6 +50,12 @@ namespace PMSBL.Tests
 
         internal static int Panelist(int marketId, int campaignId, string gender, string birth, params (int QuestionId, string Answer)[] answers)
         {
+            return Register(marketId, campaignId, gender, birth, answers).PanelistId;
+        }
+
+        /// <summary>The registration of a panelist: their id and the id of their link to the campaign.</summary>
+        internal static (int PanelistId, int PanelistCampaignId) Register(int marketId, int campaignId, string gender, string birth, params (int QuestionId, string Answer)[] answers)
+        {
             List<PanelistProfilingData> profile = answers.Select(a => new PanelistProfilingData { QuestionId = (short)a.QuestionId, Answer = a.Answer }).ToList();
             var fields = new List<KeyValuePair<string, object>>
             {
@@ -57,10 +63,14 @@ namespace PMSBL.Tests
                 new KeyValuePair<string, object>("DateOfBirth", birth), new KeyValuePair<string, object>("MarketId", marketId),
                 new KeyValuePair<string, object>("CampaignId", campaignId)
             };
-            int id = Convert.ToInt32(new PanelistProfilingDataManager().PanelistCampaignSave(profile, fields).Single(f => f.Key == "PanelistId").Value);
+            List<KeyValuePair<string, object>> saved = new PanelistProfilingDataManager().PanelistCampaignSave(profile, fields);
+            int id = Convert.ToInt32(saved.Single(f => f.Key == "PanelistId").Value);
             Assert.True(id > 0);
-            return id;
+            return (id, Convert.ToInt32(saved.Single(f => f.Key == "PanelistCampaignId").Value));
         }
+
+        /// <summary>A campaign id of its own for one test (registration links panelists to it).</summary>
+        internal static int Campaign() { lock (random) { return random.Next(1000000, 2000000000); } }
 
         /// <summary>A criteria element as the criteria pages hand it to the managers.</summary>
         internal static QueryOutput Element(int questionId, string op, string answerText, int answerId = 0, int? typeId = null, int? categoryId = null, string categoryText = "Demographics")
@@ -121,7 +131,7 @@ namespace PMSBL.Tests
         public void SampleCriteriaAreSavedReadBackAndResolvedPerScope()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(7, "Dog", "Cat", "Fish");
-            int market = Crit.Market(), campaign = 900000 + Crit.Market();
+            int market = Crit.Market(), campaign = Crit.Campaign();
             int p1 = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "2"), (pets.ID, pets.Choice("Dog").ToString()), (pets.ID, pets.Choice("Cat").ToString()));
             int p2 = Crit.Panelist(market, (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
             int p3 = Crit.Panelist(market + 1000, (kids.ID, "3"), (pets.ID, pets.Choice("Dog").ToString()));
@@ -289,10 +299,10 @@ namespace PMSBL.Tests
         public void HybridElementExpandsToItsOwnElements()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(6, "Dog", "Cat");
-            int market = Crit.Market();
-            int both = Crit.Panelist(market, (kids.ID, "2"), (pets.ID, pets.Choice("Cat").ToString()));
+            int market = Crit.Market(), campaign = Crit.Campaign();
+            int both = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "2"), (pets.ID, pets.Choice("Cat").ToString()));
             int kidsOnly = Crit.Panelist(market, (kids.ID, "2"), (pets.ID, pets.Choice("Dog").ToString()));
-            int catOnly = Crit.Panelist(market, (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
+            int catOnly = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
             int elsewhere = Crit.Panelist(market + 1000, (kids.ID, "3"), (pets.ID, pets.Choice("Cat").ToString()));
             int[] all = { both, kidsOnly, catOnly, elsewhere };
             HybrideQuestion hybrid = Crit.Hybrid("(Q" + kids.ID + " > A$1) AND (Q" + pets.ID + " = A$" + pets.Choice("Cat") + ")",
@@ -302,6 +312,9 @@ namespace PMSBL.Tests
             Assert.Equal(2, own.Count);
             Assert.Equal(new[] { "1", "Cat" }, own.Select(o => o.AnswerText));
             Assert.Equal(Crit.Sorted(both, kidsOnly, elsewhere), own[0].PanelistIds.Of(all));
+            List<QueryOutput> ofCampaign = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Crit.By("ID", hybrid.ID), 0, campaign);
+            Assert.Equal(new[] { both }, ofCampaign[0].PanelistIds.Of(all));
+            Assert.Equal(Crit.Sorted(both, catOnly), ofCampaign[1].PanelistIds.Of(all));
 
             int hybridCategory = Crit.Category("Hybrid");
             ProjectSample sample = Crit.Sample(market);
@@ -310,6 +323,11 @@ namespace PMSBL.Tests
             Assert.Equal(hybrid.HybrideQuestionName, element.QuestionText);
             Assert.Equal(new[] { both }, element.PanelistIds.Of(all));
             Assert.Equal(Crit.Sorted(both, elsewhere), new PanelistProfilingDataManager().PanelistByCriteriaGet(hybrid.ID, "", "=", hybridCategory.ToString(), "Hybrid").Of(all));
+
+            // A "not in list" group of a hybrid is looked up again as a whole, within the sample.
+            HybrideQuestion notDog = Crit.Hybrid("(Q" + pets.ID + " not in list A$" + pets.Choice("Dog") + ")",
+                Crit.Element(pets.ID, "not in list", "Dog", pets.Choice("Dog"), 6));
+            Assert.Equal(Crit.Sorted(both, catOnly), new PanelistProfilingDataManager().PanelistByCriteriaGet(notDog.ID, "", "=", hybridCategory.ToString(), "Hybrid", sample.ID).Of(all));
         }
 
         [Fact]
@@ -343,6 +361,130 @@ namespace PMSBL.Tests
             List<QueryOutput> bucket = elements.HybrideCriteriaExpressionElementsForReportGetForNewBucket(Crit.By("ID", hybrid.ID));
             Assert.Equal(Crit.Sorted(both, dog, elsewhere), bucket[0].PanelistIds.Of(all));
             Assert.Equal(Crit.Sorted(both, elsewhere), manager.PanelistByCountCriteriaGetForNewBucket(hybrid.ID, "", "=", hybridCategory.ToString(), "Hybrid").Of(all));
+        }
+
+        [Fact]
+        public void RemindersPickTheDueMatchingPanelistsAsTheSessionSays()
+        {
+            Question kids = Crit.Question(3);
+            int market = Crit.Market(), campaign = Crit.Campaign();
+            var a = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "4"));
+            var b = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "5"));
+            var c = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "6"));
+            var d = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "2"));
+            int[] all = { a.PanelistId, b.PanelistId, c.PanelistId, d.PanelistId };
+            ProjectSample sample = Crit.Sample(market);
+            var samples = new ProjectSampleManager();
+            Assert.True(samples.PanelistSurveyPanelistSave(new[] { a.PanelistId, b.PanelistId, d.PanelistId }, sample.ProjectId, sample.ID, 0, "http://client.test/?id=<#uniqueid#>", "http://portal.test/ID=<#uniqueid#>", ""));
+            string bUniqueId = samples.SampleReminderPanelistGet(sample.ID).Select().Single(r => Convert.ToInt32(r["PanelistID"]) == b.PanelistId)["UniqueID"].ToString();
+            new ProjectManager().ProjectStatusupdate(new PanelistSurvey { UniqueId = bUniqueId, PanelistSurveyStatus = 3, ProjectId = sample.ProjectId });
+            HybrideQuestion hybrid = Crit.Hybrid("(Q" + kids.ID + " > A$3)", Crit.Element(kids.ID, ">", "3", typeId: 3));
+            var manager = new HybrideCriteriaExpressionElementsManager();
+            Func<int, int[]> run = projectLevel => manager.HybrideCriteriaExpressionElementsGetForSendOutReminderAndSampleReminder(
+                Crit.By("ID", hybrid.ID), sample.ID, 0, 0, sample.ProjectId, projectLevel).Single().PanelistIds.Of(all);
+
+            var session = TestHttpContext.Start();
+            Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId, c.PanelistId), run(0));
+            // Sample reminders: invited, matching and not yet ended.
+            session["IsReminderPanelistFilter"] = "true";
+            Assert.Equal(new[] { a.PanelistId }, run(0));
+            Assert.Equal(new[] { a.PanelistId }, run(1));
+            // Send-out reminders: sent the send-out, matching and not opened.
+            session["IsReminderPanelistFilter"] = "false";
+            session["ProjectQuotaType"] = "false";
+            var sendOuts = new SendOutPECampaignManager();
+            int sendOut = sendOuts.SendOutSave(campaign, 1, 0);
+            DataTable recipients = new DataTable();
+            recipients.Columns.Add("PanelistID", typeof(int));
+            foreach (int id in new[] { a.PanelistId, b.PanelistId, c.PanelistId, d.PanelistId })
+            {
+                recipients.Rows.Add(id);
+            }
+            sendOuts.PEAdhocSendOutSave(sendOut, campaign, recipients);
+            Assert.True(sendOuts.IsEmailOpenedUpdatePE(c.PanelistCampaignId));
+            session["SendOutReminder"] = sendOut;
+            Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId), run(0));
+
+            // The quota monitor counts the completes that match.
+            var profiles = new PanelistProfilingDataManager();
+            List<Operator> operators = new OperatorManager().OperatorGet(Crit.By("QuestionId", kids.ID));
+            Assert.Equal(new[] { b.PanelistId }, profiles.QuotaMonitorPanelistByCriteriaGet(kids.ID, "3", ">", Crit.Profile.ToString(), "Demographics", sample.ID, 0, 0, operators, sample.ProjectId, 0).Of(all));
+            Assert.Equal(new[] { b.PanelistId }, profiles.QuotaMonitorPanelistByCriteriaGet(kids.ID, "3", ">", Crit.Profile.ToString(), "Demographics", 0, 0, 0, operators, sample.ProjectId, 1).Of(all));
+        }
+
+        [Fact]
+        public void CitiesAndInternalFieldsPickThePanelistsOfTheSample()
+        {
+            Question city = Crit.Question(1);
+            int market = Crit.Market();
+            int pune = Crit.Panelist(market, 0, "Female", "1990-06-01", (city.ID, "Pune"));
+            int mumbai = Crit.Panelist(market, 0, "Male", "1960-01-01", (city.ID, "Mumbai"));
+            int delhi = Crit.Panelist(market, 0, "Female", "2001-01-01", (city.ID, "Delhi"));
+            int away = Crit.Panelist(market + 1000, 0, "Female", "1990-06-01", (city.ID, "Pune"));
+            int[] all = { pune, mumbai, delhi, away };
+            ProjectSample sample = Crit.Sample(market);
+            var manager = new PanelistProfilingDataManager();
+            int internalFields = Crit.Category("Internal Fields");
+
+            Assert.Equal(Crit.Sorted(pune, mumbai), manager.PanelistByCitiesGet(city.ID, "Pune, Mumbai", "in list", Crit.Profile.ToString(), "Demographics", sample.ID).Of(all));
+            // Age (internal field 3) and gender (1), within the sample's market.
+            Assert.Equal(Crit.Sorted(pune, mumbai), manager.PanelistByCriteriaGet(3, "30-70", "Between", internalFields.ToString(), "Internal Fields", sample.ID).Of(all));
+            List<DataRow> rows = manager.PanelistByCriteriaGetInternalFields(1, "Female", "=", internalFields.ToString(), "Internal Fields", sample.ID, 0);
+            Assert.Equal(Crit.Sorted(pune, delhi), rows.Select(r => Convert.ToInt32(r["PanelistId"])).Of(all));
+            Assert.All(rows, r => Assert.Equal("Female", r["Gender"]));
+
+            Crit.Criteria(sample.ID, "(Q3 Between A$30-70)", Crit.Element(3, "Between", "30-70", typeId: 3, categoryId: internalFields, categoryText: "Internal Fields"));
+            QueryOutput age = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID).Single();
+            Assert.Equal("Age", age.QuestionText);
+            Assert.Equal("30-70", age.AnswerText);
+            Assert.Equal(Crit.Sorted(pune, mumbai), age.PanelistIds.Of(all));
+        }
+
+        [Fact]
+        public void QuotaSampleIsDrawnCellByCellFromTheSamplingFacts()
+        {
+            Question gender = Crit.Question(6, "M", "F"), region = Crit.Question(6, "N", "S");
+            int market = Crit.Market();
+            var cellOf = new Dictionary<int, string>();
+            foreach (string g in new[] { "M", "F" })
+            {
+                foreach (string r in new[] { "N", "S" })
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        cellOf[Crit.Panelist(market, (gender.ID, gender.Choice(g).ToString()), (region.ID, region.Choice(r).ToString()))] = g + r;
+                    }
+                }
+            }
+            ProjectSample sample = Crit.Sample(market);
+            Func<Question, string, string> term = (q, text) => "Q" + q.ID + " = A$" + q.Choice(text);
+            string combined = "(" + term(gender, "M") + " OR " + term(gender, "F") + ") AND (" + term(region, "N") + " OR " + term(region, "S") + ")";
+            Crit.Criteria(sample.ID, combined,
+                Crit.Element(gender.ID, "=", "M", gender.Choice("M"), 6), Crit.Element(gender.ID, "=", "F", gender.Choice("F"), 6),
+                Crit.Element(region.ID, "=", "N", region.Choice("N"), 6), Crit.Element(region.ID, "=", "S", region.Choice("S"), 6));
+
+            var manager = new PanelistProfilingDataManager();
+            List<QueryOutput> outputs = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID);
+            List<ExpressionOutput> expressions = manager.BindExpressionTable(outputs);
+            int[] eligible = manager.ValidateFinalExpression(manager.GenerateFinalExpression(combined), expressions);
+            Assert.Equal(cellOf.Keys.OrderBy(i => i), eligible.Of(cellOf.Keys.ToArray()));
+
+            List<SamplingPanelists> facts = manager.PanelistByIdsGet(eligible, 0);
+            Assert.Equal(cellOf.Keys.OrderBy(i => i), facts.Select(f => f.PanelistId).Of(cellOf.Keys.ToArray()));
+            Assert.All(facts, f => Assert.Equal(2, f.IsBucketIncluded));
+            Assert.Equal(3, manager.PanelistByIdsGet(eligible, 3).Count);
+
+            DataTable quota = new DataTable();
+            quota.Columns.Add("Options");
+            quota.Columns.Add("Quota");
+            foreach (string option in new[] { "M", "F", "N", "S" })
+            {
+                quota.Rows.Add(option, "50");
+            }
+            DataTable cells = manager.GetCombinationTabel(outputs, expressions, quota, 4);
+            Assert.Equal(4, cells.Rows.Count);
+            List<int> drawn = manager.DrawSamplePanelists(cells, outputs, facts, sample.ID, 4);
+            Assert.Equal(new[] { "FN", "FS", "MN", "MS" }, drawn.Select(id => cellOf[id]).OrderBy(cell => cell));
         }
     }
 }
