@@ -283,6 +283,7 @@ namespace PMSBL.Tests
             Assert.Equal("Yes", inSample.AnswerText);
             Assert.Equal(new[] { yes }, inSample.PanelistIds.Of(yes, no));
             Assert.Equal(new[] { yes }, manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID)).Single().PanelistIds.Of(yes, no));
+            Assert.Equal(new[] { yes }, manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID, 0).Single().PanelistIds.Of(yes, no));
             Assert.Equal(new[] { yes }, manager.RoutingSelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), market).Single().PanelistIds.Of(yes, no));
 
             QueryOutput share = Crit.Element(q.ID, "=", "No", q.Choice("No"), 6);
