@@ -316,6 +316,16 @@ namespace PMSBL.Tests
             List<QueryOutput> ofCampaign = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Crit.By("ID", hybrid.ID), 0, campaign);
             Assert.Equal(new[] { both }, ofCampaign[0].PanelistIds.Of(all));
             Assert.Equal(Crit.Sorted(both, catOnly), ofCampaign[1].PanelistIds.Of(all));
+            var emails = new EmailManager();
+            int communique = emails.EmailCommuniqueSave(1, (byte)market, 0);
+            DataTable sentTo = new DataTable();
+            sentTo.Columns.Add("PanelistID", typeof(int));
+            sentTo.Rows.Add(kidsOnly);
+            sentTo.Rows.Add(catOnly);
+            emails.EmailCommuniquePanelistSave(communique, sentTo);
+            List<QueryOutput> ofCommunique = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Crit.By("ID", hybrid.ID), 0, 0, communique);
+            Assert.Equal(new[] { kidsOnly }, ofCommunique[0].PanelistIds.Of(all));
+            Assert.Equal(new[] { catOnly }, ofCommunique[1].PanelistIds.Of(all));
 
             int hybridCategory = Crit.Category("Hybrid");
             ProjectSample sample = Crit.Sample(market);
