@@ -181,7 +181,9 @@ namespace SqlServerStandIn
                 var sql = new StringBuilder(); var args = new List<string>(); var outVars = new Dictionary<Param, string>();
                 for (int i = 0; i < decl.Count; i++)
                 {
-                    var req = ps.FirstOrDefault(p => Bare(p.Name).Equals(decl[i].Name, StringComparison.OrdinalIgnoreCase));
+                    // A name sent twice takes its last value: a child row saved by BaseParentChildEntity gets its
+                    // parent's key, which is added after the row's own properties.
+                    var req = ps.LastOrDefault(p => Bare(p.Name).Equals(decl[i].Name, StringComparison.OrdinalIgnoreCase));
                     string val = "NULL";
                     if (req?.Value != null) { val = "@__p" + i; cmd.Parameters.AddWithValue(val, req.Value); }
                     if (decl[i].Mode == "IN") { args.Add(val); continue; }
