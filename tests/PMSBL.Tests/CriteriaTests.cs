@@ -416,9 +416,13 @@ namespace PMSBL.Tests
             session["SendOutReminder"] = sendOut;
             Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId), run(0));
 
-            // The quota monitor counts the completes that match.
+            // The same lookups for one question, and the quota monitor, which counts the completes that match.
             var profiles = new PanelistProfilingDataManager();
             List<Operator> operators = new OperatorManager().OperatorGet(Crit.By("QuestionId", kids.ID));
+            string category = Crit.Profile.ToString();
+            Assert.Equal(new[] { a.PanelistId }, profiles.ReminderPanelistByCriteriaGet(kids.ID, "3", ">", category, "Demographics", sample.ID, 0, 0, operators, sample.ProjectId, 0).Of(all));
+            Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId), profiles.SendOutReminderPanelistByCriteriaGet(kids.ID, "3", ">", category, "Demographics", sample.ID, 0, 0, sendOut, operators).Of(all));
+            Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId, c.PanelistId), profiles.PanelistByCriteriaGet(kids.ID, "3", ">", category, "Demographics", sample.ID, 0, 0, operators).Of(all));
             Assert.Equal(new[] { b.PanelistId }, profiles.QuotaMonitorPanelistByCriteriaGet(kids.ID, "3", ">", Crit.Profile.ToString(), "Demographics", sample.ID, 0, 0, operators, sample.ProjectId, 0).Of(all));
             Assert.Equal(new[] { b.PanelistId }, profiles.QuotaMonitorPanelistByCriteriaGet(kids.ID, "3", ">", Crit.Profile.ToString(), "Demographics", 0, 0, 0, operators, sample.ProjectId, 1).Of(all));
         }
