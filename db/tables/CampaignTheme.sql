@@ -1,0 +1,18 @@
+CREATE TABLE CampaignTheme (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    Type INT NOT NULL DEFAULT 1,
+    LanguageId INT NOT NULL DEFAULT 0,
+    ThemeURL VARCHAR(1000) NULL,
+    ThemeName VARCHAR(200) NOT NULL,
+    IsDefault TINYINT(1) NOT NULL DEFAULT 0,
+    HeaderHTML LONGTEXT NULL,
+    RightbarHTML LONGTEXT NULL,
+    LefttbarHTML LONGTEXT NULL,
+    FooterHTML LONGTEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_CampaignTheme_Language (LanguageId, Type)
+);
