@@ -310,9 +310,8 @@ namespace PMSBL.Manager
             try
             {
                 List<CampaignTheme> lstTheme = new List<CampaignTheme>();
-                // CommandType is never set to StoredProcedure here, so the command goes out as
-                // text with only the procedure name and the parameters.
                 SqlCommand cmdGetActiveTheme = new SqlCommand("dbo.GetActiveTheme");
+                cmdGetActiveTheme.CommandType = CommandType.StoredProcedure;
                 SqlHelper obj = new SqlHelper();
                 foreach (KeyValuePair<string, object> filter in filterList)
                 {

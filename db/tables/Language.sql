@@ -1,0 +1,10 @@
+CREATE TABLE Language (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    LanguageName VARCHAR(100) NOT NULL,
+    LanguageCulture VARCHAR(20) NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);

@@ -1,0 +1,22 @@
+CREATE TABLE Market (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    MarketName VARCHAR(100) NOT NULL,
+    CountryID INT NULL,
+    HelpDeskEmailId VARCHAR(200) NULL,
+    IncentiveThreshold INT NOT NULL DEFAULT 0,
+    IncentiveThreshold2 INT NOT NULL DEFAULT 0,
+    IncentiveThreshold3 INT NOT NULL DEFAULT 0,
+    ConversionRate DECIMAL(18,4) NOT NULL DEFAULT 0,
+    JoiningPoints INT NOT NULL DEFAULT 0,
+    IsOfflineIncentivesOn TINYINT(1) NOT NULL DEFAULT 0,
+    IdForMobile INT NULL,
+    FacebookUrl VARCHAR(500) NULL,
+    TwitterUrl VARCHAR(500) NULL,
+    LinkedInUrl VARCHAR(500) NULL,
+    GoogleAnalyticsCode TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL
+);
