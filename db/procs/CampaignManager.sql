@@ -250,7 +250,7 @@ BEGIN
     SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'PEEmailIDs' AND s.IsActive = 1;
 END $$
 
--- One row: the campaign's market panelists who joined (Panelist.CreatedDate) within the range, how
+-- One row: the campaign's market panelists who joined (DateOfJoining) within the range, how
 -- many were sent the campaign, opened it, started it (answered part of its questionnaire) and filled it.
 DROP PROCEDURE IF EXISTS CampaignDashboardPEGet $$
 CREATE PROCEDURE CampaignDashboardPEGet(IN CampaignId INT, IN StartDate DATETIME, IN EndDate DATETIME)
@@ -265,7 +265,7 @@ BEGIN
         total AS TotalFeatures
     FROM Campaign c
     LEFT JOIN Panelist p ON p.MarketId = c.MarketId AND p.IsActive = 1
-        AND (StartDate IS NULL OR p.CreatedDate >= StartDate) AND (EndDate IS NULL OR p.CreatedDate < EndDate + INTERVAL 1 DAY)
+        AND (StartDate IS NULL OR IFNULL(p.DateOfJoining, p.CreatedDate) >= StartDate) AND (EndDate IS NULL OR IFNULL(p.DateOfJoining, p.CreatedDate) < EndDate + INTERVAL 1 DAY)
     LEFT JOIN PanelistCampaign pc ON pc.PanelistId = p.ID AND pc.CampaignId = c.ID
     LEFT JOIN (SELECT d.PanelistId, COUNT(DISTINCT d.QuestionId) AS Filled
                FROM PanelistProfilingData d JOIN CampaignQuestionnaire q ON q.QuestionId = d.QuestionId
@@ -288,7 +288,7 @@ BEGIN
     FROM Campaign c
     LEFT JOIN PanelistCampaign pc ON pc.CampaignId = c.ID
         AND EXISTS (SELECT 1 FROM Panelist p WHERE p.ID = pc.PanelistId
-            AND (StartDate IS NULL OR p.CreatedDate >= StartDate) AND (EndDate IS NULL OR p.CreatedDate < EndDate + INTERVAL 1 DAY))
+            AND (StartDate IS NULL OR IFNULL(p.DateOfJoining, p.CreatedDate) >= StartDate) AND (EndDate IS NULL OR IFNULL(p.DateOfJoining, p.CreatedDate) < EndDate + INTERVAL 1 DAY))
     LEFT JOIN (SELECT DISTINCT bi.PanelistCampaignId FROM ProfilerBrowserInfo bi) b ON b.PanelistCampaignId = pc.ID
     LEFT JOIN (SELECT d.PanelistId, COUNT(DISTINCT d.QuestionId) AS Filled
                FROM PanelistProfilingData d JOIN CampaignQuestionnaire q ON q.QuestionId = d.QuestionId

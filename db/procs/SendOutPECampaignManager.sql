@@ -65,8 +65,8 @@ BEGIN
     INSERT INTO SendOutSelected (PanelistID)
     SELECT p.ID FROM Panelist p JOIN Campaign c ON c.ID = CampaignID AND p.MarketId = c.MarketId
     WHERE p.IsActive = 1
-      AND (DOJStart IS NULL OR p.CreatedDate >= DOJStart)
-      AND (DOJEnd IS NULL OR p.CreatedDate < DOJEnd + INTERVAL 1 DAY)
+      AND (DOJStart IS NULL OR IFNULL(p.DateOfJoining, p.CreatedDate) >= DOJStart)
+      AND (DOJEnd IS NULL OR IFNULL(p.DateOfJoining, p.CreatedDate) < DOJEnd + INTERVAL 1 DAY)
       AND (IFNULL(FilledCampaign, 0) = 1 OR total = 0
            OR (SELECT COUNT(DISTINCT d.QuestionId) FROM PanelistProfilingData d JOIN CampaignQuestionnaire q
                ON q.QuestionId = d.QuestionId AND q.CampaignId = CampaignID AND q.IsActive = 1

@@ -1,11 +1,26 @@
 CREATE TABLE Emails (
     ID INT AUTO_INCREMENT PRIMARY KEY,
-    Subject VARCHAR(500) NULL,
+    Name VARCHAR(200) NULL,
+    Subject VARCHAR(500) NOT NULL DEFAULT '',
+    Sender VARCHAR(200) NOT NULL DEFAULT '',
+    Content LONGTEXT NULL,
+    TextContent LONGTEXT NULL,
+    Category VARCHAR(100) NULL,
+    TemplateId INT NOT NULL DEFAULT 0,
+    ProjectID INT NOT NULL DEFAULT 0,
+    SampleId INT NOT NULL DEFAULT 0,
     CampaignId INT NOT NULL DEFAULT 0,
     SendOutPEId INT NOT NULL DEFAULT 0,
+    EmailCommuniqueID INT NOT NULL DEFAULT 0,
+    IncentiveBatchID INT NULL,
+    SampleReminderID INT NOT NULL DEFAULT 0,
+    SendOutReminderID INT NULL,
+    IsScheduled TINYINT(1) NOT NULL DEFAULT 0,
     IsActive TINYINT(1) NOT NULL DEFAULT 1,
     CreatedBy INT NOT NULL DEFAULT 0,
     CreatedDate DATETIME NULL,
     ModifiedBy INT NOT NULL DEFAULT 0,
-    ModifiedDate DATETIME NULL
+    ModifiedDate DATETIME NULL,
+    KEY IX_Emails_SampleId (SampleId),
+    KEY IX_Emails_CampaignId (CampaignId)
 );
