@@ -88,6 +88,11 @@ namespace PMSBL.Tests
             encrypted.Columns.Add("EncryptedID", typeof(string));
             encrypted.Rows.Add(ours[p1], "enc-" + ours[p1]);
             Assert.True(manager.EncryptedIDSave(encrypted));
+            // The send-out's mail gives one placeholder row a recipient not yet sent to.
+            Emails mail = new EmailManager().EmailSave(new Emails { Subject = tag, CampaignId = pe, SendOutPEId = adhoc, IsActive = true });
+            DataTable placeholders = manager.SendOutPEMailPlaceholdersGet(mail.ID);
+            Assert.Equal(new[] { tag + "-1@panel.local", tag + "-2@panel.local" }, placeholders.Rows.Cast<DataRow>().Select(r => (string)r["Email"]));
+            Assert.Equal("enc-" + ours[p1], placeholders.Rows[0]["EncryptedID"]);
             Assert.True(manager.SendOutEmailSentResultSave(501, Ids(ours[p1]), true));
             Assert.True(manager.SendOutEmailSentResultSave_SYMELOR(501, Ids(ours[p2]), false));
             Assert.True(manager.IsEmailOpenedUpdatePE(ours[p1]));
@@ -98,6 +103,7 @@ namespace PMSBL.Tests
             Assert.True(Convert.ToBoolean(first["IsEmailSent"]));
             Assert.True(Convert.ToBoolean(first["IsEmailOpened"]));
             Assert.False(Convert.ToBoolean(recipients.Rows[1]["IsEmailOpened"]));
+            Assert.Equal(new[] { tag + "-2@panel.local" }, manager.SendOutPEMailPlaceholdersGet(mail.ID).Rows.Cast<DataRow>().Select(r => (string)r["Email"]));
             Assert.Equal(new[] { p1, p2 }, manager.PanelistIDBySendOut(adhoc).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["PanelistID"])));
 
             // The outbound link of the mail leads to the landing page (mode 1) as p1.

@@ -89,6 +89,26 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { other }, manager.GetThemeForPreScreener(1, lang).Select(t => t.ThemeId));
         }
 
+        /// <summary>Market 2 speaks languages 1 (its default) and 2 (db/data.sql).</summary>
+        [Fact]
+        public void MarketDefaultsComeFromTheMarketsDefaultLanguage()
+        {
+            var manager = new CampaignThemeManager();
+            string name = CampaignTests.NewName("Market");
+            int page = SaveTheme(manager, 1, 1, name + "-page", true);
+            int prescreener = SaveTheme(manager, 2, 1, name + "-ps", true);
+            Assert.Equal(page, manager.GetDefaultThemeId(2, 1));
+            Assert.Equal(prescreener, manager.GetDefaultThemeId(2, 2));
+            Assert.Equal(new[] { prescreener }, manager.GetThemeForPreScreener(2, 0).Select(t => t.ThemeId));
+
+            // A page type with a theme only in the market's second language takes that language.
+            int type = 1000 + new Random().Next(100000);
+            int campaignId = CampaignTests.NewCampaign(name, 2, 1);
+            Assert.Equal(1, manager.GetDefaultLanguageForCampaign(type, campaignId));
+            SaveTheme(manager, type, 2, name + "-hi", false);
+            Assert.Equal(2, manager.GetDefaultLanguageForCampaign(type, campaignId));
+        }
+
         [Fact]
         public void CampaignGetsItsThemeOrTheDefault()
         {
