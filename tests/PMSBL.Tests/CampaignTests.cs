@@ -145,9 +145,17 @@ namespace PMSBL.Tests
         [Fact]
         public void ReportRecipientsComeFromSettings()
         {
+            var settings = new SettingsManager();
             var manager = new CampaignManager();
-            Assert.Equal("pb.reports@pms.local,panel.team@pms.local", manager.PBEmailIDsGet());
-            Assert.Equal("pe.reports@pms.local", manager.PEEmailIDsGet());
+            string tag = NewName("to");
+            foreach (string key in new[] { "PBEmailIDs", "PEEmailIDs" })
+            {
+                Settings setting = settings.SettingsValueGet(new Settings { Key = key }).Single();
+                setting.Value = key + "-" + tag + "@pms.local,team@pms.local";
+                Assert.True(settings.SettingsAdd(setting));
+            }
+            Assert.Equal("PBEmailIDs-" + tag + "@pms.local,team@pms.local", manager.PBEmailIDsGet());
+            Assert.Equal("PEEmailIDs-" + tag + "@pms.local,team@pms.local", manager.PEEmailIDsGet());
         }
 
         [Fact]
