@@ -1,6 +1,112 @@
 -- Starting rows: settings and look-up values the jobs need.
 INSERT INTO ErrorLog (Logger, Message) VALUES ('PMSBL', 'Error log started');
 
+-- questions: question types (ids as PMSBL.Enumerations.QuestionType; 9 = grid, as XQuestionManager tests
+-- QuestionTypeId == 9 with IsGridType) and question categories (17 = Panelist Meta Data and 18 = Internal
+-- Conditional as PMSLIB.Enumerations.QuestionCategory; "Internal Fields" and "Hybrid" are matched by name)
+INSERT INTO QuestionType (ID, QuestionTypeName, CreatedDate) VALUES
+    (1, 'TextBox', NOW()), (2, 'Decimal', NOW()), (3, 'Integer', NOW()), (4, 'Date', NOW()), (5, 'DropDown', NOW()),
+    (6, 'DropDownList', NOW()), (7, 'CheckBoxList', NOW()), (8, 'RadioButtonList', NOW()), (9, 'Grid', NOW());
+INSERT INTO QuestionCategory (ID, CategoryName, IsExternalSample, CreatedDate) VALUES
+    (1, 'Demographics', 1, NOW()), (2, 'Household', 1, NOW()), (3, 'Lifestyle', 1, NOW()), (4, 'Health', 1, NOW()),
+    (5, 'Automotive', 1, NOW()), (6, 'Technology', 1, NOW()), (7, 'Finance', 1, NOW()), (8, 'Travel', 1, NOW()),
+    (9, 'Media', 1, NOW()), (10, 'Shopping', 1, NOW()), (11, 'Employment', 1, NOW()), (12, 'Education', 1, NOW()),
+    (13, 'Leisure', 1, NOW()), (14, 'Business', 1, NOW()), (15, 'Internal Fields', 0, NOW()), (16, 'Hybrid', 0, NOW()),
+    (17, 'Panelist Meta Data', 0, NOW()), (18, 'Internal Conditional', 0, NOW());
+-- questions: the placeholders templates may use (nothing saves them)
+INSERT INTO PlaceHolder (HolderName, HolderValue, Description, HolderType, EventId, CreatedDate) VALUES
+    ('#ToName#', 'FirstName', 'The recipient''s name', 'Email', 0, NOW()),
+    ('#ProjectID#', 'ProjectID', 'The project''s id', 'Email', 0, NOW()),
+    ('#ProjectName#', 'ProjectName', 'The project''s name', 'Email', 0, NOW()),
+    ('#SurveyLink#', 'SurveyUrl', 'The panelist''s survey link', 'Email', 0, NOW()),
+    ('#Points#', 'Points', 'The points offered for a complete', 'Email', 0, NOW());
+-- questions: the default bucket group, which BucketsSave fills (BucketsNewSave makes new groups)
+INSERT INTO BucketGroup (ID, BucketGroupName, CreatedDate) VALUES (1, 'Default buckets', NOW());
+
+-- admin: countries, languages and the markets with their languages (nothing saves these links)
+INSERT INTO Country (ID, CountryName, CountryCode, CreatedDate) VALUES
+    (1, 'United Kingdom', 'GB', NOW()), (2, 'India', 'IN', NOW()), (3, 'United States', 'US', NOW()),
+    (4, 'Germany', 'DE', NOW()), (5, 'France', 'FR', NOW());
+INSERT INTO Language (ID, LanguageName, LanguageCulture, CreatedDate) VALUES
+    (1, 'English', 'en-GB', NOW()), (2, 'Hindi', 'hi-IN', NOW()), (3, 'English (US)', 'en-US', NOW()),
+    (4, 'German', 'de-DE', NOW()), (5, 'French', 'fr-FR', NOW());
+INSERT INTO Market (ID, MarketName, CountryID, HelpDeskEmailId, IdForMobile, CreatedDate) VALUES
+    (1, 'United Kingdom', 1, 'helpdesk.uk@pms.local', 1, NOW()),
+    (2, 'India', 2, 'helpdesk.in@pms.local', 2, NOW()),
+    (3, 'United States', 3, 'helpdesk.us@pms.local', NULL, NOW());
+INSERT INTO MarketLanguage (MarketId, LanguageId, IsDefault, CreatedDate) VALUES
+    (1, 1, 1, NOW()), (2, 1, 1, NOW()), (2, 2, 0, NOW()), (3, 3, 1, NOW());
+
+-- admin: module groups, modules, user groups (IsRFP: the groups that handle bids) and the roles and responsibilities of a bid
+INSERT INTO ModuleGroup (ID, GroupName, CreatedDate) VALUES
+    (1, 'Administration', NOW()), (2, 'Panel', NOW()), (3, 'Projects', NOW()), (4, 'Bids', NOW());
+INSERT INTO Module (ID, ModuleName, ModuleGroupId, PageUrl, CreatedDate) VALUES
+    (1, 'Users', 1, '~/Admin/Users.aspx', NOW()), (2, 'Roles', 1, '~/Admin/Roles.aspx', NOW()),
+    (3, 'Markets', 1, '~/Admin/Markets.aspx', NOW()), (4, 'Settings', 1, '~/Admin/Settings.aspx', NOW()),
+    (5, 'Panelists', 2, '~/Panel/Panelists.aspx', NOW()), (6, 'Questions', 2, '~/Panel/Questions.aspx', NOW()),
+    (7, 'Campaigns', 2, '~/Panel/Campaigns.aspx', NOW()), (8, 'Projects', 3, '~/Projects/Projects.aspx', NOW()),
+    (9, 'Bids', 4, '~/Bids/Bids.aspx', NOW()), (10, 'Reports', 3, '~/Reports/Reports.aspx', NOW());
+INSERT INTO UserGroups (ID, GroupName, IsRFP) VALUES
+    (1, 'Administrators', 0), (2, 'Project Management', 0), (3, 'Bid Team', 1), (4, 'Sales', 1);
+INSERT INTO RolesAndResponsibilities (ID, RolesAndResponsibilities) VALUES
+    (1, 'Project management'), (2, 'Questionnaire scripting'), (3, 'Sampling and field management'),
+    (4, 'Data processing'), (5, 'Translation'), (6, 'Reporting');
+
+-- admin: regions and client categories of the client accounts
+INSERT INTO AccountRegion (ID, AccountRegionName) VALUES (1, 'US'), (2, 'Europe'), (3, 'APAC');
+INSERT INTO ClientCategory (ID, ClientCategoryName) VALUES (1, 'Pharmaceutical'), (2, 'Healthcare'), (3, 'Consumer');
+
+-- admin: look-up lists of bids (age groups, audiences, complexities, currencies, tools, methodologies)
+INSERT INTO AgeGroup (ID, AgeGroupName, MinAge, MaxAge) VALUES
+    (1, '18-24', 18, 24), (2, '25-34', 25, 34), (3, '35-44', 35, 44), (4, '45-54', 45, 54), (5, '55+', 55, NULL);
+INSERT INTO Audience (ID, AudienceName, IsNiche) VALUES
+    (1, 'General population', 0), (2, 'B2B', 0), (3, 'Physicians', 1), (4, 'IT decision makers', 1), (5, 'Patients', 1);
+INSERT INTO Complexity (ID, ComplexityName) VALUES (1, 'Low'), (2, 'Medium'), (3, 'High');
+INSERT INTO Currency (ID, CurrencyName, CurrencyCode) VALUES
+    (1, 'US Dollar', 'USD'), (2, 'Euro', 'EUR'), (3, 'Pound Sterling', 'GBP'), (4, 'Indian Rupee', 'INR');
+INSERT INTO Tool (ID, ToolName) VALUES (1, 'Translation'), (2, 'Coding'), (3, 'Data processing'), (4, 'Charting');
+INSERT INTO Methodology (ID, MethodologyName) VALUES
+    (1, 'Online survey'), (2, 'CATI'), (3, 'Face to face'), (4, 'Qualitative'), (5, 'Mobile survey');
+
+-- admin: comparison operators and the question types (ids as the questions area's QuestionType) that offer them
+INSERT INTO Operator (ID, OperatorName, OperatorText, Description) VALUES
+    (1, 'Equal', '=', 'Is equal to'), (2, 'NotEqual', '!=', 'Is not equal to'),
+    (3, 'GreaterThan', '>', 'Is greater than'), (4, 'LessThan', '<', 'Is less than'),
+    (5, 'GreaterOrEqual', '>=', 'Is greater than or equal to'), (6, 'LessOrEqual', '<=', 'Is less than or equal to'),
+    (7, 'Between', 'Between', 'Lies between two values'), (8, 'Contains', 'Contains', 'Contains the text'),
+    (9, 'IsFilled', 'Is filled', 'Has an answer'), (10, 'IsNotFilled', 'Is not filled', 'Has no answer');
+INSERT INTO QuestionTypeOperator (QuestionTypeID, OperatorID, IsVisible) VALUES
+    (1, 1, 1), (1, 2, 1), (1, 8, 1), (1, 9, 1), (1, 10, 1),
+    (2, 1, 1), (2, 2, 1), (2, 3, 1), (2, 4, 1), (2, 5, 1), (2, 6, 1), (2, 7, 1), (2, 9, 1), (2, 10, 1),
+    (3, 1, 1), (3, 2, 1), (3, 3, 1), (3, 4, 1), (3, 5, 1), (3, 6, 1), (3, 7, 1), (3, 9, 1), (3, 10, 1),
+    (4, 1, 1), (4, 2, 1), (4, 3, 1), (4, 4, 1), (4, 7, 1), (4, 9, 1), (4, 10, 1),
+    (5, 1, 1), (5, 2, 1), (5, 9, 0), (5, 10, 0), (6, 1, 1), (6, 2, 1), (6, 9, 0), (6, 10, 0),
+    (7, 1, 1), (7, 2, 1), (7, 9, 0), (7, 10, 0), (8, 1, 1), (8, 2, 1), (8, 9, 0), (8, 10, 0),
+    (9, 1, 1), (9, 2, 1);
+
+-- admin: internal fields (3 is Age, PMSLIB.Enumerations.InternalField) and their answer choices
+INSERT INTO InternalFields (ID, FieldName, DisplayName, TableName, QuestionTypeId) VALUES
+    (1, 'Gender', 'Gender', 'Panelist', 5), (2, 'DateOfBirth', 'Date of birth', 'Panelist', 4),
+    (3, 'Age', 'Age', 'Panelist', 3), (4, 'City', 'City', 'Panelist', 1),
+    (5, 'DateOfJoining', 'Date of joining', 'Panelist', 4), (6, 'IsMobileNumberVerified', 'Mobile number verified', 'Panelist', 8);
+INSERT INTO InternalFieldAnswerChoice (InternalFieldId, `Text`, `Value`, Sequence) VALUES
+    (1, 'Male', 'Male', 1), (1, 'Female', 'Female', 2), (6, 'Yes', '1', 1), (6, 'No', '0', 2);
+
+-- admin: the SQS queue that the bounce reader polls
+INSERT INTO SQSQueue (ID, QueueName, QueueUrl) VALUES (1, 'pms-ses-bounces', 'https://sqs.example.invalid/000000000000/pms-ses-bounces');
+
+-- content: draw frequencies (the interval to the next draw of a series; 1 = once), draw and ticket statuses, the
+-- prizes a draw can offer and the terms and conditions a bid can refer to (nothing saves these)
+INSERT INTO DrawFrequency (ID, DrawFrequency, IntervalDays, IntervalMonths) VALUES
+    (1, 'Once', 0, 0), (2, 'Weekly', 7, 0), (3, 'Monthly', 0, 1), (4, 'Quarterly', 0, 3);
+INSERT INTO DrawStatus (ID, DrawStatusName) VALUES (1, 'Open'), (2, 'Postponed'), (3, 'Drawn');
+INSERT INTO TicketStatus (ID, TicketStatus) VALUES (1, 'Active'), (2, 'Won'), (3, 'Not won'), (4, 'Cancelled');
+INSERT INTO Prize (ID, PrizeName) VALUES
+    (1, 'Shopping voucher 100'), (2, 'Shopping voucher 50'), (3, 'Tablet'), (4, 'Smartphone'), (5, 'Bonus points 500');
+INSERT INTO TermsandConditions (ID, Title, Description, CreatedDate) VALUES
+    (1, 'Standard terms', 'Prices are valid for 30 days from the date of the bid. Invoicing on completion of fieldwork.', NOW()),
+    (2, 'Tracker terms', 'Prices are valid for the agreed waves. Invoicing at the end of each wave.', NOW());
+
 -- campaigns: campaign types (PB = panel builder, PE = profile enrichment), campaign statuses and the
 -- recipients of the campaign reports
 INSERT INTO CampaignType (ID, CampaignType, Module) VALUES
