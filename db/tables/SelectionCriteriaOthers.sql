@@ -5,6 +5,8 @@ CREATE TABLE SelectionCriteriaOthers (
     CriteriaType INT NOT NULL DEFAULT 0,
     CombinedFinalExpression TEXT NULL,
     ProjectQuotaMonitorId INT NULL,
+    ReminderID INT NOT NULL DEFAULT 0,
+    ReminderType VARCHAR(50) NULL,
     IsActive TINYINT(1) NOT NULL DEFAULT 1,
     CreatedBy INT NOT NULL DEFAULT 0,
     CreatedDate DATETIME NULL,
