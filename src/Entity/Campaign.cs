@@ -11,7 +11,7 @@ namespace PMSBL.Entity
     {
         public string CampaignName { get; set; }
         public string CampaignDescription { get; set; }
-        public byte MarketId { get; set; }
+        public int MarketId { get; set; }
         public string MarketName { get; set; }
         public int VendorId { get; set; }
         public string VendorName { get; set; }

@@ -15,11 +15,6 @@ namespace PMSBL.Tests
     {
         static readonly Random Rnd = new Random();
 
-        static byte NewMarket()
-        {
-            return (byte)Rnd.Next(100, 255);
-        }
-
         static int[] NewQuestions(int count)
         {
             int first = Rnd.Next(10000, 32000 - count);
@@ -54,7 +49,7 @@ namespace PMSBL.Tests
         public void SendOutPicksPanelistsRecordsResultsAndOpens()
         {
             string tag = CampaignTests.NewName("Send");
-            byte market = NewMarket();
+            int market = CampaignTests.NewMarket();
             int[] questions = NewQuestions(2);
             int recruitment = CampaignTests.NewCampaign(tag + "-rec", market, 1);
             int pe = CampaignTests.NewCampaign(tag + "-pe", market, 5, 0, 0, questions);
@@ -129,7 +124,7 @@ namespace PMSBL.Tests
         public void PanelistPortalListsShowProgress()
         {
             string tag = CampaignTests.NewName("Portal");
-            byte market = NewMarket();
+            int market = CampaignTests.NewMarket();
             int[] questions = NewQuestions(3);
             int recruitment = CampaignTests.NewCampaign(tag + "-rec", market, 1);
             int pe = CampaignTests.NewCampaign(tag + "-pe", market, 5, 0, 0, questions);
@@ -179,7 +174,7 @@ namespace PMSBL.Tests
         public void PopUpProfilerIsListedCountedAndClosedByTheScheduler()
         {
             string tag = CampaignTests.NewName("Popup");
-            byte market = NewMarket();
+            int market = CampaignTests.NewMarket();
             int popup = CampaignTests.NewCampaign(tag, market, 6, 0, 0, NewQuestions(2));
             var campaigns = new CampaignManager();
             Assert.True(campaigns.CampaignStatusSave(popup, 2, 1, true));

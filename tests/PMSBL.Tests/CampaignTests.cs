@@ -17,9 +17,18 @@ namespace PMSBL.Tests
             return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 12);
         }
 
+        /// <summary>A new market (MarketManager); returns its id.</summary>
+        internal static int NewMarket()
+        {
+            string name = NewName("Market");
+            var markets = new MarketManager();
+            Assert.True(markets.SaveMarket(new Market { MarketName = name, Country = new Country { ID = 1 }, IsActive = true }));
+            return markets.MarketSearchByName(name).Single().ID;
+        }
+
         /// <summary>A campaign saved as the pages do: basic columns with the questionnaire, then the
         /// full save of the settings, UTM tags included (links, status and XML have their own saves).</summary>
-        internal static int NewCampaign(string name, byte marketId, byte typeId, short leads = 0, decimal cpa = 0,
+        internal static int NewCampaign(string name, int marketId, byte typeId, short leads = 0, decimal cpa = 0,
             params int[] questionIds)
         {
             var manager = new CampaignManager();
@@ -126,20 +135,19 @@ namespace PMSBL.Tests
         public void PickListsByTypeSearchAndMarket()
         {
             string tag = NewName("Pick");
-            byte market = (byte)Rnd.Next(100, 250);
+            int market = NewMarket();
+            var manager = new CampaignManager();
+            Assert.True(manager.CampaignGetByMarketID(market));
             int pe = NewCampaign(tag + "-pe", market, 5);
             int pb = NewCampaign(tag + "-pb", market, 2);
-            var manager = new CampaignManager();
 
             Assert.Contains(manager.CampaignIDNameGet("PE"), p => p.Key == pe.ToString() && p.Value == tag + "-pe");
             Assert.DoesNotContain(manager.CampaignIDNameGet("PE"), p => p.Key == pb.ToString());
             Assert.Equal(new[] { pb.ToString() }, manager.CampaignIDNameGet("1,2,3", tag).Select(p => p.Key));
-            Assert.Equal(new[] { pe.ToString() }, manager.CampaignIDNameGetMarketSpecific("5", market)
-                .Where(p => p.Value.StartsWith(tag)).Select(p => p.Key));
+            Assert.Equal(new[] { pe.ToString() }, manager.CampaignIDNameGetMarketSpecific("5", (byte)market).Select(p => p.Key));
             Assert.Contains(manager.CampaignPBIDNameGet(), p => p.Key == pb.ToString());
             Assert.DoesNotContain(manager.CampaignPBIDNameGet(), p => p.Key == pe.ToString());
             Assert.False(manager.CampaignGetByMarketID(market));
-            Assert.True(manager.CampaignGetByMarketID(100000 + Rnd.Next(1000)));
         }
 
         [Fact]
@@ -162,7 +170,8 @@ namespace PMSBL.Tests
         public void LandingPageClicksFeedTheMetricsAndDetails()
         {
             string name = NewName("Land");
-            int id = NewCampaign(name, 1, 1, 4, 2.5m);
+            int market = NewMarket();
+            int id = NewCampaign(name, market, 1, 4, 2.5m);
             var manager = new CampaignManager();
             Assert.True(manager.CampaignStatusSave(id, 2, 1));
             var click = new List<KeyValuePair<string, object>>
@@ -186,6 +195,7 @@ namespace PMSBL.Tests
             CampaignDashboard card = new CampaignDashboardManager().Get(id, DateTime.Today, DateTime.Today);
             Assert.Equal(id, card.CampaignId);
             Assert.Equal(name, card.CampaignName);
+            Assert.Equal(new MarketManager().MarketSearchByID(market).Single().MarketName, card.MarketName);
             Assert.Equal("Panel Building", card.CampaignType);
             Assert.Equal("Live", card.Status);
             Assert.Equal(3, card.NoOfClicks);
