@@ -10,8 +10,6 @@ namespace PMSBL.Tests
 {
     public class CampaignTests
     {
-        static readonly Random Rnd = new Random();
-
         internal static string NewName(string prefix)
         {
             return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 12);
