@@ -7,5 +7,11 @@ CREATE TABLE SelectionCriteriaExpressionElement (
     AnswerChoiceId INT NOT NULL DEFAULT 0,
     OperatorText VARCHAR(50) NULL,
     QuestionText TEXT NULL,
-    AnswerText TEXT NULL
+    AnswerText TEXT NULL,
+    IsActive TINYINT(1) NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreatedDate DATETIME NULL,
+    ModifiedBy INT NOT NULL DEFAULT 0,
+    ModifiedDate DATETIME NULL,
+    KEY IX_SelectionCriteriaExpressionElement_Criteria (SelectionCriteriaId)
 );
