@@ -174,6 +174,16 @@ INSERT INTO Portal (ID, PortalName) VALUES (1, 'PanelStation'), (2, 'InterlApp')
 INSERT INTO EmailType (ID, EmailType) VALUES
     (1, 'Sample invitation'), (2, 'Campaign send-out'), (3, 'Communique'), (4, 'Redemption'), (5, 'Points expiry');
 
+-- campaigns: campaign types (PB = panel builder, PE = profile enrichment), campaign statuses and the
+-- recipients of the campaign reports
+INSERT INTO CampaignType (ID, CampaignType, Module) VALUES
+    (1, 'Panel Building', 'PB'), (2, 'River Sampling Internal', 'PB'), (3, 'River Sampling External', 'PB'),
+    (4, 'Custom Panel', 'PB'), (5, 'Profile Enrichment', 'PE'), (6, 'Pop Up Profiler', 'PB');
+INSERT INTO CampaignStatus (ID, Status) VALUES (1, 'In Progress'), (2, 'Live'), (3, 'Paused'), (4, 'Closed');
+INSERT INTO Settings (`Key`, `Value`, CreatedDate) VALUES
+    ('PBEmailIDs', 'pb.reports@pms.local,panel.team@pms.local', NOW()),
+    ('PEEmailIDs', 'pe.reports@pms.local', NOW());
+
 -- testfix: look-up rows the tests read rather than make (no manager saves them): the countries of the
 -- sweepstakes' regions and a market whose default language is German
 INSERT INTO Country (ID, CountryName, CountryCode, CreatedDate) VALUES
