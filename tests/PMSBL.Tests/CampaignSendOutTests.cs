@@ -6,6 +6,7 @@ using PMSBL.Entity;
 using PMSBL.Entity.PSWebService;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -13,13 +14,7 @@ namespace PMSBL.Tests
     /// register through a recruitment campaign of a market of the test's own.</summary>
     public class CampaignSendOutTests
     {
-        static readonly Random Rnd = new Random();
-
-        static int[] NewQuestions(int count)
-        {
-            int first = Rnd.Next(10000, 32000 - count);
-            return Enumerable.Range(first, count).ToArray();
-        }
+        static int[] NewQuestions(int count) => Enumerable.Range(0, count).Select(i => NewQuestion(Unique("Q"))).ToArray();
 
         /// <summary>Registers a panelist through the campaign; returns its panelist campaign.</summary>
         static MobileAPIRegistration Register(int campaignId, string tag)

@@ -10,19 +10,10 @@ namespace PMSBL.Tests
 {
     public class CampaignTests
     {
-        internal static string NewName(string prefix)
-        {
-            return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
+        internal static string NewName(string prefix) => TestData.Unique(prefix + "-");
 
         /// <summary>A new market (MarketManager); returns its id.</summary>
-        internal static int NewMarket()
-        {
-            string name = NewName("Market");
-            var markets = new MarketManager();
-            Assert.True(markets.SaveMarket(new Market { MarketName = name, Country = new Country { ID = 1 }, IsActive = true }));
-            return markets.MarketSearchByName(name).Single().ID;
-        }
+        internal static int NewMarket() => TestData.NewMarket().ID;
 
         /// <summary>A campaign saved as the pages do: basic columns with the questionnaire, then the
         /// full save of the settings, UTM tags included (links, status and XML have their own saves).</summary>

@@ -7,18 +7,15 @@ using PMSBL.Entity;
 using PMSBL.Manager;
 using PMSDAL;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     /// <summary>Rows the criteria tests make, through the managers.</summary>
     static class Crit
     {
-        static readonly Random random = new Random();
-
-        internal static string Unique(string prefix) { return prefix + "-" + Guid.NewGuid().ToString("N").Substring(0, 10); }
-
-        /// <summary>A market id of its own for one test (ProjectSample keeps it in a byte).</summary>
-        internal static int Market() { lock (random) { return random.Next(100, 256); } }
+        /// <summary>A market of its own for one test (MarketManager).</summary>
+        internal static int Market() { return NewMarket().ID; }
 
         internal static int Category(string name)
         {
@@ -69,8 +66,8 @@ namespace PMSBL.Tests
             return (id, Convert.ToInt32(saved.Single(f => f.Key == "PanelistCampaignId").Value));
         }
 
-        /// <summary>A campaign id of its own for one test (registration links panelists to it).</summary>
-        internal static int Campaign() { lock (random) { return random.Next(1000000, 2000000000); } }
+        /// <summary>A campaign of the market of its own for one test (registration links panelists to it).</summary>
+        internal static int Campaign(int marketId) { return CampaignTests.NewCampaign(Unique("crit"), marketId, 5); }
 
         /// <summary>A criteria element as the criteria pages hand it to the managers.</summary>
         internal static QueryOutput Element(int questionId, string op, string answerText, int answerId = 0, int? typeId = null, int? categoryId = null, string categoryText = "Demographics")
@@ -131,7 +128,7 @@ namespace PMSBL.Tests
         public void SampleCriteriaAreSavedReadBackAndResolvedPerScope()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(7, "Dog", "Cat", "Fish");
-            int market = Crit.Market(), campaign = Crit.Campaign();
+            int market = Crit.Market(), campaign = Crit.Campaign(market);
             int p1 = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "2"), (pets.ID, pets.Choice("Dog").ToString()), (pets.ID, pets.Choice("Cat").ToString()));
             int p2 = Crit.Panelist(market, (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
             int p3 = Crit.Panelist(market + 1000, (kids.ID, "3"), (pets.ID, pets.Choice("Dog").ToString()));
@@ -300,7 +297,7 @@ namespace PMSBL.Tests
         public void HybridElementExpandsToItsOwnElements()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(6, "Dog", "Cat");
-            int market = Crit.Market(), campaign = Crit.Campaign();
+            int market = Crit.Market(), campaign = Crit.Campaign(market);
             int both = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "2"), (pets.ID, pets.Choice("Cat").ToString()));
             int kidsOnly = Crit.Panelist(market, (kids.ID, "2"), (pets.ID, pets.Choice("Dog").ToString()));
             int catOnly = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
@@ -378,7 +375,7 @@ namespace PMSBL.Tests
         public void RemindersPickTheDueMatchingPanelistsAsTheSessionSays()
         {
             Question kids = Crit.Question(3);
-            int market = Crit.Market(), campaign = Crit.Campaign();
+            int market = Crit.Market(), campaign = Crit.Campaign(market);
             var a = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "4"));
             var b = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "5"));
             var c = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "6"));

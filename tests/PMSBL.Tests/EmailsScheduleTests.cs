@@ -138,7 +138,7 @@ namespace PMSBL.Tests
             EmailSchedule obrelin = Schedule(new Emails { SampleId = small }, new EmailSchedule { BatchStartTime = due, SamplePageType = "OBRELIN" });
             EmailSchedule cint = Schedule(new Emails { SampleId = small }, new EmailSchedule { BatchStartTime = due, SamplePageType = "Cint" });
             EmailSchedule fulcrum = Schedule(new Emails { SampleId = small }, new EmailSchedule { BatchStartTime = due, SamplePageType = "Fulcrum" });
-            EmailSchedule redemption = Schedule(new Emails { IncentiveBatchID = NewId() }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
+            EmailSchedule redemption = Schedule(new Emails { IncentiveBatchID = new Random().Next(1000000, 90000000) }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
             EmailSchedule[] all = { plain, large, weekdays, notToday, outOfHours, obrelinAu, obrelin, cint, fulcrum };
             Func<List<EmailScheduleData>, EmailSchedule[]> ours = batches => all.Where(s => Reads(batches, s)).ToArray();
 
@@ -223,7 +223,7 @@ namespace PMSBL.Tests
         public void CampaignSchedulesAndTheSymelorCopies()
         {
             // A send-out's panelists (table SendOutPECampaignPanelist, the campaigns area's).
-            int sendOutId = NewId(), campaignId = NewId();
+            int campaignId = CampaignTests.NewCampaign(Unique("Campaign "), 2, 5), sendOutId = NewSendOut(campaignId);
             foreach (string name in new[] { "Gil", "Hoa" })
             {
                 Sql("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p0, @p1, 0, @p2)", sendOutId, campaignId, NewPanelist(firstName: name));
@@ -239,7 +239,7 @@ namespace PMSBL.Tests
 
             EmailManager_SYMELOR symelorMails = new EmailManager_SYMELOR();
             EmailScheduleManager_SYMELOR symelorSchedules = new EmailScheduleManager_SYMELOR();
-            Emails_SYMELOR sendOut = symelorMails.EmailSave(new Emails_SYMELOR { Name = Unique("Send-out "), SendOutPEId = NewId(), IsActive = true });
+            Emails_SYMELOR sendOut = symelorMails.EmailSave(new Emails_SYMELOR { Name = Unique("Send-out "), SendOutPEId = NewSendOut(campaignId), IsActive = true });
             Assert.True(symelorSchedules.EmailScheduleForPESave(new EmailSchedule_SYMELOR { EmailRowId = sendOut.ID, BatchStartTime = DateTime.Now.AddMinutes(-1), IsEmailScheduled = true }));
             Assert.Contains(schedules.EmailScheduleForPEGet_SYMELOR(DateTime.Now), s => s.EmailRowId == sendOut.ID);
 

@@ -64,7 +64,7 @@ namespace PMSBL.Tests
         {
             EmailTemplateManager manager = new EmailTemplateManager();
             Project p = NewProject();
-            int sample = p.ProjectSample[0].ID, project = p.ID, campaign = NewId();
+            int sample = p.ProjectSample[0].ID, project = p.ID, campaign = CampaignTests.NewCampaign(Unique("Campaign "), 2, 5);
             EmailTemplate linked = NewTemplate(), mailed = NewTemplate(), campaignTemplate = NewTemplate();
             manager.SampleEmailTemplateSave(sample, linked.ID);
             manager.SampleEmailTemplateSave(sample, linked.ID);

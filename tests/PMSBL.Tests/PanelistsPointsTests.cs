@@ -188,7 +188,7 @@ namespace PMSBL.Tests
         public void PanelistCampaignsAreSavedAndRead()
         {
             var p = Panel.Active();
-            int campaign = Panel.Campaign(Panel.Market());
+            int campaign = Panel.Campaign(2);
             PanelistCampaignManager manager = new PanelistCampaignManager();
             PanelistCampaign link = manager.PanelistCampaignSave(new PanelistCampaign { PanelistId = p.Panelist, CampaignId = campaign, IsActive = true });
             Assert.True(link.ID > 0);

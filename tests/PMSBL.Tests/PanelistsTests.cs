@@ -34,11 +34,11 @@ namespace PMSBL.Tests
 
         public static PanelistProfilingData Answer(int question, string answer) => new PanelistProfilingData { QuestionId = (short)question, Answer = answer };
 
-        /// <summary>A registered and activated panelist of a new market and campaign.</summary>
+        /// <summary>A registered and activated panelist of a new campaign of the market (India, market 2 of db/data.sql, unless given).</summary>
         public static (int Panelist, int PanelistCampaign, string Email) Active(string password = "secret", int market = 0)
         {
             string email = NewEmail();
-            var ids = Register(email, Campaign(market == 0 ? Market() : market), password);
+            var ids = Register(email, Campaign(market == 0 ? 2 : market), password);
             new PanelistManager().PanelistActivate(ids.PanelistCampaign.ToString(), "1", "1");
             return (ids.Panelist, ids.PanelistCampaign, email);
         }
@@ -52,7 +52,7 @@ namespace PMSBL.Tests
         public void LoginChecksTheAccountAndRecordsTheSession()
         {
             string email = Panel.NewEmail();
-            var ids = Register(email, Panel.Campaign(Panel.Market()), EncryptDecryptManager.Encrypt("Pa55word", true));
+            var ids = Register(email, Panel.Campaign(2), EncryptDecryptManager.Encrypt("Pa55word", true));
             PanelistManager manager = new PanelistManager();
             Assert.StartsWith("Your account is not activated", manager.PanelistValidate(email, EncryptDecryptManager.Encrypt("Pa55word", true), Panel.Session()).ErrorMessage);
 
@@ -223,7 +223,7 @@ namespace PMSBL.Tests
             Assert.Equal(50, overall);
             Assert.Equal(project.ProjectName, manager.PanlistSurveyGetWebAPI(ids.Panelist, "1", "").Rows[0]["SurveyTitle"]);
 
-            foreach (int m in new[] { market, Panel.Market() }) new PSCatalogueManager().SavePSCatalog(new PSCatalog { ItemName = "Voucher " + m, Points = 100, MarketId = m, IsActive = true });
+            foreach (int m in new[] { market, 2 }) new PSCatalogueManager().SavePSCatalog(new PSCatalog { ItemName = "Voucher " + m, Points = 100, MarketId = m, IsActive = true });
             Assert.Equal("Voucher " + market, manager.GetPanelistGeneralRewards(ids.Panelist.ToString()).Rows.Cast<DataRow>().Single()["PartnerName"]);
             Assert.Equal("<Campaign ID=\"" + campaign + "\" Name=\"Campaign &lt;" + market + "&gt;\" MarketId=\"" + market + "\"><Question ID=\"" + q1 + "\" /><Question ID=\""
                 + q2 + "\" /></Campaign>", manager.GetCampaignXml(campaign));
@@ -263,7 +263,7 @@ namespace PMSBL.Tests
             Assert.Equal("Logged", manager.PanelistStatusupdateLog(statuses).Rows[0]["Result"]);
             Assert.Equal(4, manager.PanelistEmailVerify(p.Email));
 
-            int market = Panel.Market();
+            int market = 2;
             Assert.Contains("Mumbai", manager.indiacityname(Panel.Campaign(market)).Rows.Cast<DataRow>().Select(r => r["CityName"].ToString()));
 
             int question = Panel.Question("EmploymentStatus", "Full time", "Part time");
@@ -302,7 +302,7 @@ namespace PMSBL.Tests
         public void DoiRemindersAndFailedOptInMailsListPendingRegistrations()
         {
             string email = Panel.NewEmail();
-            var pending = Register(email, Panel.Campaign(Panel.Market()));
+            var pending = Register(email, Panel.Campaign(2));
             var active = Panel.Active();
             PanelistManager manager = new PanelistManager();
             var reminders = manager.Doireminderpanelists().Rows.Cast<DataRow>().Select(r => r["PanelistCampaignId"].ToIntSafe()).ToList();
@@ -324,13 +324,13 @@ namespace PMSBL.Tests
         [Fact]
         public void ArchiveJobsMoveOldUnscreenedRows()
         {
-            int hobby = Panel.Question("Hobby"), sport = Panel.Question("Sport"), campaign = Panel.Campaign(Panel.Market());
+            int hobby = Panel.Question("Hobby"), sport = Panel.Question("Sport"), campaign = Panel.Campaign(2);
             var p = Register(Panel.NewEmail(), 0, "pw", new PanelistProfilingData { QuestionId = (short)hobby, Answer = "old", CreatedDate = DateTime.Now.AddDays(-200) }, Panel.Answer(sport, "new"));
             Project project = NewProject(samples: 2);
             string survey = Invite(project.ProjectSample[0], p.Panelist), kept = Invite(project.ProjectSample[1], p.Panelist, 3);
             List<int> panelist = new List<int> { p.Panelist };
             Assert.True(new ProjectSampleManager().ReminderPanelistSave(panelist, project.ID, project.ProjectSample[0].ID));
-            Assert.True(new ProjectSampleManager().SendOutReminderPanelistSave(panelist, campaign, NewId()));
+            Assert.True(new ProjectSampleManager().SendOutReminderPanelistSave(panelist, campaign, NewSendOut(campaign)));
             EmailManager mails = new EmailManager();
             int unsent = mails.EmailCommuniqueSave(1, 44, 0), sent = mails.EmailCommuniqueSave(1, 44, 0);
             DataTable ids = new DataTable();

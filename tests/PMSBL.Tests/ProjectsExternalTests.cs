@@ -53,7 +53,7 @@ namespace PMSBL.Tests
             int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE summary', @p0)", market);
             int[] pan = NewPanelists(2);
             Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SurveyStatusId) VALUES (@p0, @p2, 3), (@p1, @p2, 2), (@p1, @p2, 1)", pan[0], pan[1], campaign);
-            Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p3, @p2, 0, @p0), (@p3, @p2, 0, @p1), (@p4, @p2, 0, @p1)", pan[0], pan[1], campaign, NewId(), NewId());
+            Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p3, @p2, 0, @p0), (@p3, @p2, 0, @p1), (@p4, @p2, 0, @p1)", pan[0], pan[1], campaign, NewSendOut(campaign), NewSendOut(campaign));
 
             PanelSummaryManager sum = new PanelSummaryManager();
             SurveyPanelSummary s = sum.SurveyPanelSummaryGet().Single(x => x.ProjectId == p.ID);

@@ -207,7 +207,7 @@ namespace PMSBL.Tests
         public void SendOutRemindersGoToTheSendOutsPanelistsWhoHaveNotOpenedIt()
         {
             int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE', 3)");
-            int sendOut = NewId();
+            int sendOut = NewSendOut(campaign);
             int[] pan = NewPanelists(3);
             Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID, IsEmailOpened) VALUES (@p4, @p3, 0, @p0, 0), (@p4, @p3, 0, @p1, 0), (@p4, @p3, 0, @p2, 1)", pan[0], pan[1], pan[2], campaign, sendOut);
             ProjectSampleManager sm = new ProjectSampleManager();

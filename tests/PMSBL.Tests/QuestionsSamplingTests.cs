@@ -119,7 +119,7 @@ namespace PMSBL.Tests
         [Fact]
         public void SelectionCriteriaAndTheQuotaMonitor()
         {
-            Project project = NewProject();
+            Project project = NewProject(status: 1); // not live: the routing of live samples leaves its opaque expressions alone
             int sample = project.ProjectSample[0].ID;
             var criteria = new SelectionCriteriaManager();
             SelectionCriteria saved = criteria.SelectionCriteriaSave(new SelectionCriteria { SampleId = sample, CombinedFinalExpression = "(Element 1)" });

@@ -36,8 +36,8 @@ namespace PMSBL.Tests
 
         public static int Insert(string sql, params object[] values) => Sql(sql + "; SELECT LAST_INSERT_ID();", values).ToIntSafe();
 
-        /// <summary>An id of its own for what has no table on main yet (a campaign's send-out, an incentive batch).</summary>
-        public static int NewId() => new Random(Guid.NewGuid().GetHashCode()).Next(1000000, 2000000000);
+        /// <summary>A send-out of the campaign (SendOutPECampaignManager).</summary>
+        public static int NewSendOut(int campaign) => new SendOutPECampaignManager().SendOutSave(campaign, 7, 0);
 
         /// <summary>A new market (MarketManager) of the country (starting rows: 1 United Kingdom, 2 India, 3 United States).</summary>
         public static Market NewMarket(int countryId = 1, int threshold = 0, int joiningPoints = 0, string name = null)
