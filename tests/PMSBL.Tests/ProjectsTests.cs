@@ -14,13 +14,6 @@ namespace PMSBL.Tests
     /// <summary>Rows the projects tests make, through the managers.</summary>
     static class Projects
     {
-        internal static int NewCriteria(int sampleId, string expression)
-        {
-            SelectionCriteria saved = new SelectionCriteriaManager().SelectionCriteriaSave(new SelectionCriteria { SampleId = sampleId, CombinedFinalExpression = expression });
-            Assert.True(saved.ID > 0);
-            return saved.ID;
-        }
-
         internal static int NewUser(string email)
         {
             Assert.True(new UserManager().SaveUser(new User { FirstName = "PM", LastName = "Team", Email = email, Password = "Secret1", IsActive = true }));
@@ -135,12 +128,12 @@ namespace PMSBL.Tests
             ProjectSample s = p.ProjectSample[0];
             int[] pan = NewPanelists(2);
             DataRow[] rows = Draw(s, pan);
-            int question = NewQuestion(Unique("Gender"), 8, 17);
-            int criteria = Projects.NewCriteria(s.ID, "(Q1A$1)");
-            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 1, '=', 'Your gender?', 'Female', 17)", criteria, question);
-            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText, QuestionText, AnswerText, Category) VALUES (@p0, @p1, 2, '=', 'Your gender?', 'Male', 17)", criteria, question);
-            Answer(pan[0], question, "1");
-            Answer(pan[1], question, "2");
+            Question gender = QuestionsTests.NewQuestion(Unique("Gender"), 8, 17, "Female", "Male");
+            int question = gender.ID, f = gender.AnswerChoice[0].ID, m = gender.AnswerChoice[1].ID;
+            Crit.Criteria(s.ID, "(Q" + question + " = A$" + f + ") OR (Q" + question + " = A$" + m + ")",
+                Crit.Element(question, "=", "Female", f, 8, 17), Crit.Element(question, "=", "Male", m, 8, 17));
+            Answer(pan[0], question, f.ToString());
+            Answer(pan[1], question, m.ToString());
             Enter(rows[0]);
             End(rows[0]["UniqueID"].ToString(), 3);
 
@@ -242,10 +235,9 @@ namespace PMSBL.Tests
         {
             Project p = NewProject(Unique("Crit"));
             int sample = p.ProjectSample[0].ID;
-            int question = NewQuestion(Unique("Q"));
-            string expression = "(Q" + question + "A$1)";
-            int criteria = Projects.NewCriteria(sample, expression);
-            Insert("INSERT INTO SelectionCriteriaExpressionElement (SelectionCriteriaId, QuestionId, AnswerChoiceId, OperatorText) VALUES (@p0, @p1, 1, '=')", criteria, question);
+            int question = NewQuestion(Unique("Q"), 3);
+            string expression = "(Q" + question + " = A$1)";
+            Crit.Criteria(sample, expression, Crit.Element(question, "=", "1", 0, 3));
             int other = new SelectionCriteriaOthersManager().SelectionCriteriaOthersSave(new SelectionCriteriaOthers { SampleId = sample, ProjectId = p.ID, CriteriaType = 2, CombinedFinalExpression = expression }).ID;
 
             ProjectManager pm = new ProjectManager();
