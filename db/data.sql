@@ -183,3 +183,10 @@ INSERT INTO CampaignStatus (ID, Status) VALUES (1, 'In Progress'), (2, 'Live'), 
 INSERT INTO Settings (`Key`, `Value`, CreatedDate) VALUES
     ('PBEmailIDs', 'pb.reports@pms.local,panel.team@pms.local', NOW()),
     ('PEEmailIDs', 'pe.reports@pms.local', NOW());
+
+-- testfix: look-up rows the tests read rather than make (no manager saves them): the countries of the
+-- sweepstakes' regions and a market whose default language is German
+INSERT INTO Country (ID, CountryName, CountryCode, CreatedDate) VALUES
+    (6, 'China', 'CN', NOW()), (7, 'Brazil', 'BR', NOW()), (8, 'Mexico', 'MX', NOW());
+INSERT INTO Market (ID, MarketName, CountryID, HelpDeskEmailId, CreatedDate) VALUES (4, 'Germany', 4, 'helpdesk.de@pms.local', NOW());
+INSERT INTO MarketLanguage (MarketId, LanguageId, IsDefault, CreatedDate) VALUES (4, 4, 1, NOW());

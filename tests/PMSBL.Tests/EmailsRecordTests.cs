@@ -1,49 +1,46 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
 using static PMSBL.Tests.EmailsSupport;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class EmailsRecordTests
     {
-        static List<KeyValuePair<string, object>> Filter(string name, object value)
-        {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(name, value) };
-        }
-
         [Fact]
         public void EmailRecordsTheirLogCopiesAndSymelorCopiesAreSaved()
         {
             EmailManager manager = new EmailManager();
-            Emails saved = manager.EmailSave(new Emails { Name = Unique("Invite "), Subject = "Invitation", Sender = "panel@pms.local", Content = "<p>Hi</p>", SampleId = 31, ProjectID = 30, TemplateId = 5, IsActive = true });
+            Project project = NewProject(samples: 2);
+            int sample = project.ProjectSample[0].ID;
+            Emails saved = manager.EmailSave(new Emails { Name = Unique("Invite "), Subject = "Invitation", Sender = "panel@pms.local", Content = "<p>Hi</p>", SampleId = sample, ProjectID = project.ID, TemplateId = 5, IsActive = true });
             Assert.NotEqual(0, saved.ID);
             saved.Subject = "Changed";
             manager.EmailSave(saved);
             Emails read = manager.EmailGet(Filter("ID", saved.ID)).Single();
             Assert.Equal("Changed", read.Subject);
-            Assert.Equal(31, read.SampleId);
+            Assert.Equal(sample, read.SampleId);
             Assert.Contains(manager.EmailGet(), e => e.ID == saved.ID);
 
             Emails copy = manager.EmailLogSave(read);
             Assert.NotEqual(0, copy.ID);
             Assert.Equal("Changed", copy.Subject);
-            Assert.Equal(30, copy.ProjectID);
+            Assert.Equal(project.ID, copy.ProjectID);
 
-            Emails_SYMELOR symelor = new EmailManager_SYMELOR().EmailSave(new Emails_SYMELOR { Name = Unique("Symelor "), Subject = "S", Sender = "panel@pms.local", SampleId = 32, IsActive = true });
+            Emails_SYMELOR symelor = new EmailManager_SYMELOR().EmailSave(new Emails_SYMELOR { Name = Unique("Symelor "), Subject = "S", Sender = "panel@pms.local", SampleId = project.ProjectSample[1].ID, IsActive = true });
             Assert.NotEqual(0, symelor.ID);
-            Assert.Equal(32, symelor.SampleId);
+            Assert.Equal(project.ProjectSample[1].ID, symelor.SampleId);
         }
 
         [Fact]
         public void SendLogWithItsSentAndOpenedStatusRecords()
         {
             EmailManager manager = new EmailManager();
-            int templateId = new Random().Next(100000, 900000);
+            int templateId = EmailsTemplateTests.NewTemplate().ID;
             string first = Unique("U"), second = Unique("U");
             Assert.Equal(1, manager.Emailslog(7, templateId, 1));
             // The status records go to the procedure as a table-valued parameter, with the log row
@@ -77,7 +74,7 @@ namespace PMSBL.Tests
         public void RecruitmentMailsAreLoggedAndTheirStatusUpdated()
         {
             EmailManager manager = new EmailManager();
-            int panelistCampaignId = new Random().Next(100000, 900000);
+            int panelistCampaignId = Register(Unique("rita") + "@pms.local", 0).PanelistCampaign;
             int id = manager.RecruitmentEmailSave(Unique("rita") + "@pms.local", panelistCampaignId, false, "queued");
             Assert.NotEqual(0, id);
             Assert.True(manager.UpdateRecruitmentEmailstatus(panelistCampaignId, true));
@@ -92,7 +89,8 @@ namespace PMSBL.Tests
             Assert.NotEqual(0, communique);
             DataTable panelists = new DataTable();
             panelists.Columns.Add("PanelistID", typeof(int));
-            foreach (int id in new[] { 501, 502, 501 })
+            int[] pan = NewPanelists(2);
+            foreach (int id in new[] { pan[0], pan[1], pan[0] })
             {
                 panelists.Rows.Add(id);
             }
