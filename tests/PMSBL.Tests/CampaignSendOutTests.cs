@@ -32,7 +32,7 @@ namespace PMSBL.Tests
                 .Select(q => new PanelistProfilingData { PanelistId = panelistId, QuestionId = (short)q, Answer = "1" }).ToList()));
         }
 
-        static DataTable Ids(params int[] ids)
+        internal static DataTable Ids(params int[] ids)
         {
             var table = new DataTable();
             table.Columns.Add("ID", typeof(int));
