@@ -146,59 +146,57 @@ BEGIN
     SELECT p.StatusID FROM Project p WHERE p.ID = ProjectID;
 END $$
 
--- Field progress: the panelists' survey statuses of a project (test entries left out).
-DROP PROCEDURE IF EXISTS ProjectStatusCountByProjectID $$
-CREATE PROCEDURE ProjectStatusCountByProjectID(IN ProjectId INT)
+-- Field progress: how many of the chosen PanelistSurvey rows stand at each survey status, as one row
+-- in tmpSurveyStatusCount. The rows: those of the project (bySample 0) or of the sample (bySample 1)
+-- with this id, test entries (isTest 1) or not; isExternal 0 or 1 keeps those of the panel's own or the
+-- external (vendor) samples only.
+DROP PROCEDURE IF EXISTS SurveyStatusCount $$
+CREATE PROCEDURE SurveyStatusCount(IN bySample TINYINT(1), IN keyId INT, IN isTest TINYINT(1), IN isExternal TINYINT(1))
 BEGIN
-    SELECT ProjectId AS ProjectID, COUNT(x.ID) AS Total, IFNULL(SUM(x.PanelistSurveyStatus = 1), 0) AS Invited,
+    DROP TEMPORARY TABLE IF EXISTS tmpSurveyStatusCount;
+    CREATE TEMPORARY TABLE tmpSurveyStatusCount AS
+    SELECT COUNT(x.ID) AS Total, IFNULL(SUM(x.PanelistSurveyStatus = 1), 0) AS Invited,
            IFNULL(SUM(x.PanelistSurveyStatus = 2), 0) AS Started, IFNULL(SUM(x.PanelistSurveyStatus = 3), 0) AS Completed,
            IFNULL(SUM(x.PanelistSurveyStatus = 4), 0) AS `Terminated`, IFNULL(SUM(x.PanelistSurveyStatus = 5), 0) AS QuotaFull,
            IFNULL(SUM(x.PanelistSurveyStatus = 6), 0) AS QualityFail, IFNULL(SUM(x.PanelistSurveyStatus = 7), 0) AS PanelDuplicate,
            IFNULL(SUM(x.PanelistSurveyStatus = 8), 0) AS ValidationTerminate, IFNULL(SUM(x.IsEmailOpened), 0) AS EmailOpened
-    FROM PanelistSurvey x WHERE x.ProjectID = ProjectId AND x.IsTest = 0;
+    FROM PanelistSurvey x LEFT JOIN ProjectSample s ON s.ID = x.SampleID
+    WHERE IF(bySample = 1, x.SampleID, x.ProjectID) = keyId AND x.IsTest = isTest
+      AND (isExternal IS NULL OR s.IsExternalSample = isExternal);
+END $$
+
+-- The survey statuses of a project's panelists (test entries left out).
+DROP PROCEDURE IF EXISTS ProjectStatusCountByProjectID $$
+CREATE PROCEDURE ProjectStatusCountByProjectID(IN ProjectId INT)
+BEGIN
+    CALL SurveyStatusCount(0, ProjectId, 0, NULL);
+    SELECT ProjectId AS ProjectID, t.* FROM tmpSurveyStatusCount t;
 END $$
 
 -- The same, first for the panel's own samples, then for the external (vendor) samples.
 DROP PROCEDURE IF EXISTS ProjectStatusCount_External_Internal_ByProjectID $$
 CREATE PROCEDURE ProjectStatusCount_External_Internal_ByProjectID(IN ProjectId INT)
 BEGIN
-    SELECT ProjectId AS ProjectID, 'Internal' AS SampleType, COUNT(x.ID) AS Total, IFNULL(SUM(x.PanelistSurveyStatus = 1), 0) AS Invited,
-           IFNULL(SUM(x.PanelistSurveyStatus = 2), 0) AS Started, IFNULL(SUM(x.PanelistSurveyStatus = 3), 0) AS Completed,
-           IFNULL(SUM(x.PanelistSurveyStatus = 4), 0) AS `Terminated`, IFNULL(SUM(x.PanelistSurveyStatus = 5), 0) AS QuotaFull,
-           IFNULL(SUM(x.PanelistSurveyStatus = 6), 0) AS QualityFail, IFNULL(SUM(x.PanelistSurveyStatus = 7), 0) AS PanelDuplicate,
-           IFNULL(SUM(x.PanelistSurveyStatus = 8), 0) AS ValidationTerminate, IFNULL(SUM(x.IsEmailOpened), 0) AS EmailOpened
-    FROM PanelistSurvey x JOIN ProjectSample s ON s.ID = x.SampleID
-    WHERE x.ProjectID = ProjectId AND x.IsTest = 0 AND s.IsExternalSample = 0;
-    SELECT ProjectId AS ProjectID, 'External' AS SampleType, COUNT(x.ID) AS Total, IFNULL(SUM(x.PanelistSurveyStatus = 1), 0) AS Invited,
-           IFNULL(SUM(x.PanelistSurveyStatus = 2), 0) AS Started, IFNULL(SUM(x.PanelistSurveyStatus = 3), 0) AS Completed,
-           IFNULL(SUM(x.PanelistSurveyStatus = 4), 0) AS `Terminated`, IFNULL(SUM(x.PanelistSurveyStatus = 5), 0) AS QuotaFull,
-           IFNULL(SUM(x.PanelistSurveyStatus = 6), 0) AS QualityFail, IFNULL(SUM(x.PanelistSurveyStatus = 7), 0) AS PanelDuplicate,
-           IFNULL(SUM(x.PanelistSurveyStatus = 8), 0) AS ValidationTerminate, IFNULL(SUM(x.IsEmailOpened), 0) AS EmailOpened
-    FROM PanelistSurvey x JOIN ProjectSample s ON s.ID = x.SampleID
-    WHERE x.ProjectID = ProjectId AND x.IsTest = 0 AND s.IsExternalSample = 1;
+    CALL SurveyStatusCount(0, ProjectId, 0, 0);
+    SELECT ProjectId AS ProjectID, 'Internal' AS SampleType, t.* FROM tmpSurveyStatusCount t;
+    CALL SurveyStatusCount(0, ProjectId, 0, 1);
+    SELECT ProjectId AS ProjectID, 'External' AS SampleType, t.* FROM tmpSurveyStatusCount t;
 END $$
 
+-- The same for one sample.
 DROP PROCEDURE IF EXISTS ProjectStatusCountBySampleID $$
 CREATE PROCEDURE ProjectStatusCountBySampleID(IN SampleID INT)
 BEGIN
-    SELECT SampleID AS SampleID, COUNT(x.ID) AS Total, IFNULL(SUM(x.PanelistSurveyStatus = 1), 0) AS Invited,
-           IFNULL(SUM(x.PanelistSurveyStatus = 2), 0) AS Started, IFNULL(SUM(x.PanelistSurveyStatus = 3), 0) AS Completed,
-           IFNULL(SUM(x.PanelistSurveyStatus = 4), 0) AS `Terminated`, IFNULL(SUM(x.PanelistSurveyStatus = 5), 0) AS QuotaFull,
-           IFNULL(SUM(x.PanelistSurveyStatus = 6), 0) AS QualityFail, IFNULL(SUM(x.PanelistSurveyStatus = 7), 0) AS PanelDuplicate,
-           IFNULL(SUM(x.PanelistSurveyStatus = 8), 0) AS ValidationTerminate, IFNULL(SUM(x.IsEmailOpened), 0) AS EmailOpened
-    FROM PanelistSurvey x WHERE x.SampleID = SampleID AND x.IsTest = 0;
+    CALL SurveyStatusCount(1, SampleID, 0, NULL);
+    SELECT SampleID AS SampleID, t.* FROM tmpSurveyStatusCount t;
 END $$
 
 -- The statuses of the project's test entries (links opened in test mode).
 DROP PROCEDURE IF EXISTS PanelistSurveyTestingCount $$
 CREATE PROCEDURE PanelistSurveyTestingCount(IN ProjectID INT)
 BEGIN
-    SELECT ProjectID AS ProjectID, COUNT(x.ID) AS Total, IFNULL(SUM(x.PanelistSurveyStatus = 1), 0) AS Invited,
-           IFNULL(SUM(x.PanelistSurveyStatus = 2), 0) AS Started, IFNULL(SUM(x.PanelistSurveyStatus = 3), 0) AS Completed,
-           IFNULL(SUM(x.PanelistSurveyStatus = 4), 0) AS `Terminated`, IFNULL(SUM(x.PanelistSurveyStatus = 5), 0) AS QuotaFull,
-           IFNULL(SUM(x.PanelistSurveyStatus = 6), 0) AS QualityFail, IFNULL(SUM(x.PanelistSurveyStatus = 7), 0) AS PanelDuplicate,
-           IFNULL(SUM(x.PanelistSurveyStatus = 8), 0) AS ValidationTerminate, IFNULL(SUM(x.IsEmailOpened), 0) AS EmailOpened
-    FROM PanelistSurvey x WHERE x.ProjectID = ProjectID AND x.IsTest = 1;
+    CALL SurveyStatusCount(0, ProjectID, 1, NULL);
+    SELECT ProjectID AS ProjectID, t.* FROM tmpSurveyStatusCount t;
 END $$
 
 -- Panelist export: one row per panelist survey of the project (one sample when SampleId is given),
@@ -907,35 +905,36 @@ BEGIN
     WHERE p.ID = ProjectID AND u.IsActive = 1 AND IFNULL(u.Email, '') <> '';
 END $$
 
--- Routing: the live samples a panelist is listed for (SavePanelistIdsForRouting) and has not been
--- invited to, that still need completes.
-DROP PROCEDURE IF EXISTS RoutingSurvey_new $$
-CREATE PROCEDURE RoutingSurvey_new(IN UniqueID VARCHAR(100))
+-- Routing: the live samples the panelist of the unique id is listed for (SavePanelistIdsForRouting) and
+-- has not been invited to, that still need completes, in the order listed, as tmpRoutingSample.
+DROP PROCEDURE IF EXISTS RoutingSamples $$
+CREATE PROCEDURE RoutingSamples(IN UniqueID VARCHAR(100))
 BEGIN
-    SELECT s.ProjectId AS ProjectID, r.SampleID, p.ProjectName, p.ClientSurveyURL
+    DROP TEMPORARY TABLE IF EXISTS tmpRoutingSample;
+    CREATE TEMPORARY TABLE tmpRoutingSample AS
+    SELECT r.ID AS RouteID, s.ProjectId AS ProjectID, r.SampleID, p.ProjectName, p.ClientSurveyURL
     FROM PanelistSurvey x
     JOIN SampleRoutingPanelist r ON r.PanelistID = x.PanelistID
     JOIN ProjectSample s ON s.ID = r.SampleID AND s.IsActive = 1
     JOIN Project p ON p.ID = s.ProjectId AND p.StatusID = 2 AND p.IsActive = 1
     WHERE x.UniqueID = UniqueID AND x.PanelistID <> 0
       AND NOT EXISTS(SELECT 1 FROM PanelistSurvey o WHERE o.PanelistID = x.PanelistID AND o.SampleID = r.SampleID)
-      AND (s.NumberNeeded = 0 OR s.NumberNeeded > (SELECT COUNT(*) FROM PanelistSurvey c WHERE c.SampleID = s.ID AND c.IsTest = 0 AND c.PanelistSurveyStatus = 3))
-    ORDER BY r.ID;
+      AND (s.NumberNeeded = 0 OR s.NumberNeeded > (SELECT COUNT(*) FROM PanelistSurvey c WHERE c.SampleID = s.ID AND c.IsTest = 0 AND c.PanelistSurveyStatus = 3));
+END $$
+
+DROP PROCEDURE IF EXISTS RoutingSurvey_new $$
+CREATE PROCEDURE RoutingSurvey_new(IN UniqueID VARCHAR(100))
+BEGIN
+    CALL RoutingSamples(UniqueID);
+    SELECT t.ProjectID, t.SampleID, t.ProjectName, t.ClientSurveyURL FROM tmpRoutingSample t ORDER BY t.RouteID;
 END $$
 
 -- The first of those samples (its id), or nothing.
 DROP PROCEDURE IF EXISTS RoutingSurvey $$
 CREATE PROCEDURE RoutingSurvey(IN UniqueID VARCHAR(100))
 BEGIN
-    SELECT r.SampleID
-    FROM PanelistSurvey x
-    JOIN SampleRoutingPanelist r ON r.PanelistID = x.PanelistID
-    JOIN ProjectSample s ON s.ID = r.SampleID AND s.IsActive = 1
-    JOIN Project p ON p.ID = s.ProjectId AND p.StatusID = 2 AND p.IsActive = 1
-    WHERE x.UniqueID = UniqueID AND x.PanelistID <> 0
-      AND NOT EXISTS(SELECT 1 FROM PanelistSurvey o WHERE o.PanelistID = x.PanelistID AND o.SampleID = r.SampleID)
-      AND (s.NumberNeeded = 0 OR s.NumberNeeded > (SELECT COUNT(*) FROM PanelistSurvey c WHERE c.SampleID = s.ID AND c.IsTest = 0 AND c.PanelistSurveyStatus = 3))
-    ORDER BY r.ID LIMIT 1;
+    CALL RoutingSamples(UniqueID);
+    SELECT t.SampleID FROM tmpRoutingSample t ORDER BY t.RouteID LIMIT 1;
 END $$
 
 DELIMITER ;

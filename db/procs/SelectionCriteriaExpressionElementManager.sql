@@ -80,24 +80,12 @@ BEGIN
     ORDER BY e.SelectionCriteriaId, e.ID;
 END $$
 
--- Routing on the database side: the first live sample that the panelist of @UniqueID is listed for
--- (SampleRoutingPanelist, which SavePanelistIdsForRouting fills from the criteria), has not been invited to
--- and that still needs completes; its id, or nothing.
+-- Routing on the database side: the first live sample that the panelist of @UniqueID may be routed to
+-- (RoutingSurvey in ProjectManager.sql); its id, or nothing.
 DROP PROCEDURE IF EXISTS GetRoutingSampleIdforPanelist $$
 CREATE PROCEDURE GetRoutingSampleIdforPanelist(IN UniqueID VARCHAR(100))
 BEGIN
-    SELECT r.SampleID
-    FROM PanelistSurvey x
-    JOIN SampleRoutingPanelist r ON r.PanelistID = x.PanelistID
-    JOIN ProjectSample s ON s.ID = r.SampleID AND s.IsActive = 1
-    JOIN Project p ON p.ID = s.ProjectId AND p.IsActive = 1
-    JOIN ProjectStatus ps ON ps.ID = p.StatusID AND ps.StatusName = 'Live'
-    WHERE x.UniqueID = UniqueID AND x.PanelistID <> 0
-      AND NOT EXISTS (SELECT 1 FROM PanelistSurvey o WHERE o.PanelistID = x.PanelistID AND o.SampleID = r.SampleID)
-      AND (s.NumberNeeded = 0 OR s.NumberNeeded > (SELECT COUNT(*) FROM PanelistSurvey c
-                                                  WHERE c.SampleID = s.ID AND c.IsTest = 0 AND c.PanelistSurveyStatus = 3))
-    ORDER BY r.ID
-    LIMIT 1;
+    CALL RoutingSurvey(UniqueID);
 END $$
 
 DELIMITER ;
