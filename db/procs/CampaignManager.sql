@@ -351,34 +351,46 @@ BEGIN
             AND IFNULL(c.UtmMedium, '') = IFNULL(UtmMedium, '') AND IFNULL(c.UtmSource, '') = IFNULL(UtmSource, '')));
 END $$
 
--- Progress of one panelist in each campaign: questions in its questionnaire and those answered.
+-- How far a panelist has got in each campaign's questionnaire: its active questions (TotalFeatures) and
+-- those the panelist has answered (FeaturesFilled), one row a campaign, as tmpCampaignProgress.
+DROP PROCEDURE IF EXISTS CampaignProgressForPanelist $$
+CREATE PROCEDURE CampaignProgressForPanelist(IN PanelistID INT)
+BEGIN
+    DROP TEMPORARY TABLE IF EXISTS tmpCampaignProgress;
+    CREATE TEMPORARY TABLE tmpCampaignProgress AS
+    SELECT q.CampaignId, COUNT(*) AS TotalFeatures,
+        SUM(EXISTS (SELECT 1 FROM PanelistProfilingData d WHERE d.PanelistId = PanelistID AND d.QuestionId = q.QuestionId)) AS FeaturesFilled
+    FROM CampaignQuestionnaire q WHERE q.IsActive = 1 GROUP BY q.CampaignId;
+END $$
+
+-- The live PE campaigns of the panelist's market whose questionnaire the panelist has not finished, with
+-- the progress.
 DROP PROCEDURE IF EXISTS PECampaignIDNameGetForPanelist $$
 CREATE PROCEDURE PECampaignIDNameGetForPanelist(IN PanelistID INT)
 BEGIN
+    CALL CampaignProgressForPanelist(PanelistID);
     SELECT c.ID, c.ID AS CampaignId, c.CampaignName, IFNULL(pc.ID, 0) AS PanelistCampaignId,
         IFNULL(c.CampaignUrl, '') AS CampaignURL, t.TotalFeatures, t.FeaturesFilled,
         CASE WHEN t.TotalFeatures = 0 THEN 0 ELSE t.FeaturesFilled * 100 DIV t.TotalFeatures END AS PercentageOfComplete
     FROM Panelist p
     JOIN Campaign c ON c.MarketId = p.MarketId AND c.IsActive = 1 AND c.StatusId = 2
     JOIN CampaignType ct ON ct.ID = c.CampaignTypeId AND ct.Module = 'PE'
-    JOIN (SELECT q.CampaignId, COUNT(*) AS TotalFeatures,
-              SUM(EXISTS (SELECT 1 FROM PanelistProfilingData d WHERE d.PanelistId = PanelistID AND d.QuestionId = q.QuestionId)) AS FeaturesFilled
-          FROM CampaignQuestionnaire q WHERE q.IsActive = 1 GROUP BY q.CampaignId) t ON t.CampaignId = c.ID
+    JOIN tmpCampaignProgress t ON t.CampaignId = c.ID
     LEFT JOIN PanelistCampaign pc ON pc.ID = (SELECT MAX(x.ID) FROM PanelistCampaign x WHERE x.PanelistId = p.ID AND x.CampaignId = c.ID)
     WHERE p.ID = PanelistID AND t.FeaturesFilled < t.TotalFeatures
     ORDER BY c.ID;
 END $$
 
+-- How many campaigns the list above holds.
 DROP PROCEDURE IF EXISTS PECampaignCountGetForPanelist $$
 CREATE PROCEDURE PECampaignCountGetForPanelist(IN PanelistID INT)
 BEGIN
+    CALL CampaignProgressForPanelist(PanelistID);
     SELECT COUNT(*) AS CampaignCount
     FROM Panelist p
     JOIN Campaign c ON c.MarketId = p.MarketId AND c.IsActive = 1 AND c.StatusId = 2
     JOIN CampaignType ct ON ct.ID = c.CampaignTypeId AND ct.Module = 'PE'
-    JOIN (SELECT q.CampaignId, COUNT(*) AS TotalFeatures,
-              SUM(EXISTS (SELECT 1 FROM PanelistProfilingData d WHERE d.PanelistId = PanelistID AND d.QuestionId = q.QuestionId)) AS FeaturesFilled
-          FROM CampaignQuestionnaire q WHERE q.IsActive = 1 GROUP BY q.CampaignId) t ON t.CampaignId = c.ID
+    JOIN tmpCampaignProgress t ON t.CampaignId = c.ID
     WHERE p.ID = PanelistID AND t.FeaturesFilled < t.TotalFeatures;
 END $$
 
@@ -387,15 +399,14 @@ DROP PROCEDURE IF EXISTS GetCampaignListByPanelist $$
 CREATE PROCEDURE GetCampaignListByPanelist(IN PanelistID INT, OUT LanguageId INT)
 BEGIN
     SELECT IFNULL(MAX(p.LanguageId), 0) INTO LanguageId FROM Panelist p WHERE p.ID = PanelistID;
+    CALL CampaignProgressForPanelist(PanelistID);
     SELECT c.ID, c.ID AS CampaignId, c.CampaignName, pc.ID AS PanelistCampaignId,
         IFNULL(c.CampaignUrl, '') AS CampaignURL, IFNULL(t.TotalFeatures, 0) AS TotalFeatures,
         IFNULL(t.FeaturesFilled, 0) AS FeaturesFilled,
         CASE WHEN IFNULL(t.TotalFeatures, 0) = 0 THEN 0 ELSE t.FeaturesFilled * 100 DIV t.TotalFeatures END AS PercentageOfComplete
     FROM PanelistCampaign pc
     JOIN Campaign c ON c.ID = pc.CampaignId AND c.IsActive = 1
-    LEFT JOIN (SELECT q.CampaignId, COUNT(*) AS TotalFeatures,
-              SUM(EXISTS (SELECT 1 FROM PanelistProfilingData d WHERE d.PanelistId = PanelistID AND d.QuestionId = q.QuestionId)) AS FeaturesFilled
-          FROM CampaignQuestionnaire q WHERE q.IsActive = 1 GROUP BY q.CampaignId) t ON t.CampaignId = c.ID
+    LEFT JOIN tmpCampaignProgress t ON t.CampaignId = c.ID
     WHERE pc.PanelistId = PanelistID AND pc.IsActive = 1
     ORDER BY pc.ID;
 END $$
@@ -424,24 +435,30 @@ BEGIN
     WHERE pc.ID = PanelistCampaignId;
 END $$
 
--- Landing page, mode 0 (filter) and mode 2 (new user): a click on the campaign link; its id is the
--- history id that registration later ties to the panelist.
+-- Landing page, mode 0 (filter, recorded as ModeType 0) and mode 2 (new user, ModeType 1): a click on
+-- the campaign link; its id is the history id that registration later ties to the panelist.
+DROP PROCEDURE IF EXISTS SurveyPageLoadClick $$
+CREATE PROCEDURE SurveyPageLoadClick(IN ModeType INT, IN CampaignId INT, IN IPAddress VARCHAR(50),
+    IN BrowserInfo VARCHAR(1000), IN Referrer VARCHAR(1000), IN UtmSource VARCHAR(200), IN UtmMedium VARCHAR(200),
+    OUT HistoryId INT)
+BEGIN
+    INSERT INTO CampaignClickHistory (CampaignId, ModeType, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, CreatedDate)
+    VALUES (IFNULL(CampaignId, 0), ModeType, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, NOW());
+    SET HistoryId = LAST_INSERT_ID();
+END $$
+
 DROP PROCEDURE IF EXISTS SurveyPageLoadMode0 $$
 CREATE PROCEDURE SurveyPageLoadMode0(IN CampaignId INT, IN IPAddress VARCHAR(50), IN BrowserInfo VARCHAR(1000),
     IN Referrer VARCHAR(1000), IN UtmSource VARCHAR(200), IN UtmMedium VARCHAR(200), OUT HistoryId INT)
 BEGIN
-    INSERT INTO CampaignClickHistory (CampaignId, ModeType, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, CreatedDate)
-    VALUES (IFNULL(CampaignId, 0), 0, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, NOW());
-    SET HistoryId = LAST_INSERT_ID();
+    CALL SurveyPageLoadClick(0, CampaignId, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, HistoryId);
 END $$
 
 DROP PROCEDURE IF EXISTS SurveyPageLoadMode2 $$
 CREATE PROCEDURE SurveyPageLoadMode2(IN CampaignId INT, IN IPAddress VARCHAR(50), IN BrowserInfo VARCHAR(1000),
     IN Referrer VARCHAR(1000), IN UtmSource VARCHAR(200), IN UtmMedium VARCHAR(200), OUT HistoryId INT)
 BEGIN
-    INSERT INTO CampaignClickHistory (CampaignId, ModeType, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, CreatedDate)
-    VALUES (IFNULL(CampaignId, 0), 1, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, NOW());
-    SET HistoryId = LAST_INSERT_ID();
+    CALL SurveyPageLoadClick(1, CampaignId, IPAddress, BrowserInfo, Referrer, UtmSource, UtmMedium, HistoryId);
 END $$
 
 -- Mode 1 (outbound: the link of a send-out mail) and mode 3 (other links to a panelist campaign):
