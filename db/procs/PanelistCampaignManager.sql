@@ -38,14 +38,7 @@ DROP PROCEDURE IF EXISTS spGetDOIReminderMailsData $$
 CREATE PROCEDURE spGetDOIReminderMailsData(OUT PortalUrl VARCHAR(400))
 BEGIN
     SET PortalUrl = (SELECT s.`Value` FROM Settings s WHERE s.`Key` = 'PortalUrl');
-    SELECT pc.ID AS PanelistCampaignId, p.ID AS PanelistId, p.Email, p.FirstName, p.LastName, pc.CampaignId,
-        c.CampaignName, p.LanguageId, l.LanguageCulture, p.MarketId, pc.CreatedDate
-    FROM PanelistCampaign pc JOIN Panelist p ON p.ID = pc.PanelistId
-    LEFT JOIN Campaign c ON c.ID = pc.CampaignId LEFT JOIN Language l ON l.ID = p.LanguageId
-    WHERE pc.IsDOI = 0 AND pc.IsActive = 1 AND p.StatusId = 1 AND IFNULL(p.Email, '') <> ''
-      AND pc.CreatedDate >= NOW() - INTERVAL IFNULL((SELECT CAST(s.`Value` AS UNSIGNED) FROM Settings s
-                                                     WHERE s.`Key` = 'DOIReminderDays'), 7) DAY
-    ORDER BY pc.ID;
+    CALL spGetDOIReminderMails();
 END $$
 
 DELIMITER ;

@@ -136,6 +136,17 @@ BEGIN
     WHERE p.ID = pPanelistId;
 END $$
 
+-- The answer of a login: one row with ErrorMessage when PanelistLoginCheck refused it, else the panelist row.
+DROP PROCEDURE IF EXISTS PanelistLoginResult $$
+CREATE PROCEDURE PanelistLoginResult(IN pPanelistId INT, IN pError VARCHAR(500))
+BEGIN
+    IF pError IS NOT NULL THEN
+        SELECT pError AS ErrorMessage;
+    ELSE
+        SELECT p.* FROM Panelist p WHERE p.ID = pPanelistId;
+    END IF;
+END $$
+
 -- Login of the web site, the Russian site, the XML service and the apps: the panelist row, or one row with
 -- ErrorMessage.
 DROP PROCEDURE IF EXISTS PANELISTVERIFY $$
@@ -147,11 +158,7 @@ BEGIN
     DECLARE vError VARCHAR(500);
     CALL PanelistLoginCheck(EMAIL, PASSWORD, SESSIONID, DeviceId, IP, TwitterId, FacebookId, NULL, NULL,
         AppDeviceTypeID, AppDeviceID, vId, vError);
-    IF vError IS NOT NULL THEN
-        SELECT vError AS ErrorMessage;
-    ELSE
-        SELECT p.* FROM Panelist p WHERE p.ID = vId;
-    END IF;
+    CALL PanelistLoginResult(vId, vError);
 END $$
 
 -- Web API login: the market settings first, then the panelist row or ErrorMessage.
@@ -164,11 +171,7 @@ BEGIN
     CALL PanelistLoginCheck(EMAIL, PASSWORD, SESSIONID, DeviceId, NULL, NULL, NULL, NULL, NULL,
         AppDeviceTypeID, AppDeviceID, vId, vError);
     CALL PanelistMarketSettingsGet(IFNULL(vId, 0));
-    IF vError IS NOT NULL THEN
-        SELECT vError AS ErrorMessage;
-    ELSE
-        SELECT p.* FROM Panelist p WHERE p.ID = vId;
-    END IF;
+    CALL PanelistLoginResult(vId, vError);
 END $$
 
 -- Social login of the apps: the panelist row or ErrorMessage first, then the market settings.
@@ -181,21 +184,24 @@ BEGIN
     DECLARE vError VARCHAR(500);
     CALL PanelistLoginCheck(EMAIL, PASSWORD, SESSIONID, DeviceId, NULL, NULL, NULL, SocialPlugInUserID, SocialPlugInId,
         AppDeviceTypeID, AppDeviceID, vId, vError);
-    IF vError IS NOT NULL THEN
-        SELECT vError AS ErrorMessage;
-    ELSE
-        SELECT p.* FROM Panelist p WHERE p.ID = vId;
-    END IF;
+    CALL PanelistLoginResult(vId, vError);
     CALL PanelistMarketSettingsGet(IFNULL(vId, 0));
 END $$
 
--- 1 when the session is the panelist's latest one and has not ended, else 0.
+-- Whether the session is the panelist's latest one and has not ended.
+DROP FUNCTION IF EXISTS PanelistSessionValid $$
+CREATE FUNCTION PanelistSessionValid(pPanelistId INT, pSessionId VARCHAR(200)) RETURNS TINYINT(1) READS SQL DATA
+BEGIN
+    RETURN EXISTS(SELECT 1 FROM PanelistSession s
+                  WHERE s.ID = (SELECT MAX(l.ID) FROM PanelistSession l WHERE l.PanelistId = pPanelistId)
+                    AND s.PSessionId = pSessionId AND s.SessionEnd IS NULL);
+END $$
+
+-- 1 when the session is valid (PanelistSessionValid), else 0.
 DROP PROCEDURE IF EXISTS PanelistSessionCheck $$
 CREATE PROCEDURE PanelistSessionCheck(IN PanelistID INT, IN SessionID VARCHAR(200))
 BEGIN
-    SELECT IF(EXISTS(SELECT 1 FROM PanelistSession s
-                     WHERE s.ID = (SELECT MAX(l.ID) FROM PanelistSession l WHERE l.PanelistId = PanelistID)
-                       AND s.PSessionId = SessionID AND s.SessionEnd IS NULL), 1, 0) AS IsValid;
+    SELECT IF(PanelistSessionValid(PanelistID, SessionID), 1, 0) AS IsValid;
 END $$
 
 DROP PROCEDURE IF EXISTS PanelisChangePassword $$
@@ -450,16 +456,25 @@ BEGIN
 END $$
 
 -- The surveys a panelist is invited to and has not entered yet, of live projects (points: the sample's points
--- for a complete).
+-- for a complete), as tmpAvailableSurvey.
+DROP PROCEDURE IF EXISTS PanelistAvailableSurveys $$
+CREATE PROCEDURE PanelistAvailableSurveys(IN PanelistID INT)
+BEGIN
+    DROP TEMPORARY TABLE IF EXISTS tmpAvailableSurvey;
+    CREATE TEMPORARY TABLE tmpAvailableSurvey AS
+    SELECT ps.ID, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
+        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, ps.StartDate, ps.EndDate, ps.CreatedDate
+    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
+    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
+      AND pr.IsActive = 1 AND pr.StatusID = 2;
+END $$
+
+-- Those surveys.
 DROP PROCEDURE IF EXISTS PanelistAvailableSurveyGet $$
 CREATE PROCEDURE PanelistAvailableSurveyGet(IN PanelistID INT)
 BEGIN
-    SELECT ps.ID, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
-        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, ps.CreatedDate
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
-    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
-      AND pr.IsActive = 1 AND pr.StatusID = 2
-    ORDER BY ps.ID DESC;
+    CALL PanelistAvailableSurveys(PanelistID);
+    SELECT a.ID, a.ProjectId, a.SurveyTitle, a.Points, a.SurveyLink, a.CreatedDate FROM tmpAvailableSurvey a ORDER BY a.ID DESC;
 END $$
 
 -- Every survey invitation of the panelist with its status.
@@ -498,12 +513,8 @@ END $$
 DROP PROCEDURE IF EXISTS PanelistAvailableSurveyandProfilerGet $$
 CREATE PROCEDURE PanelistAvailableSurveyandProfilerGet(IN PanelistID INT)
 BEGIN
-    SELECT ps.ID, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
-        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink, 0 AS IsProfiler
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
-    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
-      AND pr.IsActive = 1 AND pr.StatusID = 2
-    ORDER BY ps.ID DESC;
+    CALL PanelistAvailableSurveys(PanelistID);
+    SELECT a.ID, a.ProjectId, a.SurveyTitle, a.Points, a.SurveyLink, 0 AS IsProfiler FROM tmpAvailableSurvey a ORDER BY a.ID DESC;
     CALL PanelistCampaignFeatures(PanelistID);
     SELECT f.PanelistCampaignId AS ID, f.CampaignId AS ProjectId, f.CampaignName AS SurveyTitle, f.Points,
         f.CampaignURL AS SurveyLink, 1 AS IsProfiler
@@ -529,13 +540,9 @@ BEGIN
     IF IFNULL(NotificationID, '') <> '' THEN
         CALL PanelistAppDeviceSave(PanelistID, AppDeviceTypeID, NULL, NotificationID);
     END IF;
-    SELECT ps.ID AS Id, ps.ProjectId, pr.ProjectName AS SurveyTitle, IFNULL(s.CompletesPointsSample, 0) AS Points,
-        COALESCE(ps.PanelStationUrl, ps.SurveyUrl) AS SurveyLink,
-        ps.StartDate AS StartTime, ps.EndDate, ps.CreatedDate
-    FROM PanelistSurvey ps JOIN Project pr ON pr.ID = ps.ProjectId LEFT JOIN ProjectSample s ON s.ID = ps.SampleId
-    WHERE ps.PanelistId = PanelistID AND ps.PanelistSurveyStatus = 1 AND ps.IsActive = 1 AND ps.IsTest = 0
-      AND pr.IsActive = 1 AND pr.StatusID = 2
-    ORDER BY ps.ID DESC;
+    CALL PanelistAvailableSurveys(PanelistID);
+    SELECT a.ID AS Id, a.ProjectId, a.SurveyTitle, a.Points, a.SurveyLink, a.StartDate AS StartTime, a.EndDate, a.CreatedDate
+    FROM tmpAvailableSurvey a ORDER BY a.ID DESC;
 END $$
 
 -- The rewards catalogue of the panelist's market (items without a market count for every market).

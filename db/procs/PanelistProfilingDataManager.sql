@@ -181,9 +181,7 @@ DROP PROCEDURE IF EXISTS PanelistProfileDataSaveWebAPI $$
 CREATE PROCEDURE PanelistProfileDataSaveWebAPI(IN PanelistId INT, IN PanelistCampaignId INT, IN CampaignId INT,
     IN SessionId VARCHAR(200), IN PanelistProfilingData LONGTEXT, OUT Result INT)
 BEGIN
-    IF IFNULL(SessionId, '') <> '' AND NOT EXISTS(
-        SELECT 1 FROM PanelistSession s WHERE s.ID = (SELECT MAX(l.ID) FROM PanelistSession l WHERE l.PanelistId = PanelistId)
-          AND s.PSessionId = SessionId AND s.SessionEnd IS NULL) THEN
+    IF IFNULL(SessionId, '') <> '' AND NOT PanelistSessionValid(PanelistId, SessionId) THEN
         SET Result = -1;
     ELSE
         CALL PanelistCampaignAnswersSave(PanelistId, PanelistCampaignId, CampaignId, PanelistProfilingData, 'WebAPI', Result);
