@@ -397,16 +397,23 @@ BEGIN
     DEALLOCATE PREPARE stmt;
 END $$
 
+-- The panelists a reminder goes to: the distinct ids of the first column of the table type, as tmpReminder.
+DROP PROCEDURE IF EXISTS ReminderPanelistsRead $$
+CREATE PROCEDURE ReminderPanelistsRead(IN PanelistSurveyType LONGTEXT)
+BEGIN
+    DROP TEMPORARY TABLE IF EXISTS tmpReminder;
+    CREATE TEMPORARY TABLE tmpReminder AS
+        SELECT DISTINCT t.PanelistID FROM JSON_TABLE(IFNULL(PanelistSurveyType, '[]'), '$[*]' COLUMNS(PanelistID INT PATH '$[0]')) AS t
+        WHERE t.PanelistID IS NOT NULL;
+END $$
+
 -- A reminder sent: the panelists (table type, PanelistID first) of the sample, or of the project's
 -- samples when SampleId is 0, are recorded against a new reminder and their reminder count goes up.
 DROP PROCEDURE IF EXISTS ReminderPanelistSave $$
 CREATE PROCEDURE ReminderPanelistSave(IN PanelistSurveyType LONGTEXT, IN ProjectId INT, IN SampleId INT)
 BEGIN
     DECLARE rid INT;
-    DROP TEMPORARY TABLE IF EXISTS tmpReminder;
-    CREATE TEMPORARY TABLE tmpReminder AS
-        SELECT DISTINCT t.PanelistID FROM JSON_TABLE(IFNULL(PanelistSurveyType, '[]'), '$[*]' COLUMNS(PanelistID INT PATH '$[0]')) AS t
-        WHERE t.PanelistID IS NOT NULL;
+    CALL ReminderPanelistsRead(PanelistSurveyType);
     INSERT INTO SampleReminder (ProjectID, SampleID, PanelistCount, CreatedDate)
     SELECT IFNULL(ProjectId, 0), IFNULL(SampleId, 0), COUNT(*), NOW() FROM tmpReminder;
     SET rid = LAST_INSERT_ID();
@@ -452,10 +459,7 @@ DROP PROCEDURE IF EXISTS SendOutReminderPanelistSave $$
 CREATE PROCEDURE SendOutReminderPanelistSave(IN PanelistSurveyType LONGTEXT, IN CampaignID INT, IN SendOutID INT)
 BEGIN
     DECLARE rid INT;
-    DROP TEMPORARY TABLE IF EXISTS tmpReminder;
-    CREATE TEMPORARY TABLE tmpReminder AS
-        SELECT DISTINCT t.PanelistID FROM JSON_TABLE(IFNULL(PanelistSurveyType, '[]'), '$[*]' COLUMNS(PanelistID INT PATH '$[0]')) AS t
-        WHERE t.PanelistID IS NOT NULL;
+    CALL ReminderPanelistsRead(PanelistSurveyType);
     INSERT INTO SendOutReminder (CampaignID, SendOutID, PanelistCount, CreatedDate)
     SELECT IFNULL(CampaignID, 0), IFNULL(SendOutID, 0), COUNT(*), NOW() FROM tmpReminder;
     SET rid = LAST_INSERT_ID();
