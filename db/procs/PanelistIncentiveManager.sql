@@ -3,11 +3,12 @@
 -- balance is earned minus spent; redeeming needs a balance of at least the market's IncentiveThreshold.
 DELIMITER $$
 
-DROP PROCEDURE IF EXISTS PanelistPointBalance $$
-CREATE PROCEDURE PanelistPointBalance(IN pPanelistId INT, OUT pBalance INT)
+-- The balance (the sweepstakes' tickets are paid from it too).
+DROP FUNCTION IF EXISTS PanelistPointBalance $$
+CREATE FUNCTION PanelistPointBalance(pPanelistId INT) RETURNS INT READS SQL DATA
 BEGIN
-    SELECT IFNULL(SUM(IF(i.IsRedemption = 0, i.Points, -i.Points)), 0) INTO pBalance
-    FROM PanelistIncentive i WHERE i.PanelistId = pPanelistId AND i.IsActive = 1;
+    RETURN (SELECT IFNULL(SUM(IF(i.IsRedemption = 0, i.Points, -i.Points)), 0)
+            FROM PanelistIncentive i WHERE i.PanelistId = pPanelistId AND i.IsActive = 1);
 END $$
 
 -- Why a redemption of pPoints (or, when 0, the catalogue item's points) cannot be made, NULL when it can.
@@ -24,7 +25,7 @@ BEGIN
     END IF;
     SELECT p.IsMobileNumberVerified, IFNULL(m.IncentiveThreshold, 0) INTO vVerified, vThreshold
     FROM Panelist p LEFT JOIN Market m ON m.ID = p.MarketId WHERE p.ID = pPanelistId;
-    CALL PanelistPointBalance(pPanelistId, vBalance);
+    SET vBalance = PanelistPointBalance(pPanelistId);
     IF vVerified IS NULL THEN
         SET pError = 'Panelist not found.';
     ELSEIF pPoints <= 0 THEN
@@ -118,7 +119,7 @@ BEGIN
     DECLARE vBalance INT;
     DECLARE vResult INT DEFAULT 0;
     DECLARE vMessage VARCHAR(200);
-    CALL PanelistPointBalance(PanelistId, vBalance);
+    SET vBalance = PanelistPointBalance(PanelistId);
     IF IFNULL(Points, 0) <= 0 THEN
         SET vMessage = 'Please choose the points to spend.';
     ELSEIF vBalance < Points THEN

@@ -2,7 +2,7 @@
 -- A draw (SweepStakes) is open in markets (DrawMarketGroup) where sweepstakes are enabled (SweepStakesMarkets, with
 -- the points a ticket costs there) and has prizes (DrawPrizeGroup, PrizeTypeID = the place). A ticket is bought for a
 -- draw in a market: its points are spent as one PanelistIncentive row (IsRedemption 1, Source 'SweepStakes'); the
--- balance is earned minus spent, as PanelistIncentiveManager keeps it, and must reach the draw's Threshold.
+-- balance (PanelistPointBalance in PanelistIncentiveManager.sql: earned minus spent) must reach the draw's Threshold.
 -- Drawing picks Prizes winners (or one a prize) at random among the draw's tickets, one prize a panelist; a recurring
 -- draw (DrawFrequency with an interval) is then followed by the next one of its series (ParentDrawId = the first).
 -- Draw status (DrawStatus): 1 Open, 2 Postponed, 3 Drawn. Ticket status (TicketStatus): 1 Active, 2 Won, 3 Not won,
@@ -24,14 +24,6 @@ BEGIN
     RETURN (SELECT IF(COUNT(DISTINCT x.Region) = 1, MIN(x.Region), 'Global')
             FROM (SELECT SweepStakesMarketRegion(g.MarketID) AS Region FROM DrawMarketGroup g
                   WHERE g.DrawID = pDrawId AND g.IsActive = 1) x);
-END $$
-
--- A panelist's points balance: earned minus spent.
-DROP FUNCTION IF EXISTS SweepStakesPointBalance $$
-CREATE FUNCTION SweepStakesPointBalance(pPanelistId INT) RETURNS INT READS SQL DATA
-BEGIN
-    RETURN (SELECT IFNULL(SUM(IF(i.IsRedemption = 0, i.Points, -i.Points)), 0)
-            FROM PanelistIncentive i WHERE i.PanelistId = pPanelistId AND i.IsActive = 1);
 END $$
 
 -- Derived Get (SweepStakesedit sends DrawId): the live draws unless IsActive is asked for. MarketId is the market
@@ -348,7 +340,7 @@ BEGIN
         SELECT 'Panelist not found.' AS ErrorMessage;
     ELSE
         SELECT g.ID AS DrawMarketGroupID, s.ID AS DrawId, s.DrawName, s.DrawDate, s.Threshold, sm.Points AS TicketValue,
-            SweepStakesPointBalance(PanelistID) AS AvailablePoints
+            PanelistPointBalance(PanelistID) AS AvailablePoints
         FROM DrawMarketGroup g
         JOIN SweepStakes s ON s.ID = g.DrawID
         JOIN SweepStakesMarkets sm ON sm.MarketId = g.MarketID
@@ -409,7 +401,7 @@ BEGIN
     JOIN SweepStakesMarkets sm ON sm.MarketId = g.MarketID
     WHERE g.ID = DrawMarketGroupID AND g.IsActive = 1 AND s.IsActive = 1 AND s.DrawStatusId IN (1, 2) AND sm.IsEnabled = 1
       AND (s.DrawDate IS NULL OR s.DrawDate > NOW());
-    SET vBalance = SweepStakesPointBalance(PanelistID);
+    SET vBalance = PanelistPointBalance(PanelistID);
     SET vCost = IFNULL(NumberOfTickets, 0) * IFNULL(vTicketValue, 0);
     IF vMarketId IS NULL THEN
         SET vError = 'Panelist not found.';
