@@ -140,8 +140,9 @@ INSERT INTO TermsandConditions (ID, Title, Description, CreatedDate) VALUES
     (1, 'Standard terms', 'Prices are valid for 30 days from the date of the bid. Invoicing on completion of fieldwork.', NOW()),
     (2, 'Tracker terms', 'Prices are valid for the agreed waves. Invoicing at the end of each wave.', NOW());
 
--- panelists: panelist statuses, cities by postal code, specialties of external panelists, the portal address and
--- site links (TandCLink, PPLink), the ISD codes of the starting countries
+-- panelists: panelist statuses, cities by postal code, specialties of external panelists, the site links
+-- (TandCLink, PPLink), the ISD codes of the starting countries (the portal address, PortalUrl, is the
+-- projects' PortalURL row: keys match in any case)
 INSERT INTO PanelistStatus (ID, StatusName) VALUES (1, 'Registered'), (2, 'Active'), (3, 'Unsubscribed'), (4, 'Inactive');
 INSERT INTO City (CountryCode, CityName, Zip) VALUES
     ('IN', 'New Delhi', 110001), ('IN', 'Mumbai', 400001), ('IN', 'Bengaluru', 560001), ('IN', 'Chennai', 600001),
@@ -153,7 +154,6 @@ INSERT INTO Specialty (ID, SpecialtyName) VALUES (1, 'Cardiology'), (2, 'Oncolog
 INSERT INTO SubSpecialty (SpecialtyId, SubSpecialtyName) VALUES
     (1, 'Interventional Cardiology'), (1, 'Electrophysiology'), (2, 'Medical Oncology'), (2, 'Radiation Oncology'),
     (3, 'Family Medicine');
-INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES ('PortalUrl', 'http://127.0.0.1:8080');
 INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES ('TandCLink', 'http://127.0.0.1:8080/TermsAndConditions.aspx'),
     ('PPLink', 'http://127.0.0.1:8080/PrivacyPolicy.aspx');
 UPDATE Country SET ISDCode = CASE CountryCode WHEN 'GB' THEN '+44' WHEN 'IN' THEN '+91' WHEN 'US' THEN '+1'
