@@ -32,7 +32,7 @@ namespace PMSBL.Tests
             Assert.Equal(name, client.ClientName);
             client.ClientName = name + " renamed";
             Assert.Equal(id, manager.ClientAdd(client));
-            Assert.Equal(client.ClientName, manager.ClientGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }).Single().ClientName);
+            Assert.Equal(client.ClientName, manager.ClientGet(Filter("ID", id)).Single().ClientName);
             Assert.Equal(new[] { id.ToString() + ":" + client.ClientName }, manager.GetSeedValue(marketId).Select(p => p.Key + ":" + p.Value));
             Assert.Contains(manager.ClientIDNameBind(), p => p.Key == id.ToString());
             Assert.Contains(manager.ClientBindGrid().Select(), r => Convert.ToInt32(r["ID"]) == id && r["MarketName"].ToString() == marketName);

@@ -34,7 +34,7 @@ namespace PMSBL.Tests
             Assert.Equal("Germany", saved.Country.CountryName);
             Assert.Equal(market.HelpDeskEmailId, saved.HelpDeskEmailId);
             Assert.Contains(manager.MarketGet(), m => m.ID == market.ID && m.Country.ID == 4);
-            Assert.Contains(manager.MarketGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("CountryID", 4) }), m => m.ID == market.ID);
+            Assert.Contains(manager.MarketGet(Filter("CountryID", 4)), m => m.ID == market.ID);
             Assert.Contains(new CountryManager().GetCountry(), c => c.ID == 4 && c.CountryName == "Germany");
         }
 
@@ -89,7 +89,7 @@ namespace PMSBL.Tests
         {
             LanguageManager languages = new LanguageManager();
             Assert.Contains(languages.GetLanguage(), l => l.LanguageName == "Hindi");
-            Assert.Equal("hi-IN", languages.GetLanguage(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", 2) }).Single().LanguageCulture);
+            Assert.Equal("hi-IN", languages.GetLanguage(Filter("ID", 2)).Single().LanguageCulture);
             Assert.Equal(new[] { "English:en-GB", "Hindi:hi-IN" }, languages.GetLanguageCultureByMarketId(2).Select(p => p.Key + ":" + p.Value));
             Assert.Equal(new[] { "English:1", "Hindi:2" }, languages.GetLanguageByMarketId(2).Select(p => p.Key + ":" + p.Value));
             Assert.Equal(2, languages.GetLanguageByMarketIdPS(2).Rows.Count);
@@ -104,7 +104,7 @@ namespace PMSBL.Tests
 
             MarketLanguageManager marketLanguages = new MarketLanguageManager();
             Assert.Contains(marketLanguages.GetLanguage(), ml => ml.MarketId == 3 && ml.LanguageId == 3);
-            Assert.Equal(new[] { 1, 2 }, marketLanguages.GetLanguage(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("MarketId", 2) }).Select(ml => ml.LanguageId));
+            Assert.Equal(new[] { 1, 2 }, marketLanguages.GetLanguage(Filter("MarketId", 2)).Select(ml => ml.LanguageId));
             Assert.Contains(marketLanguages.LanguageByMarketGet().Select(), r => r["MarketName"].ToString() == "India" && r["LanguageName"].ToString() == "Hindi");
             Assert.Equal(2, marketLanguages.GetLanguageByMarket(2).Rows.Count);
         }

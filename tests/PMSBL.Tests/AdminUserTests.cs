@@ -25,19 +25,12 @@ namespace PMSBL.Tests
             return role;
         }
 
-        static User NewUser(UserManager manager, int roleId, int groupId)
-        {
-            string email = Unique("user") + "@pms.local";
-            Assert.True(manager.SaveUser(new User { FirstName = "Test", LastName = Unique("User"), Email = email, Password = "Secret1", RoleID = roleId, GroupId = groupId, IsActive = true }));
-            return manager.UsersGet(email).Single();
-        }
-
         [Fact]
         public void UserLogsInOnlyWithTheRightPassword()
         {
             Role role = NewRole("1");
             UserManager manager = new UserManager();
-            User user = NewUser(manager, role.ID, 1);
+            User user = NewUser(1, role.ID);
             User loggedIn = manager.UserGetByIdPassword(user.Email, "Secret1").Single();
             Assert.Equal(user.ID, loggedIn.ID);
             Assert.Equal(role.RoleName, loggedIn.RoleName);
@@ -66,7 +59,7 @@ namespace PMSBL.Tests
         public void ExpiredPasswordIsReplacedByANewOne()
         {
             UserManager manager = new UserManager();
-            User user = NewUser(manager, 0, 0);
+            User user = NewUser();
             Assert.True(manager.CheckPassword(user.ID, "Secret1"));
             Assert.False(manager.CheckPassword(user.ID, "Other"));
 
@@ -80,8 +73,8 @@ namespace PMSBL.Tests
         public void BidExecutivesAreTheUsersOfTheRfpGroups()
         {
             UserManager manager = new UserManager();
-            User executive = NewUser(manager, 0, 3);
-            User other = NewUser(manager, 0, 2);
+            User executive = NewUser(3);
+            User other = NewUser(2);
             Assert.Contains(manager.FillbidexecutivenamefromDB(), u => u.ID == executive.ID);
             Assert.DoesNotContain(manager.FillbidexecutivenamefromDB(), u => u.ID == other.ID);
             Assert.Contains(manager.FillbidexecutiveByGroupname().Select(), r => Convert.ToInt32(r["ID"]) == executive.ID && r["GroupName"].ToString() == "Bid Team");

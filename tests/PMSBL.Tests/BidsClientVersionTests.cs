@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -42,22 +43,11 @@ namespace PMSBL.Tests
             File.WriteAllText(path, html.ToString());
         }
 
-        /// <summary>
-        /// The mail server keeps messages in a Maildir, whose folders it makes only when the Maildir itself is missing.
-        /// </summary>
-        static void MakeMaildir()
-        {
-            foreach (string folder in new[] { "tmp", "new", "cur" })
-            {
-                Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["MailDir"], folder));
-            }
-        }
-
         /// <summary>The HTML bodies of the messages in the Maildir with this subject.</summary>
         static List<string> MailBodies(string subject)
         {
             List<string> bodies = new List<string>();
-            foreach (string file in Directory.GetFiles(Path.Combine(ConfigurationManager.AppSettings["MailDir"], "new")))
+            foreach (string file in Directory.GetFiles(MailDir("new")))
             {
                 string text = File.ReadAllText(file);
                 if (!text.Contains(subject))
@@ -83,7 +73,7 @@ namespace PMSBL.Tests
         public void ClientVersionReturnsTheBidAndItsTypeOfStudy()
         {
             BidManager manager = new BidManager();
-            Bid bid = BidsTests.NewBid(BidsTests.NewName("Client version"), 2);
+            Bid bid = BidsTests.NewBid(Unique("Client version "), 2);
             int revision = 0;
             int id = BidsTests.NewBidId(manager, bid, ref revision);
             manager.saveBidVendorDataCollectionCosts(bid, BidsTests.Template(), null, false, true, false, ref revision);
@@ -106,11 +96,11 @@ namespace PMSBL.Tests
         [Fact]
         public void HealthSightRfpIsImportedAndItsClientVersionMailed()
         {
-            MakeMaildir();
+            MailDir("new");
             BidManager manager = new BidManager();
             int revision = 0;
-            int id = BidsTests.NewBidId(manager, BidsTests.NewBid(BidsTests.NewName("HS base")), ref revision);
-            string name = BidsTests.NewName("HS import");
+            int id = BidsTests.NewBidId(manager, BidsTests.NewBid(Unique("HS base ")), ref revision);
+            string name = Unique("HS import ");
             string creator = "hs-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@pms.local";
             BidDetails hs = new BidDetails
             {
@@ -150,7 +140,7 @@ namespace PMSBL.Tests
             Assert.Contains("Grand total 4250", bodies[0]);
             Assert.Contains("href=\"http://127.0.0.1:8080/images/download.jpg\"", bodies[0]);
             Assert.DoesNotContain("logoBA.gif", bodies[0]);
-            Assert.Contains(Directory.GetFiles(Path.Combine(ConfigurationManager.AppSettings["MailDir"], "new")),
+            Assert.Contains(Directory.GetFiles(MailDir("new")),
                 f => File.ReadAllText(f).Contains(name) && File.ReadAllText(f).Contains(creator));
 
             Assert.True(manager.SaveHSbidfile(id.ToString(), "hs-rfp.xlsx"));

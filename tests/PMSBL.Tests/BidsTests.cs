@@ -11,8 +11,6 @@ namespace PMSBL.Tests
 {
     public class BidsTests
     {
-        internal static string NewName(string prefix) => Unique(prefix + " ");
-
         internal static Bid NewBid(string name, int typeOfStudy = 2)
         {
             return new Bid
@@ -20,15 +18,6 @@ namespace PMSBL.Tests
                 OppurtunityName = name, AccountEntityID = 7, MethodologyID = "1,2", TypeOfStudyID = typeOfStudy,
                 RfpDescription = "Tracking study", CurrencyID = 1, ClientName = "Client of " + name, CreatedBy = 3, ShowGrandTotal = true
             };
-        }
-
-        /// <summary>A new user of the Bid Team group (UserGroups.IsRFP), which makes the user a bid executive.</summary>
-        internal static User NewUser(int groupId = 3)
-        {
-            string name = "Exec" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            UserManager users = new UserManager();
-            Assert.True(users.SaveUser(new User { FirstName = name, LastName = "Bids", Email = name + "@pms.local", GroupId = groupId, IsActive = true }));
-            return users.UsersGet(name + "@pms.local").Single();
         }
 
         /// <summary>A new bid saved by its first step; returns its id and sets its BidID.</summary>
@@ -56,8 +45,8 @@ namespace PMSBL.Tests
         public void BidSavedInStepsKeepsOneIdAndCountsItsRevisions()
         {
             BidManager manager = new BidManager();
-            Bid bid = NewBid(NewName("Steps"));
-            User executive = NewUser(), shared = NewUser(1);
+            Bid bid = NewBid(Unique("Steps "));
+            User executive = NewUser(3), shared = NewUser(1); // group 3, the Bid Team (UserGroups.IsRFP): a bid executive
             bid.BidExecutiveID = executive.ID;
             bid.AllowAccessTo = shared.ID + ",99999";
             int revision = 0;
@@ -109,8 +98,8 @@ namespace PMSBL.Tests
         public void SampleOnlyBidCreatesItsRfp()
         {
             BidManager manager = new BidManager();
-            Bid bid = NewBid(NewName("Sample only"), 1);
-            User executive = NewUser();
+            Bid bid = NewBid(Unique("Sample only "), 1);
+            User executive = NewUser(3);
             bid.BidExecutiveID = executive.ID;
             int revision = 0;
             int id = NewBidId(manager, bid, ref revision);
@@ -125,7 +114,7 @@ namespace PMSBL.Tests
             Assert.Equal(id, Convert.ToInt32(rfp.Rows[0]["BidID"]));
             Assert.Equal(bid.OppurtunityName, rfp.Rows[0]["OppurtunityName"]);
             Assert.Equal("Submitted", rfp.Rows[0]["BidStatus"]);
-            Assert.Equal(executive.FirstName + " Bids", rfp.Rows[0]["BidExecutiveName"]);
+            Assert.Equal(executive.FirstName + " Tester", rfp.Rows[0]["BidExecutiveName"]);
             Assert.Single(manager.GetBidDetails(id).Tables[5].Rows);
         }
 
@@ -134,7 +123,7 @@ namespace PMSBL.Tests
         {
             BidManager manager = new BidManager();
             int revision = 0;
-            int id = NewBidId(manager, NewBid(NewName("Access")), ref revision);
+            int id = NewBidId(manager, NewBid(Unique("Access ")), ref revision);
             Assert.True(manager.UpdateAllowAccessForBid(id, "5,9"));
             Assert.Equal("5,9", manager.GetBidAccessDetails(id));
             Bid checkedBid = manager.ChkBidAccess(5).Single(b => b.BidID == id);
@@ -146,7 +135,7 @@ namespace PMSBL.Tests
         public void BidIsDeletedReopenedAndFollowedUp()
         {
             BidManager manager = new BidManager();
-            Bid bid = NewBid(NewName("Status"), 1);
+            Bid bid = NewBid(Unique("Status "), 1);
             int revision = 0;
             int id = NewBidId(manager, bid, ref revision);
             List<string> notify = new List<string>();
@@ -169,10 +158,10 @@ namespace PMSBL.Tests
         public void DashboardSearchFindsBids()
         {
             BidManager manager = new BidManager();
-            string name = NewName("Dashboard");
+            string name = Unique("Dashboard ");
             int revision = 0;
             Bid bid = NewBid(name);
-            User executive = NewUser();
+            User executive = NewUser(3);
             bid.BidExecutiveID = executive.ID;
             int id = NewBidId(manager, bid, ref revision);
             manager.UpdateAllowAccessForBid(id, "41,42");
@@ -184,14 +173,13 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { id }, search(new object[] { "@OppurtunityName", name, "@BidExecutiveID", executive.ID, "@BidStatusID", 1, "@UserID", 42 }));
             Assert.Empty(search(new object[] { "@OppurtunityName", name, "@UserID", 43 }));
             Assert.Empty(search(new object[] { "@OppurtunityName", name, "@BidStatusID", 2 }));
-            Assert.Equal(executive.FirstName + " Bids", new DashBoardManager().GetSearchList(new List<KeyValuePair<string, object>> {
-                new KeyValuePair<string, object>("@BidID", id) }).Rows[0]["BidExecutiveName"]);
+            Assert.Equal(executive.FirstName + " Tester", new DashBoardManager().GetSearchList(Filter("@BidID", id)).Rows[0]["BidExecutiveName"]);
         }
 
         [Fact]
         public void RfpFormIsFilledFromTheAccountAndTheExecutives()
         {
-            string parent = NewName("Parent");
+            string parent = Unique("Parent ");
             DataSet client = new AccountEntityManager().SaveRfpClient(new AccountEntityRequest { OriginParentName = parent, Region = "APAC",
                 ClientName = "Office client", OfficeLocation = "Mumbai", City = "Mumbai", EmailId = "client@pms.local", CreatedBy = "3" });
             int account = Convert.ToInt32(client.Tables[0].Rows[0]["AccountEntityID"]);
@@ -204,25 +192,25 @@ namespace PMSBL.Tests
 
             BidManager manager = new BidManager();
             int revision = 0;
-            Bid older = NewBid(NewName("Older"));
+            Bid older = NewBid(Unique("Older "));
             older.AccountEntityID = account;
             NewBidId(manager, older, ref revision);
-            Bid latest = NewBid(NewName("Latest"));
+            Bid latest = NewBid(Unique("Latest "));
             latest.AccountEntityID = account;
-            User executive = NewUser();
+            User executive = NewUser(3);
             latest.BidExecutiveID = executive.ID;
             latest.OfficeLocation = 6;
             revision = 0;
             NewBidId(manager, latest, ref revision);
             filled = rfp.autofillbasedonaccountentity(account).Rows[0];
             Assert.Equal(latest.ClientName, filled["ClientName"]);
-            Assert.Equal(executive.FirstName + " Bids", filled["BidExecutiveName"]);
+            Assert.Equal(executive.FirstName + " Tester", filled["BidExecutiveName"]);
             Assert.Equal(6, Convert.ToInt32(filled["OfficeLocation"]));
             Assert.Empty(rfp.autofillbasedonaccountentity(int.MaxValue).Rows);
 
             Assert.Contains(rfp.FillbidexecutivenamefromDB().Rows.Cast<DataRow>(), r => (string)r["Email"] == executive.Email);
             BidExecutive listed = new BidExecutiveManager().GetExecutiveList().Single(e => e.ID == executive.ID);
-            Assert.Equal(executive.FirstName + " Bids", listed.Name);
+            Assert.Equal(executive.FirstName + " Tester", listed.Name);
             Assert.Equal(executive.Email, listed.Email);
             Assert.DoesNotContain(new BidExecutiveManager().GetExecutiveList(), e => e.ID == NewUser(1).ID);
         }
@@ -234,12 +222,12 @@ namespace PMSBL.Tests
             RfpReport before = new RfpReportManager().getreport(now.Year, now.Month);
             BidManager manager = new BidManager();
             int revision = 0;
-            Bid submitted = NewBid(NewName("Report"), 1);
+            Bid submitted = NewBid(Unique("Report "), 1);
             NewBidId(manager, submitted, ref revision);
             List<string> notify = new List<string>();
             manager.SaveSampleOnlyBidFinalDetails(submitted, null, false, false, ref revision, ref notify);
             revision = 0;
-            NewBidId(manager, NewBid(NewName("Report")), ref revision);
+            NewBidId(manager, NewBid(Unique("Report ")), ref revision);
 
             RfpReport after = new RfpReportManager().getreport(now.Year, now.Month);
             Assert.Equal(before.TotalBids + 2, after.TotalBids);

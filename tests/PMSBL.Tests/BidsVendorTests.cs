@@ -19,16 +19,11 @@ namespace PMSBL.Tests
             return Convert.ToInt32(manager.SearchVendorDetails(name).Rows[0]["ID"]);
         }
 
-        static List<string> Column(DataTable table, string column)
-        {
-            return table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[column])).ToList();
-        }
-
         [Fact]
         public void VendorsAreSavedFoundAndDeleted()
         {
             VendorManager manager = new VendorManager();
-            string name = BidsTests.NewName("Vendor");
+            string name = Unique("Vendor ");
             Assert.True(manager.SaveVendor(new Vendor { VendorName = name, IsActive = true, CreatedBy = 3 }));
             Vendor saved = manager.VendorGet().Single(v => v.VendorName == name);
             Assert.True(saved.IsActive);
@@ -37,7 +32,7 @@ namespace PMSBL.Tests
             Assert.True(manager.SaveVendor(saved));
             Assert.Contains(new KeyValuePair<string, string>(saved.ID.ToString(), name + " Ltd"), manager.GetSeedValue());
             // A new manager searches through GetVendor, one that has saved through VendorGet.
-            List<KeyValuePair<string, object>> byName = new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("@VendorName", name) };
+            List<KeyValuePair<string, object>> byName = Filter("@VendorName", name);
             Assert.Equal(saved.ID, new VendorManager().VendorSearchByName(byName).Single().ID);
             Assert.Equal(saved.ID, manager.VendorSearchByName(byName).Single().ID);
 
@@ -52,7 +47,7 @@ namespace PMSBL.Tests
         public void PartnersUtmListsAndTheProjectCheck()
         {
             VendorManager manager = new VendorManager();
-            string name = BidsTests.NewName("Partner");
+            string name = Unique("Partner ");
             manager.SaveVendor(new Vendor { VendorName = name, IsActive = true });
             int vendorId = manager.VendorGet().Single(v => v.VendorName == name).ID;
             int projectId = NewProject().ID;
@@ -77,7 +72,7 @@ namespace PMSBL.Tests
             Func<string, int> count = status => Convert.ToInt32(manager.GetVendorCount().Rows.Cast<DataRow>()
                 .Single(r => (string)r["VendorStatus"] == status)["VendorCount"]);
             int evaluating = count("Under Evaluation");
-            string name = BidsTests.NewName("Register");
+            string name = Unique("Register ");
             int id = Register(manager, name, "India,Germany", "Under Evaluation");
             Assert.Equal("Vendor already exists", manager.InsertVendorDetails(name, "", 1, "Active", "", "", "", "", "", "", "", 3));
             Assert.Equal(evaluating + 1, count("Under Evaluation"));
@@ -117,8 +112,8 @@ namespace PMSBL.Tests
         public void VendorsAreRatedOnProjects()
         {
             VendorMangementManager manager = new VendorMangementManager();
-            int first = Register(manager, BidsTests.NewName("Rated"));
-            int second = Register(manager, BidsTests.NewName("Rated"));
+            int first = Register(manager, Unique("Rated "));
+            int second = Register(manager, Unique("Rated "));
             int projectId = NewProject().ID, otherProject = NewProject().ID;
             opBAL closure = new opBAL();
             closure.insertVcost(0, projectId, first, 2, "USD", 10, 20, 3, DateTime.Now);

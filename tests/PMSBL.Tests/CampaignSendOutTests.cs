@@ -32,22 +32,14 @@ namespace PMSBL.Tests
                 .Select(q => new PanelistProfilingData { PanelistId = panelistId, QuestionId = (short)q, Answer = "1" }).ToList()));
         }
 
-        internal static DataTable Ids(params int[] ids)
-        {
-            var table = new DataTable();
-            table.Columns.Add("ID", typeof(int));
-            foreach (int id in ids) table.Rows.Add(id);
-            return table;
-        }
-
         [Fact]
         public void SendOutPicksPanelistsRecordsResultsAndOpens()
         {
-            string tag = CampaignTests.NewName("Send");
-            int market = CampaignTests.NewMarket();
+            string tag = Unique("Send-");
+            int market = NewMarket().ID;
             int[] questions = NewQuestions(2);
-            int recruitment = CampaignTests.NewCampaign(tag + "-rec", market, 1);
-            int pe = CampaignTests.NewCampaign(tag + "-pe", market, 5, 0, 0, questions);
+            int recruitment = NewCampaign(tag + "-rec", market, 1);
+            int pe = NewCampaign(tag + "-pe", market, 5, 0, 0, questions);
             int p1 = Register(recruitment, tag + "-1").Panalist.ID;
             int p2 = Register(recruitment, tag + "-2").Panalist.ID;
             int p3 = Register(recruitment, tag + "-3").Panalist.ID;
@@ -97,8 +89,7 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { p1, p2 }, manager.PanelistIDBySendOut(adhoc).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["PanelistID"])));
 
             // The outbound link of the mail leads to the landing page (mode 1) as p1.
-            List<KeyValuePair<string, string>> landing = new CampaignManager().SurveyPageLoad(new List<KeyValuePair<string, object>>
-                { new KeyValuePair<string, object>("@PanelistCampaignId", ours[p1]) }, 1);
+            List<KeyValuePair<string, string>> landing = new CampaignManager().SurveyPageLoad(Filter("@PanelistCampaignId", ours[p1]), 1);
             Assert.Equal(p1.ToString(), landing.Single(p => p.Key == "PanelistId").Value);
             Assert.Equal(pe.ToString(), landing.Single(p => p.Key == "CampaignId").Value);
 
@@ -118,11 +109,11 @@ namespace PMSBL.Tests
         [Fact]
         public void PanelistPortalListsShowProgress()
         {
-            string tag = CampaignTests.NewName("Portal");
-            int market = CampaignTests.NewMarket();
+            string tag = Unique("Portal-");
+            int market = NewMarket().ID;
             int[] questions = NewQuestions(3);
-            int recruitment = CampaignTests.NewCampaign(tag + "-rec", market, 1);
-            int pe = CampaignTests.NewCampaign(tag + "-pe", market, 5, 0, 0, questions);
+            int recruitment = NewCampaign(tag + "-rec", market, 1);
+            int pe = NewCampaign(tag + "-pe", market, 5, 0, 0, questions);
             var campaigns = new CampaignManager();
             Assert.True(campaigns.CampaignStatusSave(pe, 2, 1));
             MobileAPIRegistration registration = Register(recruitment, tag);
@@ -150,8 +141,7 @@ namespace PMSBL.Tests
             Assert.All(names, p => Assert.Equal(tag + "-rec", p.Value));
 
             // Portal links to a panelist campaign open the landing page in mode 3.
-            List<KeyValuePair<string, string>> landing = campaigns.SurveyPageLoad(new List<KeyValuePair<string, object>>
-                { new KeyValuePair<string, object>("@PanelistCampaignId", registration.PanelistCampaignID) }, 3);
+            List<KeyValuePair<string, string>> landing = campaigns.SurveyPageLoad(Filter("@PanelistCampaignId", registration.PanelistCampaignID), 3);
             Assert.Equal(panelist.ToString(), landing.Single(p => p.Key == "PanelistId").Value);
             Assert.Equal(recruitment.ToString(), landing.Single(p => p.Key == "CampaignId").Value);
 
@@ -168,9 +158,9 @@ namespace PMSBL.Tests
         [Fact]
         public void PopUpProfilerIsListedCountedAndClosedByTheScheduler()
         {
-            string tag = CampaignTests.NewName("Popup");
-            int market = CampaignTests.NewMarket();
-            int popup = CampaignTests.NewCampaign(tag, market, 6, 0, 0, NewQuestions(2));
+            string tag = Unique("Popup-");
+            int market = NewMarket().ID;
+            int popup = NewCampaign(tag, market, 6, 0, 0, NewQuestions(2));
             var campaigns = new CampaignManager();
             Assert.True(campaigns.CampaignStatusSave(popup, 2, 1, true));
             Assert.Contains(campaigns.ActivePopupProfiler(market.ToString()).Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ID"]) == popup);

@@ -5,48 +5,16 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
     public class CampaignTests
     {
-        internal static string NewName(string prefix) => TestData.Unique(prefix + "-");
-
-        /// <summary>A new market (MarketManager); returns its id.</summary>
-        internal static int NewMarket() => TestData.NewMarket().ID;
-
-        /// <summary>A campaign saved as the pages do: basic columns with the questionnaire, then the
-        /// full save of the settings, UTM tags included (links, status and XML have their own saves).</summary>
-        internal static int NewCampaign(string name, int marketId, byte typeId, short leads = 0, decimal cpa = 0,
-            params int[] questionIds)
-        {
-            var manager = new CampaignManager();
-            var campaign = new Campaign
-            {
-                CampaignName = name, CampaignDescription = "About " + name, MarketId = marketId, CampaignTypeId = typeId,
-                Points = 25, IsActive = true, CreatedBy = 7,
-                CampaignQuestionnaire = questionIds.Select((q, i) => new CampaignQuestionnaire
-                    { QuestionId = q, DisplayOrder = questionIds.Length - i, IsActive = true }).ToList()
-            };
-            int id = manager.SavePECampaign(campaign);
-            Assert.True(id > 0);
-            Campaign saved = manager.Get(id);
-            saved.LeadsRequired = leads;
-            saved.Cpa = cpa;
-            saved.Loi = 10;
-            saved.RecruitmentType = "Online";
-            saved.QualityFollowUp = true;
-            saved.UtmSource = "src-" + name;
-            saved.UtmMedium = "email";
-            saved.ModifiedBy = 8;
-            Assert.Equal(id, manager.Save(saved).ID);
-            return id;
-        }
-
         [Fact]
         public void CampaignSavedWithItsQuestionnaireReadsBackWithIt()
         {
-            string name = NewName("Cmp");
+            string name = Unique("Cmp-");
             int id = NewCampaign(name, 1, 5, 200, 1.5m, 9101, 9102, 9103);
             var manager = new CampaignManager();
             Campaign campaign = manager.Get(id);
@@ -81,7 +49,7 @@ namespace PMSBL.Tests
         [Fact]
         public void SingleColumnSavesStatusXmlAndClone()
         {
-            string name = NewName("Cols");
+            string name = Unique("Cols-");
             int id = NewCampaign(name, 1, 1, 0, 0, 9201);
             var manager = new CampaignManager();
             Assert.True(manager.CampaignURLSave(id, "http://pms.local/c/" + id));
@@ -123,8 +91,8 @@ namespace PMSBL.Tests
         [Fact]
         public void PickListsByTypeSearchAndMarket()
         {
-            string tag = NewName("Pick");
-            int market = NewMarket();
+            string tag = Unique("Pick-");
+            int market = NewMarket().ID;
             var manager = new CampaignManager();
             Assert.True(manager.CampaignGetByMarketID(market));
             int pe = NewCampaign(tag + "-pe", market, 5);
@@ -144,7 +112,7 @@ namespace PMSBL.Tests
         {
             var settings = new SettingsManager();
             var manager = new CampaignManager();
-            string tag = NewName("to");
+            string tag = Unique("to-");
             foreach (string key in new[] { "PBEmailIDs", "PEEmailIDs" })
             {
                 Settings setting = settings.SettingsValueGet(new Settings { Key = key }).Single();
@@ -158,16 +126,12 @@ namespace PMSBL.Tests
         [Fact]
         public void LandingPageClicksFeedTheMetricsAndDetails()
         {
-            string name = NewName("Land");
-            int market = NewMarket();
+            string name = Unique("Land-");
+            int market = NewMarket().ID;
             int id = NewCampaign(name, market, 1, 4, 2.5m);
             var manager = new CampaignManager();
             Assert.True(manager.CampaignStatusSave(id, 2, 1));
-            var click = new List<KeyValuePair<string, object>>
-            {
-                new KeyValuePair<string, object>("@CampaignId", id),
-                new KeyValuePair<string, object>("@IPAddress", "10.0.0.1")
-            };
+            var click = Params("@CampaignId", id, "@IPAddress", "10.0.0.1");
             string first = manager.SurveyPageLoad(click, 0).Single(p => p.Key == "HistoryId").Value;
             string second = manager.SurveyPageLoad(click, 2).Single(p => p.Key == "HistoryId").Value;
             Assert.True(int.Parse(second) > int.Parse(first));

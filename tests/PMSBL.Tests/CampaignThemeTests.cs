@@ -5,6 +5,7 @@ using System.Linq;
 using PMSBL.Entity;
 using PMSBL.Manager;
 using Xunit;
+using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
@@ -32,7 +33,7 @@ namespace PMSBL.Tests
         {
             var manager = new CampaignThemeManager();
             int lang = NewLanguageId();
-            string name = CampaignTests.NewName("Theme");
+            string name = Unique("Theme-");
             int a = SaveTheme(manager, 1, lang, name, false);
             int b = SaveTheme(manager, 2, lang, name + "-ps", false);
             manager.UpdateCampaignTheme(new CampaignTheme
@@ -68,16 +69,13 @@ namespace PMSBL.Tests
         {
             var manager = new CampaignThemeManager();
             int lang = NewLanguageId();
-            string name = CampaignTests.NewName("Active");
+            string name = Unique("Active-");
             int first = SaveTheme(manager, 1, lang, name + "-1", true);
             int second = SaveTheme(manager, 1, lang, name + "-2", true);
             int other = SaveTheme(manager, 2, lang, name + "-ps", true);
             SaveTheme(manager, 1, lang, name + "-3", false);
 
-            var filters = new List<KeyValuePair<string, object>>
-            {
-                new KeyValuePair<string, object>("@Type", 1), new KeyValuePair<string, object>("@LanguageId", lang)
-            };
+            var filters = Params("@Type", 1, "@LanguageId", lang);
             CampaignTheme active = manager.GetActiveTheme(filters).Single();
             Assert.Equal(second, active.ThemeId);
             Assert.True(active.IsDefault);
@@ -94,7 +92,7 @@ namespace PMSBL.Tests
         public void MarketDefaultsComeFromTheMarketsDefaultLanguage()
         {
             var manager = new CampaignThemeManager();
-            string name = CampaignTests.NewName("Market");
+            string name = Unique("Market-");
             int page = SaveTheme(manager, 1, 1, name + "-page", true);
             int prescreener = SaveTheme(manager, 2, 1, name + "-ps", true);
             Assert.Equal(page, manager.GetDefaultThemeId(2, 1));
@@ -103,7 +101,7 @@ namespace PMSBL.Tests
 
             // A page type with a theme only in the market's second language takes that language.
             int type = 1000 + new Random().Next(100000);
-            int campaignId = CampaignTests.NewCampaign(name, 2, 1);
+            int campaignId = NewCampaign(name, 2, 1);
             Assert.Equal(1, manager.GetDefaultLanguageForCampaign(type, campaignId));
             SaveTheme(manager, type, 2, name + "-hi", false);
             Assert.Equal(2, manager.GetDefaultLanguageForCampaign(type, campaignId));
@@ -114,8 +112,8 @@ namespace PMSBL.Tests
         {
             var manager = new CampaignThemeManager();
             int lang = NewLanguageId();
-            string name = CampaignTests.NewName("CmpTheme");
-            int campaignId = CampaignTests.NewCampaign(name, 1, 1);
+            string name = Unique("CmpTheme-");
+            int campaignId = NewCampaign(name, 1, 1);
             int byDefault = SaveTheme(manager, 1, lang, name + "-default", true);
             int chosen = SaveTheme(manager, 1, lang, name + "-chosen", false);
             int replaced = SaveTheme(manager, 1, lang, name + "-replaced", false);
@@ -125,8 +123,7 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { chosen }, manager.GetThemeForCampaign(lang, 1, campaignId).Select(t => t.ThemeId));
             Assert.Equal(new[] { chosen }, manager.GetCampaignTheme(lang, 1, campaignId).Select(t => t.ThemeId));
             Assert.Equal(chosen, new CampaignManager().Get(campaignId).CampaignThemeId);
-            DataTable withTheme = manager.GetCampaignWithTheme(new List<KeyValuePair<string, object>>
-                { new KeyValuePair<string, object>("@CampaignId", campaignId) });
+            DataTable withTheme = manager.GetCampaignWithTheme(Filter("@CampaignId", campaignId));
             Assert.Equal(chosen, Convert.ToInt32(withTheme.Rows.Cast<DataRow>().Single()["ThemeId"]));
 
             Assert.Equal(chosen, manager.GetThemeForCampaignWithDefault(null, lang, 1, campaignId).Single().ThemeId);

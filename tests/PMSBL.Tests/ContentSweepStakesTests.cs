@@ -34,11 +34,6 @@ namespace PMSBL.Tests
         static int Balance(int panelistId) =>
             int.Parse(Sql("SELECT IFNULL(SUM(IF(IsRedemption = 0, Points, -Points)), 0) FROM PanelistIncentive WHERE PanelistId = @p0 AND IsActive = 1", panelistId));
 
-        static string[] Column(DataTable table, string name)
-        {
-            return table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[name])).ToArray();
-        }
-
         [Fact]
         public void DrawIsSetUpWithItsMarketsPrizesAndFrequency()
         {

@@ -14,9 +14,6 @@ namespace PMSBL.Tests
     /// <summary>Rows the criteria tests make, through the managers.</summary>
     static class Crit
     {
-        /// <summary>A market of its own for one test (MarketManager).</summary>
-        internal static int Market() { return NewMarket().ID; }
-
         internal static int Category(string name)
         {
             return new QuestionCategoryManager().QuestionCategoryGet().First(c => c.CategoryName.Trim() == name).ID;
@@ -25,17 +22,8 @@ namespace PMSBL.Tests
         internal static int Profile { get { return Category("Demographics"); } }
 
         /// <summary>A question of the type with its answer choices, read back with them.</summary>
-        internal static Question Question(int typeId, params string[] choices)
-        {
-            string name = Unique("crit");
-            int id = new QuestionManager().QuestionSave(new Question
-            {
-                QuestionCategoryId = (byte)Profile, QuestionTypeId = typeId, QuestionName = name, QuestionText = "Text of " + name, IsActive = true,
-                AnswerChoice = choices.Select((c, i) => new AnswerChoice { AnswerChoiceSequence = (short)(i + 1), AnswerChoiceText = c, IsActive = true }).ToList()
-            });
-            Assert.True(id > 0);
-            return new QuestionManager().QuestionGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }).Single();
-        }
+        internal static Question Question(int typeId, params string[] choices) =>
+            new QuestionManager().QuestionGet(Filter("ID", NewQuestion(Unique("crit"), typeId, (byte)Profile, choices))).Single();
 
         internal static int Choice(this Question question, string text) { return question.AnswerChoice.Single(a => a.AnswerChoiceText == text).ID; }
 
@@ -53,21 +41,14 @@ namespace PMSBL.Tests
         /// <summary>The registration of a panelist: their id and the id of their link to the campaign.</summary>
         internal static (int PanelistId, int PanelistCampaignId) Register(int marketId, int campaignId, string gender, string birth, params (int QuestionId, string Answer)[] answers)
         {
-            List<PanelistProfilingData> profile = answers.Select(a => new PanelistProfilingData { QuestionId = (short)a.QuestionId, Answer = a.Answer }).ToList();
-            var fields = new List<KeyValuePair<string, object>>
-            {
-                new KeyValuePair<string, object>("Email", Unique("p") + "@crit.test"), new KeyValuePair<string, object>("Gender", gender),
-                new KeyValuePair<string, object>("DateOfBirth", birth), new KeyValuePair<string, object>("MarketId", marketId),
-                new KeyValuePair<string, object>("CampaignId", campaignId)
-            };
-            List<KeyValuePair<string, object>> saved = new PanelistProfilingDataManager().PanelistCampaignSave(profile, fields);
-            int id = Convert.ToInt32(saved.Single(f => f.Key == "PanelistId").Value);
-            Assert.True(id > 0);
-            return (id, Convert.ToInt32(saved.Single(f => f.Key == "PanelistCampaignId").Value));
+            var ids = TestData.Register(answers.Select(a => new PanelistProfilingData { QuestionId = (short)a.QuestionId, Answer = a.Answer }).ToArray(),
+                "Email", Unique("p") + "@crit.test", "Gender", gender, "DateOfBirth", birth, "MarketId", marketId, "CampaignId", campaignId);
+            Assert.True(ids.Item1 > 0);
+            return ids;
         }
 
         /// <summary>A campaign of the market of its own for one test (registration links panelists to it).</summary>
-        internal static int Campaign(int marketId) { return CampaignTests.NewCampaign(Unique("crit"), marketId, 5); }
+        internal static int Campaign(int marketId) { return NewCampaign(Unique("crit"), marketId, 5); }
 
         /// <summary>A criteria element as the criteria pages hand it to the managers.</summary>
         internal static QueryOutput Element(int questionId, string op, string answerText, int answerId = 0, int? typeId = null, int? categoryId = null, string categoryText = "Demographics")
@@ -111,11 +92,6 @@ namespace PMSBL.Tests
             return hybrid;
         }
 
-        internal static List<KeyValuePair<string, object>> By(string key, object value)
-        {
-            return new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>(key, value) };
-        }
-
         /// <summary>The ids among <paramref name="ours"/>, sorted: the panel holds other tests' panelists too.</summary>
         internal static int[] Of(this IEnumerable<int> ids, params int[] ours) { return ids.Where(ours.Contains).Distinct().OrderBy(i => i).ToArray(); }
 
@@ -128,7 +104,7 @@ namespace PMSBL.Tests
         public void SampleCriteriaAreSavedReadBackAndResolvedPerScope()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(7, "Dog", "Cat", "Fish");
-            int market = Crit.Market(), campaign = Crit.Campaign(market);
+            int market = NewMarket().ID, campaign = Crit.Campaign(market);
             int p1 = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "2"), (pets.ID, pets.Choice("Dog").ToString()), (pets.ID, pets.Choice("Cat").ToString()));
             int p2 = Crit.Panelist(market, (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
             int p3 = Crit.Panelist(market + 1000, (kids.ID, "3"), (pets.ID, pets.Choice("Dog").ToString()));
@@ -142,7 +118,7 @@ namespace PMSBL.Tests
                 Crit.Element(pets.ID, "in list", "Cat", pets.Choice("Cat"), 7));
 
             var manager = new SelectionCriteriaExpressionElementManager();
-            List<QueryOutput> inSample = manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID);
+            List<QueryOutput> inSample = manager.SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID);
             Assert.Equal(3, inSample.Count);
             Assert.Equal(new[] { kids.QuestionText, pets.QuestionText, pets.QuestionText }, inSample.Select(o => o.QuestionText));
             Assert.Equal(new[] { "1", "Dog", "Cat" }, inSample.Select(o => o.AnswerText));
@@ -153,16 +129,16 @@ namespace PMSBL.Tests
             Assert.Equal(Crit.Sorted(p1, p2), inSample[2].PanelistIds.Of(all));
 
             // The whole panel, the sample within a campaign, and the market of routing.
-            Assert.Equal(Crit.Sorted(p1, p3, p4), manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID))[0].PanelistIds.Of(all));
-            Assert.Equal(new[] { p1 }, manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID, campaign)[0].PanelistIds.Of(all));
-            List<QueryOutput> routed = manager.RoutingSelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), market + 1000);
+            Assert.Equal(Crit.Sorted(p1, p3, p4), manager.SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID))[0].PanelistIds.Of(all));
+            Assert.Equal(new[] { p1 }, manager.SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID, campaign)[0].PanelistIds.Of(all));
+            List<QueryOutput> routed = manager.RoutingSelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), market + 1000);
             Assert.Equal(new[] { p3 }, routed[0].PanelistIds.Of(all));
             Assert.Equal(new[] { p3 }, routed[1].PanelistIds.Of(all));
 
             // Saving again replaces the elements.
-            int criteriaId = new SelectionCriteriaManager().SelectionCriteriaGet(Crit.By("SampleId", sample.ID)).Single().ID;
+            int criteriaId = new SelectionCriteriaManager().SelectionCriteriaGet(Filter("SampleId", sample.ID)).Single().ID;
             Assert.True(manager.SelectionCriteriaExpressionElementSave(new List<QueryOutput> { Crit.Element(kids.ID, "=", "0", typeId: 3) }, criteriaId));
-            List<QueryOutput> replaced = manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID);
+            List<QueryOutput> replaced = manager.SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID);
             Assert.Equal(new[] { p2 }, replaced.Single().PanelistIds.Of(all));
         }
 
@@ -171,7 +147,7 @@ namespace PMSBL.Tests
         {
             Question number = Crit.Question(3), date = Crit.Question(4), text = Crit.Question(1), choice = Crit.Question(7, "A", "B", "C");
             string a = choice.Choice("A").ToString(), b = choice.Choice("B").ToString(), c = choice.Choice("C").ToString();
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             int pa = Crit.Panelist(market, (number.ID, "5"), (date.ID, "15/03/2020"), (text.ID, "Blue car"), (choice.ID, a), (choice.ID, b));
             int pb = Crit.Panelist(market, (number.ID, "10"), (date.ID, "01/01/2019"), (text.ID, "Red bike"), (choice.ID, b));
             int pc = Crit.Panelist(market, (number.ID, "20"), (date.ID, "30/06/2021"), (text.ID, "blue van"), (choice.ID, c));
@@ -211,7 +187,7 @@ namespace PMSBL.Tests
         public void FinalExpressionCombinesElementSetsAsWritten()
         {
             Question q1 = Crit.Question(3), q2 = Crit.Question(3), q3 = Crit.Question(3);
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             // Element 1: q1 > 0, element 2: q2 > 0, element 3: q3 > 0.
             int p1 = Crit.Panelist(market, (q1.ID, "1"), (q2.ID, "1"), (q3.ID, "0"));
             int p2 = Crit.Panelist(market, (q1.ID, "1"), (q2.ID, "0"), (q3.ID, "1"));
@@ -224,10 +200,10 @@ namespace PMSBL.Tests
                 Crit.Element(q1.ID, ">", "0", typeId: 3), Crit.Element(q2.ID, ">", "0", typeId: 3), Crit.Element(q3.ID, ">", "0", typeId: 3));
 
             var manager = new PanelistProfilingDataManager();
-            List<QueryOutput> outputs = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID);
+            List<QueryOutput> outputs = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID);
             List<ExpressionOutput> elements = manager.BindExpressionTable(outputs);
             Assert.Equal(new[] { 1, 2, 3 }, elements.Select(e => e.ElementId));
-            string andOr = manager.GenerateFinalExpression(new SelectionCriteriaManager().SelectionCriteriaGet(Crit.By("SampleId", sample.ID)).Single().CombinedFinalExpression);
+            string andOr = manager.GenerateFinalExpression(new SelectionCriteriaManager().SelectionCriteriaGet(Filter("SampleId", sample.ID)).Single().CombinedFinalExpression);
             Assert.Equal("Element 1 AND (Element 2 OR Element 3)", andOr);
             Assert.Equal(Crit.Sorted(p1, p2), manager.ValidateFinalExpression(andOr, elements).Of(all));
             string orAnd = manager.GenerateFinalExpression("(" + e1 + " AND " + e2 + ") OR " + e3);
@@ -239,7 +215,7 @@ namespace PMSBL.Tests
         public void LiveSampleForAPanelistIsTheFirstWhoseCriteriaTakeThem()
         {
             Question q = Crit.Question(3);
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             int taken = Crit.Panelist(market, (q.ID, "7")), left = Crit.Panelist(market, (q.ID, "1"));
             ProjectSample entry = Crit.Sample(market);
             Assert.True(new ProjectSampleManager().PanelistSurveyPanelistSave(new[] { taken, left }, entry.ProjectId, entry.ID, 0, "http://client.test/?id=<#uniqueid#>", "http://portal.test/ID=<#uniqueid#>", ""));
@@ -265,7 +241,7 @@ namespace PMSBL.Tests
         public void OthersCriteriaAndExternalSampleDefaultsAreSavedAndResolved()
         {
             Question q = Crit.Question(6, "Yes", "No");
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             int yes = Crit.Panelist(market, (q.ID, q.Choice("Yes").ToString())), no = Crit.Panelist(market, (q.ID, q.Choice("No").ToString()));
             ProjectSample sample = Crit.Sample(market);
             SelectionCriteriaOthers others = new SelectionCriteriaOthersManager().SelectionCriteriaOthersSave(new SelectionCriteriaOthers
@@ -276,12 +252,12 @@ namespace PMSBL.Tests
             var manager = new SelectionCriteriaOthersExpressionElementManager();
             Assert.True(manager.SelectionCriteriaOthersExpressionElementSave(new List<QueryOutput> { Crit.Element(q.ID, "=", "Yes", q.Choice("Yes"), 6) }, others.ID));
 
-            QueryOutput inSample = manager.SelectionCriteriaOthersExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID).Single();
+            QueryOutput inSample = manager.SelectionCriteriaOthersExpressionElementGet(Filter("SampleId", sample.ID), sample.ID).Single();
             Assert.Equal("Yes", inSample.AnswerText);
             Assert.Equal(new[] { yes }, inSample.PanelistIds.Of(yes, no));
-            Assert.Equal(new[] { yes }, manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID)).Single().PanelistIds.Of(yes, no));
-            Assert.Equal(new[] { yes }, manager.SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID, 0).Single().PanelistIds.Of(yes, no));
-            Assert.Equal(new[] { yes }, manager.RoutingSelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), market).Single().PanelistIds.Of(yes, no));
+            Assert.Equal(new[] { yes }, manager.SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID)).Single().PanelistIds.Of(yes, no));
+            Assert.Equal(new[] { yes }, manager.SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID, 0).Single().PanelistIds.Of(yes, no));
+            Assert.Equal(new[] { yes }, manager.RoutingSelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), market).Single().PanelistIds.Of(yes, no));
 
             QueryOutput share = Crit.Element(q.ID, "=", "No", q.Choice("No"), 6);
             share.QuotaPercentage = 40;
@@ -297,7 +273,7 @@ namespace PMSBL.Tests
         public void HybridElementExpandsToItsOwnElements()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(6, "Dog", "Cat");
-            int market = Crit.Market(), campaign = Crit.Campaign(market);
+            int market = NewMarket().ID, campaign = Crit.Campaign(market);
             int both = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "2"), (pets.ID, pets.Choice("Cat").ToString()));
             int kidsOnly = Crit.Panelist(market, (kids.ID, "2"), (pets.ID, pets.Choice("Dog").ToString()));
             int catOnly = Crit.Panelist(market, campaign, "Male", "1990-01-01", (kids.ID, "0"), (pets.ID, pets.Choice("Cat").ToString()));
@@ -306,11 +282,11 @@ namespace PMSBL.Tests
             HybrideQuestion hybrid = Crit.Hybrid("(Q" + kids.ID + " > A$1) AND (Q" + pets.ID + " = A$" + pets.Choice("Cat") + ")",
                 Crit.Element(kids.ID, ">", "1", typeId: 3), Crit.Element(pets.ID, "=", "Cat", pets.Choice("Cat"), 6));
 
-            List<QueryOutput> own = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Crit.By("ID", hybrid.ID));
+            List<QueryOutput> own = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Filter("ID", hybrid.ID));
             Assert.Equal(2, own.Count);
             Assert.Equal(new[] { "1", "Cat" }, own.Select(o => o.AnswerText));
             Assert.Equal(Crit.Sorted(both, kidsOnly, elsewhere), own[0].PanelistIds.Of(all));
-            List<QueryOutput> ofCampaign = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Crit.By("ID", hybrid.ID), 0, campaign);
+            List<QueryOutput> ofCampaign = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Filter("ID", hybrid.ID), 0, campaign);
             Assert.Equal(new[] { both }, ofCampaign[0].PanelistIds.Of(all));
             Assert.Equal(Crit.Sorted(both, catOnly), ofCampaign[1].PanelistIds.Of(all));
             var emails = new EmailManager();
@@ -320,14 +296,14 @@ namespace PMSBL.Tests
             sentTo.Rows.Add(kidsOnly);
             sentTo.Rows.Add(catOnly);
             emails.EmailCommuniquePanelistSave(communique, sentTo);
-            List<QueryOutput> ofCommunique = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Crit.By("ID", hybrid.ID), 0, 0, communique);
+            List<QueryOutput> ofCommunique = new HybrideCriteriaExpressionElementsManager().HybrideCriteriaExpressionElementsGet(Filter("ID", hybrid.ID), 0, 0, communique);
             Assert.Equal(new[] { kidsOnly }, ofCommunique[0].PanelistIds.Of(all));
             Assert.Equal(new[] { catOnly }, ofCommunique[1].PanelistIds.Of(all));
 
             int hybridCategory = Crit.Category("Hybrid");
             ProjectSample sample = Crit.Sample(market);
             Crit.Criteria(sample.ID, "(Q" + hybrid.ID + " = A$)", Crit.Element(hybrid.ID, "=", "", categoryId: hybridCategory, categoryText: "Hybrid"));
-            QueryOutput element = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID).Single();
+            QueryOutput element = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID).Single();
             Assert.Equal(hybrid.HybrideQuestionName, element.QuestionText);
             Assert.Equal(new[] { both }, element.PanelistIds.Of(all));
             Assert.Equal(Crit.Sorted(both, elsewhere), new PanelistProfilingDataManager().PanelistByCriteriaGet(hybrid.ID, "", "=", hybridCategory.ToString(), "Hybrid").Of(all));
@@ -342,7 +318,7 @@ namespace PMSBL.Tests
         public void HybridForTheMarketReportAndForANewBucket()
         {
             Question kids = Crit.Question(3), pets = Crit.Question(6, "Dog", "Cat");
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             int both = Crit.Panelist(market, (kids.ID, "2"), (pets.ID, pets.Choice("Cat").ToString()));
             int dog = Crit.Panelist(market, (kids.ID, "5"), (pets.ID, pets.Choice("Dog").ToString()));
             int none = Crit.Panelist(market, (kids.ID, "0"));
@@ -352,7 +328,7 @@ namespace PMSBL.Tests
                 Crit.Element(kids.ID, ">", "1", typeId: 3), Crit.Element(pets.ID, "=", "Cat", pets.Choice("Cat"), 6));
             var elements = new HybrideCriteriaExpressionElementsManager();
 
-            List<QueryOutput> report = elements.HybrideCriteriaExpressionElementsForReportGet(Crit.By("ID", hybrid.ID), market);
+            List<QueryOutput> report = elements.HybrideCriteriaExpressionElementsForReportGet(Filter("ID", hybrid.ID), market);
             Assert.Equal(Crit.Sorted(both, dog), report[0].PanelistIds.Of(all));
             Assert.Equal(new[] { both }, report[1].PanelistIds.Of(all));
             // The base: the market's panelists who answered the question.
@@ -366,7 +342,7 @@ namespace PMSBL.Tests
             Assert.Equal(report.Sum(r => r.PanelistIds.Count), total);
             Assert.Equal(new[] { both }, manager.PanelistByCountCriteriaGet(hybrid.ID, "", "=", hybridCategory.ToString(), "Hybrid", market).Of(all));
 
-            List<QueryOutput> bucket = elements.HybrideCriteriaExpressionElementsForReportGetForNewBucket(Crit.By("ID", hybrid.ID));
+            List<QueryOutput> bucket = elements.HybrideCriteriaExpressionElementsForReportGetForNewBucket(Filter("ID", hybrid.ID));
             Assert.Equal(Crit.Sorted(both, dog, elsewhere), bucket[0].PanelistIds.Of(all));
             Assert.Equal(Crit.Sorted(both, elsewhere), manager.PanelistByCountCriteriaGetForNewBucket(hybrid.ID, "", "=", hybridCategory.ToString(), "Hybrid").Of(all));
         }
@@ -375,7 +351,7 @@ namespace PMSBL.Tests
         public void RemindersPickTheDueMatchingPanelistsAsTheSessionSays()
         {
             Question kids = Crit.Question(3);
-            int market = Crit.Market(), campaign = Crit.Campaign(market);
+            int market = NewMarket().ID, campaign = Crit.Campaign(market);
             var a = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "4"));
             var b = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "5"));
             var c = Crit.Register(market, campaign, "Male", "1990-01-01", (kids.ID, "6"));
@@ -389,7 +365,7 @@ namespace PMSBL.Tests
             HybrideQuestion hybrid = Crit.Hybrid("(Q" + kids.ID + " > A$3)", Crit.Element(kids.ID, ">", "3", typeId: 3));
             var manager = new HybrideCriteriaExpressionElementsManager();
             Func<int, int[]> run = projectLevel => manager.HybrideCriteriaExpressionElementsGetForSendOutReminderAndSampleReminder(
-                Crit.By("ID", hybrid.ID), sample.ID, 0, 0, sample.ProjectId, projectLevel).Single().PanelistIds.Of(all);
+                Filter("ID", hybrid.ID), sample.ID, 0, 0, sample.ProjectId, projectLevel).Single().PanelistIds.Of(all);
 
             var session = TestHttpContext.Start();
             Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId, c.PanelistId), run(0));
@@ -415,7 +391,7 @@ namespace PMSBL.Tests
 
             // The same lookups for one question, and the quota monitor, which counts the completes that match.
             var profiles = new PanelistProfilingDataManager();
-            List<Operator> operators = new OperatorManager().OperatorGet(Crit.By("QuestionId", kids.ID));
+            List<Operator> operators = new OperatorManager().OperatorGet(Filter("QuestionId", kids.ID));
             string category = Crit.Profile.ToString();
             Assert.Equal(new[] { a.PanelistId }, profiles.ReminderPanelistByCriteriaGet(kids.ID, "3", ">", category, "Demographics", sample.ID, 0, 0, operators, sample.ProjectId, 0).Of(all));
             Assert.Equal(Crit.Sorted(a.PanelistId, b.PanelistId), profiles.SendOutReminderPanelistByCriteriaGet(kids.ID, "3", ">", category, "Demographics", sample.ID, 0, 0, sendOut, operators).Of(all));
@@ -428,7 +404,7 @@ namespace PMSBL.Tests
         public void CitiesAndInternalFieldsPickThePanelistsOfTheSample()
         {
             Question city = Crit.Question(1);
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             int pune = Crit.Panelist(market, 0, "Female", "1990-06-01", (city.ID, "Pune"));
             int mumbai = Crit.Panelist(market, 0, "Male", "1960-01-01", (city.ID, "Mumbai"));
             int delhi = Crit.Panelist(market, 0, "Female", "2001-01-01", (city.ID, "Delhi"));
@@ -446,7 +422,7 @@ namespace PMSBL.Tests
             Assert.All(rows, r => Assert.Equal("Female", r["Gender"]));
 
             Crit.Criteria(sample.ID, "(Q3 Between A$30-70)", Crit.Element(3, "Between", "30-70", typeId: 3, categoryId: internalFields, categoryText: "Internal Fields"));
-            QueryOutput age = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID).Single();
+            QueryOutput age = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID).Single();
             Assert.Equal("Age", age.QuestionText);
             Assert.Equal("30-70", age.AnswerText);
             Assert.Equal(Crit.Sorted(pune, mumbai), age.PanelistIds.Of(all));
@@ -456,7 +432,7 @@ namespace PMSBL.Tests
         public void QuotaSampleIsDrawnCellByCellFromTheSamplingFacts()
         {
             Question gender = Crit.Question(6, "M", "F"), region = Crit.Question(6, "N", "S");
-            int market = Crit.Market();
+            int market = NewMarket().ID;
             var cellOf = new Dictionary<int, string>();
             foreach (string g in new[] { "M", "F" })
             {
@@ -476,7 +452,7 @@ namespace PMSBL.Tests
                 Crit.Element(region.ID, "=", "N", region.Choice("N"), 6), Crit.Element(region.ID, "=", "S", region.Choice("S"), 6));
 
             var manager = new PanelistProfilingDataManager();
-            List<QueryOutput> outputs = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Crit.By("SampleId", sample.ID), sample.ID);
+            List<QueryOutput> outputs = new SelectionCriteriaExpressionElementManager().SelectionCriteriaExpressionElementGet(Filter("SampleId", sample.ID), sample.ID);
             List<ExpressionOutput> expressions = manager.BindExpressionTable(outputs);
             int[] eligible = manager.ValidateFinalExpression(manager.GenerateFinalExpression(combined), expressions);
             Assert.Equal(cellOf.Keys.OrderBy(i => i), eligible.Of(cellOf.Keys.ToArray()));

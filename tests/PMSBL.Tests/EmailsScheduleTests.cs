@@ -51,17 +51,6 @@ namespace PMSBL.Tests
             return schedules.EmailScheduleGet(Filter("EmailRowId", email.ID)).Single();
         }
 
-        static DataTable Ids(IEnumerable<int> ids)
-        {
-            DataTable table = new DataTable();
-            table.Columns.Add("ID", typeof(int));
-            foreach (int id in ids)
-            {
-                table.Rows.Add(id);
-            }
-            return table;
-        }
-
         /// <summary>What the scheduler does with a due batch: send each recipient, mark them sent, move the schedule on.</summary>
         List<string> SendBatch(EmailScheduleData batch)
         {
@@ -72,7 +61,7 @@ namespace PMSBL.Tests
                 Assert.True(mails.SendMail((string)recipient["Email"], "plain", batch, new ListDictionary { { "#ToName#", recipient["ToName"] } }, mails.GetSmtpClient(batch.emailSender), FilePath));
                 sentTo.Add((string)recipient["Email"]);
             }
-            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(recipients.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["ID"]))), Sample, batch.SchedulerId, batch.ID));
+            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(recipients.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["ID"])).ToArray()), Sample, batch.SchedulerId, batch.ID));
             Assert.True(schedules.SampleStatusUpdate(Sample, batch.ID));
             Assert.True(schedules.EmailSchedulerStatusUpdate(true, batch.SchedulerId));
             return sentTo;
@@ -196,7 +185,7 @@ namespace PMSBL.Tests
         {
             int communique = mails.EmailCommuniqueSave(1, 44, 0);
             int ann = NewPanelist(firstName: "Ann"), bob = NewPanelist(firstName: "Bob");
-            mails.EmailCommuniquePanelistSave(communique, Ids(new[] { ann, bob }));
+            mails.EmailCommuniquePanelistSave(communique, Ids(ann, bob));
             EmailSender sender = NewSender();
             EmailSchedule schedule = Schedule(new Emails { EmailCommuniqueID = communique, Sender = sender.SenderEmail }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
 
@@ -210,8 +199,8 @@ namespace PMSBL.Tests
             string messageId;
             Assert.True(mails.SendMails((string)recipients[0]["Email"], "plain", batch, new ListDictionary { { "#ToName#", recipients[0]["ToName"] } }, mails.GetDefaultSmtpClient(), FilePath, batch.Name.Replace(" ", ""), out messageId));
             Assert.Contains("Dear Ann Tester", Message((string)recipients[0]["Email"]));
-            Assert.True(schedules.CommuniqueEmailSentResultSave(schedule.ID, Ids(new[] { Convert.ToInt32(recipients[0]["ID"]) }), true));
-            Assert.True(schedules.CommuniqueEmailSentResultSave(schedule.ID, Ids(new[] { Convert.ToInt32(recipients[1]["ID"]) }), false));
+            Assert.True(schedules.CommuniqueEmailSentResultSave(schedule.ID, Ids(Convert.ToInt32(recipients[0]["ID"])), true));
+            Assert.True(schedules.CommuniqueEmailSentResultSave(schedule.ID, Ids(Convert.ToInt32(recipients[1]["ID"])), false));
             Assert.Equal(0, schedules.CommuniquePlaceholdersGet(batch.ID).Rows.Count);
             Assert.Equal(1, Convert.ToInt32(mails.GetEamilCommuniques(44, null, null).Select("ID = " + communique).Single()["Sent"]));
 
@@ -222,18 +211,15 @@ namespace PMSBL.Tests
         [Fact]
         public void CampaignSchedulesAndTheSymelorCopies()
         {
-            // A send-out's panelists (table SendOutPECampaignPanelist, the campaigns area's).
-            int campaignId = CampaignTests.NewCampaign(Unique("Campaign "), 2, 5), sendOutId = NewSendOut(campaignId);
-            foreach (string name in new[] { "Gil", "Hoa" })
-            {
-                Sql("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p0, @p1, 0, @p2)", sendOutId, campaignId, NewPanelist(firstName: name));
-            }
+            // A send-out's panelists (SendOutPECampaignManager).
+            int campaignId = NewCampaign(Unique("Campaign "), 2, 5), sendOutId = NewSendOut(campaignId);
+            new SendOutPECampaignManager().PEAdhocSendOutSave(sendOutId, campaignId, Ids(NewPanelist(firstName: "Gil"), NewPanelist(firstName: "Hoa")));
             EmailSchedule campaign = Schedule(new Emails { SendOutPEId = sendOutId, CampaignId = campaignId }, new EmailSchedule { BatchStartTime = DateTime.Now.AddMinutes(-1) });
             Assert.Contains(schedules.EmailScheduleForPEGet(DateTime.Now), s => s.ID == campaign.ID);
             EmailScheduleData sendOutBatch = schedules.EmailScheduleDataGet(DateTime.Now, Campaign).Single(b => b.SchedulerId == campaign.ID);
             DataTable panelists = schedules.PlaceHolderDataGet(sendOutBatch.ID, Campaign);
             Assert.Equal("Gil Tester", panelists.Rows[0]["ToName"]);
-            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(new[] { Convert.ToInt32(panelists.Rows[0]["ID"]) }), Campaign, campaign.ID));
+            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(Convert.ToInt32(panelists.Rows[0]["ID"])), Campaign, campaign.ID));
             Assert.Equal(1, schedules.PlaceHolderDataGet(sendOutBatch.ID, Campaign).Rows.Count);
             Assert.Equal(1, Convert.ToInt32(new EmailTemplateManager().GetSentEmailsViaCampaignID(campaignId).Rows.Cast<DataRow>().Single()["SentCount"]));
 
@@ -251,9 +237,9 @@ namespace PMSBL.Tests
             EmailScheduleData batch = schedules.EmailScheduleDataGet_SYMELOR(DateTime.Now, Sample).Single(b => b.ID == invite.ID);
             DataTable recipients = schedules.PlaceHolderDataGet_SYMELOR(invite.ID, Sample);
             Assert.Equal(2, recipients.Rows.Count);
-            Assert.True(schedules.PlaceHolderDataStatusUpdate_SYMELOR(Ids(new[] { Convert.ToInt32(recipients.Rows[0]["ID"]) }), Sample, batch.SchedulerId, invite.ID));
+            Assert.True(schedules.PlaceHolderDataStatusUpdate_SYMELOR(Ids(Convert.ToInt32(recipients.Rows[0]["ID"])), Sample, batch.SchedulerId, invite.ID));
             Assert.Equal(1, schedules.PlaceHolderDataGet_SYMELOR(invite.ID, Sample).Rows.Count);
-            Assert.True(schedules.PlaceHolderDataStatusUpdate_SYMELOR(Ids(new[] { Convert.ToInt32(recipients.Rows[1]["ID"]) }), Sample, batch.SchedulerId));
+            Assert.True(schedules.PlaceHolderDataStatusUpdate_SYMELOR(Ids(Convert.ToInt32(recipients.Rows[1]["ID"])), Sample, batch.SchedulerId));
             Assert.True(schedules.EmailSchedulerStatusUpdate_SYMELOR(true, batch.SchedulerId));
             Assert.DoesNotContain(schedules.EmailScheduleDataGet_SYMELOR(DateTime.Now, Sample), b => b.ID == invite.ID);
         }
@@ -300,7 +286,7 @@ namespace PMSBL.Tests
             EmailScheduleData batch = schedules.EmailScheduleDataGetPointsExpiry(PointsExpiry).Single(b => b.SchedulerId == schedule.ID);
             DataRow recipient = schedules.PlaceHolderDataGet(batch.ID, PointsExpiry).Rows.Cast<DataRow>().Single();
             Assert.Equal(400, Convert.ToInt32(recipient["Points"]));
-            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(new[] { Convert.ToInt32(recipient["ID"]) }), PointsExpiry, batch.SchedulerId));
+            Assert.True(schedules.PlaceHolderDataStatusUpdate(Ids(Convert.ToInt32(recipient["ID"])), PointsExpiry, batch.SchedulerId));
             Assert.Equal(0, schedules.PointExpiryPanelistGet(market).Rows.Count);
         }
     }

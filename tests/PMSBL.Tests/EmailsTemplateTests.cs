@@ -23,7 +23,7 @@ namespace PMSBL.Tests
                 Content = "<p>Dear #ToName#, " + name + "</p>", TextContent = "Dear #ToName#", Category = category,
                 MarketId = marketId, IsActive = true
             }));
-            return manager.GetEmailTemplate(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("TemplateName", name) }).Single();
+            return manager.GetEmailTemplate(Filter("TemplateName", name)).Single();
         }
 
         [Fact]
@@ -36,7 +36,7 @@ namespace PMSBL.Tests
 
             template.Subject = "Changed";
             Assert.True(manager.EmailTemplateSave(template));
-            var byId = new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", template.ID) };
+            var byId = Filter("ID", template.ID);
             Assert.Equal("Changed", manager.GetEmailTemplate(byId).Single().Subject);
 
             Assert.True(manager.EmailTemplateDelete(template.ID));
@@ -64,7 +64,7 @@ namespace PMSBL.Tests
         {
             EmailTemplateManager manager = new EmailTemplateManager();
             Project p = NewProject();
-            int sample = p.ProjectSample[0].ID, project = p.ID, campaign = CampaignTests.NewCampaign(Unique("Campaign "), 2, 5);
+            int sample = p.ProjectSample[0].ID, project = p.ID, campaign = NewCampaign(Unique("Campaign "), 2, 5);
             EmailTemplate linked = NewTemplate(), mailed = NewTemplate(), campaignTemplate = NewTemplate();
             manager.SampleEmailTemplateSave(sample, linked.ID);
             manager.SampleEmailTemplateSave(sample, linked.ID);
@@ -95,8 +95,7 @@ namespace PMSBL.Tests
             List<EmailTemplate> forIndia = manager.GetEmailTemplateForRedemption(Filter("@MarketId", india));
             Assert.Equal(redemption.ID, forIndia[0].ID);
             Assert.Contains(forIndia, t => t.ID == global.ID);
-            Assert.Equal(new[] { global.ID }, manager.GetEmailTemplateForRedemption(new List<KeyValuePair<string, object>> {
-                new KeyValuePair<string, object>("@MarketId", india), new KeyValuePair<string, object>("@TemplateName", global.TemplateName) }).Select(t => t.ID));
+            Assert.Equal(new[] { global.ID }, manager.GetEmailTemplateForRedemption(Params("@MarketId", india, "@TemplateName", global.TemplateName)).Select(t => t.ID));
         }
 
         [Fact]

@@ -10,10 +10,7 @@ using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
-    /// <summary>
-    /// Rows for the panelist tests, through the managers (TestData); campaigns, whose manager is not on main yet, with
-    /// plain SQL.
-    /// </summary>
+    /// <summary>Rows for the panelist tests, through the managers (TestData).</summary>
     static class Panel
     {
         public static string NewEmail() => "p" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@example.com";
@@ -21,13 +18,14 @@ namespace PMSBL.Tests
         /// <summary>A new market of India (country 2 of db/data.sql) with the given threshold and joining points.</summary>
         public static int Market(int threshold = 0, int joiningPoints = 0) => NewMarket(2, threshold, joiningPoints).ID;
 
+        /// <summary>A recruitment campaign of the market (CampaignManager) worth the points, 50 leads at 2 a lead, with its link and questions.</summary>
         public static int Campaign(int market, int points = 0, bool qualityFollowup = false, params int[] questions)
         {
-            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId, QualityFollowUp, Points, PixelCode, LeadsRequired, Cpa, CampaignUrl, StatusId) VALUES ('Campaign <"
-                + market + ">', " + market + ", " + (qualityFollowup ? 1 : 0) + ", " + points + ", '<img src=x>', 50, 2, 'http://site/c', 1)");
-            foreach (int q in questions)
-                Insert("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId) VALUES (" + campaign + ", " + q + ")");
-            return campaign;
+            Campaign campaign = new CampaignManager().Save(new Campaign { CampaignName = "Campaign <" + market + ">", MarketId = market, CampaignTypeId = 1,
+                Points = points, QualityFollowUp = qualityFollowup, LeadsRequired = 50, Cpa = 2, CampaignUrl = "http://site/c", IsActive = true,
+                CampaignQuestionnaire = questions.Select(q => new CampaignQuestionnaire { QuestionId = q, IsActive = true }).ToList() });
+            Assert.True(campaign.ID > 0);
+            return campaign.ID;
         }
 
         public static int Question(string name, params string[] choices) => NewQuestion(name, choices.Length > 0 ? 8 : 1, 1, choices);
@@ -63,7 +61,7 @@ namespace PMSBL.Tests
             Assert.Null(panelist.ErrorMessage);
             Assert.Equal(1, manager.CheckPanelistSessionID(ids.Panelist.ToString(), session.PSessionId));
             Assert.Equal(0, manager.CheckPanelistSessionID(ids.Panelist.ToString(), "other"));
-            Assert.Equal("10.1.1.1", new PanelistSessionManager().PanelistSessionGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PSessionId", session.PSessionId) }).Single().IP);
+            Assert.Equal("10.1.1.1", new PanelistSessionManager().PanelistSessionGet(Filter("PSessionId", session.PSessionId)).Single().IP);
 
             Assert.Equal("Invalid email address or password.", manager.PanelistValidate(email, "wrong", Panel.Session()).ErrorMessage);
             Assert.Equal("Invalid email address or password.", manager.PanelistValidate(Panel.NewEmail(), "secret", Panel.Session()).ErrorMessage);
@@ -78,9 +76,9 @@ namespace PMSBL.Tests
             int id = Register(email, 0, "pw", Panel.Answer(q1, "34")).Panelist;
             PanelistManager manager = new PanelistManager();
 
-            Panelist panelist = manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }).Single();
+            Panelist panelist = manager.PanelistGet(Filter("ID", id)).Single();
             Assert.Equal("34", panelist.PanelistProfilingData.Single().Answer);
-            Assert.Null(new PanelistManager().PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }, true).Single().PanelistProfilingData);
+            Assert.Null(new PanelistManager().PanelistGet(Filter("ID", id), true).Single().PanelistProfilingData);
             Assert.Equal(id, manager.PanelistGetByIdPassword(email, "pw").Single().ID);
             Assert.Null(manager.PanelistGetByIdPassword(email, "other"));
 
@@ -150,7 +148,7 @@ namespace PMSBL.Tests
             var b = Panel.Active();
             string unique = Invite(NewProject().ProjectSample[0], b.Panelist);
             Assert.True(manager.PanelistUnsubscribe(0, "from the invitation", unique));
-            Assert.Equal("from the invitation", manager.PanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", b.Panelist) }).Single().ReasonForUnsubscription);
+            Assert.Equal("from the invitation", manager.PanelistGet(Filter("ID", b.Panelist)).Single().ReasonForUnsubscription);
 
             var c = Panel.Active();
             Assert.True(manager.PanelistUnsubscribenew(c.Panelist, "no time"));
@@ -227,7 +225,7 @@ namespace PMSBL.Tests
             Assert.Equal("Voucher " + market, manager.GetPanelistGeneralRewards(ids.Panelist.ToString()).Rows.Cast<DataRow>().Single()["PartnerName"]);
             Assert.Equal("<Campaign ID=\"" + campaign + "\" Name=\"Campaign &lt;" + market + "&gt;\" MarketId=\"" + market + "\"><Question ID=\"" + q1 + "\" /><Question ID=\""
                 + q2 + "\" /></Campaign>", manager.GetCampaignXml(campaign));
-            Sql("UPDATE Campaign SET CampaignXML = '<Campaign/>' WHERE ID = " + campaign);
+            Assert.True(new CampaignManager().CampaignXMLSave(campaign, "<Campaign/>", 0).Key);
             Assert.Equal("<Campaign/>", manager.GetCampaignXml(campaign));
 
             string helpDesk = null, error = null;
@@ -350,7 +348,7 @@ namespace PMSBL.Tests
             Assert.True(manager.Panelistemailcommuniquearchive());
             Assert.True(new PanelistProfilingDataManager().Panelistprofilingdataarchive());
 
-            Assert.Equal("new", new PanelistProfilingDataManager().PanelistProfileGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PanelistId", p.Panelist) }).Single().Answer);
+            Assert.Equal("new", new PanelistProfilingDataManager().PanelistProfileGet(Filter("PanelistId", p.Panelist)).Single().Answer);
             Assert.Equal("EmailCommuniquePanelist,PanelistProfilingData,PanelistSurvey,SampleReminderPanelist,SendOutReminderPanelist",
                 Sql("SELECT GROUP_CONCAT(SourceTable ORDER BY SourceTable) FROM UnscreenedDataArchive WHERE PanelistId = @p0", p.Panelist));
             Assert.Equal(kept, Sql("SELECT GROUP_CONCAT(UniqueID) FROM PanelistSurvey WHERE UniqueID IN (@p0, @p1)", survey, kept));

@@ -50,10 +50,13 @@ namespace PMSBL.Tests
             Enter(rows[0]);
             Enter(rows[1]);
             End(rows[1]["UniqueID"].ToString(), 3);
-            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE summary', @p0)", market);
+            int campaign = NewCampaign("PE summary", market, 5);
             int[] pan = NewPanelists(2);
-            Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId, SurveyStatusId) VALUES (@p0, @p2, 3), (@p1, @p2, 2), (@p1, @p2, 1)", pan[0], pan[1], campaign);
-            Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID) VALUES (@p3, @p2, 0, @p0), (@p3, @p2, 0, @p1), (@p4, @p2, 0, @p1)", pan[0], pan[1], campaign, NewSendOut(campaign), NewSendOut(campaign));
+            new SendOutPECampaignManager().PEAdhocSendOutSave(NewSendOut(campaign), campaign, Ids(pan));
+            new SendOutPECampaignManager().PEAdhocSendOutSave(NewSendOut(campaign), campaign, Ids(pan[1]));
+            int again = new PanelistCampaignManager().PanelistCampaignSave(new PanelistCampaign { PanelistId = pan[1], CampaignId = campaign, IsActive = true }).ID;
+            // No manager records a panelist campaign's survey outcome (SurveyStatusId).
+            Sql("UPDATE PanelistCampaign SET SurveyStatusId = IF(PanelistId = @p0, 3, IF(ID = @p1, 1, 2)) WHERE CampaignId = @p2", pan[0], again, campaign);
 
             PanelSummaryManager sum = new PanelSummaryManager();
             SurveyPanelSummary s = sum.SurveyPanelSummaryGet().Single(x => x.ProjectId == p.ID);
@@ -88,7 +91,7 @@ namespace PMSBL.Tests
             Assert.Equal("http://vendor.example/q", saved["clientqualityfail"]);
             Assert.Equal(vendorName, saved["VendorName"]);
             Assert.Equal(3m, Convert.ToDecimal(saved["CostPerInterview"]));
-            Assert.Equal("Yes", new ProjectSampleManager().ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", s.ID) })[0].IsExternal);
+            Assert.Equal("Yes", new ProjectSampleManager().ProjectSampleGetAll(Filter("ID", s.ID))[0].IsExternal);
 
             string respondent = Unique("Cint");
             new ProjectManager().PanelistSurveySave(new List<string> { respondent, "0", "", "", s.ID.ToString(), "live", "", "", "", "0" });

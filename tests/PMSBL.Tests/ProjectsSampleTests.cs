@@ -19,10 +19,10 @@ namespace PMSBL.Tests
             ProjectSampleManager sm = new ProjectSampleManager();
             int id = sm.ProjectSampleSave(new ProjectSample { ProjectId = p.ID, SampleName = "Extra", SampleSize = 40, NumberNeeded = 8, MarketId = 3, CompletesPointsSample = 25, IsActive = true });
             Assert.True(id > 0);
-            ProjectSample saved = sm.ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }).Single();
+            ProjectSample saved = sm.ProjectSampleGetAll(Filter("ID", id)).Single();
             saved.SampleName = "Extra renamed";
             Assert.Equal(id, sm.ProjectSampleSave(saved));
-            List<ProjectSample> samples = sm.ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ProjectId", p.ID) });
+            List<ProjectSample> samples = sm.ProjectSampleGetAll(Filter("ProjectId", p.ID));
             Assert.Equal(new[] { p.ProjectSample[0].SampleName, "Extra renamed" }, samples.Select(s => s.SampleName));
             Assert.Equal(p.ProjectName, samples[1].ProjectName);
             Assert.Equal(40, samples[1].SampleSize);
@@ -44,15 +44,15 @@ namespace PMSBL.Tests
             Assert.Equal(3, byIds.PanelistCount);
 
             Assert.Equal(id, sm.UpdatePreScreenerInProjectSample(9, p.ID, id, 7));
-            Assert.Equal(9, sm.ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) })[0].PreScreenerId);
+            Assert.Equal(9, sm.ProjectSampleGetAll(Filter("ID", id))[0].PreScreenerId);
             Assert.Equal(2, sm.UpdatePreScreenerInMultipalProjectSample(null, p.ID, 7));
-            Assert.Null(sm.ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) })[0].PreScreenerId);
+            Assert.Null(sm.ProjectSampleGetAll(Filter("ID", id))[0].PreScreenerId);
 
             ScheduleMail(p.ID, id);
             Assert.Single(sm.IsSampleExistsEmailSchedule(id).Rows);
 
             Assert.True(sm.DeleteSample(id));
-            Assert.Null(sm.ProjectSampleGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", id) }));
+            Assert.Null(sm.ProjectSampleGetAll(Filter("ID", id)));
             Assert.Equal("0", sm.Sampledrawn(id));
         }
 
@@ -206,10 +206,10 @@ namespace PMSBL.Tests
         [Fact]
         public void SendOutRemindersGoToTheSendOutsPanelistsWhoHaveNotOpenedIt()
         {
-            int campaign = Insert("INSERT INTO Campaign (CampaignName, MarketId) VALUES ('PE', 3)");
-            int sendOut = NewSendOut(campaign);
+            int campaign = NewCampaign(Unique("PE "), 3, 5), sendOut = NewSendOut(campaign);
             int[] pan = NewPanelists(3);
-            Insert("INSERT INTO SendOutPECampaignPanelist (SendOutPECampaignID, CampaignID, PanelistCampaignID, PanelistID, IsEmailOpened) VALUES (@p4, @p3, 0, @p0, 0), (@p4, @p3, 0, @p1, 0), (@p4, @p3, 0, @p2, 1)", pan[0], pan[1], pan[2], campaign, sendOut);
+            DataTable sent = new SendOutPECampaignManager().PEAdhocSendOutSave(sendOut, campaign, Ids(pan));
+            Assert.True(new SendOutPECampaignManager().IsEmailOpenedUpdatePE(Convert.ToInt32(sent.Select("PanelistID = " + pan[2])[0]["PanelistCampaignID"])));
             ProjectSampleManager sm = new ProjectSampleManager();
 
             DataSet counts = sm.SendOutReminderCountGet(sendOut);

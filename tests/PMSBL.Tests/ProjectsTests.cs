@@ -11,16 +11,6 @@ using static PMSBL.Tests.TestData;
 
 namespace PMSBL.Tests
 {
-    /// <summary>Rows the projects tests make, through the managers.</summary>
-    static class Projects
-    {
-        internal static int NewUser(string email)
-        {
-            Assert.True(new UserManager().SaveUser(new User { FirstName = "PM", LastName = "Team", Email = email, Password = "Secret1", IsActive = true }));
-            return new UserManager().UsersGet(email).Single().ID;
-        }
-    }
-
     public class ProjectsTests
     {
         [Fact]
@@ -35,7 +25,7 @@ namespace PMSBL.Tests
             Assert.Equal(name + "-S1", loaded.ProjectSample[0].SampleName);
 
             Assert.Contains(new ProjectManager().ProjectGetAll(), p => p.ID == loaded.ID && p.ProjectSample.Count == 2);
-            List<Project> filtered = new ProjectManager().ProjectGetAll(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ProjectName", name) });
+            List<Project> filtered = new ProjectManager().ProjectGetAll(Filter("ProjectName", name));
             Assert.Single(filtered);
             Assert.Null(filtered[0].ProjectSample);
         }
@@ -47,7 +37,7 @@ namespace PMSBL.Tests
             Project p = NewProject(name);
             ProjectManager pm = new ProjectManager();
 
-            Assert.Equal(p.ID, pm.FilterProjects(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("@ProjectName", name) }).Single().ID);
+            Assert.Equal(p.ID, pm.FilterProjects(Filter("@ProjectName", name)).Single().ID);
             DataRow counts = pm.ProjectStatusCountOnProjectList("2", "3").Rows[0];
             Assert.True(Convert.ToInt32(counts["LiveProjects"]) >= 1 && Convert.ToInt32(counts["TotalProjects"]) >= Convert.ToInt32(counts["LiveProjects"]));
             Assert.Contains(pm.ProjectIDNameBind(), kv => kv.Key == p.ID.ToString() && kv.Value == name);
@@ -334,8 +324,8 @@ namespace PMSBL.Tests
         public void CompletingTheProjectMailsTheProjectTeam()
         {
             string a = Unique("pm-a").ToLower() + "@pms.local", b = Unique("pm-b").ToLower() + "@pms.local";
-            int creator = Projects.NewUser(a);
-            int member = Projects.NewUser(b);
+            int creator = NewUser(email: a).ID;
+            int member = NewUser(email: b).ID;
             new EmailTemplateManager().EmailTemplateSave(new EmailTemplate { TemplateName = "Project Completed Successfully", Sender = "pms@pms.local", IsActive = true,
                 Subject = "Project completed", Content = "<p>Dear #ToName#, #ProjectName# (#ProjectID#) has its completes.</p>", TextContent = "The project has its completes." });
             Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["filepath"], "htmlfile"));

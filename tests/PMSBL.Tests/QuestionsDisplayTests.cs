@@ -82,15 +82,14 @@ namespace PMSBL.Tests
             Assert.Contains(x.GetQuestions(new XQuestionManager(), ref dependency), q => q.ID == first.ID);
             Assert.Equal("QuestionGet_Dependency", dependency.CommandText);
 
-            // Campaign questionnaire (rows of the campaigns area's tables).
-            int campaign = Insert("INSERT INTO Campaign (CampaignName, CampaignXML) VALUES (@p0, '<campaign/>')", tag);
-            Insert("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId, DisplayOrder) VALUES (@p0, @p1, 2)", campaign, first.ID);
-            Insert("INSERT INTO CampaignQuestionnaire (CampaignId, QuestionId, DisplayOrder) VALUES (@p0, @p1, 1)", campaign, second.ID);
+            // Campaign questionnaire (CampaignManager): the first question comes last.
+            int campaign = NewCampaign(tag, 0, 5, 0, 0, first.ID, second.ID);
+            Assert.True(new CampaignManager().CampaignXMLSave(campaign, "<campaign/>", 0).Key);
             List<XQuestion> byCampaign = x.QuestionGetByCampaign(campaign, 1);
             Assert.Equal(new[] { second.ID, first.ID }, byCampaign.Select(q => q.ID));
             Assert.Equal(new[] { "Male", "Female" }, byCampaign[1].AnswerChoice.Select(a => a.AnswerChoiceText));
 
-            int panelist = NewPanelist(), panelistCampaign = Insert("INSERT INTO PanelistCampaign (PanelistId, CampaignId) VALUES (@p0, @p1)", panelist, campaign);
+            (int panelist, int panelistCampaign) = Register(Unique("quest") + "@pms.local", campaign);
             string xml = null, error = null; int read = 0;
             Assert.Equal(2, x.QuestionGetByPanelistCampign(panelistCampaign, ref xml, ref error, ref read).Count);
             Assert.Equal("<campaign/>", xml);
@@ -116,7 +115,7 @@ namespace PMSBL.Tests
         [Fact]
         public void LookupsPlaceholdersAndEndPages()
         {
-            Assert.Equal("Panelist Meta Data", new QuestionCategoryManager().QuestionCategoryGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", 17) }).Single().CategoryName);
+            Assert.Equal("Panelist Meta Data", new QuestionCategoryManager().QuestionCategoryGet(Filter("ID", 17)).Single().CategoryName);
             Assert.Contains(new QuestionCategoryManager().QuestionCategoryGet(), c => c.CategoryName == "Hybrid");
             Assert.Contains(new QuestionCategoryManager().QuestionCategoryExternalSampleGet(), c => c.CategoryName == "Internal Fields");
             var types = new QuestionTypeManager();
@@ -124,13 +123,13 @@ namespace PMSBL.Tests
             Assert.True(types.Save(new Entity.QuestionType { ID = 9, IsActive = true }).IsActive);
 
             Assert.Contains(new PlaceHolderManager().PlaceHolderGet(), p => p.HolderName == "#ProjectName#");
-            Assert.Equal("FirstName", new PlaceHolderManager().PlaceHolderGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("HolderName", "#ToName#") }).Single().HolderValue);
+            Assert.Equal("FirstName", new PlaceHolderManager().PlaceHolderGet(Filter("HolderName", "#ToName#")).Single().HolderValue);
 
             int language = new Random().Next(100000, 900000);
             var pages = new FinishingPageTemplateManager();
             Assert.True(pages.FinishingPageTemplateSave(new FinishingPageTemplate { TemplateType = 1, LanguageID = language, TemplateContent = "<p>Thank you</p>", IsActive = true }));
             Assert.True(pages.FinishingPageTemplateSave(new FinishingPageTemplate { TemplateType = 2, LanguageID = language, TemplateContent = "<p>Sorry</p>", IsActive = true }));
-            var first = pages.GetFinishingPageTemplate(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("LanguageID", language), new KeyValuePair<string, object>("TemplateType", 1) }).Single();
+            var first = pages.GetFinishingPageTemplate(Params("LanguageID", language, "TemplateType", 1)).Single();
             first.TemplateContent = "<p>Thanks!</p>";
             Assert.True(pages.FinishingPageTemplateSave(first));
             DataTable shown = pages.SurveyEndContentTemplateGet(language);
@@ -146,7 +145,7 @@ namespace PMSBL.Tests
             string name = Unique("Young drivers");
             HybrideQuestion saved = manager.HybrideQuestionSave(new HybrideQuestion { HybrideQuestionName = name, ExpressionText = "(Age < 25)", ExpressionIdText = "(Q" + used.ID + "<A$25)", QuestionTypeId = 8 });
             Assert.True(saved.ID > 0);
-            Assert.Equal(name, manager.HybrideQuestionGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", saved.ID) }).Single().HybrideQuestionName);
+            Assert.Equal(name, manager.HybrideQuestionGet(Filter("ID", saved.ID)).Single().HybrideQuestionName);
             Assert.Contains(manager.HybrideQuestionGet(), h => h.ID == saved.ID);
             Assert.True(manager.CheckHybridQuestioRelation(used.ID));
             Assert.False(manager.CheckHybridQuestioRelation(unused.ID));
@@ -157,7 +156,7 @@ namespace PMSBL.Tests
             Assert.False(manager.FeaturedQuestionGet(unused.ID, "", "Question").GridList.Cast<FeaturedManagement>().Single().IsEnabled);
 
             Assert.True(manager.HybrideQuestionDelete(saved.ID));
-            Assert.Null(manager.HybrideQuestionGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", saved.ID) }));
+            Assert.Null(manager.HybrideQuestionGet(Filter("ID", saved.ID)));
             Assert.False(manager.CheckHybridQuestioRelation(used.ID));
         }
     }

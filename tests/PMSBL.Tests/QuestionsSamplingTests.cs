@@ -72,7 +72,7 @@ namespace PMSBL.Tests
             Func<string, PreScreenerPanelistData> answer = a => new PreScreenerPanelistData { PreScreenerId = id, PanelistUniqueId = uid, PanelistId = panelist, ProjectId = project, QuestionId = q2.ID, Answer = a };
             Assert.Equal(1, data.PreScreenerPanelistSave(new List<PreScreenerPanelistData> { answer("first") }, id, uid));
             Assert.Equal(1, data.PreScreenerPanelistSave(new List<PreScreenerPanelistData> { answer("second") }, id, uid));
-            var saved = data.PreScreenerPanelistGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("PanelistUniqueId", uid) });
+            var saved = data.PreScreenerPanelistGet(Filter("PanelistUniqueId", uid));
             Assert.Equal("second", saved.Single().Answer);
 
             // An external sample: its respondent's survey link comes with the sample.
@@ -93,7 +93,7 @@ namespace PMSBL.Tests
             Assert.True(buckets.BucketSave(new Buckets { BucketTableList = new List<BucketTable> {
                 new BucketTable { BucketName = name + "A", Criteria = "Age > 30", IsIncluded = true, IsActive = true, Priority = 1 },
                 new BucketTable { BucketName = name + "B", Criteria = "Age <= 30", IsIncluded = true, IsActive = true, Priority = 2 } } }));
-            Buckets a = buckets.BucketsAllGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("BucketName", name + "A") }).Single();
+            Buckets a = buckets.BucketsAllGet(Filter("BucketName", name + "A")).Single();
             Buckets b = buckets.BucketsGet().Single(x => x.BucketName == name + "B");
             Assert.Contains(buckets.BucketsGetbyBucketGroupID(1), x => x.ID == a.ID);
 
@@ -108,7 +108,7 @@ namespace PMSBL.Tests
                 Assert.True(panelists.PanelistBucketSave(new PanelistBucket { BucketId = (byte)pair.Item2, PanelistId = pair.Item1, PanelistIdArr = new[] { pair.Item1 } }).ID > 0);
             PanelistBucket moved = panelists.PanelistBucketSave(new PanelistBucket { BucketId = (byte)b.ID, PanelistId = p3 });
             Assert.Equal(name + "B", moved.BucketName);
-            Assert.Equal(2, panelists.PanelistBucketGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("BucketId", a.ID) }).Count(x => ids.Contains(x.PanelistId)));
+            Assert.Equal(2, panelists.PanelistBucketGet(Filter("BucketId", a.ID)).Count(x => ids.Contains(x.PanelistId)));
             Assert.Contains(panelists.PanelistBucketGet(), x => x.PanelistId == p3);
 
             List<PanelistBucket> grouped = panelists.PanelistBucketGet(new[] { p1, p2, p3, 0 });
@@ -125,9 +125,9 @@ namespace PMSBL.Tests
             SelectionCriteria saved = criteria.SelectionCriteriaSave(new SelectionCriteria { SampleId = sample, CombinedFinalExpression = "(Element 1)" });
             Assert.True(saved.ID > 0);
             criteria.SelectionCriteriaSave(new SelectionCriteria { SampleId = sample, CombinedFinalExpression = "(Element 1) AND (Element 2)" });
-            var bySample = new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("@SampleId", sample) };
+            var bySample = Filter("@SampleId", sample);
             Assert.Equal("(Element 1) AND (Element 2)", criteria.SelectionCriteriaGet(bySample).Single().CombinedFinalExpression);
-            Assert.Equal(saved.ID, new SelectionCriteriaManager().Get(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("SampleId", sample) }).Single().ID);
+            Assert.Equal(saved.ID, new SelectionCriteriaManager().Get(Filter("SampleId", sample)).Single().ID);
             Assert.Contains(criteria.SelectionCriteriaGet(), c => c.ID == saved.ID);
 
             var others = new SelectionCriteriaOthersManager();
@@ -137,7 +137,7 @@ namespace PMSBL.Tests
             int withMonitor = others.SelectionCriteriaOthersSaveWithQuotaMonitor(new SelectionCriteriaOthers { SampleId = sample, ProjectId = project.ID, CriteriaType = 2, CombinedFinalExpression = "(Element 4)" }, new ProjectQuotaMonitor { Name = quotaName });
             Assert.True(withMonitor > other.ID);
             Assert.Equal(withMonitor, others.SelectionCriteriaOthersSaveWithQuotaMonitor(new SelectionCriteriaOthers { ID = withMonitor, SampleId = sample, ProjectId = project.ID, CriteriaType = 2, CombinedFinalExpression = "(Element 5)" }, new ProjectQuotaMonitor { Name = quotaName }));
-            List<SelectionCriteriaOthers> list = others.SelectionCriteriaOthersGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("SampleId", sample) });
+            List<SelectionCriteriaOthers> list = others.SelectionCriteriaOthersGet(Filter("SampleId", sample));
             Assert.Equal(new[] { "(Element 3)", "(Element 5)" }, list.Select(o => o.CombinedFinalExpression));
             Assert.Contains(others.SelectionCriteriaGet(), o => o.ID == withMonitor);
             DataTable monitors = new SqlHelper().GetDataTable(new SqlCommand("SELECT COUNT(*) FROM ProjectQuotaMonitor WHERE Name = '" + quotaName + "'"));

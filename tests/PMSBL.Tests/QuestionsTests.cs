@@ -37,7 +37,7 @@ namespace PMSBL.Tests
             Assert.Equal(saved.ID, new QuestionManager().QuestionSave(saved));
 
             var manager = new QuestionManager();
-            Question reread = manager.QuestionGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", saved.ID) }).Single();
+            Question reread = manager.QuestionGet(Filter("ID", saved.ID)).Single();
             Assert.Equal(new[] { "Red", "Blue", "Yellow" }, reread.AnswerChoice.Select(a => a.AnswerChoiceText));
             Assert.True(reread.IsHtmlType);
 
@@ -48,7 +48,7 @@ namespace PMSBL.Tests
             Assert.Contains(manager.QuestionSearchByIdandTextGet(name, 0), q => q.ID == saved.ID);
             Assert.Equal(name, manager.QuestionQueryBuilderGet(saved.ID, null, null, 0).Single().QuestionName);
             Assert.Contains(manager.QuestionQueryBuilderGet(), q => q.ID == saved.ID);
-            Assert.Equal(3, manager.QuestionQueryBuilderGet(new List<KeyValuePair<string, object>> { new KeyValuePair<string, object>("ID", saved.ID) }).Single().QuestionCategoryId);
+            Assert.Equal(3, manager.QuestionQueryBuilderGet(Filter("ID", saved.ID)).Single().QuestionCategoryId);
             Assert.Equal(name + " text", manager.GetMappedQuestion(saved.ID, 1).QuestionText);
             Assert.Null(manager.GetMappedQuestion(0));
 

@@ -36,8 +36,39 @@ namespace PMSBL.Tests
 
         public static int Insert(string sql, params object[] values) => Sql(sql + "; SELECT LAST_INSERT_ID();", values).ToIntSafe();
 
+        /// <summary>A campaign saved as the pages do (CampaignManager): basic columns with the questionnaire (the first
+        /// question last), then the full save of the settings, UTM tags included (links, status and XML have their own saves).</summary>
+        public static int NewCampaign(string name, int marketId, byte typeId, short leads = 0, decimal cpa = 0, params int[] questionIds)
+        {
+            var manager = new CampaignManager();
+            int id = manager.SavePECampaign(new Campaign { CampaignName = name, CampaignDescription = "About " + name, MarketId = marketId,
+                CampaignTypeId = typeId, Points = 25, IsActive = true, CreatedBy = 7,
+                CampaignQuestionnaire = questionIds.Select((q, i) => new CampaignQuestionnaire { QuestionId = q, DisplayOrder = questionIds.Length - i, IsActive = true }).ToList() });
+            Assert.True(id > 0);
+            Campaign saved = manager.Get(id);
+            saved.LeadsRequired = leads;
+            saved.Cpa = cpa;
+            saved.Loi = 10;
+            saved.RecruitmentType = "Online";
+            saved.QualityFollowUp = true;
+            saved.UtmSource = "src-" + name;
+            saved.UtmMedium = "email";
+            saved.ModifiedBy = 8;
+            Assert.Equal(id, manager.Save(saved).ID);
+            return id;
+        }
+
         /// <summary>A send-out of the campaign (SendOutPECampaignManager).</summary>
         public static int NewSendOut(int campaign) => new SendOutPECampaignManager().SendOutSave(campaign, 7, 0);
+
+        /// <summary>The ids as a one-column table (table-valued parameters of panelists, recipients...).</summary>
+        public static DataTable Ids(params int[] ids)
+        {
+            var table = new DataTable();
+            table.Columns.Add("ID", typeof(int));
+            foreach (int id in ids) table.Rows.Add(id);
+            return table;
+        }
 
         /// <summary>A new market (MarketManager) of the country (starting rows: 1 United Kingdom, 2 India, 3 United States).</summary>
         public static Market NewMarket(int countryId = 1, int threshold = 0, int joiningPoints = 0, string name = null)
@@ -53,7 +84,8 @@ namespace PMSBL.Tests
         public static (int Panelist, int PanelistCampaign) Register(string email, int campaign, string password = "secret", params PanelistProfilingData[] answers) =>
             Register(answers, "@Email", email, "@Password", password, "@FirstName", "Asha", "@LastName", "Rao", "@CampaignId", campaign, "@IP", "10.0.0.1");
 
-        static (int, int) Register(PanelistProfilingData[] answers, params object[] fields)
+        /// <summary>A registration (PanelistProfilingDataManager) with these answers and fields (name, value...).</summary>
+        public static (int Panelist, int PanelistCampaign) Register(PanelistProfilingData[] answers, params object[] fields)
         {
             var ids = new PanelistProfilingDataManager().PanelistCampaignSave(answers.ToList(), Params(fields));
             return (ids.Single(r => r.Key == "PanelistId").Value.ToIntSafe(), ids.Single(r => r.Key == "PanelistCampaignId").Value.ToIntSafe());
@@ -66,6 +98,15 @@ namespace PMSBL.Tests
                 "@MarketId", marketId, "@LanguageId", 1).Item1;
             if (points > 0) Earn(id, points);
             return id;
+        }
+
+        /// <summary>A new staff user (UserManager) of the group and role, password Secret1, last name Tester, loaded back.</summary>
+        public static User NewUser(int groupId = 0, int roleId = 0, string email = null)
+        {
+            email = email ?? Unique("user") + "@pms.local";
+            Assert.True(new UserManager().SaveUser(new User { FirstName = Unique("Test"), LastName = "Tester", Email = email, Password = "Secret1", RoleID = roleId,
+                GroupId = groupId, IsActive = true }));
+            return new UserManager().UsersGet(email).Single();
         }
 
         public static int[] NewPanelists(int count) => Enumerable.Range(0, count).Select(i => NewPanelist()).ToArray();
@@ -140,6 +181,9 @@ namespace PMSBL.Tests
             Assert.True(new VendorManager().SaveVendor(new Vendor { VendorName = name, IsActive = true }));
             return new VendorManager().VendorGet().Single(v => v.VendorName == name).ID;
         }
+
+        /// <summary>The values of a column of the table, as text.</summary>
+        public static string[] Column(DataTable table, string name) => table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[name])).ToArray();
 
         /// <summary>The raw text of the one message that holds marker, waiting for it to arrive in the Maildir.</summary>
         public static string Message(string marker, int tries = 50)

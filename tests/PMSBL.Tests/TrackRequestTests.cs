@@ -57,14 +57,14 @@ namespace PMSBL.Tests
         [Fact]
         public void ImageKeyRecordsTheOpenOfItsSendOutAndAnyOtherKeyOnlyGetsTheImage()
         {
-            string tag = CampaignTests.NewName("Track");
-            int market = CampaignTests.NewMarket();
-            int recruitment = CampaignTests.NewCampaign(tag + "-rec", market, 1);
-            int pe = CampaignTests.NewCampaign(tag + "-pe", market, 5);
+            string tag = Unique("Track-");
+            int market = NewMarket().ID;
+            int recruitment = NewCampaign(tag + "-rec", market, 1);
+            int pe = NewCampaign(tag + "-pe", market, 5);
             int p1 = Register(tag + "-1@pms.local", recruitment).Panelist, p2 = Register(tag + "-2@pms.local", recruitment).Panelist;
             SendOutPECampaignManager manager = new SendOutPECampaignManager();
             int sendOut = manager.SendOutSave(pe, 7, 0);
-            DataTable chosen = manager.PEAdhocSendOutSave(sendOut, pe, CampaignSendOutTests.Ids(p1, p2));
+            DataTable chosen = manager.PEAdhocSendOutSave(sendOut, pe, Ids(p1, p2));
             int[] panelistCampaigns = chosen.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["PanelistCampaignID"])).ToArray();
 
             AssertImage("/images/not-a-key.aspx");
