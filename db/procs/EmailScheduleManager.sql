@@ -14,6 +14,13 @@
 -- first result set (EmailScheduleData); the second holds the sender accounts of those rows.
 DELIMITER $$
 
+-- The e-mail rows and schedules of both copies, told apart by IsSymelor (1: Emails_SYMELOR and
+-- EmailSchedule_SYMELOR, whose columns are those of Emails and EmailSchedule), for the readers below.
+CREATE OR REPLACE VIEW EmailRows AS
+    SELECT 0 AS IsSymelor, e.* FROM Emails e UNION ALL SELECT 1, e.* FROM Emails_SYMELOR e $$
+CREATE OR REPLACE VIEW EmailScheduleRows AS
+    SELECT 0 AS IsSymelor, es.* FROM EmailSchedule es UNION ALL SELECT 1, es.* FROM EmailSchedule_SYMELOR es $$
+
 -- A batch time sent as text (DateTime.ToString of the caller's culture): month first as SQL Server
 -- reads it by default, else ISO, else day first. NULL or empty: now.
 DROP FUNCTION IF EXISTS EmailScheduleParseTime $$
@@ -64,13 +71,8 @@ BEGIN
     DECLARE vSendOutId INT DEFAULT 0;
     DECLARE vMarketId INT DEFAULT NULL;
     DECLARE n INT DEFAULT 0;
-    IF symelor = 1 THEN
-        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
-        FROM Emails_SYMELOR e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
-    ELSE
-        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
-        FROM Emails e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
-    END IF;
+    SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
+    FROM EmailRows e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.IsSymelor = symelor AND e.ID = emailRowId;
     IF emailType = 1 THEN
         SELECT COUNT(*) INTO n FROM PanelistSurvey ps
         WHERE vSampleId <> 0 AND ps.SampleID = vSampleId AND ps.IsActive = 1
@@ -107,43 +109,23 @@ BEGIN
         CampaignId INT, TemplateId INT, Name VARCHAR(200), TextContent LONGTEXT, SendOutPEId INT,
         EmailCommuniqueID INT, EmailType INT, SampleReminderID INT, SendOutReminderID INT, ProjectId INT,
         SamplePageType VARCHAR(100), HasPlan TINYINT(1), BatchStartTime DATETIME, Pending INT, MarketName VARCHAR(100));
-    IF symelor = 1 THEN
-        INSERT INTO tmpEmailBatch
-        SELECT es.ID, e.ID, e.Subject, e.Sender, e.Content, e.SampleId, e.CampaignId, e.TemplateId, e.Name,
-               e.TextContent, e.SendOutPEId, e.EmailCommuniqueID,
-               EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category),
-               e.SampleReminderID, e.SendOutReminderID, e.ProjectID, es.SamplePageType,
-               (IFNULL(es.SendOnMonday, 0) + IFNULL(es.SendOnTuesday, 0) + IFNULL(es.SendOnWednesday, 0)
-                + IFNULL(es.SendOnThursday, 0) + IFNULL(es.SendOnFriday, 0) + IFNULL(es.SendOnSaturday, 0)
-                + IFNULL(es.SendOnSunday, 0)) > 0,
-               es.BatchStartTime, 0, NULL
-        FROM EmailSchedule_SYMELOR es JOIN Emails_SYMELOR e ON e.ID = es.EmailRowId
-        WHERE es.IsActive = 1 AND e.IsActive = 1
-          AND (isTest = 1 OR (es.IsEmailScheduled = 1 AND es.BatchStartTime <= bt
-               AND IFNULL(ELT(DAYOFWEEK(bt), es.SendOnSunday, es.SendOnMonday, es.SendOnTuesday, es.SendOnWednesday,
-                              es.SendOnThursday, es.SendOnFriday, es.SendOnSaturday), 1) = 1
-               AND (es.FromTime IS NULL OR es.ToTime IS NULL OR TIME(bt) BETWEEN TIME(es.FromTime) AND TIME(es.ToTime))))
-          AND (forSampleId IS NULL OR e.SampleId = forSampleId)
-          AND (forCommuniqueId IS NULL OR e.EmailCommuniqueID = forCommuniqueId);
-    ELSE
-        INSERT INTO tmpEmailBatch
-        SELECT es.ID, e.ID, e.Subject, e.Sender, e.Content, e.SampleId, e.CampaignId, e.TemplateId, e.Name,
-               e.TextContent, e.SendOutPEId, e.EmailCommuniqueID,
-               EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category),
-               e.SampleReminderID, e.SendOutReminderID, e.ProjectID, es.SamplePageType,
-               (IFNULL(es.SendOnMonday, 0) + IFNULL(es.SendOnTuesday, 0) + IFNULL(es.SendOnWednesday, 0)
-                + IFNULL(es.SendOnThursday, 0) + IFNULL(es.SendOnFriday, 0) + IFNULL(es.SendOnSaturday, 0)
-                + IFNULL(es.SendOnSunday, 0)) > 0,
-               es.BatchStartTime, 0, NULL
-        FROM EmailSchedule es JOIN Emails e ON e.ID = es.EmailRowId
-        WHERE es.IsActive = 1 AND e.IsActive = 1
-          AND (isTest = 1 OR (es.IsEmailScheduled = 1 AND es.BatchStartTime <= bt
-               AND IFNULL(ELT(DAYOFWEEK(bt), es.SendOnSunday, es.SendOnMonday, es.SendOnTuesday, es.SendOnWednesday,
-                              es.SendOnThursday, es.SendOnFriday, es.SendOnSaturday), 1) = 1
-               AND (es.FromTime IS NULL OR es.ToTime IS NULL OR TIME(bt) BETWEEN TIME(es.FromTime) AND TIME(es.ToTime))))
-          AND (forSampleId IS NULL OR e.SampleId = forSampleId)
-          AND (forCommuniqueId IS NULL OR e.EmailCommuniqueID = forCommuniqueId);
-    END IF;
+    INSERT INTO tmpEmailBatch
+    SELECT es.ID, e.ID, e.Subject, e.Sender, e.Content, e.SampleId, e.CampaignId, e.TemplateId, e.Name,
+           e.TextContent, e.SendOutPEId, e.EmailCommuniqueID,
+           EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category),
+           e.SampleReminderID, e.SendOutReminderID, e.ProjectID, es.SamplePageType,
+           (IFNULL(es.SendOnMonday, 0) + IFNULL(es.SendOnTuesday, 0) + IFNULL(es.SendOnWednesday, 0)
+            + IFNULL(es.SendOnThursday, 0) + IFNULL(es.SendOnFriday, 0) + IFNULL(es.SendOnSaturday, 0)
+            + IFNULL(es.SendOnSunday, 0)) > 0,
+           es.BatchStartTime, 0, NULL
+    FROM EmailScheduleRows es JOIN EmailRows e ON e.IsSymelor = es.IsSymelor AND e.ID = es.EmailRowId
+    WHERE es.IsSymelor = symelor AND es.IsActive = 1 AND e.IsActive = 1
+      AND (isTest = 1 OR (es.IsEmailScheduled = 1 AND es.BatchStartTime <= bt
+           AND IFNULL(ELT(DAYOFWEEK(bt), es.SendOnSunday, es.SendOnMonday, es.SendOnTuesday, es.SendOnWednesday,
+                          es.SendOnThursday, es.SendOnFriday, es.SendOnSaturday), 1) = 1
+           AND (es.FromTime IS NULL OR es.ToTime IS NULL OR TIME(bt) BETWEEN TIME(es.FromTime) AND TIME(es.ToTime))))
+      AND (forSampleId IS NULL OR e.SampleId = forSampleId)
+      AND (forCommuniqueId IS NULL OR e.EmailCommuniqueID = forCommuniqueId);
     DELETE FROM tmpEmailBatch WHERE IFNULL(SenderType, 0) <> 0 AND EmailType <> SenderType;
     UPDATE tmpEmailBatch b SET b.Pending = EmailPendingCount(symelor, b.ID, b.EmailType),
         b.MarketName = (SELECT m.MarketName FROM EmailTemplate t JOIN Market m ON m.ID = t.MarketId WHERE t.ID = b.TemplateId);
@@ -254,27 +236,15 @@ DROP PROCEDURE IF EXISTS EmailScheduleDueGet $$
 CREATE PROCEDURE EmailScheduleDueGet(IN symelor TINYINT(1), IN bt DATETIME, IN emailType INT)
 BEGIN
     SET bt = IFNULL(bt, NOW());
-    IF symelor = 1 THEN
-        SELECT es.ID, es.EmailRowId, es.EmailPerBatch, es.FrequencyInMinutes, es.SendOnMonday, es.SendOnTuesday,
-               es.SendOnWednesday, es.SendOnThursday, es.SendOnFriday, es.SendOnSaturday, es.SendOnSunday, es.TimeFrame,
-               es.FromTime, es.ToTime, es.BatchStartTime, es.IsEmailScheduled, es.ReminderDate, es.ReminderCount,
-               es.SamplePageType, es.CombinedFinalExpression, es.ProjectID, es.IsActive, es.CreatedBy, es.CreatedDate,
-               es.ModifiedBy, es.ModifiedDate
-        FROM EmailSchedule_SYMELOR es JOIN Emails_SYMELOR e ON e.ID = es.EmailRowId
-        WHERE es.IsActive = 1 AND e.IsActive = 1 AND es.IsEmailScheduled = 1 AND es.BatchStartTime <= bt
-          AND EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category) = emailType
-        ORDER BY es.BatchStartTime, es.ID;
-    ELSE
-        SELECT es.ID, es.EmailRowId, es.EmailPerBatch, es.FrequencyInMinutes, es.SendOnMonday, es.SendOnTuesday,
-               es.SendOnWednesday, es.SendOnThursday, es.SendOnFriday, es.SendOnSaturday, es.SendOnSunday, es.TimeFrame,
-               es.FromTime, es.ToTime, es.BatchStartTime, es.IsEmailScheduled, es.ReminderDate, es.ReminderCount,
-               es.SamplePageType, es.CombinedFinalExpression, es.ProjectID, es.IsActive, es.CreatedBy, es.CreatedDate,
-               es.ModifiedBy, es.ModifiedDate
-        FROM EmailSchedule es JOIN Emails e ON e.ID = es.EmailRowId
-        WHERE es.IsActive = 1 AND e.IsActive = 1 AND es.IsEmailScheduled = 1 AND es.BatchStartTime <= bt
-          AND EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category) = emailType
-        ORDER BY es.BatchStartTime, es.ID;
-    END IF;
+    SELECT es.ID, es.EmailRowId, es.EmailPerBatch, es.FrequencyInMinutes, es.SendOnMonday, es.SendOnTuesday,
+           es.SendOnWednesday, es.SendOnThursday, es.SendOnFriday, es.SendOnSaturday, es.SendOnSunday, es.TimeFrame,
+           es.FromTime, es.ToTime, es.BatchStartTime, es.IsEmailScheduled, es.ReminderDate, es.ReminderCount,
+           es.SamplePageType, es.CombinedFinalExpression, es.ProjectID, es.IsActive, es.CreatedBy, es.CreatedDate,
+           es.ModifiedBy, es.ModifiedDate
+    FROM EmailScheduleRows es JOIN EmailRows e ON e.IsSymelor = es.IsSymelor AND e.ID = es.EmailRowId
+    WHERE es.IsSymelor = symelor AND es.IsActive = 1 AND e.IsActive = 1 AND es.IsEmailScheduled = 1 AND es.BatchStartTime <= bt
+      AND EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category) = emailType
+    ORDER BY es.BatchStartTime, es.ID;
 END $$
 
 DROP PROCEDURE IF EXISTS EmailSchedulePEGet $$
@@ -300,17 +270,10 @@ BEGIN
     DECLARE vSendOutId INT DEFAULT 0;
     DECLARE vMarketId INT DEFAULT NULL;
     DECLARE vBatch INT DEFAULT NULL;
-    IF symelor = 1 THEN
-        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
-        FROM Emails_SYMELOR e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
-        SELECT es.EmailPerBatch INTO vBatch FROM EmailSchedule_SYMELOR es
-        WHERE es.EmailRowId = emailRowId AND es.IsActive = 1 ORDER BY es.ID DESC LIMIT 1;
-    ELSE
-        SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
-        FROM Emails e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.ID = emailRowId;
-        SELECT es.EmailPerBatch INTO vBatch FROM EmailSchedule es
-        WHERE es.EmailRowId = emailRowId AND es.IsActive = 1 ORDER BY es.ID DESC LIMIT 1;
-    END IF;
+    SELECT e.SampleId, e.EmailCommuniqueID, e.SendOutPEId, t.MarketId INTO vSampleId, vCommuniqueId, vSendOutId, vMarketId
+    FROM EmailRows e LEFT JOIN EmailTemplate t ON t.ID = e.TemplateId WHERE e.IsSymelor = symelor AND e.ID = emailRowId;
+    SELECT es.EmailPerBatch INTO vBatch FROM EmailScheduleRows es
+    WHERE es.IsSymelor = symelor AND es.EmailRowId = emailRowId AND es.IsActive = 1 ORDER BY es.ID DESC LIMIT 1;
     IF IFNULL(vBatch, 0) <= 0 THEN
         SET vBatch = 2147483647;
     END IF;
@@ -368,11 +331,8 @@ CREATE PROCEDURE EmailRecipientsSent(IN symelor TINYINT(1), IN IDTable LONGTEXT,
     IN EmailScheduleID INT, IN EmailRowID INT)
 BEGIN
     IF EmailRowID IS NULL OR EmailRowID = 0 THEN
-        IF symelor = 1 THEN
-            SELECT es.EmailRowId INTO EmailRowID FROM EmailSchedule_SYMELOR es WHERE es.ID = EmailScheduleID;
-        ELSE
-            SELECT es.EmailRowId INTO EmailRowID FROM EmailSchedule es WHERE es.ID = EmailScheduleID;
-        END IF;
+        SELECT es.EmailRowId INTO EmailRowID FROM EmailScheduleRows es
+        WHERE es.IsSymelor = symelor AND es.ID = EmailScheduleID;
     END IF;
     INSERT IGNORE INTO EmailRecipientStatus (IsSymelor, EmailScheduleID, EmailRowID, SenderType, RecipientID, SentDate)
     SELECT symelor, IFNULL(EmailScheduleID, 0), EmailRowID, IFNULL(SenderType, 0), t.RecipientID, NOW()
@@ -410,24 +370,24 @@ CREATE PROCEDURE EmailScheduleBatchSent(IN symelor TINYINT(1), IN EmailScheduleI
 BEGIN
     DECLARE vRow INT DEFAULT NULL;
     DECLARE vType INT DEFAULT 0;
+    DECLARE vPending TINYINT(1);
+    SELECT es.EmailRowId, EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category)
+    INTO vRow, vType
+    FROM EmailScheduleRows es JOIN EmailRows e ON e.IsSymelor = es.IsSymelor AND e.ID = es.EmailRowId
+    WHERE es.IsSymelor = symelor AND es.ID = EmailScheduleID;
+    SET vPending = EmailPendingCount(symelor, vRow, vType) > 0;
     IF symelor = 1 THEN
-        SELECT es.EmailRowId, EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category)
-        INTO vRow, vType
-        FROM EmailSchedule_SYMELOR es JOIN Emails_SYMELOR e ON e.ID = es.EmailRowId WHERE es.ID = EmailScheduleID;
         UPDATE EmailSchedule_SYMELOR es
-        SET es.IsEmailScheduled = IF(EmailPendingCount(1, vRow, vType) > 0, es.IsEmailScheduled, 0),
-            es.BatchStartTime = IF(EmailPendingCount(1, vRow, vType) > 0,
-                es.BatchStartTime + INTERVAL ROUND(IFNULL(es.FrequencyInMinutes, 0) * 60) SECOND, es.BatchStartTime),
+        SET es.IsEmailScheduled = IF(vPending, es.IsEmailScheduled, 0),
+            es.BatchStartTime = IF(vPending, es.BatchStartTime + INTERVAL ROUND(IFNULL(es.FrequencyInMinutes, 0) * 60) SECOND,
+                es.BatchStartTime),
             es.ModifiedDate = NOW()
         WHERE es.ID = EmailScheduleID;
     ELSE
-        SELECT es.EmailRowId, EmailRowType(e.SampleId, e.SendOutPEId, e.EmailCommuniqueID, e.IncentiveBatchID, e.Category)
-        INTO vRow, vType
-        FROM EmailSchedule es JOIN Emails e ON e.ID = es.EmailRowId WHERE es.ID = EmailScheduleID;
         UPDATE EmailSchedule es
-        SET es.IsEmailScheduled = IF(EmailPendingCount(0, vRow, vType) > 0, es.IsEmailScheduled, 0),
-            es.BatchStartTime = IF(EmailPendingCount(0, vRow, vType) > 0,
-                es.BatchStartTime + INTERVAL ROUND(IFNULL(es.FrequencyInMinutes, 0) * 60) SECOND, es.BatchStartTime),
+        SET es.IsEmailScheduled = IF(vPending, es.IsEmailScheduled, 0),
+            es.BatchStartTime = IF(vPending, es.BatchStartTime + INTERVAL ROUND(IFNULL(es.FrequencyInMinutes, 0) * 60) SECOND,
+                es.BatchStartTime),
             es.ModifiedDate = NOW()
         WHERE es.ID = EmailScheduleID;
     END IF;
