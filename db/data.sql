@@ -119,7 +119,7 @@ INSERT INTO QuestionTypeOperator (QuestionTypeID, OperatorID, IsVisible) VALUES
 
 -- admin: internal fields (3 is Age, PMSLIB.Enumerations.InternalField) and their answer choices
 INSERT INTO InternalFields (ID, FieldName, DisplayName, TableName, QuestionTypeId) VALUES
-    (1, 'Gender', 'Gender', 'Panelist', 5), (2, 'DateOfBirth', 'Date of birth', 'Panelist', 4),
+    (1, 'Gender', 'Gender', 'Panelist', 1), (2, 'DateOfBirth', 'Date of birth', 'Panelist', 4),
     (3, 'Age', 'Age', 'Panelist', 3), (4, 'City', 'City', 'Panelist', 1),
     (5, 'DateOfJoining', 'Date of joining', 'Panelist', 4), (6, 'IsMobileNumberVerified', 'Mobile number verified', 'Panelist', 8);
 INSERT INTO InternalFieldAnswerChoice (InternalFieldId, `Text`, `Value`, Sequence) VALUES

@@ -101,7 +101,7 @@ namespace PMSBL.Manager
                                         // IDs, so it always belongs to the same question, operator
                                         // and market.
                                         int tcount;
-                                        List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), "", hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid,out tcount);
+                                        List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), "", hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid,out tcount);
                                         if (panelistIds != null)
                                         {
                                             // When the call returns null, PanelistIds keeps
@@ -129,7 +129,7 @@ namespace PMSBL.Manager
                                             else if (TypeId == 2 || TypeId == 1)
                                             {
                                                 int tcount;
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid, out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid, out tcount);
                                                
                                                 if (panelistIds != null)
                                                 {                                                
@@ -145,7 +145,7 @@ namespace PMSBL.Manager
                                                 // for types 1, 2 and 3.
                                                 int tcount;
                                      
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid, out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid, out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -158,7 +158,7 @@ namespace PMSBL.Manager
                                                 // Type 3 passes the answer text in the same way as
                                                 // types 1 and 2.
                                                 int tcount;
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid, out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid, out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -169,7 +169,7 @@ namespace PMSBL.Manager
                                             else if (TypeId == 8 || TypeId == 7 || TypeId == 6)
                                             {
                                                 int tcount;
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid, out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid, out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -195,7 +195,7 @@ namespace PMSBL.Manager
                                             {
                                                 int tcount;
 
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid, out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid, out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -207,7 +207,7 @@ namespace PMSBL.Manager
                                             {
                                                 int tcount;
                                               
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid,out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid,out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -218,7 +218,7 @@ namespace PMSBL.Manager
                                             else if (TypeId == 3)
                                             {
                                                 int tcount;
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid, out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid, out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -229,7 +229,7 @@ namespace PMSBL.Manager
                                             else if (TypeId == 8 || TypeId == 7 || TypeId == 6)
                                             {
                                                 int tcount;
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "", Marketid,out tcount);
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGet(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category, Marketid,out tcount);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -485,7 +485,7 @@ namespace PMSBL.Manager
                                     // operator type.
                                     if (hybridecatoryelement.OperatorText == "Is filled" || hybridecatoryelement.OperatorText == "Is not filled")
                                     {
-                                        List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), "", hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                        List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), "", hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                         if (panelistIds != null)
                                         {
                                             queryOutput.PanelistIds = panelistIds;
@@ -504,7 +504,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 2 || TypeId == 1)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -513,7 +513,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 4)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -522,7 +522,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 3)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -533,7 +533,7 @@ namespace PMSBL.Manager
                                             {
                                                 // Types 6, 7 and 8 send the answer choice ID as
                                                 // text. All other listed types send the answer text.
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -555,7 +555,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 2 || TypeId == 1)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -564,7 +564,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 4)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -573,7 +573,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 3)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerText, hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;
@@ -582,7 +582,7 @@ namespace PMSBL.Manager
                                             }
                                             else if (TypeId == 8 || TypeId == 7 || TypeId == 6)
                                             {
-                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), "");
+                                                List<int> panelistIds = panelistprofilingdataManager.PanelistByCountCriteriaGetForNewBucket(Convert.ToInt32(hybridecatoryelement.QuestionId), hybridecatoryelement.AnswerChoiceId.ToString(), hybridecatoryelement.OperatorText, hybridecatoryelement.Category.ToStringSafe(), Category);
                                                 if (panelistIds != null)
                                                 {
                                                     queryOutput.PanelistIds = panelistIds;

@@ -426,6 +426,15 @@ namespace PMSBL.Tests
             Assert.Equal("Age", age.QuestionText);
             Assert.Equal("30-70", age.AnswerText);
             Assert.Equal(Crit.Sorted(pune, mumbai), age.PanelistIds.Of(all));
+
+            // In hybrid questions, with the field's type as the criteria pages take it: gender within the sample, and
+            // the market report's count of the age range.
+            int genderType = new InternalFieldManager().InternalFieldsGet(Filter("ID", 1)).Single().QuestionTypeId;
+            HybrideQuestion male = Crit.Hybrid("(Q1 = A$Male)", Crit.Element(1, "=", "Male", typeId: genderType, categoryId: internalFields, categoryText: "Internal Fields"));
+            var hybrids = new HybrideCriteriaExpressionElementsManager();
+            Assert.Equal(new[] { mumbai }, hybrids.HybrideCriteriaExpressionElementsGet(Filter("ID", male.ID), sample.ID).Single().PanelistIds.Of(all));
+            HybrideQuestion ages = Crit.Hybrid("(Q3 Between A$30-70)", Crit.Element(3, "Between", "30-70", typeId: 3, categoryId: internalFields, categoryText: "Internal Fields"));
+            Assert.Equal(Crit.Sorted(pune, mumbai), hybrids.HybrideCriteriaExpressionElementsForReportGet(Filter("ID", ages.ID), market).Single().PanelistIds.Of(all));
         }
 
         [Fact]
