@@ -33,7 +33,8 @@ BEGIN
     ORDER BY ml.IsDefault DESC, l.LanguageName;
 END $$
 
--- Panel builder / mobile app: the market's languages, then the market's IdForMobile.
+-- Panel builder / mobile app: the market's languages, then always one row with the market's IdForMobile (NULL
+-- when the market has none or does not exist).
 DROP PROCEDURE IF EXISTS GetLanguageByMarketPB $$
 CREATE PROCEDURE GetLanguageByMarketPB(IN MarketId INT)
 BEGIN
@@ -42,7 +43,7 @@ BEGIN
     JOIN Language l ON l.ID = ml.LanguageId
     WHERE ml.MarketId = MarketId AND ml.IsActive = 1 AND l.IsActive = 1
     ORDER BY ml.IsDefault DESC, l.LanguageName;
-    SELECT m.IdForMobile FROM Market m WHERE m.ID = MarketId;
+    SELECT (SELECT m.IdForMobile FROM Market m WHERE m.ID = MarketId) AS IdForMobile;
 END $$
 
 -- One latest-news text per market and language: inserted or replaced.

@@ -6,7 +6,7 @@ DELIMITER $$
 DROP PROCEDURE IF EXISTS VendorGet $$
 CREATE PROCEDURE VendorGet(IN ID INT, IN VendorName VARCHAR(300), IN IsActive TINYINT(1))
 BEGIN
-    SELECT v.ID, v.VendorName, v.IsActive, v.CreatedBy, v.CreatedDate, v.ModifiedBy, v.ModifiedDate
+    SELECT v.ID, v.VendorName, v.VendorKey, v.IsActive, v.CreatedBy, v.CreatedDate, v.ModifiedBy, v.ModifiedDate
     FROM Vendor v
     WHERE (ID IS NULL OR v.ID = ID) AND (VendorName IS NULL OR v.VendorName LIKE CONCAT('%', VendorName, '%'))
       AND (IsActive IS NULL OR v.IsActive = IsActive)
@@ -19,14 +19,15 @@ BEGIN
     CALL VendorGet(ID, VendorName, IsActive);
 END $$
 
+-- A new vendor gets a new GUID as its VendorKey, by which the vendor portal finds it; an update keeps the key.
 DROP PROCEDURE IF EXISTS VendorSave $$
 CREATE PROCEDURE VendorSave(IN ID INT, IN VendorName VARCHAR(300), IN IsActive TINYINT(1), IN CreatedBy INT,
     IN CreatedDate DATETIME, IN ModifiedBy INT, IN ModifiedDate DATETIME)
 BEGIN
     DECLARE savedId INT DEFAULT ID;
     IF IFNULL(ID, 0) = 0 THEN
-        INSERT INTO Vendor (VendorName, IsActive, CreatedBy, CreatedDate)
-        VALUES (VendorName, IFNULL(IsActive, 1), IFNULL(CreatedBy, 0), IFNULL(CreatedDate, NOW()));
+        INSERT INTO Vendor (VendorName, VendorKey, IsActive, CreatedBy, CreatedDate)
+        VALUES (VendorName, UUID(), IFNULL(IsActive, 1), IFNULL(CreatedBy, 0), IFNULL(CreatedDate, NOW()));
         SET savedId = LAST_INSERT_ID();
     ELSE
         UPDATE Vendor v

@@ -86,10 +86,10 @@ BEGIN
     IF EXISTS (SELECT 1 FROM Vendor v WHERE v.VendorName = VendorName AND v.IsActive = 1) THEN
         SET `status` = 'Vendor already exists';
     ELSE
-        INSERT INTO Vendor (VendorName, VendorAddress, Tier, VendorStatus, Country, Audience, Methodology, Remarks, E28Path,
-            PanelBookPath, RateCardPath, IsActive, CreatedBy, CreatedDate)
-        VALUES (VendorName, VenderAdress, IFNULL(Tier, 0), Vendorstatus, Country, Audience, Methodolgy, Remarks, E28Path,
-            PanelBookPath, RateCardPath, 1, IFNULL(CreatedBy, 0), NOW());
+        INSERT INTO Vendor (VendorName, VendorKey, VendorAddress, Tier, VendorStatus, Country, Audience, Methodology, Remarks,
+            E28Path, PanelBookPath, RateCardPath, IsActive, CreatedBy, CreatedDate)
+        VALUES (VendorName, UUID(), VenderAdress, IFNULL(Tier, 0), Vendorstatus, Country, Audience, Methodolgy, Remarks,
+            E28Path, PanelBookPath, RateCardPath, 1, IFNULL(CreatedBy, 0), NOW());
         SET `status` = 'Vendor details saved successfully';
     END IF;
 END $$

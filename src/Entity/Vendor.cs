@@ -9,5 +9,6 @@ namespace PMSBL.Entity
     public class Vendor : BaseEntity
     {
         public string VendorName { get; set; }
+        public string VendorKey { get; set; }
     }
 }

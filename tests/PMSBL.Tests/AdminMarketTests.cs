@@ -122,6 +122,7 @@ namespace PMSBL.Tests
             Assert.Equal(new[] { "en-GB", "hi-IN" }, languages.Value.Select(l => l.LanguageCulture));
 
             Assert.Null(manager.GetLanguages(3).Value);
+            Assert.Equal(new KeyValuePair<string, List<Language>>("", null), manager.GetLanguages(-1));
         }
 
         [Fact]

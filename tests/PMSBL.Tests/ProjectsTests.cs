@@ -156,9 +156,8 @@ namespace PMSBL.Tests
         [Fact]
         public void VendorPortalShowsTheVendorsExternalSamplesByItsKey()
         {
-            string key = Guid.NewGuid().ToString();
-            // No manager gives a vendor its key.
-            int vendor = Insert("INSERT INTO Vendor (VendorName, VendorKey) VALUES ('Vendor', @p0)", key);
+            int vendor = NewVendor(Unique("Vendor"));
+            string key = new VendorManager().VendorSearchByName(Filter("ID", vendor)).Single().VendorKey;
             Project p = NewProject(Unique("Vendor"));
             ProjectSample s = p.ProjectSample[0];
             Assert.NotEqual("", new ExternalSampleManager().ExternalSampleSave(new ExternalSample { ExternalVendorId = vendor, ProjectId = p.ID, ProjectSampleId = s.ID, SampleName = "ext", IsActive = true }));
