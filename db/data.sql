@@ -12,6 +12,11 @@ INSERT IGNORE INTO Settings (`Key`, `Value`) VALUES
     ('PortalURL', 'http://127.0.0.1:8080/'),
     ('InternalSurveyUrl', 'http://127.0.0.1:8080/Survey/ID=<#uniqueid#>.aspx'),
     ('PushNotificationMessage', 'A new survey is waiting for you');
+-- projects: the mail to the project team when a project has all its completes (ProjectStatusupdate reads it by name)
+INSERT INTO EmailTemplate (ID, TemplateName, Sender, Subject, Content, TextContent, IsActive, CreatedDate) VALUES
+    (1, 'Project Completed Successfully', 'pms@pms.local', 'Project completed',
+     '<p>Dear #ToName#,</p><p>The project #ProjectName# (ID #ProjectID#) has received all its completes.</p>',
+     'Project completed', 1, NOW());
 -- projects: the partner API's rate card (speciality 0 = general population, 1 = physicians)
 INSERT INTO APIRateCard (Speciality, IRFrom, IRTo, LOIFrom, LOITo, Rate) VALUES
     (0, 0, 24, 0, 15, 6), (0, 0, 24, 16, 60, 9), (0, 25, 100, 0, 15, 3), (0, 25, 100, 16, 60, 5),

@@ -325,8 +325,6 @@ namespace PMSBL.Tests
             string a = Unique("pm-a").ToLower() + "@pms.local", b = Unique("pm-b").ToLower() + "@pms.local";
             int creator = NewUser(email: a).ID;
             int member = NewUser(email: b).ID;
-            new EmailTemplateManager().EmailTemplateSave(new EmailTemplate { TemplateName = "Project Completed Successfully", Sender = "pms@pms.local", IsActive = true,
-                Subject = "Project completed", Content = "<p>Dear #ToName#, #ProjectName# (#ProjectID#) has its completes.</p>", TextContent = "The project has its completes." });
             Directory.CreateDirectory(Path.Combine(ConfigurationManager.AppSettings["filepath"], "htmlfile"));
             new SettingsManager().GetSettings();
             MailDir("new");
