@@ -65,8 +65,7 @@ namespace PMSBL.Manager
             return _accountentityentitylist;
         }
         /// <summary>
-        /// Any exception is logged and swallowed, so callers get an empty DataSet and cannot tell a
-        /// failure apart from a save that returned nothing.
+        /// Any exception is logged and then rethrown to the caller.
         /// </summary>
         public DataSet SaveRfpClient(AccountEntityRequest request)
         {
@@ -100,7 +99,7 @@ namespace PMSBL.Manager
 
             }
             catch (Exception ex)
-            { PMSLIB.ExceptionLogger.Log(ex); }
+            { PMSLIB.ExceptionLogger.Log(ex); throw; }
             return ds;
         }
     }
