@@ -456,7 +456,7 @@ namespace PMSBL.Manager
                                         // the property is not found.
                                         if (!modelProp.PropertyType.IsGenericType)
                                         {
-                                            PropertyInfo childModelProp = modelProp.DeclaringType.GetProperty(item.ChildProperty.EntityFieldName);
+                                            PropertyInfo childModelProp = modelProp.PropertyType.GetProperty(item.ChildProperty.EntityFieldName);
                                             BaseEntity childModel = (BaseEntity)modelProp.GetValue(entity, null);
 
                                             if (null != childModelProp && childModel != null)
@@ -498,7 +498,7 @@ namespace PMSBL.Manager
                                     {
                                         if (!modelProp.PropertyType.IsGenericType)
                                         {
-                                            PropertyInfo childModelProp = modelProp.DeclaringType.GetProperty(item.ChildProperty.EntityFieldName);
+                                            PropertyInfo childModelProp = modelProp.PropertyType.GetProperty(item.ChildProperty.EntityFieldName);
                                             BaseEntity childModel = (BaseEntity)modelProp.GetValue(entity, null);
 
                                             if (null != childModelProp && childModel != null)
@@ -533,9 +533,10 @@ namespace PMSBL.Manager
             catch (Exception ex)
             {
                 ExceptionLogger.Log(ex);
+                throw;
             }
-            // The procedure runs even when building parameters threw and was logged above. The
-            // second pass depends on its first row carrying the parent key.
+            // The procedure runs only when building parameters succeeded; an error there is logged
+            // and rethrown above. The second pass depends on its first row carrying the parent key.
             DataTable returnTable = new SqlHelper().GetDataTable(cmd);
 
             try
@@ -625,6 +626,10 @@ namespace PMSBL.Manager
             catch (Exception ex)
             {
                 ExceptionLogger.Log(ex);
+                if (Transaction.Current != null)
+                {
+                    throw;
+                }
             }
 
             try
@@ -740,7 +745,7 @@ namespace PMSBL.Manager
                                     {
                                         if (!modelProp.PropertyType.IsGenericType)
                                         {
-                                            PropertyInfo childModelProp = modelProp.DeclaringType.GetProperty(item.ChildProperty.EntityFieldName);
+                                            PropertyInfo childModelProp = modelProp.PropertyType.GetProperty(item.ChildProperty.EntityFieldName);
                                             BaseEntity childModel = (BaseEntity)modelProp.GetValue(entity, null);
 
                                             if (null != childModelProp && childModel != null)
@@ -775,7 +780,7 @@ namespace PMSBL.Manager
                                     {
                                         if (!modelProp.PropertyType.IsGenericType)
                                         {
-                                            PropertyInfo childModelProp = modelProp.DeclaringType.GetProperty(item.ChildProperty.EntityFieldName);
+                                            PropertyInfo childModelProp = modelProp.PropertyType.GetProperty(item.ChildProperty.EntityFieldName);
                                             BaseEntity childModel = (BaseEntity)modelProp.GetValue(entity, null);
 
                                             if (null != childModelProp && childModel != null)
@@ -807,6 +812,7 @@ namespace PMSBL.Manager
             catch (Exception ex)
             {
                 ex.Log(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+                throw;
             }
             DataTable returnTable = new SqlHelper().GetDataTable(cmd);
 
@@ -879,6 +885,10 @@ namespace PMSBL.Manager
             catch (Exception ex)
             {
                 ex.Log(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+                if (Transaction.Current != null)
+                {
+                    throw;
+                }
             }
 
             try
@@ -933,6 +943,10 @@ namespace PMSBL.Manager
             catch (Exception ex)
             {
                 ExceptionLogger.Log(ex);
+                if (Transaction.Current != null)
+                {
+                    throw;
+                }
             }
 
             return entityList;
@@ -1219,15 +1233,17 @@ namespace PMSBL.Manager
 
             foreach (PropertyInfo pInfo in properties)
             {
-                dataTable.Columns.Add(pInfo.Name, pInfo.GetType());
+                dataTable.Columns.Add(pInfo.Name, Nullable.GetUnderlyingType(pInfo.PropertyType) ?? pInfo.PropertyType);
             }
 
             DataRow dataRow = dataTable.NewRow();
 
             foreach (PropertyInfo pInfo in properties)
             {
-                dataRow[pInfo.Name] = pInfo.GetValue(obj, null);
+                dataRow[pInfo.Name] = pInfo.GetValue(obj, null) ?? DBNull.Value;
             }
+
+            dataTable.Rows.Add(dataRow);
 
             return dataTable;
         }
