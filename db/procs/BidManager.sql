@@ -312,13 +312,13 @@ BEGIN
     WHERE b.UniqueId = UniqueId;
 END $$
 
--- Every active bid with the users it is shared with; the caller checks the user against AllowAccessTo and CreatedBy.
+-- The active bids the user created or that are shared with the user (AllowAccessTo).
 DROP PROCEDURE IF EXISTS spChkUsrAccessToBid $$
-CREATE PROCEDURE spChkUsrAccessToBid()
+CREATE PROCEDURE spChkUsrAccessToBid(IN UserID INT)
 BEGIN
     SELECT b.ID, b.ID AS BidID, b.OppurtunityName, b.BidExecutiveID, b.AllowAccessTo, b.UniqueId, b.BidStatusID,
         b.IsActive, b.CreatedBy, b.CreatedDate
-    FROM Bid b WHERE b.IsActive = 1 ORDER BY b.ID;
+    FROM Bid b WHERE b.IsActive = 1 AND (b.CreatedBy = UserID OR FIND_IN_SET(UserID, b.AllowAccessTo) > 0) ORDER BY b.ID;
 END $$
 
 -- UID is the bid's id; Allowaccessto the comma-separated ids of the users it is shared with.

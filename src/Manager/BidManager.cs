@@ -104,6 +104,7 @@ namespace PMSBL.Manager
             {
                 SqlCommand cmd = new SqlCommand("spChkUsrAccessToBid");
                 cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.AddWithValue("@UserID", UserID);
                 lstAudience = new PMSDAL.SqlHelper().GetDataTable(cmd).ConvertToList<Bid>();
             }
             catch (Exception ex)

@@ -129,6 +129,8 @@ namespace PMSBL.Tests
             Bid checkedBid = manager.ChkBidAccess(5).Single(b => b.BidID == id);
             Assert.Equal("5,9", checkedBid.AllowAccessTo);
             Assert.Equal(3, checkedBid.CreatedBy);
+            Assert.Contains(manager.ChkBidAccess(3), b => b.BidID == id);
+            Assert.DoesNotContain(manager.ChkBidAccess(7), b => b.BidID == id);
         }
 
         [Fact]
