@@ -1,6 +1,7 @@
 using PMSDAL;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using PMSBL.Entity;
 
 namespace PMSBL.Manager
@@ -27,10 +28,10 @@ namespace PMSBL.Manager
                         {new KeyValuePair<string, string>("@CampaignId", CampaignId.ToString())};
 
                 if (startDate != null)
-                    parameters.Add(new KeyValuePair<string, string>("@StartDate", startDate.ToString()));
+                    parameters.Add(new KeyValuePair<string, string>("@StartDate", startDate.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture)));
 
                 if (EndDate != null)
-                    parameters.Add(new KeyValuePair<string, string>("@EndDate", EndDate.ToString()));
+                    parameters.Add(new KeyValuePair<string, string>("@EndDate", EndDate.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture)));
 
                 var dt = new SqlHelper().GetDataTable("CampaignDashboardGet", parameters);
 
