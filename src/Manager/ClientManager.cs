@@ -58,9 +58,8 @@ namespace PMSBL.Manager
             // Returns 0 when nothing was saved or no ID came back, so callers can test for 0.
             if (savedClient == null || savedClient.ID == 0)
                 return 0;
-            // Convert.ToInt16 throws OverflowException for an ID above 32767, and that exception
-            // is not caught here.
-            return Convert.ToInt16(savedClient.ID);
+            // Returns the saved ID as an int.
+            return Convert.ToInt32(savedClient.ID);
         }
         /// <summary>
         /// Returns an empty table if the query fails, because the error is only logged.
@@ -87,20 +86,20 @@ namespace PMSBL.Manager
         {
             SqlHelper obj = new SqlHelper();
             SqlCommand cmd = new SqlCommand();
+            int result = 0;
             try
             {
                 cmd = new SqlCommand("dbo.ClientDelete");
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@ID", ClientId);
-                // This runs the delete procedure once here, and the return statement below runs it
-                // again.
-                Convert.ToInt16(obj.ExecuteScalar(cmd));
+                // This runs the delete procedure once and keeps its result for the return statement below.
+                result = Convert.ToInt16(obj.ExecuteScalar(cmd));
             }
             catch (Exception ex)
             {
                 ExceptionLogger.Log(ex);
             }
-            return Convert.ToInt16(obj.ExecuteScalar(cmd));
+            return result;
         }
         public void Dispose()
         {
