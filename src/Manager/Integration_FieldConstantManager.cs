@@ -18,7 +18,7 @@ namespace PMSBL.Manager
             if (Id == null || Id.ID == 0)
                 return 0;
             else
-                return Convert.ToInt16(Id.ID);
+                return Convert.ToInt32(Id.ID);
         }
     }
 }
