@@ -37,8 +37,8 @@ namespace PMSBL.Manager
             {
                 // CategoryText is trimmed and compared case-sensitively, so only the exact text
                 // "Hybrid" takes the expression path. Every other category goes to the stored
-                // procedure. A null CategoryText throws here, the catch below handles it, and the
-                // method returns an empty list.
+                // procedure. A null CategoryText throws here, and the catch below logs it and
+                // rethrows it.
                 if (CategoryText.Trim() == "Hybrid")
                 {
                     lstPair = new List<KeyValuePair<string, object>>();
@@ -78,7 +78,7 @@ namespace PMSBL.Manager
 
                     // Ans is replaced by whatever GetQuestionType returns, and that value is what
                     // goes to the procedure as @Answer. A CategoryId that is not an integer throws
-                    // here, is caught below, and leaves the result empty.
+                    // here, is logged by the catch below, and is rethrown.
                     Ans = GetQuestionType(QusID, Convert.ToInt32(CategoryId), CategoryText, opr, Ans);
 
 
@@ -107,6 +107,7 @@ namespace PMSBL.Manager
             catch (Exception ex)
             {
                 PMSLIB.ExceptionLogger.Log(ex);
+                throw;
             }
 
             return lstPanelistID;
