@@ -41,7 +41,7 @@ namespace PMSBL.Manager
                     List<Question> que = _QuestionManager.QuestionQueryBuilderGet(search);
                     if (que != null)
                     {
-                        que.FirstOrDefault().QuestionCategoryId.ToString();
+                        categoryId = que.FirstOrDefault().QuestionCategoryId;
                     }
                 }
                 else
@@ -136,6 +136,13 @@ namespace PMSBL.Manager
                             }
                         }
                     }
+                }
+                bool quotedAns = returntype == "date"
+                    || (returntype == "numeric" && !Ans.Contains('-') && !(opr.ToLower().Equals("not in list".ToLower()) && categoryId.ToStringSafe() == Convert.ToInt32(QuestionCategory.MRA).ToStringSafe()))
+                    || (returntype == "multi" && opr.ToLower() != "Not in list".ToLower() && opr.ToLower() != "Contains all of".ToLower() && opr.ToLower() != "Doesn’t Contains all of".ToLower());
+                if (quotedAns)
+                {
+                    Ans = Ans.Replace("'", "''");
                 }
                 if (returntype == "date")
                 {
@@ -395,7 +402,7 @@ namespace PMSBL.Manager
                     List<Question> que = _QuestionManager.QuestionQueryBuilderGet(search);
                     if (que != null)
                     {
-                        que.FirstOrDefault().QuestionCategoryId.ToString();
+                        categoryId = que.FirstOrDefault().QuestionCategoryId;
                     }
                 }
                 else
@@ -490,6 +497,13 @@ namespace PMSBL.Manager
                             }
                         }
                     }
+                }
+                bool quotedAns = returntype == "date"
+                    || (returntype == "numeric" && !Ans.Contains('-') && !(opr.ToLower().Equals("not in list".ToLower()) && categoryId.ToStringSafe() == Convert.ToInt32(QuestionCategory.MRA).ToStringSafe()))
+                    || (returntype == "multi" && opr.ToLower() != "Not in list".ToLower() && opr.ToLower() != "Contains all of".ToLower() && opr.ToLower() != "Doesn’t Contains all of".ToLower());
+                if (quotedAns)
+                {
+                    Ans = Ans.Replace("'", "''");
                 }
                 if (returntype == "date")
                 {
