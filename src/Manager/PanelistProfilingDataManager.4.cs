@@ -367,10 +367,10 @@ namespace PMSBL.Manager
                                     }
                                 }
                                 
-                                // This holds the raw category id while the reset at a group break
-                                // stores the category text. Whichever is current is what the
-                                // negative lookup receives.
-                                Actualqb = qb.Questioncategory;
+                                // This holds the category text, as the reset at a group break
+                                // does. Whichever is current is what the negative lookup
+                                // receives.
+                                Actualqb = (qb.QuestioncategoryText).Trim();
                             }
                             else
                             {
