@@ -304,7 +304,7 @@ namespace PMSBL.Manager
                                 }
                             }
 
-                            currentQuestioncategoryText = op.Questioncategory;
+                            currentQuestioncategoryText = op.QuestioncategoryText.Trim();
                         }
                         else
                         {
