@@ -364,10 +364,9 @@ namespace PMSBL.Manager
                                     }
                                 }
 
-                                // Stores the category value of the row, not its display text. This
-                                // is what the exclusion lookup receives for rows added to an open
-                                // group.
-                                prescreenerText = outputList[i].Questioncategory;
+                                // Stores the category display text of the row. This is what the
+                                // exclusion lookup receives for rows added to an open group.
+                                prescreenerText = outputList[i].QuestioncategoryText.Trim();
                                 #endregion
                             }
                             else
