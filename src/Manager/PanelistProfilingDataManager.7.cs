@@ -319,8 +319,8 @@ namespace PMSBL.Manager
                 // The keywords are replaced only after the join, which gives "A&&(B||C)". NOT is
                 // mapped to "!=", and that token is what the evaluator receives.
                 originalExpression = originalExpression.Replace("AND", "&&").Replace("OR", "||").Replace("NOT", "!=");
-                // Without any operator nothing is evaluated, and the method returns the initial
-                // one-element array holding 0.
+                // Without any operator nothing is evaluated, and the method returns the panelist
+                // ids of the single element named.
                 if (originalExpression.Contains("&&") || originalExpression.Contains("||") || originalExpression.Contains("!="))
                 {
                     if (originalExpression.Contains("&&") || originalExpression.Contains("||") || originalExpression.Contains("!="))
@@ -338,6 +338,12 @@ namespace PMSBL.Manager
                         }
                         intExpression = (int[])objExpressionEvaluator.Evaluate(tokenList, dict);
                     }
+                }
+                else if (outputList != null)
+                {
+                    ExpressionOutput singleOutput = outputList.FirstOrDefault(output => Number2String(Convert.ToInt32(output.ElementId), true) == originalExpression.Replace("(", "").Replace(")", ""));
+                    if (singleOutput != null)
+                        intExpression = this.GetIntRepondentList(singleOutput.PanelistIds);
                 }
                 return intExpression;
             }

@@ -209,6 +209,7 @@ namespace PMSBL.Tests
             string orAnd = manager.GenerateFinalExpression("(" + e1 + " AND " + e2 + ") OR " + e3);
             Assert.Equal(Crit.Sorted(p1, p2, p3), manager.ValidateFinalExpression(orAnd, elements).Of(all));
             Assert.Equal(new[] { p4 }, manager.ValidateFinalExpression(manager.GenerateFinalExpression(e1 + " NOT " + e2 + " NOT " + e3), elements).Of(all));
+            Assert.Equal(Crit.Sorted(p1, p2, p4), manager.ValidateFinalExpression(manager.GenerateFinalExpression(e1), elements).Of(all));
         }
 
         [Fact]
