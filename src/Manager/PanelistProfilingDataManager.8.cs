@@ -224,6 +224,10 @@ namespace PMSBL.Manager
                             // A running product of 0 means nothing has been multiplied in yet. So
                             // the first non-zero factor replaces it instead of being multiplied
                             // into 0.
+                            if (tempQuestQuotaPerc == 0)
+                            {
+                                continue;
+                            }
                             if (questionQuotaPercentage == 0)
                             {
                                 questionQuotaPercentage = tempQuestQuotaPerc.ToDecimalSafe();
