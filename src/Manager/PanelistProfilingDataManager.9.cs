@@ -232,7 +232,7 @@ namespace PMSBL.Manager
 
                     //Since quota has only And conditions, we now will calculate intersection of those all lists
                     //This will find out all panelists who meets every criteria in the column
-                    IEnumerable<int> finalPanelistIds = outputPanelistIds.Intersect(samplePanelist);
+                    IEnumerable<int> finalPanelistIds = (outputPanelistIds ?? Enumerable.Empty<int>()).Intersect(samplePanelist);
 
 
                     int innerQuotaCount = row[dc].ToIntSafe();
@@ -557,7 +557,7 @@ namespace PMSBL.Manager
 
                     //Since quota has only And conditions, we now will calculate intersection of those all lists
                     //This will find out all panelists who meets every criteria in the column
-                    IEnumerable<int> finalPanelistIds = outputPanelistIds.Intersect(samplePanelist);
+                    IEnumerable<int> finalPanelistIds = (outputPanelistIds ?? Enumerable.Empty<int>()).Intersect(samplePanelist);
 
 
                     // Each row uses its own Count as its quota.
