@@ -540,9 +540,8 @@ namespace PMSBL.Manager
 
             try
             {
-                // CategoryId is compared as text with the enum value's string, so it must be in
-                // the same format for the match to hold.
-                if (CategoryText.Trim() == "Hybrid" || (CategoryId == PMSLIB.Enumerations.QuestionCategory.InternalConditional.ToStringSafe()))
+                // CategoryId is compared as text with the enum value's name and with its number.
+                if (CategoryText.Trim() == "Hybrid" || (CategoryId == PMSLIB.Enumerations.QuestionCategory.InternalConditional.ToStringSafe()) || (CategoryId == ((int)PMSLIB.Enumerations.QuestionCategory.InternalConditional).ToString()))
                 {
                     data = new List<KeyValuePair<string, object>>();
                     data.Add(new KeyValuePair<string, object>("ID", QusID));
@@ -622,7 +621,7 @@ namespace PMSBL.Manager
 
             try
             {
-                if (CategoryText.Trim() == "Hybrid" || (CategoryId == PMSLIB.Enumerations.QuestionCategory.InternalConditional.ToStringSafe()))
+                if (CategoryText.Trim() == "Hybrid" || (CategoryId == PMSLIB.Enumerations.QuestionCategory.InternalConditional.ToStringSafe()) || (CategoryId == ((int)PMSLIB.Enumerations.QuestionCategory.InternalConditional).ToString()))
                 {
                     data = new List<KeyValuePair<string, object>>();
                     data.Add(new KeyValuePair<string, object>("ID", QusID));

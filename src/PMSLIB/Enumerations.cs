@@ -17,7 +17,7 @@ namespace PMSLIB.Enumerations
     /// <summary>
     /// QuestionCategoryId values. Every name but InternalConditional stands where other code uses
     /// 17 ("Panelist Meta Data"): narrowing the operator lookup and the "in list" text exception.
-    /// InternalConditional is only compared by its name.
+    /// InternalConditional is compared by its name and by its number.
     /// </summary>
     public enum QuestionCategory { Panelist = 17, Prescreener = 17, MRA = 17, GeographyMapping = 17, LocationCity = 17, InternalConditional = 18 }
 
