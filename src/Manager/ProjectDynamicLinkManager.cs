@@ -71,12 +71,13 @@ namespace PMSBL.Manager
                 sqlComm.CommandTimeout = 5000;
                 sqlComm.Parameters.AddRange(arrParam);
                 SqlHelper _sqlHelper = new SqlHelper();
-                // A SqlException is caught without logging and the method returns an empty table,
+                // A SqlException is logged and the method returns an empty table,
                 // the same as when no rows come back.
                 resultTable = _sqlHelper.GetDataTable(sqlComm);
             }
-            catch (SqlException)
+            catch (SqlException sqlEx)
             {
+                ExceptionLogger.Log(sqlEx);
             }
             catch (Exception ex)
             { ExceptionLogger.Log(ex); }
