@@ -1326,9 +1326,9 @@ namespace PMSBL.Manager
         {
             try
             {
-                // This connection is opened here and never closed or disposed in this method, so
-                // the pooled connection is held until it is collected.
-                SqlConnection Conn = new SqlHelper().OpenConnection();
+                // This connection is opened here and disposed when the try block ends, which
+                // returns it to the pool.
+                using SqlConnection Conn = new SqlHelper().OpenConnection();
                 SqlCommand cmd = new SqlCommand("usp_panelistsurveydatacapture", Conn);
                 cmd.CommandType = CommandType.StoredProcedure;
 
