@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using PMSDAL;
 using PMSBL.Entity;
 using PMSBL.Helper;
@@ -844,7 +845,7 @@ namespace PMSBL.Manager
                                 {
                                     id = IdsOrLinks[i];
                                 }
-                                UniId = id.Replace(find, CombinedUrl);
+                                UniId = Regex.Replace(id, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
 
 
                             }
@@ -861,7 +862,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = ClntUrl.Replace("<#uniqueid#>", CombinedUrl);
+                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
                                 }
                             }
                             else
@@ -878,7 +879,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = ClntUrl.Replace("<#uniqueid#>", CombinedUrl);
+                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
                                 }
                             }
                             // The portal link always carries the encrypted id, whichever branch
@@ -1166,7 +1167,7 @@ namespace PMSBL.Manager
                                 {
                                     id = IdsOrLinks[dtCustomSample.Rows.IndexOf(dr)];
                                 }
-                                UniId = id.Replace(find, CombinedUrl);
+                                UniId = Regex.Replace(id, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
 
 
                             }
@@ -1180,7 +1181,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = ClntUrl.Replace("<#uniqueid#>", CombinedUrl);
+                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
                                 }
                             }
                             else
@@ -1196,7 +1197,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = ClntUrl.Replace("<#uniqueid#>", CombinedUrl);
+                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
                                 }
                             }
                             url = EncryptedQueryString.Encrypt(CombinedUrl);
@@ -1356,7 +1357,7 @@ namespace PMSBL.Manager
                                 {
                                     id = IdsOrLinks[dtUniqueId.Rows.IndexOf(dr)];
                                 }
-                                myurl = id.Replace(find, CombinedUrl);
+                                myurl = Regex.Replace(id, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
 
 
                             }
@@ -1369,7 +1370,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    myurl = ClntUrl.Replace("<#uniqueid#>", CombinedUrl.ToStringSafe());
+                                    myurl = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl.ToStringSafe(), RegexOptions.IgnoreCase);
                                 }
                             }
                             else
@@ -1384,7 +1385,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    myurl = ClntUrl.Replace("<#uniqueid#>", CombinedUrl.ToStringSafe());
+                                    myurl = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl.ToStringSafe(), RegexOptions.IgnoreCase);
                                 }
                             }
                             // Whichever branch built the survey link, the portal link gets the

@@ -107,7 +107,7 @@ namespace PMSBL.Tests
             new ProjectDynamicLinkManager().ProjectDynamicLinkLSave(upload);
             string[] given = sm.IdsAndLinkbyCientGet(p.ID, 5, s3.ID).Select().Select(r => r["IDsLinkByClient"].ToString()).ToArray();
             Assert.Equal(clientIds, given);
-            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1] }, p.ID, s3.ID, 0, ClientUrl, PortalUrl, "", IsIdsorLink: true, IdsOrLinks: given));
+            Assert.True(sm.PanelistSurveyPanelistSave(new[] { pan[0], pan[1] }, p.ID, s3.ID, 0, ClientUrl.Replace("<#uniqueid#>", "<#UniqueID#>"), PortalUrl, "", IsIdsorLink: true, IdsOrLinks: given));
             DataTable s3rows = sm.SampleReminderPanelistGet(s3.ID);
             Assert.Equal(clientIds, s3rows.Select().Select(r => r["UniqueID"].ToString()));
             Assert.Equal("http://client.example/survey?rid=" + clientIds[0], s3rows.Rows[0]["SurveyUrl"]);
