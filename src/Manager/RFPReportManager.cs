@@ -9,8 +9,8 @@ namespace PMSBL.Manager
     public class RfpReportManager : BaseParentChildEntity<PMSBL.Entity.RfpReport>
     {
         /// <summary>
-        /// This field is kept across calls, so a month with no rows returns whatever the last
-        /// successful call loaded.
+        /// This field holds the report loaded by the latest call; a month with no rows
+        /// leaves it as an empty report.
         /// </summary>
         RfpReport rfpreportobj = new RfpReport();
         /// <summary>
@@ -26,6 +26,7 @@ namespace PMSBL.Manager
             SqlHelper helper = new SqlHelper();
             DataTable dt = new DataTable();
             dt = helper.GetDataTable(cmd); 
+            rfpreportobj = new RfpReport();
 
 
             if (dt != null && dt.Rows.Count > 0)
