@@ -348,8 +348,9 @@ namespace PMSBL.Manager
         /// </summary>
         public bool SaveHsUser(User user)
         {
-            // Redirects saves on this instance to the HSuser table; the setting is never restored,
-            // so a later SaveUser on the same manager also writes there.
+            // Redirects this save to the HSuser table; the previous table name is restored
+            // afterwards, so a later SaveUser on the same manager writes to its own table.
+            var previousTableName = TableName;
             TableName = "HSuser";
 
             // Unlike SaveUser, this keeps RoleName in the save but drops the modified audit
@@ -358,6 +359,7 @@ namespace PMSBL.Manager
                                                   , "SmTeamMemberName" };
             this.AppendGetSetAfterProcName = true;
             User returnUser = this.Save(user, ExcludedFieldsForSave);
+            TableName = previousTableName;
             if (returnUser != null)
             {
                 if (returnUser.ID != 0)

@@ -91,10 +91,15 @@ namespace PMSBL.Tests
         public void HealthSightUserIsSavedApart()
         {
             string email = Unique("hs") + "@pms.local";
-            Assert.True(new UserManager().SaveHsUser(new User { FirstName = "HS", Email = email, Password = "pw", RoleName = "Client", IsActive = true }));
+            UserManager manager = new UserManager();
+            Assert.True(manager.SaveHsUser(new User { FirstName = "HS", Email = email, Password = "pw", RoleName = "Client", IsActive = true }));
             SqlCommand count = new SqlCommand("SELECT COUNT(*) FROM HSuser WHERE Email = @Email AND RoleName = 'Client'");
             count.Parameters.AddWithValue("@Email", email);
             Assert.Equal("1", new SqlHelper().ExecuteScalar(count));
+
+            string staff = Unique("staff") + "@pms.local";
+            Assert.True(manager.SaveUser(new User { FirstName = "Staff", LastName = "Tester", Email = staff, Password = "pw", IsActive = true }));
+            Assert.Single(manager.UsersGet(staff));
         }
 
         [Fact]
