@@ -423,7 +423,7 @@ namespace PMSBL.Manager
                     if (_question.QuestionTypeId == 9 && _question.IsGridType.ToBooleanSafe())
                     {
                         QuestionManager qManager = new QuestionManager();
-                        _question.SubQuestions = qManager.QuestionGridSubQuestionGet(_question.ID, 6);
+                        _question.SubQuestions = qManager.QuestionGridSubQuestionGet(_question.ID, LanguageId != 0 ? LanguageId : 6);
                         _question.GridTypeQuestionView = CreateGridTypeQuestionView(_question);
                     }
                 }
@@ -498,7 +498,7 @@ namespace PMSBL.Manager
                     if (_question.QuestionTypeId == 9 && _question.IsGridType.ToBooleanSafe())
                     {
                         QuestionManager qManager = new QuestionManager();
-                        _question.SubQuestions = qManager.QuestionGridSubQuestionGet(_question.ID, 6);
+                        _question.SubQuestions = qManager.QuestionGridSubQuestionGet(_question.ID, LanguageId != 0 ? LanguageId : 6);
                         _question.GridTypeQuestionView = CreateGridTypeQuestionView(_question);
                     }
                 }
@@ -564,8 +564,8 @@ namespace PMSBL.Manager
                             // match gets an empty list.
                             question.AnswerChoice = answerchoice.Where(an => an.QId == question.ID).ToList();
 
-                            // Grid check only on IsGridType here, and sub-questions use the
-                            // requested language, unlike the other loaders.
+                            // Grid check only on IsGridType here, unlike the other loaders,
+                            // which also require type 9.
                             if(question.IsGridType.ToBooleanSafe())
                             {
                                 QuestionManager questionManager = new QuestionManager();
@@ -595,7 +595,7 @@ namespace PMSBL.Manager
 
         /// <summary>
         /// Same loading shape as QuestionGetByCampaign, keyed by prescreener. Grid sub-questions
-        /// always use the fixed argument 6, and grid rendering requires type 9.
+        /// use the requested language, and grid rendering requires type 9.
         /// </summary>
         public List<XQuestion> QuestionGetByPrescreen(int PrescreenerId, int LanguageId)
         {
@@ -647,7 +647,7 @@ namespace PMSBL.Manager
                             {
                                 QuestionManager questionManager = new QuestionManager();
 
-                                question.SubQuestions = questionManager.QuestionGridSubQuestionGet(question.ID, 6);
+                                question.SubQuestions = questionManager.QuestionGridSubQuestionGet(question.ID, LanguageId);
                                 question.GridTypeQuestionView = CreateGridTypeQuestionView(question);
                             }           
                         }
