@@ -179,9 +179,9 @@ namespace PMSBL.Manager
                     // Groups the answers by QuestionId and takes the cartesian product, so there
                     // is one row per combination. For example, 2 gender answers × 3 age bands
                     // gives 6 rows.
-                    var options = questionList.Select(temp1 => new e<int, string>(temp1.QuestionId, temp1.AnswerText)).ToList().GroupBy(t => t.QuestionId).CartesianProduct();
+                    var options = questionList.Select(temp1 => new QuestionAnswer<int, string>(temp1.QuestionId, temp1.AnswerText)).ToList().GroupBy(t => t.QuestionId).CartesianProduct();
                     string text = string.Empty;
-                    foreach (IEnumerable<e<int, string>> option in options)
+                    foreach (IEnumerable<QuestionAnswer<int, string>> option in options)
                     {
                         // Answers are joined with '#' and split again below. An answer text that
                         // contains '#' would spread across extra cells and shift the values that

@@ -6,9 +6,9 @@ namespace PMSBL.Entity
     /// A question and one of its answers, as the quota drawing combines them.
     /// </summary>
     [Serializable]
-    public class e<TQuestion, TAnswer>
+    public class QuestionAnswer<TQuestion, TAnswer>
     {
-        public e(TQuestion questionId, TAnswer answerText)
+        public QuestionAnswer(TQuestion questionId, TAnswer answerText)
         {
             QuestionId = questionId;
             AnswerText = answerText;
