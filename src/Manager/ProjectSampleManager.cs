@@ -672,6 +672,14 @@ namespace PMSBL.Manager
 
         }
 
+        /// <summary>
+        /// Puts the unique id in place of the "<#uniqueid#>" placeholder, whatever its letter case.
+        /// </summary>
+        static string ReplaceUniqueId(string url, string uniqueId)
+        {
+            return Regex.Replace(url, Regex.Escape("<#uniqueid#>"), m => uniqueId, RegexOptions.IgnoreCase);
+        }
+
         public string GenrateUniqueIDLong(Random r)
         {
             
@@ -845,7 +853,7 @@ namespace PMSBL.Manager
                                 {
                                     id = IdsOrLinks[i];
                                 }
-                                UniId = Regex.Replace(id, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                UniId = ReplaceUniqueId(id, CombinedUrl);
 
 
                             }
@@ -862,7 +870,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                    UniId = ReplaceUniqueId(ClntUrl, CombinedUrl);
                                 }
                             }
                             else
@@ -879,7 +887,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                    UniId = ReplaceUniqueId(ClntUrl, CombinedUrl);
                                 }
                             }
                             // The portal link always carries the encrypted id, whichever branch
@@ -1167,7 +1175,7 @@ namespace PMSBL.Manager
                                 {
                                     id = IdsOrLinks[dtCustomSample.Rows.IndexOf(dr)];
                                 }
-                                UniId = Regex.Replace(id, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                UniId = ReplaceUniqueId(id, CombinedUrl);
 
 
                             }
@@ -1181,7 +1189,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                    UniId = ReplaceUniqueId(ClntUrl, CombinedUrl);
                                 }
                             }
                             else
@@ -1197,7 +1205,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    UniId = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                    UniId = ReplaceUniqueId(ClntUrl, CombinedUrl);
                                 }
                             }
                             url = EncryptedQueryString.Encrypt(CombinedUrl);
@@ -1357,7 +1365,7 @@ namespace PMSBL.Manager
                                 {
                                     id = IdsOrLinks[dtUniqueId.Rows.IndexOf(dr)];
                                 }
-                                myurl = Regex.Replace(id, Regex.Escape(find), m => CombinedUrl, RegexOptions.IgnoreCase);
+                                myurl = ReplaceUniqueId(id, CombinedUrl);
 
 
                             }
@@ -1370,7 +1378,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    myurl = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl.ToStringSafe(), RegexOptions.IgnoreCase);
+                                    myurl = ReplaceUniqueId(ClntUrl, CombinedUrl.ToStringSafe());
                                 }
                             }
                             else
@@ -1385,7 +1393,7 @@ namespace PMSBL.Manager
                                 }
                                 else
                                 {
-                                    myurl = Regex.Replace(ClntUrl, Regex.Escape(find), m => CombinedUrl.ToStringSafe(), RegexOptions.IgnoreCase);
+                                    myurl = ReplaceUniqueId(ClntUrl, CombinedUrl.ToStringSafe());
                                 }
                             }
                             // Whichever branch built the survey link, the portal link gets the
