@@ -137,13 +137,7 @@ namespace PMSBL.Manager
                         }
                     }
                 }
-                bool quotedAns = returntype == "date"
-                    || (returntype == "numeric" && !Ans.Contains('-') && !(opr.ToLower().Equals("not in list".ToLower()) && categoryId.ToStringSafe() == Convert.ToInt32(QuestionCategory.MRA).ToStringSafe()))
-                    || (returntype == "multi" && opr.ToLower() != "Not in list".ToLower() && opr.ToLower() != "Contains all of".ToLower() && opr.ToLower() != "Doesn’t Contains all of".ToLower());
-                if (quotedAns)
-                {
-                    Ans = Ans.Replace("'", "''");
-                }
+                Ans = EscapeQuotedAnswer(returntype, opr, Ans, categoryId);
                 if (returntype == "date")
                 {
                     if (Ans.Contains('-'))
@@ -498,13 +492,7 @@ namespace PMSBL.Manager
                         }
                     }
                 }
-                bool quotedAns = returntype == "date"
-                    || (returntype == "numeric" && !Ans.Contains('-') && !(opr.ToLower().Equals("not in list".ToLower()) && categoryId.ToStringSafe() == Convert.ToInt32(QuestionCategory.MRA).ToStringSafe()))
-                    || (returntype == "multi" && opr.ToLower() != "Not in list".ToLower() && opr.ToLower() != "Contains all of".ToLower() && opr.ToLower() != "Doesn’t Contains all of".ToLower());
-                if (quotedAns)
-                {
-                    Ans = Ans.Replace("'", "''");
-                }
+                Ans = EscapeQuotedAnswer(returntype, opr, Ans, categoryId);
                 if (returntype == "date")
                 {
                     logger.Append("\r\nAnswerText--" + Ans.ToStringSafe());
@@ -741,6 +729,18 @@ namespace PMSBL.Manager
                 throw;
             }
             return Ans;
+        }
+
+        /// <summary>
+        /// Doubles the single quotes of an answer that GetQuestionType goes on to put between quotes
+        /// in the SQL text; numeric ranges and lists, which it writes unquoted, are left as they are.
+        /// </summary>
+        static string EscapeQuotedAnswer(string returntype, string opr, string Ans, int categoryId)
+        {
+            bool quotedAns = returntype == "date"
+                || (returntype == "numeric" && !Ans.Contains('-') && !(opr.ToLower().Equals("not in list".ToLower()) && categoryId.ToStringSafe() == Convert.ToInt32(QuestionCategory.MRA).ToStringSafe()))
+                || (returntype == "multi" && opr.ToLower() != "Not in list".ToLower() && opr.ToLower() != "Contains all of".ToLower() && opr.ToLower() != "Doesn’t Contains all of".ToLower());
+            return quotedAns ? Ans.Replace("'", "''") : Ans;
         }
 
         public int PopUpProfilerPanelistProfilingDataSaveMode3(List<PanelistProfilingData> panelistProfileList, List<KeyValuePair<string, object>> list)
