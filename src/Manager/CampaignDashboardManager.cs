@@ -40,9 +40,7 @@ namespace PMSBL.Manager
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     var row = dt.Rows[0];
-                    // Converted to Int16, so a campaign id above 32767 throws an overflow and the
-                    // whole call fails.
-                    cmpDashboard.CampaignId = row.IsNull("CampaignId") ? (0) : Convert.ToInt16(row["CampaignId"]);
+                    cmpDashboard.CampaignId = row.IsNull("CampaignId") ? (0) : Convert.ToInt32(row["CampaignId"]);
                     cmpDashboard.CampaignName = row.IsNull("CampaignName") ? string.Empty : row["CampaignName"].ToString();
                     // MarketId and CampaignTypeId must fit in a byte, 0 to 255, or the conversion
                     // throws.

@@ -156,6 +156,10 @@ namespace PMSBL.Tests
             Assert.Equal(10m, card.TotalBudget);
             Assert.Equal("src-" + name, card.UtmSource);
             Assert.Equal(0, new CampaignDashboardManager().Get(id, DateTime.Today.AddDays(-3), DateTime.Today.AddDays(-1)).NoOfClicks);
+            int high = id + 40000;
+            Sql("UPDATE Campaign SET ID = @p0 WHERE ID = @p1", high, id);
+            Assert.Equal(high, new CampaignDashboardManager().Get(high, null, null).CampaignId);
+            Sql("UPDATE Campaign SET ID = @p0 WHERE ID = @p1; ALTER TABLE Campaign AUTO_INCREMENT = 1", id, high);
 
             DataTable byUtm = manager.getCampaignDetails("src-" + name, "email", name);
             Assert.Equal(id, Convert.ToInt32(byUtm.Rows.Cast<DataRow>().Single()["ID"]));
