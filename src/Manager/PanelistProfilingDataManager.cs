@@ -523,7 +523,8 @@ namespace PMSBL.Manager
 
         /// <summary>
         /// Returns whole result rows instead of ids, so callers can read the internal field columns
-        /// the procedure returns. InternalConditional categories also take the expression path.
+        /// the procedure returns. InternalConditional categories also take the expression path, whose
+        /// rows hold only PanelistId.
         /// </summary>
         public List<DataRow> PanelistByCriteriaGetInternalFields(int QusID, string Ans, string opr, string CategoryId, string CategoryText, int SampleId, int projectID)
         {
@@ -563,6 +564,13 @@ namespace PMSBL.Manager
                         List<ExpressionOutput> exprData = BindExpressionTable(expressionData, SampleId, 0);
 
                         int[] panelistIds = ValidateFinalExpression(hybridFinalExpression, exprData);
+                        DataTable panelistTable = new DataTable();
+                        panelistTable.Columns.Add("PanelistId", typeof(int));
+                        foreach (int panelistId in panelistIds)
+                        {
+                            panelistTable.Rows.Add(panelistId);
+                        }
+                        panelist = panelistTable.AsEnumerable().ToList();
                     }
 
                 }

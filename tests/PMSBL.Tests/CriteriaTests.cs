@@ -434,6 +434,7 @@ namespace PMSBL.Tests
             HybrideQuestion male = Crit.Hybrid("(Q1 = A$Male)", Crit.Element(1, "=", "Male", typeId: genderType, categoryId: internalFields, categoryText: "Internal Fields"));
             var hybrids = new HybrideCriteriaExpressionElementsManager();
             Assert.Equal(new[] { mumbai }, hybrids.HybrideCriteriaExpressionElementsGet(Filter("ID", male.ID), sample.ID).Single().PanelistIds.Of(all));
+            Assert.Equal(new[] { mumbai }, manager.PanelistByCriteriaGetInternalFields(male.ID, "", "", "0", "Hybrid", sample.ID, 0).Select(r => Convert.ToInt32(r["PanelistId"])).Of(all));
             HybrideQuestion ages = Crit.Hybrid("(Q3 Between A$30-70)", Crit.Element(3, "Between", "30-70", typeId: 3, categoryId: internalFields, categoryText: "Internal Fields"));
             Assert.Equal(Crit.Sorted(pune, mumbai), hybrids.HybrideCriteriaExpressionElementsForReportGet(Filter("ID", ages.ID), market).Single().PanelistIds.Of(all));
         }
