@@ -49,9 +49,8 @@ namespace PMSBL.Manager
         public bool EmailScheduleForPESave(EmailSchedule emailSchedule)
         {
             this.AppendGetSetAfterProcName = true;
-            // This assignment overwrites the instance field, not just a local list. Any later
-            // EmailScheduleSave on the same manager also excludes these schedule fields until the
-            // manager is recreated.
+            // This assignment overwrites the instance field, not just a local list. A later
+            // EmailScheduleSave still writes these fields: the base Save(T) sets its own exclusions.
             ExcludedFieldsForSave = new string[] { "EmailPerBatch", "FrequencyInMinutes", "SendOnMonday", "SendOnTuesday", "SendOnWednesday", "SendOnThursday", "SendOnFriday", "SendOnSaturday", "SendOnSunday", "TimeFrame", "FromTime", "ToTime", "IsActive" };
             if (this.Save(emailSchedule, ExcludedFieldsForSave) != null)
             {
@@ -1316,9 +1315,7 @@ namespace PMSBL.Manager
         }
         public bool EmailScheduleLogSave(EmailSchedule Object)
         {
-            // Starts as a non-null instance, so a thrown exception from the call below does not
-            // turn the result into false.
-            EmailSchedule curSchedule = new EmailSchedule();
+            EmailSchedule curSchedule = null;
             try
             {
                 SqlParameter[] param = new SqlParameter[] {
@@ -1356,9 +1353,8 @@ namespace PMSBL.Manager
                 iCmd.CommandType = System.Data.CommandType.StoredProcedure;
                
 
-                // If the procedure returns no row, Rows[0] throws; the catch only logs, so
-                // curSchedule keeps the new EmailSchedule made above and the method still returns
-                // true. A false result depends on ConvertToEntity returning null for the row.
+                // If the procedure fails or returns no row, the catch only logs and curSchedule
+                // stays null, so the method returns false.
                 curSchedule = iSQlHelper.GetDataTable(iCmd).Rows[0].ConvertToEntity<EmailSchedule>();
             }
             catch (Exception ex)

@@ -172,6 +172,8 @@ namespace PMSBL.Tests
 
             Assert.True(schedules.EmailScheduleLogSave(updated));
             Assert.Equal("1", Sql("SELECT COUNT(*) FROM EmailScheduleLog WHERE EmailScheduleID = @p0 AND EmailPerBatch = 50", schedule.ID));
+            updated.TimeFrame = new string('x', 101);
+            Assert.False(schedules.EmailScheduleLogSave(updated));
 
             Emails integration = mails.EmailSave(new Emails { Name = Unique("Cint mail "), SampleId = project.ProjectSample[0].ID, IsActive = true });
             Assert.True(schedules.EmailScheduleForIntegrationSave(new EmailSchedule { EmailRowId = integration.ID, BatchStartTime = DateTime.Now, SamplePageType = "Cint", ProjectID = project.ID }, "EmailScheduleIntegrationSave"));
