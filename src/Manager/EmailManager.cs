@@ -944,8 +944,8 @@ namespace PMSBL.Manager
 
         /// <summary>
         /// Resends a stored failed email using its saved HTML as the only view. A null emailSender
-        /// makes GetSmtpClient fall back to the default settings, but reading SenderEmail on the
-        /// next lines then throws; that error is logged and the method returns false.
+        /// makes GetSmtpClient fall back to the default settings, and the stored Sender is the
+        /// From address.
         /// </summary>
         public bool SendMail(PMSBL.Entity.EmailFailed email, string htmlfilepath, string TemplateName)
         {
@@ -959,7 +959,7 @@ namespace PMSBL.Manager
 
                 AlternateView plainViewFinal = AlternateView.CreateAlternateViewFromString(email.Content, null, "Text/html");
                 mm.AlternateViews.Add(plainViewFinal);
-                mm.From = new System.Net.Mail.MailAddress(email.emailSender.SenderEmail.Trim());
+                mm.From = new System.Net.Mail.MailAddress((email.emailSender != null ? email.emailSender.SenderEmail : email.Sender).Trim());
                 mm.Subject = email.MailSubject.Trim();
                 mm.To.Add(email.ToMail.Trim());
                 smtp.Send(mm);

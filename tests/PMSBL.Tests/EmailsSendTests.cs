@@ -158,6 +158,12 @@ namespace PMSBL.Tests
             Assert.Equal(1, manager.UpdateEmailFailedStatus(new List<EmailFailedStatus> { new EmailFailedStatus { ID = failed.ID, StatusId = 101 } }));
             Assert.DoesNotContain(manager.EmailsFailedGet(failedStatus) ?? new List<EmailFailed>(), f => f.ID == failed.ID);
             Assert.Equal((short)1, manager.EmailsFailedGet(resentStatus).Single(f => f.ID == failed.ID).SendOccurrence);
+
+            // A failed email whose sender has no configuration goes out from its stored Sender by the default client.
+            manager.EmailsFailedSave("<p>" + guid + "</p>", guid, "jo@pms.local", "unset@pms.local", 4712, "Unset " + guid);
+            EmailFailed unset = manager.EmailsFailedGet(failedStatus).Single(f => f.MailSubject == "Unset " + guid);
+            Assert.True(manager.SendMail(unset, ConfigurationManager.AppSettings["filepath"], template.TemplateName));
+            Assert.Contains("unset@pms.local", Message("Unset " + guid));
         }
     }
 }
